@@ -1,0 +1,1216 @@
+using UnityEngine;
+
+public partial class gameSystem
+{
+	/// <summary>
+	/// Draws one frame of interface parts chosen by the bits of flg and returns the bits of the
+	/// parts it drew. Some parts clear other parts' bits from flg, and parts drawn later sit on
+	/// top, so the order of the blocks below matters.
+	/// </summary>
+	private int cock_wrt(gameSystem.GameLib app, int flg)
+	{
+		int num = 0;
+		// Cleared at the start so that only bits set by calls during this frame get merged into
+		// the result at the end.
+		app.clrDrw = 0;
+		app.draw_name_flg = false;
+		if ((flg & 1) != 0)
+		{
+			num |= 1;
+		}
+		if ((flg & 2) != 0)
+		{
+			if (app.gamPha == 20 || app.gamPha == 21 || app.gamPha == 25)
+			{
+				if (!app.btl_result_flg && app.btl_jump != 1 && !app.btl_end_flg && app.btl_pha != 7)
+				{
+					if (app.btl_pha == 9 || app.btl_pha == 8)
+					{
+						this.fillRectGradationRGB(-gameSystem.screen_ofx, -gameSystem.screen_ofy, 960 + gameSystem.screen_ofx * 2, 640 + gameSystem.screen_ofx * 2 - 85, 3539071, 0, 80, 80, 0);
+					}
+					// Each unit of command_ini_wait_time moves the status panel 70 pixels lower.
+					this.ply_stat_one_draw_sub(app, 514 + gameSystem.screen_ofx, 500 + gameSystem.screen_ofy + app.command_ini_wait_time * 70, 1);
+					// Counts down only on frames where the status panel is drawn, and stops at
+					// zero.
+					if (app.draw_stat_str_chg_tim != 0)
+					{
+						app.draw_stat_str_chg_tim--;
+					}
+				}
+			}
+			// The battle screen takes bit 8 out of flg, so portraits and the message window are
+			// not drawn on top of it. The result still reports 8.
+			if ((flg & 8) != 0)
+			{
+				flg &= -9;
+				num |= 8;
+			}
+			num |= 2;
+		}
+		// The mask 535822336 is bits 20 through 28 (0x1FF00000). It includes 16777216, 67108864
+		// and 268435456, which are tested separately below, so those bits also start the script
+		// message path.
+		if ((flg & 535822336) != 0)
+		{
+			this.scr_msg_code_set(app);
+			// For these effect kinds (low seven bits 1, 2, 3, 4, 8, 14, 26), portraits and the
+			// message window stay hidden until mov_next_flg is set. The window can still appear
+			// through scr_msg_win_put_flg.
+			if ((app.efe_draw_flg & 127) == 2 || (app.efe_draw_flg & 127) == 3 || (app.efe_draw_flg & 127) == 1 || (app.efe_draw_flg & 127) == 14 || (app.efe_draw_flg & 127) == 26 || (app.efe_draw_flg & 127) == 8 || (app.efe_draw_flg & 127) == 4)
+			{
+				if (!app.mov_next_flg)
+				{
+					flg &= -9;
+				}
+			}
+			num |= 535822336;
+		}
+		if ((int)app.scr_flg[61] != 0 && (app.gamPha == 26 || app.gamPha == 38))
+		{
+			if ((app.cptDrw & 4096) == 0)
+			{
+				// alpha_mode is scr_flg[61] minus one, so 1 selects mode 0. While scr_flg[61] is
+				// zero no overlay is drawn at all.
+				this.shared_data.alpha_mode = (sbyte)(0 + ((int)app.scr_flg[61] - 1));
+				int num2 = this.sint_get(app, app.scr_hensu, 262);
+				// The low 24 bits come from script variable 262 and the top byte from scr_flg[64]
+				// read as a percent. For example, 50 gives 50 * 255 / 100 = 127 in the top byte.
+				int color = (num2 & 255 & 255) | ((num2 >> 8 & 255 & 255) << 8) | ((num2 >> 16 & 255 & 255) << 16) | ((int)((long)((int)app.scr_flg[64] * 255 / 100) & 255L) << 24);
+				this.fillRectRGB(0, 0, 960, 640, color, 0, 1);
+				// The overlay is filled before this update, so a new alpha shows from the next
+				// frame.
+				if (app.data_FlgHalfDrawAlphaWait > 0)
+				{
+					// On the last step the target value is copied exactly, so rounding in the
+					// 4096-based accumulator cannot leave the alpha short. A target of 0 also
+					// turns the overlay off.
+					if (app.data_FlgHalfDrawAlphaWait == 1)
+					{
+						app.scr_flg[64] = (sbyte)app.data_FlgHalfDrawAlphaObj;
+						if ((int)app.scr_flg[64] == 0)
+						{
+							app.scr_flg[61] = 0;
+						}
+					}
+					else
+					{
+						app.data_FlgHalfDrawAlphaWork += app.data_FlgHalfDrawAlphaAdd;
+						// data_FlgHalfDrawAlphaWork holds the alpha with 12 fractional bits. For
+						// example, 204800 / 4096 = 50.
+						app.scr_flg[64] = (sbyte)((float)app.data_FlgHalfDrawAlphaWork / 4096f);
+					}
+					app.data_FlgHalfDrawAlphaWait--;
+				}
+				// Reset here so that later fills in this frame are not drawn in the overlay's
+				// alpha mode.
+				this.shared_data.alpha_mode = 0;
+				this.i3d_flush(app);
+				// The mini map is drawn only while no menu is open, the script is not locked, no
+				// message wait is pending and script variable 301 is zero.
+				if (app.mnuFlg == 0 && !this.Scr_lock_chk(app) && app.scr_msg_wait == 0 && app.scr_hensu[301] == 0)
+				{
+					this.mini_map_draw(app);
+				}
+			}
+		}
+		// Value 2 fills the whole screen with 0 and value 4 with 16777215. The fill covers
+		// everything drawn so far this frame, and only the parts after it stay visible.
+		if (((int)app.scr_flg[59] == 2 || (int)app.scr_flg[59] == 4) && (app.gamPha == 26 || app.gamPha == 38))
+		{
+			if (app.mnuFlg == 0)
+			{
+				if ((int)app.scr_flg[59] == 2)
+				{
+					this.__setColor(app, 0);
+				}
+				else
+				{
+					this.__setColor(app, 16777215);
+				}
+				this._fillRect(0, 0, 960, 640);
+			}
+		}
+		if ((flg & 67108864) != 0)
+		{
+			// -1065 is ~1064, which clears bits 8, 32 and 1024, so the message window and
+			// portraits are not drawn over this menu.
+			flg &= -1065;
+			this.kakin_menu_draw(app, flg);
+			num |= 67108864;
+		}
+		if ((flg & 256) != 0 && app.kakin_shop_flg == 0)
+		{
+			this.menu_main_draw(app, 0, flg);
+			// When bit 2 is also set, the battle branch below reports bit 2 and menu 256 is not
+			// reported on its own.
+			if ((flg & 2) == 0)
+			{
+				num |= 256;
+			}
+		}
+		// menu_exec runs after menu_main_draw in the same frame.
+		if ((flg & 2) != 0)
+		{
+			this.menu_exec(app, 1);
+			num |= 2;
+		}
+		if ((flg & 268443776) != 0)
+		{
+			this.window_draw(app, 0, 65, 960, 173, 1, 3, 100);
+			for (int i = 0; i < app.player_max; i++)
+			{
+				int dst_x = 4;
+				// Rows are 100 pixels apart from y 227 and 95 high, which leaves a 5-pixel gap.
+				// For example, player 2 is drawn at 427.
+				int num4 = 227 + i * 100;
+				int num5 = 8;
+				int num6 = 0;
+				// Modes 2 and 6 target the whole party, so every row is highlighted, but only when
+				// sys_save[17] is nonzero.
+				if (app.selUse == i || app.item_use_mode == 6 || app.item_use_mode == 2)
+				{
+					if (app.sys_save[17] != 0)
+					{
+						num6 = 1;
+						num5 |= 16384;
+					}
+				}
+				// An open dialog or a pending wait forces the plain frame even on a selected row.
+				if (app.dialogFlg != 0)
+				{
+					num5 = 8;
+				}
+				else if (app.use_item_wait_cnt != 0)
+				{
+					num5 = 8;
+				}
+				this.window_draw(app, dst_x, num4, 936, 95, num5, 0, 100);
+				// In whole-party modes the status is drawn highlighted regardless of sys_save[17].
+				if (app.item_use_mode == 6 || app.item_use_mode == 2)
+				{
+					this.ply_stat_one_draw(app, dst_x, num4, i, 6, 1);
+				}
+				else
+				{
+					this.ply_stat_one_draw(app, dst_x, num4, i, 6, num6);
+				}
+				// Rows take input only while no dialog or wait popup covers them.
+				if (app.dialogFlg == 0 && app.use_item_wait_cnt == 0)
+				{
+					this.sys_key_req(14 + i, dst_x, num4, 936, 95, 1, 2);
+				}
+			}
+			this.__setColor(app, 16777215);
+			string str;
+			int num8;
+			if ((flg & 8192) != 0)
+			{
+				if (gameSystem.japan)
+				{
+					str = gameSystem.skill_name_tbl[(int)app.have_item_list[app.itemIdx]];
+				}
+				else
+				{
+					str = gameSystem.e_skill_name_tbl[(int)app.have_item_list[app.itemIdx]];
+				}
+				if (gameSystem.japan)
+				{
+					for (int j = 0; j < 3; j++)
+					{
+						// Each skill has three description lines, stored at index id * 3 + 0..2.
+						this.drawString_sub(app, gameSystem.skill_setumei_tbl[(int)app.have_item_list[app.itemIdx] * 3 + j], 480, 160 + j * 14, 9);
+					}
+				}
+				else
+				{
+					for (int k = 0; k < 3; k++)
+					{
+						this.drawString_sub(app, gameSystem.e_skill_setumei_tbl[(int)app.have_item_list[app.itemIdx] * 3 + k], 480, 160 + k * 14, 9);
+					}
+				}
+				// A zero in the first skill data column means no SP cost, and the cost line is
+				// skipped.
+				if ((int)gameSystem.skill_data_tbl[(int)app.have_item_list[app.itemIdx]][0] != 0)
+				{
+					int n = this.ace_shouhi_sp_get(app, app.show_chr, (int)gameSystem.skill_data_tbl[(int)app.have_item_list[app.itemIdx]][0], (int)app.have_item_list[app.itemIdx]);
+					if (gameSystem.japan)
+					{
+						this.drawString_sub(app, "消費ＳＰ", 405, 129, 9);
+					}
+					else
+					{
+						this.drawString_sub(app, "SP used", 405, 129, 9);
+					}
+					this.draw_kazu_str_sub(app, n, 1, 555, 129, 1, 9, 2);
+				}
+			}
+			else
+			{
+				int num9;
+				// Bit 128 takes the item from use_item_num instead of the list cursor.
+				if ((flg & 128) == 0)
+				{
+					num9 = (int)app.have_item_list[app.itemIdx];
+				}
+				else
+				{
+					num9 = app.use_item_num;
+				}
+				if (gameSystem.japan)
+				{
+					str = gameSystem.item_nam_tbl[num9];
+				}
+				else
+				{
+					str = gameSystem.e_item_nam_tbl[num9];
+				}
+				// Owned counts exist only for ids below 326. Ids below 295 are stored at
+				// scr_flg[660 + id] and ids 295 to 325 at scr_flg[600 + id - 295]. For example, id
+				// 300 reads scr_flg[605].
+				if (num9 < 326)
+				{
+					if (num9 < 295)
+					{
+						num8 = (int)app.scr_flg[660 + num9];
+					}
+					else
+					{
+						num8 = (int)app.scr_flg[600 + num9 - 295];
+					}
+					this.draw_ptn(app, 146, 440, 125);
+					this.draw_kazu_str_sub(app, num8, 1, 500, 129, 1, 8, 2);
+				}
+				for (int l = 0; l < 3; l++)
+				{
+					if (gameSystem.japan)
+					{
+						this.drawString_sub(app, this.get_quest_setumei_chg(app, (int)gameSystem.item_setumei_tbl[num9 * 3 + l]), 480, 155 + l * 14, 9);
+					}
+					else
+					{
+						this.drawString_sub(app, this.get_quest_setumei_chg(app, (int)gameSystem.e_item_setumei_tbl[num9 * 3 + l]), 480, 155 + l * 14, 9);
+					}
+				}
+			}
+			this.setFont(0, 16);
+			if (gameSystem.japan)
+			{
+				this.drawString_sub(app, "誰に使用しますか？", 480, 65, 9);
+			}
+			else
+			{
+				this.drawString_sub(app, "Use this on who?", 480, 65, 9);
+			}
+			this.setFont(0, 10);
+			this.drawString_sub(app, str, 480, 98, 9);
+			if (app.use_item_wait_cnt != 0)
+			{
+				// 2130706432 is 0x7F000000, which puts 127 in the top byte of the full-screen
+				// fill.
+				this.fillRectRGB(0, 0, 960, 640, 2130706432, 0, 1);
+				this.window_draw(app, 0, 205, 960, 230, 1, 5, 100);
+				this.setFont(0, 18);
+				this.__setColor(app, 16711680);
+				this.setShadowColor(app, 0);
+				if (gameSystem.japan)
+				{
+					if (app.item_use_mode == 1 || app.item_use_mode == 2)
+					{
+						str = string.Format("{0}を使い切りました｡", gameSystem.item_nam_tbl[(int)app.use_item_num]);
+						this.drawString_sub(app, str, 480, 307, 9);
+					}
+					else
+					{
+						this.drawString_sub(app, "ＳＰが足りなくなりました。", 480, 307, 9);
+					}
+				}
+				else if (app.item_use_mode == 1 || app.item_use_mode == 2)
+				{
+					str = string.Format("{0} used up.", gameSystem.e_item_nam_tbl[(int)app.use_item_num]);
+					this.drawString_sub(app, str, 480, 307, 9);
+				}
+				else
+				{
+					this.drawString_sub(app, "Not enough SP.", 480, 307, 9);
+				}
+				// sysTim / 4 % 5 steps the marker through offsets 0 to 4, changing every 4 ticks.
+				this.draw_ptn(app, 57, 860, 355 + app.sysTim / 4 % 5);
+				// The key area covers the whole screen, so a touch anywhere closes the message.
+				this.sys_key_req(1, -gameSystem.screen_ofx, -gameSystem.screen_ofy, gameSystem.screen_width, gameSystem.screen_height, 1, 2);
+				this.setFont(0, 10);
+			}
+			num |= 268443776;
+		}
+		if ((flg & 2048) != 0)
+		{
+			this.btl_draw_result(app);
+			flg &= -16385;
+			num |= 2048;
+		}
+		if ((flg & 4) != 0)
+		{
+			this.btl_skill_item_menu(app);
+			num |= 4;
+		}
+		if ((flg & 262144) != 0)
+		{
+			// Each full-screen menu clears bits 8 and 1024 (-1033 is ~1032), so the message window
+			// is not drawn over it.
+			flg &= -1033;
+			this.tougijyou_draw(app);
+			num |= 262144;
+		}
+		// Name input is drawn only when gameSystem.japan is set.
+		if (gameSystem.japan && (flg & 65536) != 0)
+		{
+			flg &= -1033;
+			this.name_input_draw(app);
+			num |= 65536;
+		}
+		if ((flg & 536870912) != 0)
+		{
+			flg &= -1033;
+			this.menu_kajiya_draw(app);
+			num |= 536870912;
+		}
+		if ((flg & 16777216) != 0)
+		{
+			flg &= -1033;
+			this.menu_post_draw(app, 0);
+			num |= 16777216;
+		}
+		if ((flg & 131072) != 0)
+		{
+			flg &= -1033;
+			this.menu_post_draw(app, 1);
+			num |= 131072;
+		}
+		if ((flg & 4096) != 0)
+		{
+			// These six labels are indexed by shop_mode, so only modes 0 to 5 can use them. Mode 8
+			// uses its own literal strings everywhere these arrays would be indexed.
+			string[] array = new string[]
+			{
+				"購入",
+				"売却",
+				"強化",
+				"生成",
+				"交換",
+				string.Empty
+			};
+			string text = string.Empty;
+			string[] array3 = new string[]
+			{
+				"Purchase",
+				"Sell",
+				"Upgrade",
+				"Create",
+				"Exchange",
+				string.Empty
+			};
+			int[] array5 = new int[]
+			{
+				261,
+				217
+			};
+			// Six items per page.
+			int num10 = 6;
+			int num13 = 14;
+			int num14 = 22;
+			if (app.shop_mode == 1 && app.shop_sell_type != 0)
+			{
+				num13 = 7;
+				num14 = 12;
+			}
+			this.draw_menu_back(app);
+			this.window_draw(app, 0, 65, 960, 136, 1, 3, 100);
+			this.__setColor(app, 16777215);
+			this.setShadowColor(app, 0);
+			// Modes 0 and 1 show script variable 308, mode 4 shows the coin count in
+			// scr_hensu[255], and mode 8 shows kakin_hensu value 0.
+			if (app.shop_mode == 0 || app.shop_mode == 1)
+			{
+				this.window_draw(app, 750, 0, 210, 32, 1, 4, 100);
+				this.__setColor(app, 16777215);
+				this.draw_kazu_str_sub(app, this.sint_get(app, app.scr_hensu, 308), 1, 902, 16, 1, 8, 2);
+				this.draw_ptn(app, 96, 925, 14);
+			}
+			else if (app.shop_mode == 4)
+			{
+				if (gameSystem.japan)
+				{
+					this.__setColor(app, 16759296);
+					this.drawString_sub(app, "所持コイン", 582, 577, 8);
+					this.__setColor(app, 16777215);
+					this.draw_kazu_str_sub(app, app.scr_hensu[255], 1, 786, 577, 1, 8, 2);
+					this.__setColor(app, 16759296);
+					this.drawString_sub(app, "枚", 809, 577, 8);
+				}
+				else
+				{
+					this.__setColor(app, 16759296);
+					this.drawString_sub(app, "Coins owned", 582, 577, 8);
+					this.__setColor(app, 16777215);
+					this.draw_kazu_str_sub(app, app.scr_hensu[255], 1, 786, 577, 1, 8, 2);
+					this.__setColor(app, 16759296);
+					this.drawString_sub(app, " ", 809, 577, 8);
+				}
+			}
+			else if (app.shop_mode == 8)
+			{
+				this.window_draw(app, 808, 0, 152, 32, 1, 4, 100);
+				this.__setColor(app, 16777215);
+				this.draw_kazu_str_sub(app, this.sint_get(app, app.kakin_hensu, 0), 1, 903, 16, 1, 8, 2);
+				this.draw_ptn(app, 97, 922, 14);
+			}
+			this.__setColor(app, 16777215);
+			this.setShadowColor(app, 0);
+			if (app.shop_mode == 1 && app.shop_sell_type == 0)
+			{
+				int num15 = 0;
+				// This scans only the six visible rows for one that has a non-negative price and
+				// nothing queued. If none is found, the first button uses icon 269 instead of 261.
+				for (int i = 0; i < 6; i++)
+				{
+					int num16 = app.menu_idx_start + i;
+					if (num16 < app.mnuMax && (int)app.shop_price_list[num16] >= 0 && app.shop_buy_num_list[num16] == 0)
+					{
+						num15 = 1;
+						break;
+					}
+				}
+				for (int j = 0; j < 2; j++)
+				{
+					this.__setColor(app, 16777215);
+					int num17 = 100;
+					if (app.selOdr != 0 && j == app.selGrp && app.sys_save[17] != 0)
+					{
+						num17 = this.icade_col_par_get();
+						if (app.shop_sel_flg != 0)
+						{
+							num17 = 100;
+						}
+					}
+					// With no total to act on, the second button's value moves from the 100 scale
+					// to 255. For example, 40 becomes 102.
+					if (j == 1 && app.shop_all_price <= 0)
+					{
+						if (num17 != 100)
+						{
+							num17 = 255 * num17 / 100;
+						}
+						else
+						{
+							num17 = 255;
+						}
+					}
+					int num18 = 0;
+					// Button key ids 4 and 5 are registered only while no confirmation or dialog
+					// is open.
+					if (app.shop_sel_flg == 0 && app.dialogFlg == 0)
+					{
+						num18 = 4 + j;
+					}
+					int num19;
+					if (j == 0 && num15 == 0)
+					{
+						num19 = 269;
+					}
+					else
+					{
+						num19 = array5[j];
+					}
+					this.draw_menu_icon_button(app, num19, 500 + j * 100, 10, 70, num18, 100, num17, 0, 0, 0, 0);
+				}
+			}
+			// Rounds up. For example, 13 items make 3 pages, and 0 items make 0 pages.
+			int num20 = (app.mnuMax + num10 - 1) / num10;
+			// During a flick jump the page comes from the jump target, with no scroll offset.
+			if (app.menu_flick_jump_idx >= 0)
+			{
+				this.page_window_draw(app, 480, 195, num13, num14, num20, app.menu_flick_jump_idx / num10, 0, 960);
+			}
+			else
+			{
+				this.page_window_draw(app, 480, 195, num13, num14, num20, app.menu_idx_start / num10, app.menu_pos_add_x, 960);
+			}
+			if (app.mnuMax > 0)
+			{
+				this.drag_area_set(0, -gameSystem.screen_ofx, -gameSystem.screen_ofy, gameSystem.screen_width, gameSystem.screen_height, 0, 0, 0, 0, 0, 0, 0, 0);
+			}
+			int num21 = 0;
+			if (app.shop_sel_flg != 0)
+			{
+				num21 = 2;
+			}
+			this.item_list_draw2(app, 68, 227, 406, 95, 426, 100, app.shop_item_list, (int)app.menu_one_page_data, app.menu_idx_start, num10, app.mnuMax, 2, app.menu_csr, num21, 6, 0, 14);
+			// Descriptions need a non-empty list, because shop_item_list[menu_csr] is indexed, and
+			// they are hidden while the list is scrolling.
+			if (app.mnuMax > 0 && app.menu_pos_spd_x == 0)
+			{
+				// In mode 8, owning kakin_item_para[csr, 4] or more of the item blocks buying. The
+				// second hint line appears only when the item has a non-negative price.
+				if (app.shop_mode == 8 && this.get_have_item_num(app, app.shop_item_list[app.menu_csr], 0) >= (int)gameSystem.kakin_item_para[app.menu_csr, 4])
+				{
+					this.__setColor(app, 16711680);
+					if (gameSystem.japan)
+					{
+						if (app.shop_item_list[app.menu_csr] < 326)
+						{
+							this.drawString_sub(app, "所持限界数を超えるため購入する事が出来ません。", 480, 100, 9);
+							if ((int)gameSystem.item_price_tbl[(int)app.shop_item_list[app.menu_csr]] >= 0)
+							{
+								this.drawString_sub(app, "再度購入するには一定個数を売却または消費する必要があります。", 480, 128, 9);
+							}
+						}
+					}
+					else if (app.shop_item_list[app.menu_csr] < 326)
+					{
+						this.drawString_sub(app, "You cannot make this purchase: you would go over the limit for owned items.", 480, 100, 9);
+						if ((int)gameSystem.item_price_tbl[(int)app.shop_item_list[app.menu_csr]] >= 0)
+						{
+							this.drawString_sub(app, "To make purchases again, you need to sell or use items.", 480, 128, 9);
+						}
+					}
+				}
+				else
+				{
+					this.__setColor(app, 16777215);
+					if (app.shop_item_list[app.menu_csr] < 326 && app.menu_pos_spd_x == 0)
+					{
+						if (app.shop_mode == 1 && app.shop_sell_type == 0)
+						{
+							// Takes the high byte of the 16-bit value. For example, 0x0A05 gives
+							// 10.
+							int num22 = (int)((ushort)app.scr_hensu[1700 + (int)app.have_item_list[app.menu_csr]] >> 8 & 255);
+							if (gameSystem.japan)
+							{
+								this.drawString_sub(app, this.get_quest_setumei_chg(app, (int)gameSystem.item_setumei_tbl[(int)app.shop_item_list[app.menu_csr] * 3]), 480, 100, 9);
+								this.drawString_sub(app, "スキル効果：" + gameSystem.skill_one_setumei_tbl[this.get_wep_param(app, num22, 3) * 3], 480, 128, 9);
+							}
+							else
+							{
+								this.drawString_sub(app, this.get_quest_setumei_chg(app, (int)gameSystem.e_item_setumei_tbl[(int)app.shop_item_list[app.menu_csr] * 3]), 480, 100, 9);
+								this.drawString_sub(app, "Skill effect: " + gameSystem.e_skill_one_setumei_tbl[this.get_wep_param(app, num22, 3) * 3], 480, 128, 9);
+							}
+							this.wep_option_setumei_draw(app, 3, 156, num22);
+						}
+						else if (((int)gameSystem.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 1) != 0)
+						{
+							if (gameSystem.japan)
+							{
+								this.drawString_sub(app, this.get_quest_setumei_chg(app, (int)gameSystem.item_setumei_tbl[(int)app.shop_item_list[app.menu_csr] * 3]), 480, 100, 9);
+								this.drawString_sub(app, "スキル効果：" + gameSystem.skill_one_setumei_tbl[(int)gameSystem.wep_fast_skill_tbl[(int)(app.shop_item_list[app.menu_csr] - 115)] * 3], 480, 128, 9);
+							}
+							else
+							{
+								this.drawString_sub(app, this.get_quest_setumei_chg(app, (int)gameSystem.e_item_setumei_tbl[(int)app.shop_item_list[app.menu_csr] * 3]), 480, 100, 9);
+								this.drawString_sub(app, "Skill effect: " + gameSystem.e_skill_one_setumei_tbl[(int)gameSystem.wep_fast_skill_tbl[(int)(app.shop_item_list[app.menu_csr] - 115)] * 3], 480, 128, 9);
+							}
+							this.wep_option_setumei_draw2(app, 3, 156, (int)gameSystem.wep_fast_kouka_tbl[((int)app.shop_item_list[app.menu_csr] - 115) * 2], (int)gameSystem.wep_fast_kouka_tbl[((int)app.shop_item_list[app.menu_csr] - 115) * 2 + 1]);
+						}
+						else if (gameSystem.japan)
+						{
+							for (int k = 0; k < 3; k++)
+							{
+								this.drawString_sub(app, this.get_quest_setumei_chg(app, (int)gameSystem.item_setumei_tbl[(int)app.shop_item_list[app.menu_csr] * 3 + k]), 480, 100 + k * 14, 9);
+							}
+						}
+						else
+						{
+							for (int l = 0; l < 3; l++)
+							{
+								this.drawString_sub(app, this.get_quest_setumei_chg(app, (int)gameSystem.e_item_setumei_tbl[(int)app.shop_item_list[app.menu_csr] * 3 + l]), 480, 100 + l * 14, 9);
+							}
+						}
+					}
+				}
+			}
+			if (app.shop_sel_flg != 0)
+			{
+				if (app.shop_sel_flg < 7)
+				{
+					if (app.shop_mode == 1 && app.shop_sell_type == 0)
+					{
+						this.window_draw(app, 0, 189, 960, 345, 1, 4, 100);
+						if (gameSystem.japan)
+						{
+							this.__setColor(app, 16777215);
+							this.drawString_sub(app, "本当に売却しますか？", 480, 229, 9);
+							this.setFont(0, 10);
+							this.__setColor(app, 16776960);
+							this.drawString_sub(app, "合計金額", 380, 276, 9);
+						}
+						else
+						{
+							this.__setColor(app, 16777215);
+							this.drawString_sub(app, "Really sell this?", 480, 229, 9);
+							this.setFont(0, 10);
+							this.__setColor(app, 16776960);
+							this.drawString_sub(app, "Total", 380, 276, 9);
+						}
+						this.__setColor(app, 16777215);
+						this.draw_kazu_str_sub(app, app.shop_all_price, 1, 582, 277, 1, 8, 2);
+						this.__setColor(app, 16759296);
+						if (app.shop_mode != 8 && app.shop_mode != 4)
+						{
+							this.draw_ptn(app, 96, 605, 277);
+						}
+						for (int m = 0; m < 2; m++)
+						{
+							this.__setColor(app, 16777215);
+							int iCol = 8;
+							int iFlg = 0;
+							if (m == app.selAsk && app.sys_save[17] != 0)
+							{
+								iCol |= 16384;
+								this.__setColor(app, 16776960);
+							}
+							this.draw_win_cur_area(app, (int)(gameSystem.sel_btn_pos_tbl[1, 0] + (uint)m * gameSystem.sel_btn_pos_tbl[1, 2]), 312, (int)gameSystem.sel_btn_pos_tbl[1, 1], 70, iCol, iFlg, 100, (long)(14 + m));
+							if (gameSystem.japan)
+							{
+								this.drawString_sub(app, gameSystem.menu_sel_ans_str_tbl[5][m], (int)(gameSystem.sel_btn_pos_tbl[1, 0] + (uint)m * gameSystem.sel_btn_pos_tbl[1, 2] + gameSystem.sel_btn_pos_tbl[1, 1] / 2U), 336, 9);
+							}
+							else
+							{
+								this.drawString_sub(app, gameSystem.e_menu_sel_ans_str_tbl[5][m], (int)(gameSystem.sel_btn_pos_tbl[1, 0] + (uint)m * gameSystem.sel_btn_pos_tbl[1, 2] + gameSystem.sel_btn_pos_tbl[1, 1] / 2U), 336, 9);
+							}
+						}
+					}
+					else
+					{
+						// The dim starts at y 190, so the header above it stays visible.
+						this.fillRectRGB(0, 190, 960, 450, 2130706432, 0, 1);
+						this.window_draw(app, 0, 190, 960, 345, 1, 4, 100);
+						this.__setColor(app, 16759552);
+						this.setShadowColor(app, 0);
+						this.__setColor(app, 16777215);
+						this.setShadowColor(app, 0);
+						this.setFont(0, 16);
+						if (gameSystem.japan)
+						{
+							this.drawString_sub(app, "合計", 688, 240, 9);
+						}
+						else
+						{
+							this.drawString_sub(app, "Total", 688, 240, 9);
+						}
+						if (app.shop_mode == 8)
+						{
+							this.draw_ptn(app, 97, 918, 243);
+						}
+						else if (app.shop_mode == 4)
+						{
+							this.__setColor(app, 16759296);
+							if (gameSystem.japan)
+							{
+								this.drawString_sub(app, "枚", 827, 340, 8);
+							}
+							else
+							{
+								this.drawString_sub(app, " ", 827, 340, 8);
+							}
+						}
+						else
+						{
+							this.draw_ptn(app, 96, 918, 243);
+						}
+						this.__setColor(app, 16777215);
+						// The total is hidden while drag button 2 reports a nonzero state.
+						if (app.shop_sel_flg >= 11 || this.drag_button_stat_chk(2) == 0)
+						{
+							this.draw_kazu_str_sub(app, app.shop_all_price, 1, 888, 240, 1, 8, 5);
+						}
+						this.setFont(0, 10);
+						if (app.shop_sel_flg < 7)
+						{
+							// itemIdx2 is the step size: 1, or the pack size in mode 8. num23 is
+							// the owned cap, pack + limit - 1. For example, a pack of 5 with a
+							// limit of 10 gives 14.
+							int itemIdx2 = 1;
+							int num23 = 99;
+							if (app.shop_mode == 8)
+							{
+								itemIdx2 = (int)gameSystem.kakin_item_para[app.menu_csr, 3];
+								num23 = itemIdx2 + (int)gameSystem.kakin_item_para[app.menu_csr, 4] - 1;
+							}
+							// num24 becomes 1 when adding one more step still fits the money or
+							// coins and the ownership cap: 99 items, the weapon capacity, or
+							// num23. In mode 1 it requires that the owned count minus the queued
+							// count stays at zero or above.
+							int num24 = 0;
+							if (app.shop_mode == 0)
+							{
+								if (this.sint_cmp(app, app.scr_hensu, 308, app.shop_all_price + (int)app.shop_price_list[app.menu_csr] * itemIdx2) >= 0 && (((int)gameSystem.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 1) == 0 && this.get_have_item_num(app, app.shop_item_list[app.menu_csr], 0) + ((int)app.shop_buy_num_list[app.menu_csr] + itemIdx2) <= 99 || ((int)gameSystem.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 1) != 0 && this.get_have_wep_num(app) + ((int)app.shop_buy_num_list[app.menu_csr] + itemIdx2) <= this.get_now_wep_have_max(app)))
+								{
+									num24 = 1;
+								}
+							}
+							else if (app.shop_mode == 1)
+							{
+								if (this.get_have_item_num(app, app.shop_item_list[app.menu_csr], 1) - ((int)app.shop_buy_num_list[app.menu_csr] + itemIdx2) >= 0)
+								{
+									num24 = 1;
+								}
+							}
+							else if (app.shop_mode == 4)
+							{
+								if (app.scr_hensu[255] >= app.shop_all_price + (int)app.shop_price_list[app.menu_csr] * itemIdx2 && this.get_have_item_num(app, app.shop_item_list[app.menu_csr], 0) + ((int)app.shop_buy_num_list[app.menu_csr] + itemIdx2) <= 99)
+								{
+									num24 = 1;
+								}
+							}
+							else if (app.shop_mode == 8 && this.sint_get(app, app.kakin_hensu, 0) >= app.shop_all_price + (int)app.shop_price_list[app.menu_csr] && this.get_have_item_num(app, app.shop_item_list[app.menu_csr], 0) + ((int)app.shop_buy_num_list[app.menu_csr] + itemIdx2) <= num23)
+							{
+								num24 = 1;
+							}
+							int num25;
+							// num25 is nonzero only when no further step fits and no more than one
+							// step is queued. In that case the prompt asks about a single step
+							// instead of "how many".
+							if (num24 == 0)
+							{
+								num25 = itemIdx2;
+							}
+							else
+							{
+								num25 = 0;
+							}
+							if ((int)app.shop_buy_num_list[app.menu_csr] > itemIdx2)
+							{
+								num25 = 0;
+							}
+							this.dram_area_set(2, 321, 249, 271, 185, 400, 362);
+							// itemIdxSta is passed by ref, so the drum call can change it.
+							this.dram_roll_item_draw(app, 2, 321, 249, ref app.itemIdxSta, 1, 4);
+							this.__setColor(app, 16777215);
+							if (num25 == 0)
+							{
+								if (gameSystem.japan)
+								{
+									if (app.shop_mode == 8)
+									{
+										text = "いくつ購入しますか？";
+									}
+									else
+									{
+										text = string.Format("いくつ{0}しますか？", array[(int)app.shop_mode]);
+									}
+								}
+								else if (app.shop_mode == 8)
+								{
+									text = "Purchase how many?";
+								}
+								else
+								{
+									text = string.Format("{0} how many?", array3[(int)app.shop_mode]);
+								}
+							}
+							else if (itemIdx2 == 1)
+							{
+								if (gameSystem.japan)
+								{
+									if (app.shop_mode == 8)
+									{
+										text = "１つ購入しますか？";
+									}
+									else
+									{
+										text = string.Format("１つ{0}しますか？", array[(int)app.shop_mode]);
+									}
+								}
+								else if (app.shop_mode == 8)
+								{
+									text = "Do you want to purchase 1?";
+								}
+								else
+								{
+									text = string.Format("{0} 1?", array3[(int)app.shop_mode]);
+								}
+							}
+							else if (gameSystem.japan)
+							{
+								if (app.shop_mode == 8)
+								{
+									text = string.Format("{0}個購入しますか？", this.get_str_large_num(app, itemIdx2, 1));
+								}
+								else
+								{
+									text = string.Format("１つ{0}しますか？", array[(int)app.shop_mode]);
+								}
+							}
+							else if (app.shop_mode == 8)
+							{
+								text = string.Format("Do you want to buy {0}?", this.get_str_large_num(app, itemIdx2, 1));
+							}
+							else
+							{
+								text = string.Format("{0} 1?", array3[(int)app.shop_mode]);
+							}
+							this.setFont(0, 16);
+							this.drawString_sub(app, text, 480, 200, 9);
+							if (gameSystem.japan)
+							{
+								this.drawString_sub(app, "最大", 688, 200, 8);
+							}
+							else
+							{
+								this.drawString_sub(app, "Max", 688, 200, 8);
+							}
+							// For packs larger than 1, the maximum shown is have_item_list_max
+							// times the pack size. For example, 20 × 5 gives 100.
+							if (app.shop_mode == 8 && (int)gameSystem.kakin_item_para[app.menu_csr, 3] > 1)
+							{
+								this.draw_kazu_str_sub(app, (int)app.have_item_list_max * (int)gameSystem.kakin_item_para[app.menu_csr, 3], 1, 780, 200, 1, 8, 5);
+								if (gameSystem.japan)
+								{
+									this.drawString_sub(app, "個", 805, 200, 8);
+								}
+								else
+								{
+									this.drawString_sub(app, " ", 805, 200, 8);
+								}
+							}
+							else
+							{
+								this.draw_kazu_str_sub(app, (int)app.have_item_list_max, 1, 780, 200, 1, 8, 5);
+								if (gameSystem.japan)
+								{
+									this.drawString_sub(app, "個", 805, 200, 8);
+								}
+								else
+								{
+									this.drawString_sub(app, " ", 805, 200, 8);
+								}
+							}
+							for (int n = 0; n < 2; n++)
+							{
+								int num26 = 8;
+								int num27 = 0;
+								this.__setColor(app, 16777215);
+								// The buttons are at x 80 and 720. Cursor values 0 and 2 highlight
+								// them, and they answer to key ids 14 and 15.
+								if (n * 2 == app.selMnu && app.sys_save[17] != 0)
+								{
+									num26 |= 16384;
+									this.__setColor(app, 16776960);
+								}
+								this.setFont(0, 10);
+								this.window_draw(app, 80 + n * 640, 331, 160, 100, num26, num27, 100);
+								this.sys_key_req(14 + n, 80 + n * 640, 331, 160, 100, 1, 2);
+								if (gameSystem.japan)
+								{
+									if (n == 0)
+									{
+										text = "やめる";
+									}
+									else if (app.shop_mode == 8)
+									{
+										text = "購入";
+									}
+									else
+									{
+										text = array[(int)app.shop_mode];
+									}
+								}
+								else if (n == 0)
+								{
+									text = "Cancel";
+								}
+								else if (app.shop_mode == 8)
+								{
+									text = "Purchase";
+								}
+								else
+								{
+									text = array3[(int)app.shop_mode];
+								}
+								this.drawString_sub(app, text, 160 + n * 640, 369, 9);
+							}
+							this.setFont(0, 10);
+						}
+						if (app.shop_sel_flg >= 11)
+						{
+							if (app.shop_mode == 1)
+							{
+								if (gameSystem.japan)
+								{
+									this.sel_window_draw(app, 0, 189, gameSystem.menu_sel_str_tbl[5], gameSystem.menu_sel_ans_str_tbl[5], 2, app.selAsk, 14, 0);
+								}
+								else
+								{
+									this.sel_window_draw(app, 0, 189, gameSystem.e_menu_sel_str_tbl[5], gameSystem.e_menu_sel_ans_str_tbl[5], 2, app.selAsk, 14, 0);
+								}
+							}
+							else if (app.shop_mode == 4)
+							{
+								if (gameSystem.japan)
+								{
+									this.sel_window_draw(app, 0, 189, gameSystem.menu_sel_str_tbl[6], gameSystem.menu_sel_ans_str_tbl[6], 2, app.selAsk, 14, 0);
+								}
+								else
+								{
+									this.sel_window_draw(app, 0, 189, gameSystem.e_menu_sel_str_tbl[6], gameSystem.e_menu_sel_ans_str_tbl[6], 2, app.selAsk, 14, 0);
+								}
+							}
+							else if (gameSystem.japan)
+							{
+								this.sel_window_draw(app, 0, 189, gameSystem.menu_sel_str_tbl[4], gameSystem.menu_sel_ans_str_tbl[4], 2, app.selAsk, 14, 0);
+							}
+							else
+							{
+								this.sel_window_draw(app, 0, 189, gameSystem.e_menu_sel_str_tbl[4], gameSystem.e_menu_sel_ans_str_tbl[4], 2, app.selAsk, 14, 0);
+							}
+							this.setFont(0, 10);
+							this.__setColor(app, 16776960);
+							this.setShadowColor(app, 0);
+							if (gameSystem.japan)
+							{
+								if (app.shop_mode == 4)
+								{
+									this.drawString_sub(app, "合計", 380, 276, 9);
+								}
+								else
+								{
+									this.drawString_sub(app, "合計金額", 380, 276, 9);
+								}
+							}
+							else if (app.shop_mode == 4)
+							{
+								this.drawString_sub(app, "Total", 380, 276, 9);
+							}
+							else
+							{
+								this.drawString_sub(app, "Total", 380, 276, 9);
+							}
+							this.__setColor(app, 16759296);
+							if (gameSystem.japan)
+							{
+								if (app.shop_mode == 8)
+								{
+									this.drawString_sub(app, "ＧＳＰ", 541, 277, 8, 4);
+									this.__setColor(app, 16777215);
+									this.draw_kazu_str_sub(app, app.shop_all_price, 1, 520, 277, 1, 8, 2);
+								}
+								else if (app.shop_mode == 4)
+								{
+									this.__setColor(app, 16759296);
+									this.drawString_sub(app, "枚", 543, 277, 8, 4);
+									this.__setColor(app, 16777215);
+									this.draw_kazu_str_sub(app, app.shop_all_price, 1, 520, 277, 1, 8, 2);
+								}
+								else
+								{
+									this.__setColor(app, 16759296);
+									this.draw_ptn(app, 96, 605, 277);
+									this.__setColor(app, 16777215);
+									this.draw_kazu_str_sub(app, app.shop_all_price, 1, 582, 277, 1, 8, 2);
+								}
+							}
+							else if (app.shop_mode == 8)
+							{
+								this.drawString_sub(app, "GSP", 541, 277, 8, 4);
+								this.__setColor(app, 16777215);
+								this.draw_kazu_str_sub(app, app.shop_all_price, 1, 520, 277, 1, 8, 2);
+							}
+							else if (app.shop_mode == 4)
+							{
+								this.__setColor(app, 16759296);
+								this.drawString_sub(app, " ", 543, 277, 8, 4);
+								this.__setColor(app, 16777215);
+								this.draw_kazu_str_sub(app, app.shop_all_price, 1, 520, 277, 1, 8, 2);
+							}
+							else
+							{
+								this.__setColor(app, 16759296);
+								this.draw_ptn(app, 96, 605, 277);
+								this.__setColor(app, 16777215);
+								this.draw_kazu_str_sub(app, app.shop_all_price, 1, 582, 277, 1, 8, 2);
+							}
+						}
+					}
+				}
+				else
+				{
+					this.fillRectRGB(0, 0, 960, 640, 2130706432, 0, 1);
+					this.window_draw(app, 0, 189, 960, 345, 1, 4, 100);
+					this.setFont(0, 16);
+					this.__setColor(app, 16777215);
+					if (gameSystem.japan)
+					{
+						if (app.shop_sel_flg == 7 || app.shop_sel_flg == 14)
+						{
+							this.drawString_sub(app, "購入しました。", 480, 345, 9);
+						}
+						else if (app.shop_sel_flg == 10)
+						{
+							this.drawString_sub(app, "交換しました。", 480, 345, 9);
+						}
+						else if (app.shop_sel_flg == 8)
+						{
+							this.drawString_sub(app, "売却しました。", 480, 345, 9);
+						}
+					}
+					else if (app.shop_sel_flg == 7 || app.shop_sel_flg == 14)
+					{
+						this.drawString_sub(app, "Purchased.", 480, 345, 9);
+					}
+					else if (app.shop_sel_flg == 10)
+					{
+						this.drawString_sub(app, "Exchanged.", 480, 345, 9);
+					}
+					else if (app.shop_sel_flg == 8)
+					{
+						this.drawString_sub(app, "Sold.", 480, 345, 9);
+					}
+					this.draw_ptn(app, 57, 860, 437 + app.sysTim / 4 % 5);
+					// Key 14 covers the whole screen, so a touch anywhere closes the result
+					// message.
+					this.sys_key_req(14, -gameSystem.screen_ofx, -gameSystem.screen_ofy, gameSystem.screen_width, gameSystem.screen_height, 1, 2);
+				}
+			}
+			// Members are drawn 240 pixels apart and the strip starts further left as the party
+			// grows. For example, 1 member starts at 360 and 3 members start at 280.
+			int num28 = 360 - 40 * (this.player_num_get(app) - 1);
+			int dst_y = 533;
+			this.ply_stat_one_draw_sub(app, num28, dst_y, 7);
+			// Equipment comparison needs an id below 295 with any of bits 1, 2, 4 or 256 set in
+			// the first data column.
+			if (app.mnuMax > 0 && (int)app.shop_item_list[app.menu_csr] < 295 && app.menu_pos_spd_x == 0 && ((int)gameSystem.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 263) != 0)
+			{
+				for (int num29 = 0; num29 < app.player_max; num29++)
+				{
+					int arm_opt_fill_num = 0;
+					// Ids from 245 give 2, ids from 195 give 1, and rows sold from the inventory
+					// give 96 + the inventory entry. All other items give 0.
+					if (app.shop_item_list[app.menu_csr] >= 245)
+					{
+						arm_opt_fill_num = 2;
+						if (app.shop_item_list[app.menu_csr] >= 295)
+						{
+							arm_opt_fill_num = 3;
+						}
+					}
+					else if (app.shop_item_list[app.menu_csr] >= 195)
+					{
+						arm_opt_fill_num = 1;
+					}
+					else if (app.shop_mode == 1 && app.shop_sell_type == 0)
+					{
+						arm_opt_fill_num = 96 + (int)app.have_item_list[app.menu_csr];
+					}
+					this.soubi_para_draw(app, app.scr_hensu[269 + num29], (int)app.shop_item_list[app.menu_csr], num28 + num29 * 240, dst_y, arm_opt_fill_num);
+				}
+			}
+			num |= 4096;
+		}
+		if ((flg & 8) != 0)
+		{
+			// Slots are drawn from 2 down to 0, so slot 0 ends up on top.
+			for (int num30 = 2; num30 >= 0; num30--)
+			{
+				int num33 = 100;
+				if (app.bupNum[num30] != 0)
+				{
+					int num34 = 0;
+					int num35 = app.bupPosX[num30];
+					int num36 = app.bupPosY[num30];
+					// An image value of 10 or more draws image 4 instead of a character portrait.
+					if (app.bupImg[num30] >= 10)
+					{
+						this._drawImageNum(app, 4, num35, num36);
+					}
+					else
+					{
+						// Slot 2 shifts right and slot 1 shifts left by screen_ofx, while slot 0
+						// stays in place.
+						if (num30 == 2)
+						{
+							num35 += gameSystem.screen_ofx;
+						}
+						else if (num30 == 1)
+						{
+							num35 -= gameSystem.screen_ofx;
+						}
+						// The active slot passes 100 and the others pass 192.
+						if (app.bup_active_pos == num30)
+						{
+							num33 = 100;
+						}
+						else
+						{
+							num33 = 192;
+						}
+						this.msg_bup_draw(app, num35, num36, app.bupChr[num30], app.bupNum[num30] + num34, (int)app.face_type[num30], (int)app.mouth_type[num30], (int)app.tere_type[num30], (int)app.bupCnt[num30], num33);
+						// Reset after each portrait so a flip state cannot carry over to the next
+						// one.
+						this.shared_data.sprite_hanten_flg = 0;
+					}
+				}
+			}
+		}
+		// scr_msg_win_put_flg draws the window even when bit 8 was cleared above, and bit 8 is
+		// still reported.
+		if ((flg & 8) != 0 || app.scr_msg_win_put_flg != 0)
+		{
+			if (app.scr_tbox_msg_flg != 0)
+			{
+				this.fillRectGradationRGB(80, 160, 800, 242, 3641509, 730155, 100, 100, 0);
+				this.window_draw(app, 80, 160, 800, 242, 8, 11, 100);
+			}
+			else
+			{
+				this.msg_window_draw(app, 0 - gameSystem.screen_ofx, 456 + gameSystem.screen_ofy, 0);
+			}
+			num |= 8;
+		}
+		if ((flg & 535822336) != 0)
+		{
+			this.scr_msg_draw(app);
+			// Bits set in cptDrw by the message script are added to flg, so later blocks in this
+			// frame, such as the 32768 text lines, follow the script.
+			flg |= app.cptDrw;
+			num |= 535822336;
+		}
+		if ((flg & 535822336) != 0)
+		{
+			// Drawn after the message, so the name sits on top of it.
+			this.scr_name_draw(app);
+			num |= 535822336;
+		}
+		if ((flg & 32768) != 0)
+		{
+			for (int num37 = 0; num37 < 4; num37++)
+			{
+				// Four lines start at y 186 and are spaced by the current font height.
+				this._code_drawString(app, app.any_str[num37], 0, 65535, 99, 186 + num37 * app.fontHeight, 0, 65535);
+			}
+			// The marker shows when no effect is running or when bit 128 of efe_draw_flg is set.
+			if (app.efe_draw_flg == 0 || (app.efe_draw_flg & 128) != 0)
+			{
+				this.draw_ptn(app, 57, 913 + gameSystem.screen_ofx, 456 + gameSystem.screen_ofy + 125 + app.sysTim / 4 % 5);
+			}
+			num |= 32768;
+		}
+		if ((flg & 256) != 0 && app.kakin_shop_flg == 0)
+		{
+			if ((app.mnuFlg & 1048576) == 0)
+			{
+				if ((app.mnuFlg & 2) != 0 || app.show_chr_sel != 0)
+				{
+					this.menu_title_draw(app, 0, 0);
+				}
+			}
+		}
+		if (app.mini_map_wait > 0)
+		{
+			// Decremented once per call, and stops at zero.
+			app.mini_map_wait--;
+		}
+		// Adds the bits that calls during this frame placed in clrDrw, then clears them for the
+		// next frame.
+		num |= app.clrDrw;
+		app.clrDrw = 0;
+		return num;
+	}
+}

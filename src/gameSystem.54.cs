@@ -1,0 +1,661 @@
+public partial class gameSystem
+{
+    /// <summary>
+    /// Per-frame input for the help screen. sys_menu_pha 0 is the topic list and any other value a
+    /// topic page. No input is handled while menu_act_time is nonzero or an exit is pending.
+    /// </summary>
+    private void menu_help_ctrl(GameLib app)
+    {
+        int num;
+        int num2 = 0;
+        int num3 = 0;
+        if ((app.menu_act_time == 0) && (app.title_menu_end_flg == 0))
+        {
+            if ((app.selGrp != 0) || (app.title_jump != 0))
+            {
+                if (app.sys_menu_pha == 0)
+                {
+                    // A direct topic key (mask 0xffc000) selects a topic by index. Pressing the
+                    // key of the topic already selected opens it, the same as confirm. num2 stops
+                    // sel_ctrl from overriding the new choice and blocks opening on the same
+                    // frame.
+                    if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0xffc000L) != 0L))
+                    {
+                        num = this.get_sc_key_idx((long) (app.joyTrg & 0xffc000L));
+                        if (num == app.help_sub_idx)
+                        {
+                            num3 = 1;
+                        }
+                        else
+                        {
+                            this.snd_req_sub(app, 12, 1);
+                            num2 = 1;
+                            app.help_sub_idx = (sbyte) num;
+                            this.sel_ctrl_sub_init(app, 2, app.help_sub_idx, 8, 2, 1);
+                        }
+                    }
+                    if (num2 == 0)
+                    {
+                        if (((app.joyTrg & 0x400L) != 0L) || (num3 != 0))
+                        {
+                            this.snd_req_sub(app, 13, 1);
+                            app.sys_menu_pha = 1;
+                            app.help_idx = 0;
+                            app.help_idx_sta = 0;
+                            if (japan)
+                            {
+                                app.menu_title = help_head[app.help_sub_idx];
+                            }
+                            else
+                            {
+                                app.menu_title = e_help_head[app.help_sub_idx];
+                            }
+                            // This picks the image pattern set for each topic and loads it into
+                            // slot 40. Topics come in pairs that share a value. Slot 40 is
+                            // released by image_delete when the player leaves the topic.
+                            int[] numArray = { 4, 4, 12, 12, 13, 13, 14, 14 };
+                            this.image_ptn_set_name_png(app, "set", 40, this.help_ptn, 0x420, numArray[app.help_sub_idx], 120);
+                        }
+                        else
+                        {
+                            app.help_sub_idx = (sbyte) this.sel_ctrl(app);
+                        }
+                    }
+                }
+                else
+                {
+                    int num7;
+                    int num8;
+                    // Page keys (1, 2) act only on the press frame, and line-scroll keys (3, 4)
+                    // act while held. All of them are ignored while any key in mask 0x4c9 is held.
+                    // They feed the same branches as the 0x80, 0x40, 1 and 8 keys below.
+                    if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0x40000L) != 0L))
+                    {
+                        num3 = 1;
+                    }
+                    else if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0x80000L) != 0L))
+                    {
+                        num3 = 2;
+                    }
+                    else if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyCnt & 0x1000L) != 0L))
+                    {
+                        num3 = 3;
+                    }
+                    else if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyCnt & 0x2000L) != 0L))
+                    {
+                        num3 = 4;
+                    }
+                    int prevY = this.drag_ctrl(0, out num7, out num8, out var val, out var val2, out var val3, true, 7, 6);
+                    if ((num8 != 0) || (app.help_idx_ana_spd != 0))
+                    {
+                        if (app.help_idx_ana_spd != 0)
+                        {
+                            // A new touch during a glide stops it and takes the current position
+                            // as the new drag base.
+                            if (this.drag_start_y[0] != -1)
+                            {
+                                app.help_idx_ana_y = 0;
+                                app.help_idx_sta_bk = app.help_idx_sta;
+                                app.help_idx_ana_spd = 0;
+                            }
+                            else
+                            {
+                                // The glide speed is fixed-point, scaled by 0xffff, and its sign
+                                // is inverted here, so a negative speed makes help_idx_sta grow.
+                                // Each frame moves by the speed first, then decays it to 85%. The
+                                // glide stops once the whole-pixel speed is within ±5. Example: a
+                                // speed of 20*0xffff moves 20 px, then 17, 14, 12, 10, 8, 7 and 6,
+                                // and stops when the next value comes out at 5.
+                                app.help_idx_sta = (short) (app.help_idx_sta + ((short) ((app.help_idx_ana_spd * -1) / 0xffff)));
+                                app.help_idx_ana_spd = (app.help_idx_ana_spd * 0x55) / 100;
+                                if (((app.help_idx_ana_spd / 0xffff) <= 5) && ((app.help_idx_ana_spd / 0xffff) >= -5))
+                                {
+                                    app.help_idx_ana_spd = 0;
+                                }
+                            }
+                        }
+                        else
+                        {
+                            num8 *= -1;
+                            // help_idx_ana_y is -1 whenever neither a drag nor a glide ran on the
+                            // previous frame. The first drag frame only records the base position.
+                            // Later frames set the position to base plus the drag distance instead
+                            // of adding to it.
+                            if (app.help_idx_ana_y == -1)
+                            {
+                                app.help_idx_ana_y = 0;
+                                app.help_idx_sta_bk = app.help_idx_sta;
+                                app.help_idx_ana_spd = 0;
+                            }
+                            else
+                            {
+                                app.help_idx_sta = (short) (app.help_idx_sta_bk + num8);
+                                // A flick sets the glide speed from prevY. Values 6..9 give 20,
+                                // 35, 50 or 65 px, negated so help_idx_sta grows. Values 14..17
+                                // give the same sizes in the other direction. Any other value
+                                // leaves the speed as it was.
+                                if ((prevY >= 6) && (prevY <= 9))
+                                {
+                                    app.help_idx_ana_spd = -((0x14 + ((prevY - 6) * 15)) * 0xffff);
+                                }
+                                else if ((prevY >= 14) && (prevY <= 0x11))
+                                {
+                                    app.help_idx_ana_spd = (0x14 + ((prevY - 14) * 15)) * 0xffff;
+                                }
+                            }
+                        }
+                        // After a drag or glide, keep the position within 0..(Length-15)*30. Base,
+                        // speed and drag start are reset together so the next frame carries on
+                        // from the clamped value. The draw code relies on this upper bound when it
+                        // indexes lines.
+                        if (app.help_idx_sta < 0)
+                        {
+                            app.help_idx_sta = 0;
+                            app.help_idx_sta_bk = app.help_idx_sta;
+                            app.help_idx_ana_spd = 0;
+                            this.drag_ctrl_start_pos_set(0, 0, 0);
+                        }
+                        else if ((japan && (app.help_idx_sta > ((help[app.help_sub_idx].Length - 15) * 30))) || (!japan && (app.help_idx_sta > ((e_help[app.help_sub_idx].Length - 15) * 30))))
+                        {
+                            if (japan)
+                            {
+                                app.help_idx_sta = (short) ((help[app.help_sub_idx].Length - 15) * 30);
+                            }
+                            else
+                            {
+                                app.help_idx_sta = (short) ((e_help[app.help_sub_idx].Length - 15) * 30);
+                            }
+                            app.help_idx_sta_bk = app.help_idx_sta;
+                            app.help_idx_ana_spd = 0;
+                            this.drag_ctrl_start_pos_set(0, 0, 0);
+                        }
+                    }
+                    else
+                    {
+                        app.help_idx_ana_y = -1;
+                        if ((app.joy & 0x10000000000000L) != 0L)
+                        {
+                            num = this.get_analog_item_bar_cur_pos(app, 160, 0x142, 0, 2);
+                            // The analog bar turns the cursor position on its 322 px track into a
+                            // 0..0xffff fraction of the scroll range. Example: with 40 lines the
+                            // range is 750, and a cursor at 161 gives 32767, which maps to
+                            // position 374.
+                            num7 = (num * 0xffff) / 0x142;
+                            if (japan)
+                            {
+                                app.help_idx_sta = (short) ((((help[app.help_sub_idx].Length - 15) * 30) * num7) / 0xffff);
+                            }
+                            else
+                            {
+                                app.help_idx_sta = (short) ((((e_help[app.help_sub_idx].Length - 15) * 30) * num7) / 0xffff);
+                            }
+                        }
+                        else if (((app.joyCnt & 1L) != 0L) || (num3 == 3))
+                        {
+                            // A held line scroll speeds up. genCnt grows by 2 per frame up to 28,
+                            // so the step is 12, 24 and so on, up to 168 px (5.6 lines) per frame.
+                            // genCnt drops back to 0 on any frame where no key in mask 9 is held.
+                            app.genCnt += 2;
+                            if (app.genCnt > 0x1c)
+                            {
+                                app.genCnt = 0x1c;
+                            }
+                            if (app.help_idx_sta > 0)
+                            {
+                                app.help_idx_sta = (short) (app.help_idx_sta - (6 * app.genCnt));
+                                if (app.help_idx_sta < 0)
+                                {
+                                    app.help_idx_sta = 0;
+                                }
+                            }
+                            else
+                            {
+                                // Already at the top, the up key wraps to the last page. The
+                                // position is floored at 0 for topics shorter than one page.
+                                if (japan)
+                                {
+                                    app.help_idx_sta = (short) ((help[app.help_sub_idx].Length - 15) * 30);
+                                }
+                                else
+                                {
+                                    app.help_idx_sta = (short) ((e_help[app.help_sub_idx].Length - 15) * 30);
+                                }
+                                if (app.help_idx_sta < 0)
+                                {
+                                    app.help_idx_sta = 0;
+                                }
+                            }
+                        }
+                        else if (((app.joyCnt & 8L) != 0L) || (num3 == 4))
+                        {
+                            app.genCnt += 2;
+                            if (app.genCnt > 0x1c)
+                            {
+                                app.genCnt = 0x1c;
+                            }
+                            // sta + 450 == Length*30 means the last page is showing, and the down
+                            // key then wraps to the top. The clamp below lands exactly on that
+                            // value, so the wrap fires on the next press.
+                            if ((japan && ((app.help_idx_sta + 450) == (help[app.help_sub_idx].Length * 30))) || (!japan && ((app.help_idx_sta + 450) == (e_help[app.help_sub_idx].Length * 30))))
+                            {
+                                app.help_idx_sta = 0;
+                            }
+                            else
+                            {
+                                app.help_idx_sta = (short) (app.help_idx_sta + (6 * app.genCnt));
+                                if (japan)
+                                {
+                                    if ((app.help_idx_sta + 450) > (help[app.help_sub_idx].Length * 30))
+                                    {
+                                        app.help_idx_sta = (short) ((help[app.help_sub_idx].Length * 30) - 450);
+                                    }
+                                }
+                                else if ((app.help_idx_sta + 450) > (e_help[app.help_sub_idx].Length * 30))
+                                {
+                                    app.help_idx_sta = (short) ((e_help[app.help_sub_idx].Length * 30) - 450);
+                                }
+                            }
+                        }
+                        else if (((app.joyCnt & 0x80L) != 0L) || (num3 == 1))
+                        {
+                            if (app.help_idx_sta > 0)
+                            {
+                                // A page step is 210 px, which is 7 lines of 30 px.
+                                app.help_idx_sta = (short) (app.help_idx_sta - 210);
+                                if (app.help_idx_sta < 0)
+                                {
+                                    app.help_idx_sta = 0;
+                                }
+                            }
+                            else
+                            {
+                                if (japan)
+                                {
+                                    app.help_idx_sta = (short) ((help[app.help_sub_idx].Length - 15) * 30);
+                                }
+                                else
+                                {
+                                    app.help_idx_sta = (short) ((e_help[app.help_sub_idx].Length - 15) * 30);
+                                }
+                                if (app.help_idx_sta < 0)
+                                {
+                                    app.help_idx_sta = 0;
+                                }
+                            }
+                        }
+                        else if (((app.joyCnt & 0x40L) != 0L) || (num3 == 2))
+                        {
+                            if ((japan && ((app.help_idx_sta + 450) == (help[app.help_sub_idx].Length * 30))) || (!japan && ((app.help_idx_sta + 450) == (e_help[app.help_sub_idx].Length * 30))))
+                            {
+                                app.help_idx_sta = 0;
+                            }
+                            else
+                            {
+                                app.help_idx_sta = (short) (app.help_idx_sta + 210);
+                                if (japan)
+                                {
+                                    if ((app.help_idx_sta + 450) > (help[app.help_sub_idx].Length * 30))
+                                    {
+                                        app.help_idx_sta = (short) ((help[app.help_sub_idx].Length * 30) - 450);
+                                    }
+                                }
+                                else if ((app.help_idx_sta + 450) > (e_help[app.help_sub_idx].Length * 30))
+                                {
+                                    app.help_idx_sta = (short) ((e_help[app.help_sub_idx].Length * 30) - 450);
+                                }
+                            }
+                        }
+                        if ((app.joy & 9L) == 0L)
+                        {
+                            app.genCnt = 0;
+                        }
+                    }
+                }
+            }
+        }
+        if ((app.title_jump != 0) && (app.menu_act_time == 0))
+        {
+            // title_menu_end_flg was set by the back key on an earlier frame. This frame restores
+            // the saved game phase and BGM and resets the help state. Clearing the flag here lifts
+            // the input block at the top.
+            if (app.title_menu_end_flg != 0)
+            {
+                app.gamPha = (sbyte) app.bk_gamPha;
+                this.bgm_req(app, (int) app.bk_bgm);
+                app.sftKeyChg = 3;
+                app.sftKeyChg2 = 0;
+                app.not_flip_cnt = 1;
+                if (app.title_jump != 0)
+                {
+                    app.sftKeyChg2 = 0;
+                    app.sftKeyChg2 = 7;
+                }
+                this.sel_ctrl_sub_init(app, 1, app.selSys, 5, 1, 1);
+                app.title_jump = 0;
+                app.sys_menu_pha = 0;
+                app.title_menu_end_flg = 0;
+                GSYS.res_unload_req_flg = 1;
+            }
+            else if ((app.joyTrg & 0x100L) != 0L)
+            {
+                this.snd_req_sub(app, 14, 1);
+                if ((app.sys_menu_pha == 0) || ((app.joyTrg & 0x100L) == 0L))
+                {
+                    app.title_menu_end_flg = 1;
+                    app.sftKeyChg = 0;
+                }
+                else
+                {
+                    this.image_delete(app, 40);
+                    if (japan)
+                    {
+                        app.menu_title = "ヘルプ";
+                    }
+                    else
+                    {
+                        app.menu_title = "Help";
+                    }
+                    app.sys_menu_pha = 0;
+                }
+            }
+        }
+    }
+
+    private void menu_help_draw(GameLib app)
+    {
+        int num = 0x1cf;
+        int num11 = 0x86;
+        int num6 = 0;
+        this.snd_on_off_chk(app);
+        int num12;
+        if (app.sys_menu_pha == 0)
+        {
+            for (num12 = 0; num12 < 8; num12++)
+            {
+                // The topics sit in a grid of 2 columns 475 px apart and 4 rows 110 px apart.
+                // Example: topic 5 sits at (495, 420).
+                num = 20 + ((num12 % 2) * 0x1db);
+                num11 = 200 + ((num12 / 2) * 110);
+                int num5 = 8;
+                int num4 = 0;
+                this.__setColor(app, 0xffffff);
+                this.setShadowColor(app, 0);
+                if (num12 == app.help_sub_idx)
+                {
+                    num5 |= 0x4000;
+                    this.__setColor(app, 0xffff00);
+                }
+                this.draw_win_cur_area(app, num, num11, 0x1be, 0x5f, num5, num4, 100, (long) (14 + num12));
+                if (japan)
+                {
+                    this.drawString_sub(app, help_head[num12], num + 0xdf, num11 + 0x22, 9);
+                }
+                else
+                {
+                    this.drawString_sub(app, e_help_head[num12], num + 0xdf, num11 + 0x22, 9);
+                }
+            }
+            this.window_draw(app, 0, 0x36, 960, 0x88, 1, 3, 100);
+            this.__setColor(app, 0xffffff);
+            this.setShadowColor(app, 0);
+            for (num12 = 0; num12 < 3; num12++)
+            {
+                if (japan)
+                {
+                    // Each topic has three description lines, stored one after another starting at
+                    // help_sub_idx*3.
+                    this.drawString_sub(app, help_head_setumei[(app.help_sub_idx * 3) + num12], 480, (int) (100 + (num12 * 0x1c)), 9);
+                }
+                else
+                {
+                    this.drawString_sub(app, e_help_head_setumei[(app.help_sub_idx * 3) + num12], 480, (int) (100 + (num12 * 0x1c)), 9);
+                }
+            }
+        }
+        else
+        {
+            int index = app.help_idx_sta / 30;
+            int num7 = app.help_idx_sta % 30;
+            this.window_draw(app, 0, 0, 0x159, 0x37, 1, 4, 100);
+            this.window_draw(app, 0x159, 0, 0x267, 0x37, 1, 3, 100);
+            this.window_draw(app, 3, 0x7f, 0x3ba, 0x1cf, 4, 5, 100);
+            this.setFont(0, 0x1e);
+            this.__setColor(app, 0xffffff);
+            this.setShadowColor(app, 0);
+            // The topic page always shows "Help" as its title, overwriting the topic name set on
+            // opening. The topic name is drawn separately on the right.
+            if (japan)
+            {
+                app.menu_title = "ヘルプ";
+            }
+            else
+            {
+                app.menu_title = "Help";
+            }
+            this.drawString_sub(app, app.menu_title, 0xc7, 12, 9);
+            if (japan)
+            {
+                this.drawString_sub(app, help_head[app.help_sub_idx], 650, 12, 9);
+            }
+            else
+            {
+                this.drawString_sub(app, e_help_head[app.help_sub_idx], 650, 12, 9);
+            }
+            if (japan)
+            {
+                this.setFont(0, 0x18);
+            }
+            else
+            {
+                this.setFont(0, 0x16);
+            }
+            this.drag_area_set(0, 4, 120, 0x35f, 0x204, 0, 0, 0, 0, 0, 0, 0, 0);
+            this.setClipPush();
+            this.setClip(0, 0x86, 960, 450);
+            // Fifteen lines fill the 450 px clip. A 16th line is drawn when the view is partly
+            // scrolled, and every line shifts up by num7. A nonzero offset means help_idx_sta is
+            // below its maximum, so index+15 stays inside the array.
+            int num8 = 15;
+            if (num7 != 0)
+            {
+                num8++;
+            }
+            int num2 = num;
+            for (num12 = 0; num12 < num8; num12++)
+            {
+                int num13;
+                if (japan)
+                {
+                    if (num12 >= help[app.help_sub_idx].Length)
+                    {
+                        break;
+                    }
+                }
+                else if (num12 >= e_help[app.help_sub_idx].Length)
+                {
+                    break;
+                }
+                int startIndex = 0;
+                // x restarts at 463 on each line, so a "$" offset never carries over to the next
+                // line.
+                num = num2;
+                if ((japan && (help[app.help_sub_idx][(num12 + num6) + index].Length > 0)) || (!japan && (e_help[app.help_sub_idx][(num12 + num6) + index].Length > 0)))
+                {
+                    // The colour resets to white on every non-empty line, so an "@" colour lasts
+                    // only for its own line. Empty lines draw nothing but still advance 30 px.
+                    this.__setColor(app, 0xffffff);
+                    // Line markup is read in this order: any number of "#NNN" icons, then one
+                    // "$N$" x offset, then one "@D" colour, then "*" to centre the rest. For an
+                    // icon, the three digits index help_ptn_tbl: [0] is the pattern (skipped if
+                    // negative), [1] is x, and [2] is y relative to the line. A marker out of this
+                    // order is drawn as text. Text must follow the markup, because each check
+                    // reads the character at startIndex.
+                    while ((japan && (help[app.help_sub_idx][(num12 + num6) + index][startIndex] == '#')) || (!japan && (e_help[app.help_sub_idx][(num12 + num6) + index][startIndex] == '#')))
+                    {
+                        if (japan)
+                        {
+                            num13 = int.Parse(help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex + 1, 3));
+                        }
+                        else
+                        {
+                            num13 = int.Parse(e_help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex + 1, 3));
+                        }
+                        if (this.help_ptn_tbl[num13][0] >= 0)
+                        {
+                            this.draw_ptn(app, this.help_ptn_tbl[num13][0], this.help_ptn_tbl[num13][1], (num11 + this.help_ptn_tbl[num13][2]) - num7);
+                        }
+                        startIndex += 4;
+                    }
+                    if ((japan && (help[app.help_sub_idx][(num12 + num6) + index][startIndex] == '$')) || (!japan && (e_help[app.help_sub_idx][(num12 + num6) + index][startIndex] == '$')))
+                    {
+                        num13 = 1;
+                        // The scan stops at the closing '$' or at the end of the line. The digits
+                        // in between are a pixel offset added to x.
+                        while ((japan && (help[app.help_sub_idx][(num12 + num6) + index][startIndex + num13] != '$')) || (!japan && (e_help[app.help_sub_idx][(num12 + num6) + index][startIndex + num13] != '$')))
+                        {
+                            num13++;
+                            if (japan)
+                            {
+                                if ((startIndex + num13) >= help[app.help_sub_idx][(num12 + num6) + index].Length)
+                                {
+                                    break;
+                                }
+                            }
+                            else if ((startIndex + num13) >= e_help[app.help_sub_idx][(num12 + num6) + index].Length)
+                            {
+                                break;
+                            }
+                        }
+                        if (japan)
+                        {
+                            num13 = int.Parse(help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex + 1, num13 - 1));
+                        }
+                        else
+                        {
+                            num13 = int.Parse(e_help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex + 1, num13 - 1));
+                        }
+                        num += num13;
+                        startIndex += num13 + 1;
+                    }
+                    if ((japan && (help[app.help_sub_idx][(num12 + num6) + index][startIndex] == '@')) || (!japan && (e_help[app.help_sub_idx][(num12 + num6) + index][startIndex] == '@')))
+                    {
+                        if (japan)
+                        {
+                            num13 = int.Parse(help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex + 1, 1));
+                        }
+                        else
+                        {
+                            num13 = int.Parse(e_help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex + 1, 1));
+                        }
+                        // The "@" digit indexes these six colours, so it must be 0..5.
+                        int[] numArray2 = new int[] { 0xf3d700, 0x815e2d, 0x9ae200, 0x110bbff, 0x4becff, 0x4becff };
+                        this.__setColor(app, numArray2[num13]);
+                        startIndex += 2;
+                    }
+                    if ((japan && (help[app.help_sub_idx][(num12 + num6) + index][startIndex] == '*')) || (!japan && (e_help[app.help_sub_idx][(num12 + num6) + index][startIndex] == '*')))
+                    {
+                        if (japan)
+                        {
+                            this.drawStringCenter(help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex + 1), 0x1df, num11 - num7);
+                        }
+                        else
+                        {
+                            this.drawStringCenter(e_help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex + 1), 0x1df, num11 - num7);
+                        }
+                    }
+                    else if (japan)
+                    {
+                        this._drawString(help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex), num, num11 - num7);
+                    }
+                    else
+                    {
+                        this._drawString(e_help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex), num, num11 - num7);
+                    }
+                }
+                num11 += 30;
+            }
+            this.setClipPop();
+            if (japan)
+            {
+                // The bar shows a 450 px window over Length*30 px of text, placed at help_idx_sta.
+                this.draw_item_bar_analog(app, 910, 0xa7, 0x17e, help[app.help_sub_idx].Length * 30, 450, app.help_idx_sta);
+            }
+            else
+            {
+                this.draw_item_bar_analog(app, 910, 0xa7, 0x17e, e_help[app.help_sub_idx].Length * 30, 450, app.help_idx_sta);
+            }
+            this.setFont(0, 0x18);
+        }
+    }
+
+    private void menu_help_ret(GameLib app)
+    {
+        // On the topic list, back returns to the main menu. Inside a topic it returns to the list
+        // and frees slot 40.
+        if (app.sys_menu_pha == 0)
+        {
+            this.sel_ctrl_sub_init(app, 2, app.selMnu, 10, 5, 1);
+            app.sub_cock_draw_cancel_flg = 0;
+            app.genCnt = 0;
+            if (japan)
+            {
+                app.menu_title = "メニュー";
+            }
+            else
+            {
+                app.menu_title = "Menu";
+            }
+            this.kill_menu();
+        }
+        else
+        {
+            this.image_delete(app, 40);
+            if (japan)
+            {
+                app.menu_title = "ヘルプ";
+            }
+            else
+            {
+                app.menu_title = "Help";
+            }
+            app.sys_menu_pha = 0;
+        }
+    }
+
+    private void menu_item_init(GameLib app)
+    {
+        app.sftKeyChg = 3;
+        app.sftKeyChg2 = 0;
+        app.have_item_list_max = 0;
+        app.show_item_sel = 0;
+        app.selGrp = 0;
+        app.selSys = 0;
+        app.itemIdx = 0;
+        app.itemIdxSta = 0;
+        app.player_max = (sbyte) this.player_num_get(app);
+        // item_list_make must run after have_item_list_max is zeroed and before the check below.
+        // selSys starts at 1 only when at least one item exists.
+        this.item_list_make(app, 0);
+        if (app.have_item_list_max > 0)
+        {
+            app.selSys = 1;
+        }
+        this.sel_ctrl_init(app, 1, app.selGrp, 5);
+        GSYS.res_unload_req_flg = 1;
+        app.genCnt = 0;
+        if (japan)
+        {
+            app.menu_title = "アイテム";
+        }
+        else
+        {
+            app.menu_title = "Items";
+        }
+        this.menu_flick_init(app);
+        this.page_window_touch_init(app);
+        app.item_dust_flg = 0;
+        app.genFlg = 0;
+        // The ctrl, draw and back handlers are registered only after all state is set.
+        this.add_menu(new gameSystem.Delegate(this.menu_item_ctrl), new gameSystem.Delegate(this.menu_item_draw), new gameSystem.Delegate(this.menu_item_ret));
+    }
+}
