@@ -1,6 +1,8 @@
 using System.Text;
 
 public partial class gameSystem{
+	public int touch_mode;
+	public short[][][] name_input_btn_tbl;
 
 	/// <summary>
 	/// A difference smaller than spd sets no bit: with spd 4, target 120 and player 118 give 2, so

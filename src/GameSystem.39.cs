@@ -1,5 +1,7 @@
 public partial class gameSystem
 {
+    public int[] dam_ptn_tbl;
+    public int[][] dam_cen_tbl;
     private void gctrl_gchr_init(GameLib app)
     {
         int a;

@@ -3,6 +3,13 @@ using System;
 
 public partial class gameSystem
 {
+	public bool cam_shake_flg;
+	public const int KEY_DIR_29 = 43;
+	public float req_efe_delay;
+	public float req_efe_size;
+	public float req_efe_speed;
+	public float[][][] btl_chr_pos_dat_sub;
+	public int[][] btl_light_rotate_tbl;
 	private void mov_rol_req_reset(gameSystem.GameLib app)
 	{
 		for (int i = 0; i < gameSystem.KEY_DIR_16; i++)

@@ -1,4 +1,8 @@
 public partial class gameSystem {
+	public int game_q_save_wait;
+	public int mini_map_wait;
+	public int[][] map_hit_tbl;
+	public long game_q_save_flg;
 
 	/// <summary>
 	/// Converts pixels to a cell, steps chrDis/map_cel_size cells along muki, and leaves the

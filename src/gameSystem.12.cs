@@ -2,6 +2,14 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	public static int[] wep_fast_skill_tbl;
+	public static short[,] kakin_item_para;
+	public static string[] e_item_setumei_tbl;
+	public static string[] e_skill_one_setumei_tbl;
+	public static string[] item_setumei_tbl;
+	public static string[] skill_one_setumei_tbl;
+	public string[][] e_menu_sel_ans_str_tbl;
+	public string[][] menu_sel_ans_str_tbl;
 	/// <summary>
 	/// Draws one frame of interface parts chosen by the bits of flg and returns the bits of the
 	/// parts it drew. Some parts clear other parts' bits from flg, and parts drawn later sit on
@@ -26,10 +34,10 @@ public partial class gameSystem
 				{
 					if (app.btl_pha == 9 || app.btl_pha == 8)
 					{
-						this.fillRectGradationRGB(-gameSystem.screen_ofx, -gameSystem.screen_ofy, 960 + gameSystem.screen_ofx * 2, 640 + gameSystem.screen_ofx * 2 - 85, 3539071, 0, 80, 80, 0);
+						this.fillRectGradationRGB(-this.screen_ofx, -this.screen_ofy, 960 + this.screen_ofx * 2, 640 + this.screen_ofx * 2 - 85, 3539071, 0, 80, 80, 0);
 					}
 					// Each unit of command_ini_wait_time moves the status panel 70 pixels lower.
-					this.ply_stat_one_draw_sub(app, 514 + gameSystem.screen_ofx, 500 + gameSystem.screen_ofy + app.command_ini_wait_time * 70, 1);
+					this.ply_stat_one_draw_sub(app, 514 + this.screen_ofx, 500 + this.screen_ofy + app.command_ini_wait_time * 70, 1);
 					// Counts down only on frames where the status panel is drawn, and stops at
 					// zero.
 					if (app.draw_stat_str_chg_tim != 0)
@@ -230,9 +238,9 @@ public partial class gameSystem
 				}
 				// A zero in the first skill data column means no SP cost, and the cost line is
 				// skipped.
-				if ((int)gameSystem.skill_data_tbl[(int)app.have_item_list[app.itemIdx]][0] != 0)
+				if ((int)this.skill_data_tbl[(int)app.have_item_list[app.itemIdx]][0] != 0)
 				{
-					int n = this.ace_shouhi_sp_get(app, app.show_chr, (int)gameSystem.skill_data_tbl[(int)app.have_item_list[app.itemIdx]][0], (int)app.have_item_list[app.itemIdx]);
+					int n = this.ace_shouhi_sp_get(app, app.show_chr, (int)this.skill_data_tbl[(int)app.have_item_list[app.itemIdx]][0], (int)app.have_item_list[app.itemIdx]);
 					if (gameSystem.japan)
 					{
 						this.drawString_sub(app, "消費ＳＰ", 405, 129, 9);
@@ -336,7 +344,7 @@ public partial class gameSystem
 				// sysTim / 4 % 5 steps the marker through offsets 0 to 4, changing every 4 ticks.
 				this.draw_ptn(app, 57, 860, 355 + app.sysTim / 4 % 5);
 				// The key area covers the whole screen, so a touch anywhere closes the message.
-				this.sys_key_req(1, -gameSystem.screen_ofx, -gameSystem.screen_ofy, gameSystem.screen_width, gameSystem.screen_height, 1, 2);
+				this.sys_key_req(1, -this.screen_ofx, -this.screen_ofy, this.screen_width, this.screen_height, 1, 2);
 				this.setFont(0, 10);
 			}
 			num |= 268443776;
@@ -536,7 +544,7 @@ public partial class gameSystem
 			}
 			if (app.mnuMax > 0)
 			{
-				this.drag_area_set(0, -gameSystem.screen_ofx, -gameSystem.screen_ofy, gameSystem.screen_width, gameSystem.screen_height, 0, 0, 0, 0, 0, 0, 0, 0);
+				this.drag_area_set(0, -this.screen_ofx, -this.screen_ofy, this.screen_width, this.screen_height, 0, 0, 0, 0, 0, 0, 0, 0);
 			}
 			int num21 = 0;
 			if (app.shop_sel_flg != 0)
@@ -558,7 +566,7 @@ public partial class gameSystem
 						if (app.shop_item_list[app.menu_csr] < 326)
 						{
 							this.drawString_sub(app, "所持限界数を超えるため購入する事が出来ません。", 480, 100, 9);
-							if ((int)gameSystem.item_price_tbl[(int)app.shop_item_list[app.menu_csr]] >= 0)
+							if ((int)this.item_price_tbl[(int)app.shop_item_list[app.menu_csr]] >= 0)
 							{
 								this.drawString_sub(app, "再度購入するには一定個数を売却または消費する必要があります。", 480, 128, 9);
 							}
@@ -567,7 +575,7 @@ public partial class gameSystem
 					else if (app.shop_item_list[app.menu_csr] < 326)
 					{
 						this.drawString_sub(app, "You cannot make this purchase: you would go over the limit for owned items.", 480, 100, 9);
-						if ((int)gameSystem.item_price_tbl[(int)app.shop_item_list[app.menu_csr]] >= 0)
+						if ((int)this.item_price_tbl[(int)app.shop_item_list[app.menu_csr]] >= 0)
 						{
 							this.drawString_sub(app, "To make purchases again, you need to sell or use items.", 480, 128, 9);
 						}
@@ -595,7 +603,7 @@ public partial class gameSystem
 							}
 							this.wep_option_setumei_draw(app, 3, 156, num22);
 						}
-						else if (((int)gameSystem.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 1) != 0)
+						else if (((int)this.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 1) != 0)
 						{
 							if (gameSystem.japan)
 							{
@@ -607,7 +615,7 @@ public partial class gameSystem
 								this.drawString_sub(app, this.get_quest_setumei_chg(app, (int)gameSystem.e_item_setumei_tbl[(int)app.shop_item_list[app.menu_csr] * 3]), 480, 100, 9);
 								this.drawString_sub(app, "Skill effect: " + gameSystem.e_skill_one_setumei_tbl[(int)gameSystem.wep_fast_skill_tbl[(int)(app.shop_item_list[app.menu_csr] - 115)] * 3], 480, 128, 9);
 							}
-							this.wep_option_setumei_draw2(app, 3, 156, (int)gameSystem.wep_fast_kouka_tbl[((int)app.shop_item_list[app.menu_csr] - 115) * 2], (int)gameSystem.wep_fast_kouka_tbl[((int)app.shop_item_list[app.menu_csr] - 115) * 2 + 1]);
+							this.wep_option_setumei_draw2(app, 3, 156, (int)this.wep_fast_kouka_tbl[((int)app.shop_item_list[app.menu_csr] - 115) * 2], (int)this.wep_fast_kouka_tbl[((int)app.shop_item_list[app.menu_csr] - 115) * 2 + 1]);
 						}
 						else if (gameSystem.japan)
 						{
@@ -666,14 +674,14 @@ public partial class gameSystem
 								iCol |= 16384;
 								this.__setColor(app, 16776960);
 							}
-							this.draw_win_cur_area(app, (int)(gameSystem.sel_btn_pos_tbl[1, 0] + (uint)m * gameSystem.sel_btn_pos_tbl[1, 2]), 312, (int)gameSystem.sel_btn_pos_tbl[1, 1], 70, iCol, iFlg, 100, (long)(14 + m));
+							this.draw_win_cur_area(app, (int)(this.sel_btn_pos_tbl[1, 0] + (uint)m * this.sel_btn_pos_tbl[1, 2]), 312, (int)this.sel_btn_pos_tbl[1, 1], 70, iCol, iFlg, 100, (long)(14 + m));
 							if (gameSystem.japan)
 							{
-								this.drawString_sub(app, gameSystem.menu_sel_ans_str_tbl[5][m], (int)(gameSystem.sel_btn_pos_tbl[1, 0] + (uint)m * gameSystem.sel_btn_pos_tbl[1, 2] + gameSystem.sel_btn_pos_tbl[1, 1] / 2U), 336, 9);
+								this.drawString_sub(app, this.menu_sel_ans_str_tbl[5][m], (int)(this.sel_btn_pos_tbl[1, 0] + (uint)m * this.sel_btn_pos_tbl[1, 2] + this.sel_btn_pos_tbl[1, 1] / 2U), 336, 9);
 							}
 							else
 							{
-								this.drawString_sub(app, gameSystem.e_menu_sel_ans_str_tbl[5][m], (int)(gameSystem.sel_btn_pos_tbl[1, 0] + (uint)m * gameSystem.sel_btn_pos_tbl[1, 2] + gameSystem.sel_btn_pos_tbl[1, 1] / 2U), 336, 9);
+								this.drawString_sub(app, this.e_menu_sel_ans_str_tbl[5][m], (int)(this.sel_btn_pos_tbl[1, 0] + (uint)m * this.sel_btn_pos_tbl[1, 2] + this.sel_btn_pos_tbl[1, 1] / 2U), 336, 9);
 							}
 						}
 					}
@@ -741,7 +749,7 @@ public partial class gameSystem
 							int num24 = 0;
 							if (app.shop_mode == 0)
 							{
-								if (this.sint_cmp(app, app.scr_hensu, 308, app.shop_all_price + (int)app.shop_price_list[app.menu_csr] * itemIdx2) >= 0 && (((int)gameSystem.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 1) == 0 && this.get_have_item_num(app, app.shop_item_list[app.menu_csr], 0) + ((int)app.shop_buy_num_list[app.menu_csr] + itemIdx2) <= 99 || ((int)gameSystem.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 1) != 0 && this.get_have_wep_num(app) + ((int)app.shop_buy_num_list[app.menu_csr] + itemIdx2) <= this.get_now_wep_have_max(app)))
+								if (this.sint_cmp(app, app.scr_hensu, 308, app.shop_all_price + (int)app.shop_price_list[app.menu_csr] * itemIdx2) >= 0 && (((int)this.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 1) == 0 && this.get_have_item_num(app, app.shop_item_list[app.menu_csr], 0) + ((int)app.shop_buy_num_list[app.menu_csr] + itemIdx2) <= 99 || ((int)this.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 1) != 0 && this.get_have_wep_num(app) + ((int)app.shop_buy_num_list[app.menu_csr] + itemIdx2) <= this.get_now_wep_have_max(app)))
 								{
 									num24 = 1;
 								}
@@ -935,31 +943,31 @@ public partial class gameSystem
 							{
 								if (gameSystem.japan)
 								{
-									this.sel_window_draw(app, 0, 189, gameSystem.menu_sel_str_tbl[5], gameSystem.menu_sel_ans_str_tbl[5], 2, app.selAsk, 14, 0);
+									this.sel_window_draw(app, 0, 189, this.menu_sel_str_tbl[5], this.menu_sel_ans_str_tbl[5], 2, app.selAsk, 14, 0);
 								}
 								else
 								{
-									this.sel_window_draw(app, 0, 189, gameSystem.e_menu_sel_str_tbl[5], gameSystem.e_menu_sel_ans_str_tbl[5], 2, app.selAsk, 14, 0);
+									this.sel_window_draw(app, 0, 189, this.e_menu_sel_str_tbl[5], this.e_menu_sel_ans_str_tbl[5], 2, app.selAsk, 14, 0);
 								}
 							}
 							else if (app.shop_mode == 4)
 							{
 								if (gameSystem.japan)
 								{
-									this.sel_window_draw(app, 0, 189, gameSystem.menu_sel_str_tbl[6], gameSystem.menu_sel_ans_str_tbl[6], 2, app.selAsk, 14, 0);
+									this.sel_window_draw(app, 0, 189, this.menu_sel_str_tbl[6], this.menu_sel_ans_str_tbl[6], 2, app.selAsk, 14, 0);
 								}
 								else
 								{
-									this.sel_window_draw(app, 0, 189, gameSystem.e_menu_sel_str_tbl[6], gameSystem.e_menu_sel_ans_str_tbl[6], 2, app.selAsk, 14, 0);
+									this.sel_window_draw(app, 0, 189, this.e_menu_sel_str_tbl[6], this.e_menu_sel_ans_str_tbl[6], 2, app.selAsk, 14, 0);
 								}
 							}
 							else if (gameSystem.japan)
 							{
-								this.sel_window_draw(app, 0, 189, gameSystem.menu_sel_str_tbl[4], gameSystem.menu_sel_ans_str_tbl[4], 2, app.selAsk, 14, 0);
+								this.sel_window_draw(app, 0, 189, this.menu_sel_str_tbl[4], this.menu_sel_ans_str_tbl[4], 2, app.selAsk, 14, 0);
 							}
 							else
 							{
-								this.sel_window_draw(app, 0, 189, gameSystem.e_menu_sel_str_tbl[4], gameSystem.e_menu_sel_ans_str_tbl[4], 2, app.selAsk, 14, 0);
+								this.sel_window_draw(app, 0, 189, this.e_menu_sel_str_tbl[4], this.e_menu_sel_ans_str_tbl[4], 2, app.selAsk, 14, 0);
 							}
 							this.setFont(0, 10);
 							this.__setColor(app, 16776960);
@@ -1066,7 +1074,7 @@ public partial class gameSystem
 					this.draw_ptn(app, 57, 860, 437 + app.sysTim / 4 % 5);
 					// Key 14 covers the whole screen, so a touch anywhere closes the result
 					// message.
-					this.sys_key_req(14, -gameSystem.screen_ofx, -gameSystem.screen_ofy, gameSystem.screen_width, gameSystem.screen_height, 1, 2);
+					this.sys_key_req(14, -this.screen_ofx, -this.screen_ofy, this.screen_width, this.screen_height, 1, 2);
 				}
 			}
 			// Members are drawn 240 pixels apart and the strip starts further left as the party
@@ -1076,7 +1084,7 @@ public partial class gameSystem
 			this.ply_stat_one_draw_sub(app, num28, dst_y, 7);
 			// Equipment comparison needs an id below 295 with any of bits 1, 2, 4 or 256 set in
 			// the first data column.
-			if (app.mnuMax > 0 && (int)app.shop_item_list[app.menu_csr] < 295 && app.menu_pos_spd_x == 0 && ((int)gameSystem.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 263) != 0)
+			if (app.mnuMax > 0 && (int)app.shop_item_list[app.menu_csr] < 295 && app.menu_pos_spd_x == 0 && ((int)this.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 263) != 0)
 			{
 				for (int num29 = 0; num29 < app.player_max; num29++)
 				{
@@ -1126,11 +1134,11 @@ public partial class gameSystem
 						// stays in place.
 						if (num30 == 2)
 						{
-							num35 += gameSystem.screen_ofx;
+							num35 += this.screen_ofx;
 						}
 						else if (num30 == 1)
 						{
-							num35 -= gameSystem.screen_ofx;
+							num35 -= this.screen_ofx;
 						}
 						// The active slot passes 100 and the others pass 192.
 						if (app.bup_active_pos == num30)
@@ -1160,7 +1168,7 @@ public partial class gameSystem
 			}
 			else
 			{
-				this.msg_window_draw(app, 0 - gameSystem.screen_ofx, 456 + gameSystem.screen_ofy, 0);
+				this.msg_window_draw(app, 0 - this.screen_ofx, 456 + this.screen_ofy, 0);
 			}
 			num |= 8;
 		}
@@ -1188,7 +1196,7 @@ public partial class gameSystem
 			// The marker shows when no effect is running or when bit 128 of efe_draw_flg is set.
 			if (app.efe_draw_flg == 0 || (app.efe_draw_flg & 128) != 0)
 			{
-				this.draw_ptn(app, 57, 913 + gameSystem.screen_ofx, 456 + gameSystem.screen_ofy + 125 + app.sysTim / 4 % 5);
+				this.draw_ptn(app, 57, 913 + this.screen_ofx, 456 + this.screen_ofy + 125 + app.sysTim / 4 % 5);
 			}
 			num |= 32768;
 		}

@@ -1,5 +1,16 @@
 public partial class gameSystem
 {
+	public int[] bup_pos_tbl;
+	public int[][] bup_num_tbl;
+	public short[] bup00_ptn;
+	public short[] bup01_ptn;
+	public short[] bup02_ptn;
+	public short[] bup03_ptn;
+	public short[] bup04_ptn;
+	public short[] bup05_ptn;
+	public short[] bup06_ptn;
+	public short[] bup07_ptn;
+	public short[] bup08_ptn;
 	/// <summary>
 	/// Resets portrait state first, then frees the portrait images in slots 4 to 6 and the image in
 	/// slot 3.

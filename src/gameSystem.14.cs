@@ -3,6 +3,18 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	public const int KEY_DIR_25 = 39;
+	public const long _KEY_DIR_20 = 1L << 34;
+	public const long _KEY_DIR_NUM = 0 /*UNKNOWN*/;
+	public int menu_ret_req_flg;
+	public int menu_ret_snd_cancel_flg;
+	public int twitter_button_flg;
+	public static int[][] item_heal_hmp_add_tbl;
+	public sbyte menu_stat_img_set_flg;
+	public static short[] item_heal_hp_add_tbl;
+	public static short[] item_heal_hp_all_add_tbl;
+	public static short[] item_heal_mp_add_tbl;
+	public static short[] item_skill_gage_add_tbl;
 	/// <summary>
 	/// Runs one frame of the in-game menu. The branches are exclusive and checked in priority
 	/// order: close countdown, item use (mnuFlg bit 28 or bit 7), skill use (bit 8192), open
@@ -267,12 +279,12 @@ public partial class gameSystem
 							app.joy_wait = 3L;
 							// Bit KEY_DIR_2 of the item's first table entry decides whether it has
 							// a field effect at all. Without it the item only shows "Not usable!".
-							sbyte itemFlags = (sbyte)gameSystem.item_dat_tbl[(int)app.have_item_list[(int)app.itemIdx]][0];
+							sbyte itemFlags = (sbyte)this.item_dat_tbl[(int)app.have_item_list[(int)app.itemIdx]][0];
 							if (app.item_use_mode != 4)
 							{
 								if ((itemFlags & KEY_DIR_2) != 0)
 								{
-									int effect = gameSystem.item_dat_tbl[(int)app.have_item_list[(int)app.itemIdx]][2];
+									int effect = this.item_dat_tbl[(int)app.have_item_list[(int)app.itemIdx]][2];
 									int maxValue;
 									short addValue;
 									int targetCount = 1;
@@ -1443,13 +1455,13 @@ public partial class gameSystem
 							int noWait = 0;
 							app.joy_wait = 3L;
 							int skillId = (int)app.have_item_list[(int)app.itemIdx];
-							int skillType = gameSystem.skill_data_tbl[skillId][2];
-							int effect1 = gameSystem.skill_data_tbl[skillId][8];
-							int effect2 = gameSystem.skill_data_tbl[skillId][9];
+							int skillType = this.skill_data_tbl[skillId][2];
+							int effect1 = this.skill_data_tbl[skillId][8];
+							int effect2 = this.skill_data_tbl[skillId][9];
 							// SP cost and heal amount come from the caster (use_item_chr) and its
 							// battle-order index. The heal input is the sum of three of the
 							// caster's entries.
-							spCost = this.ace_shouhi_sp_get(app, (int)this.btl_narabi_idx_get(app, (int)app.use_item_chr), gameSystem.skill_data_tbl[skillId][0], skillId);
+							spCost = this.ace_shouhi_sp_get(app, (int)this.btl_narabi_idx_get(app, (int)app.use_item_chr), this.skill_data_tbl[skillId][0], skillId);
 							int healValue = this.heel_hp_damage_get(app, app.scr_hensu[498 + (int)app.use_item_chr] + app.scr_hensu[586 + (int)app.use_item_chr] + app.scr_hensu[960 + (int)app.use_item_chr], skillId, (int)this.btl_narabi_idx_get(app, (int)app.use_item_chr));
 							int firstIdx;
 							int lastIdx;
@@ -1457,7 +1469,7 @@ public partial class gameSystem
 							// column 3 is nonzero. Every other skill runs one iteration on slot 0.
 							if (skillType == 10 || effect1 == KEY_DIR_6 || effect2 == KEY_DIR_6)
 							{
-								if (gameSystem.skill_data_tbl[skillId][3] == 0)
+								if (this.skill_data_tbl[skillId][3] == 0)
 								{
 									firstIdx = (int)app.selUse;
 									lastIdx = firstIdx + 1;
@@ -1629,9 +1641,9 @@ public partial class gameSystem
 									{
 										maxHp = 99999;
 									}
-									if (gameSystem.skill_data_tbl[skillId][8] == 59)
+									if (this.skill_data_tbl[skillId][8] == 59)
 									{
-										healValue = maxHp * gameSystem.skill_data_tbl[skillId][7] / 100;
+										healValue = maxHp * this.skill_data_tbl[skillId][7] / 100;
 									}
 									if (this.sint_get2(app, app.scr_hensu, 394 + member, 1115 + member) < maxHp)
 									{
@@ -1723,7 +1735,7 @@ public partial class gameSystem
 			app.cptDrw |= 2;
 			// Closing is refused while menu_ret_cancel_flg is set or the menu is still sliding.
 			// menu_ret_req_flg can request the close without a key.
-			if (((app.joyTrg & _KEY_DIR_SOFT1) != 0L || this.menu_ret_req_flg != 0) && this.menu_ret_cancel_flg == 0 && app.menu_pos_spd_x == 0)
+			if (((app.joyTrg & _KEY_DIR_SOFT1) != 0L || this.menu_ret_req_flg != 0) && gameSystem.menu_ret_cancel_flg == 0 && app.menu_pos_spd_x == 0)
 			{
 				this.menu_ret_req_flg = 0;
 				if ((app.mnuFlg & USER_KEY_BUTTON_MAX) != 0)
@@ -1754,7 +1766,7 @@ public partial class gameSystem
 					}
 					// After menu_exec(app, 2), a delegate_idx of 0 means the submenu has fully
 					// backed out, so the caller's state is restored.
-					if (this.delegate_idx == 0)
+					if (gameSystem.delegate_idx == 0)
 					{
 						if (app.gamPha == KEY_DIR_20)
 						{
@@ -1895,7 +1907,7 @@ public partial class gameSystem
 						// because directSel 1 skips the opening below. In touch mode, directSel
 						// stays 0 and the entry opens.
 						app.show_chr_sel = 0;
-						if (gameSystem.touch_mode == 0)
+						if (this.touch_mode == 0)
 						{
 							directSel = 1;
 							this.snd_req_sub(app, KEY_DIR_SC_UP, 1);

@@ -1,5 +1,6 @@
 public partial class gameSystem
 {
+    public short[][][] eve_field_map_tbl;
     #region Performs
 
     /// <summary>

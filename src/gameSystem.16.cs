@@ -4,6 +4,9 @@ using Object = System.Object;
 
 public partial class gameSystem
 {
+    public const long _KEY_DIR_SC_DN = 1L << 13;
+    public const long _KEY_DIR_SC_UP = 1L << 12;
+    public static short[] quest_narabi_tbl;
     /// <summary>
     /// Uses list_mode 0, so owned counts are updated.
     /// </summary>

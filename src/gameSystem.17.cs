@@ -2,6 +2,13 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	public const int KEY_DIR_22 = 36;
+	public int[] item_type_tbl;
+	public int[] stat_darw_icon_tbl;
+	public int[] stat_darw_list;
+	public int[] stat_down_flg_list;
+	public int[] stat_icon_list;
+	public int[] stat_up_flg_list;
 	/// <summary>
 	/// Draws one party slot's panel. Mode 10 reads the save slot under menu_csr. Other modes
 	/// outside battle, except 1 and KEY_DIR_SC_UP, read scr_hensu. Otherwise the battle arrays are

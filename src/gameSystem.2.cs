@@ -1,5 +1,77 @@
 public partial class gameSystem
 {
+	public const int KEY_ALL_WORK_IDX = 0 /*UNKNOWN*/;
+	public const long KEY_LADDER = 0 /*UNKNOWN*/;
+	public const long KEY_MANUVA = 0 /*UNKNOWN*/;
+	public const long _KEY_DIR_0 = 1L << 14;
+	public const long _KEY_DIR_1 = 1L << 15;
+	public const long _KEY_DIR_3 = 1L << 17;
+	public const long _KEY_DIR_5 = 1L << 19;
+	public const long _KEY_DIR_SELECT = 1024;
+	public int back_draw_cnt;
+	public int coroutine_pha;
+	public int otoiawase_wait;
+	public static int[] col_tbl;
+	public int[][] get_res_mode_tbl;
+	public int[][] map_bit_tbl;
+	public int[][] mini_map_town_point;
+	public static int[][][] prologue_img_tbl;
+	public static short[][] map_escape_tbl;
+	public static bool icade_active;
+	public static float movie_loop_cnt;
+	public static int back_enable_flg;
+	public static int coroutine_make_flg;
+	public static int coroutine_make_flg_req;
+	public static int daily_bonus_flg;
+	public static int data_download_hash_chk_flg;
+	public static int data_download_idx;
+	public static int data_download_max;
+	public static int data_download_progress;
+	public static int data_download_retry_cnt;
+	public static int dl_all_size;
+	public static int player_move_flg;
+	public static int storage_mode;
+	public static int[] data_download_sub_idx = new int[100];
+	public static int[] data_download_sub_max = new int[100];
+	public static int[] logo_cnt_tim;
+	public static int[] logo_pha_chg;
+	public static int[] map_escape_ex_idx_tbl;
+	public static int[] sub_download_file_tbl;
+	public static int[][] air_ship_jump_pos_tbl;
+	public static int[][] map_jump_pos_tbl;
+	public static int[][] ship_jump_pos_tbl;
+	public static int[][][] nuru_chk_tbl_base;
+	public static int[][][] nuru_chk_tbl_world;
+	public static long game_q_save_data;
+	public static short[,] data_download_sub_tbl = new short[100, 100];
+	public static short[] data_download_tbl = new short[100];
+	public static short[] title_new_ptn;
+	public static short[][] map_escape_ex_tbl;
+	public static string analytics_privacy_url;
+	public static string e_analytics_privacy_url;
+	public static string mem_path;
+	public static string sdcard_path;
+	public static string ver_str;
+	public static string[] analytics_qes_msg_str;
+	public static string[] analytics_qes_str;
+	public static string[] ask_str2;
+	public static string[] download_file_ext_tbl;
+	public static string[] e_analytics_qes_msg_str;
+	public static string[] e_analytics_qes_str;
+	public static string[] e_ask_str2;
+	public static string[] e_prologue_str;
+	public static string[] e_res_down_str;
+	public static string[] e_res_redown_str;
+	public static string[] e_shokai_msg_str;
+	public static string[] prologue_str;
+	public static string[] res_del_str;
+	public static string[] res_down_str;
+	public static string[] res_redown_str;
+	public static string[] shokai_msg_str;
+	public static string[][] e_prologue2_str;
+	public static string[][] prologue2_str;
+	public string[] e_sftKeyTbl;
+	public string[] sftKeyTbl;
 	private void paint_sub(gameSystem.GameLib app){
 		// msg_show_flg counts down one per frame. Once it reaches 0, msg_skip_wait is held at 5.
 		if(this.msg_show_flg > 0){
@@ -192,7 +264,7 @@ public partial class gameSystem
 			this.ply_next_pos_init(app);
 			app.pad_chg_wait --;
 		}
-		if(gameSystem.twitter_req_stat != 0){
+		if(this.twitter_req_stat != 0){
 			this.twitter_ctrl(app);
 		}
 		switch(app.gamPha){
@@ -385,7 +457,7 @@ public partial class gameSystem
 				// long.
 				if(UnityEngine.Time.time - app.time_f >= 3f){
 					if(app.genCnt == 0){
-						this.sys_key_req(14,-gameSystem.screen_ofx,-gameSystem.screen_ofy,gameSystem.screen_width,gameSystem.screen_height,1,2);
+						this.sys_key_req(14,-this.screen_ofx,-this.screen_ofy,this.screen_width,this.screen_height,1,2);
 						this.draw_ptn(app,57,850,400 + app.sysTim / 4 % 5);
 						if((app.joyTrg & 17408) != 0){
 							app.genCnt = 5;
@@ -416,9 +488,9 @@ public partial class gameSystem
 			{
 				int decided = 0;
 				long cur_key = 0L;
-				int win_x = -gameSystem.screen_ofx;
+				int win_x = -this.screen_ofx;
 				int win_y = 0;
-				int win_w = gameSystem.screen_width;
+				int win_w = this.screen_width;
 				int win_h = 640;
 				this.fillRectGradationRGB(win_x,win_y,win_w,win_h / 2,16711680,0,100,100,0);
 				this.fillRectGradationRGB(win_x,win_y + win_h / 2,win_w,win_h / 2,0,16711680,100,100,0);
@@ -903,7 +975,7 @@ public partial class gameSystem
 							string file2 = string.Format("{0}{1}{2, 2:d2}_hs.bin",path,"data",k);
 							// A file that fails its hash is queued in data_download_tbl. For a
 							// split file, only its failing parts go into data_download_sub_tbl.
-							if(!gameSystem.chk_md5(file,file2)){
+							if(!this.chk_md5(file,file2)){
 								gameSystem.data_download_tbl[(int)gameSystem.data_download_max] = (short)k;
 								gameSystem.data_download_sub_max[k] = 0;
 								if(gameSystem.sub_download_file_tbl[k] > 1){
@@ -921,7 +993,7 @@ public partial class gameSystem
 										"data",
 										k
 									});
-										if(!gameSystem.chk_md5(file,file2)){
+										if(!this.chk_md5(file,file2)){
 											gameSystem.data_download_sub_tbl[k,(int)(gameSystem.data_download_sub_max[k] ++)] = (short)j;
 										}
 									}
@@ -1170,8 +1242,8 @@ public partial class gameSystem
 					}
 					case 28:
 					{
-						int dl_max = gameSystem.get_all_data_download_max();
-						int dl_now = gameSystem.get_all_data_download_idx(1) + 1;
+						int dl_max = this.get_all_data_download_max();
+						int dl_now = this.get_all_data_download_idx(1) + 1;
 						string text;
 						if(gameSystem.japan){
 							text = string.Format("ファイルをダウンロードしています。({0}/{1})",dl_now,dl_max);
@@ -1222,7 +1294,7 @@ public partial class gameSystem
 							});
 								file2 = string.Format("{0}{1}{2, 2:d2}_hs.bin",path,"data",gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]);
 							}
-							if(gameSystem.data_download_end_flg == 1 && gameSystem.chk_md5(file,file2)){
+							if(gameSystem.data_download_end_flg == 1 && this.chk_md5(file,file2)){
 								gameSystem.data_download_retry_cnt = 0;
 								if(gameSystem.sub_download_file_tbl[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]] > 1 && gameSystem.data_download_sub_idx[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]] < gameSystem.data_download_sub_max[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]]){
 									gameSystem.data_download_progress += 100;
@@ -1239,7 +1311,7 @@ public partial class gameSystem
 										}
 										break;
 									}
-									dl_now = gameSystem.get_all_data_download_idx(0);
+									dl_now = this.get_all_data_download_idx(0);
 								}else{
 									// A nonzero part index here means the merged file has just
 									// passed its hash. Its part files and their hash files are
@@ -1276,7 +1348,7 @@ public partial class gameSystem
 										gameSystem.data_download_progress += 100;
 									}
 									gameSystem.data_download_idx ++;
-									dl_now = gameSystem.get_all_data_download_idx(0);
+									dl_now = this.get_all_data_download_idx(0);
 									// The next queued file's part index is reset only while the
 									// overall count says entries remain.
 									if(dl_now < dl_max && gameSystem.sub_download_file_tbl[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]] > 1){
@@ -1475,7 +1547,7 @@ public partial class gameSystem
 							}
 						}
 					}
-					this.sys_key_req(14,-gameSystem.screen_ofx,-gameSystem.screen_ofy,gameSystem.screen_width,gameSystem.screen_height,1,2);
+					this.sys_key_req(14,-this.screen_ofx,-this.screen_ofy,this.screen_width,this.screen_height,1,2);
 					// A tap once the logo has fully faded in cuts the remaining time to 5 frames,
 					// which is exactly the fade-out.
 					if(app.fade_cnt == 0 && (app.joyTrg & 17408) != 0){
@@ -1688,7 +1760,7 @@ public partial class gameSystem
 				app.logo_cnt = 0;
 				app.fade_cnt = 5;
 				for(int j = 1; j < 7; j ++){
-					gameSystem.layer_zoom[j] = 1f;
+					this.layer_zoom[j] = 1f;
 				}
 				app.bk_layer_zoom = 0f;
 				app.game_load_flg = 0;
@@ -1696,7 +1768,7 @@ public partial class gameSystem
 				app.review_flg = 0;
 				app.kakin_jump_flg = 0;
 				gameSystem.menu_ret_cancel_flg = 0;
-				gameSystem.chr_draw_scale_half_flg = 0;
+				this.chr_draw_scale_half_flg = 0;
 				gameSystem.back_enable_flg = 1;
 				this.cock_half_wait_init(app);
 				// This forces a collection and waits for finalizers after the game images above
@@ -1714,7 +1786,7 @@ public partial class gameSystem
 			case 6:
 			{
 				// game_q_save_data -1 makes phase 7 check the quick save once.
-				gameSystem.game_q_save_flg = 1L;
+				this.game_q_save_flg = 1L;
 				gameSystem.game_q_save_data = -1L;
 				int roll_pos = 0;
 				int first_sel = 0;
@@ -1739,7 +1811,7 @@ public partial class gameSystem
 				}
 				this.sel_ctrl_init(app,0,first_sel,5);
 				// A quick save takes priority and puts the cursor on Continue (1).
-				if(gameSystem.quick_save_chk(app) != 0){
+				if(this.quick_save_chk(app) != 0){
 					app.selNum = 1;
 					roll_pos = 1;
 				}
@@ -1773,7 +1845,7 @@ public partial class gameSystem
 				// The roller holds title choice numbers. With a quick save it has all six, 0 to 5;
 				// otherwise Continue (1) is left out, so Load game sits at position 1 and roll_pos
 				// 2 becomes 1. crack_flg drops the last entry, Review (5).
-				if(gameSystem.quick_save_chk(app) != 0){
+				if(this.quick_save_chk(app) != 0){
 					for(int i = 0; i < 6; i ++){
 						app.have_item_list[i] = (short)i;
 					}
@@ -1807,7 +1879,7 @@ public partial class gameSystem
 				// Continue button.
 				if(gameSystem.game_q_save_data == -1L){
 					gameSystem.game_q_save_data = 0L;
-					if(gameSystem.quick_save_chk(app) != 0){
+					if(this.quick_save_chk(app) != 0){
 						gameSystem.game_q_save_data = 1L;
 					}
 				}
@@ -1859,8 +1931,8 @@ public partial class gameSystem
 					if(this.otoiawase_wait == 0){
 						int btn_w = 220;
 						int btn_h = 40;
-						int btn_x = gameSystem.screen_ofx + (960 - (btn_w + 4 + 15));
-						int btn_y = 2 - gameSystem.screen_ofy;
+						int btn_x = this.screen_ofx + (960 - (btn_w + 4 + 15));
+						int btn_y = 2 - this.screen_ofy;
 						int win_flg = 8;
 						int win_flg2 = 0;
 						this.__setColor(app,16777215);
@@ -1873,17 +1945,17 @@ public partial class gameSystem
 						this.draw_win_cur_area(app,btn_x,btn_y,btn_w,btn_h,win_flg,win_flg2,100,KEY_LADDER);
 						this.setFont(0,18);
 						if(gameSystem.japan){
-							this.drawString_sub(app,"攻略／お問い合わせ",btn_x + btn_w / 2,btn_y + (btn_h - gameSystem.font_size) / 2,9);
+							this.drawString_sub(app,"攻略／お問い合わせ",btn_x + btn_w / 2,btn_y + (btn_h - this.font_size) / 2,9);
 						}else{
-							this.drawString_sub(app,"Contact",btn_x + btn_w / 2,btn_y + (btn_h - gameSystem.font_size) / 2,9);
+							this.drawString_sub(app,"Contact",btn_x + btn_w / 2,btn_y + (btn_h - this.font_size) / 2,9);
 						}
 						this.setFont(0,24);
 					}else{
 						this.otoiawase_wait --;
 						app.joyTrg = 0L;
 					}
-					int manual_x = 19 - gameSystem.screen_ofx;
-					int manual_y = 2 - gameSystem.screen_ofy;
+					int manual_x = 19 - this.screen_ofx;
+					int manual_y = 2 - this.screen_ofy;
 					this.__setColor(app,16777215);
 					this.setShadowColor(app,0);
 					int manual_col = 100;
@@ -1896,7 +1968,7 @@ public partial class gameSystem
 					this.SprReqSub(this.shared_data.all_img[10],manual_x,manual_y,-1,-1,-1,-1,0,0,100,100,0,-1,0,100,manual_col);
 				}else{
 					logo_wait = 1;
-					this.sys_key_req(10,-gameSystem.screen_ofx,-gameSystem.screen_ofy,gameSystem.screen_width,gameSystem.screen_height,1,2);
+					this.sys_key_req(10,-this.screen_ofx,-this.screen_ofy,this.screen_width,this.screen_height,1,2);
 					if((app.joyTrg & _KEY_DIR_SELECT) != 0){
 						app.logo_cnt = -1;
 					}
@@ -1968,7 +2040,7 @@ public partial class gameSystem
 							}
 							// In touch mode, a tap on a different button confirms it at once
 							// instead of only moving the cursor.
-							if(gameSystem.touch_mode != 0 && sel_res == 1){
+							if(this.touch_mode != 0 && sel_res == 1){
 								sel_res = 0;
 							}
 							if(sel_res == 0){
@@ -2102,27 +2174,27 @@ public partial class gameSystem
 					this.draw_ptn_key_sub(app,"Hard",480,385,202,72,16,2,(int)app.selNum,0);
 					this.draw_ptn_key_sub(app,"Hell",705,385,202,72,17,3,(int)app.selNum,0);
 				}
-				this.fillRectRGB(-gameSystem.screen_ofx,480 + gameSystem.screen_ofy,gameSystem.screen_width,160,-872415232,-1,1);
+				this.fillRectRGB(-this.screen_ofx,480 + this.screen_ofy,this.screen_width,160,-872415232,-1,1);
 				if(gameSystem.japan){
 					this.__setColor(app,16774950);
-					this.drawStringCenter("難易度を選択してください。",480,490 + gameSystem.screen_ofy);
+					this.drawStringCenter("難易度を選択してください。",480,490 + this.screen_ofy);
 					this.__setColor(app,16777215);
-					this.drawStringCenter("ＥＡＳＹ: 初心者向けで、敵が弱めに設定されています。",480,520 + gameSystem.screen_ofy);
-					this.drawStringCenter("ＮＯＲＭＡＬ: 敵の強さがバランス良く設定されています。",480,550 + gameSystem.screen_ofy);
+					this.drawStringCenter("ＥＡＳＹ: 初心者向けで、敵が弱めに設定されています。",480,520 + this.screen_ofy);
+					this.drawStringCenter("ＮＯＲＭＡＬ: 敵の強さがバランス良く設定されています。",480,550 + this.screen_ofy);
 					this.__setColor(app,16746649);
-					this.drawStringCenter("ＨＡＲＤ: かなり敵が強く、獲得経験値なども少し高めに設定されています。",480,580 + gameSystem.screen_ofy);
+					this.drawStringCenter("ＨＡＲＤ: かなり敵が強く、獲得経験値なども少し高めに設定されています。",480,580 + this.screen_ofy);
 					this.__setColor(app,16724804);
-					this.drawStringCenter("ＨＥＬＬ: 上級者向けでとても敵が強く、獲得経験値なども高く設定されています。",480,610 + gameSystem.screen_ofy);
+					this.drawStringCenter("ＨＥＬＬ: 上級者向けでとても敵が強く、獲得経験値なども高く設定されています。",480,610 + this.screen_ofy);
 				}else{
 					this.__setColor(app,16774950);
-					this.drawStringCenter("Please select the difficulty level.",480,490 + gameSystem.screen_ofy);
+					this.drawStringCenter("Please select the difficulty level.",480,490 + this.screen_ofy);
 					this.__setColor(app,16777215);
-					this.drawStringCenter("Easy: for beginners. The enemies are weaker than normal.",480,520 + gameSystem.screen_ofy);
-					this.drawStringCenter("Normal: The enemies\' strength is well-balanced.",480,550 + gameSystem.screen_ofy);
+					this.drawStringCenter("Easy: for beginners. The enemies are weaker than normal.",480,520 + this.screen_ofy);
+					this.drawStringCenter("Normal: The enemies\' strength is well-balanced.",480,550 + this.screen_ofy);
 					this.__setColor(app,16746649);
-					this.drawStringCenter("Hard: The enemies are strong, and experience value gained is a little higher.",480,580 + gameSystem.screen_ofy);
+					this.drawStringCenter("Hard: The enemies are strong, and experience value gained is a little higher.",480,580 + this.screen_ofy);
 					this.__setColor(app,16724804);
-					this.drawStringCenter("Hell: The enemies are extremely strong, and experience value gained is much higher.",480,610 + gameSystem.screen_ofy);
+					this.drawStringCenter("Hell: The enemies are extremely strong, and experience value gained is much higher.",480,610 + this.screen_ofy);
 				}
 				if((app.joyTrg & 245760) != 0){
 					int sel_res = 0;
@@ -2157,7 +2229,7 @@ public partial class gameSystem
 							}
 						}
 					}
-					if(gameSystem.touch_mode != 0 && sel_res == 1){
+					if(this.touch_mode != 0 && sel_res == 1){
 						sel_res = 0;
 					}
 					// Confirming runs game_data_init first, then writes the difficulty, 0 for Easy
@@ -2221,7 +2293,7 @@ public partial class gameSystem
 				this.snd_on_off_chk(app);
 				this.__setColor(app,788026);
 				this._fillRect(0,0,960,640);
-				this.sys_key_req(10,-gameSystem.screen_ofx,-gameSystem.screen_ofy,gameSystem.screen_width,gameSystem.screen_height,1,2);
+				this.sys_key_req(10,-this.screen_ofx,-this.screen_ofy,this.screen_width,this.screen_height,1,2);
 				// Holding select advances the timer by 16 per frame. Otherwise sub-phase 6 runs at
 				// double speed.
 				if((app.joy & _KEY_DIR_SELECT) != 0 || (app.joyPad & _KEY_DIR_SELECT) != 0){
@@ -2508,8 +2580,8 @@ public partial class gameSystem
 					}
 				}
 				this.setFont(0,24);
-				this.draw_ptn(app,57,913 + gameSystem.screen_ofx,456 + gameSystem.screen_ofy + 125 - 12 + app.sysTim / 4 % 5);
-				this.sys_key_req(10,-gameSystem.screen_ofx,-gameSystem.screen_ofy,gameSystem.screen_width,gameSystem.screen_height,1,2);
+				this.draw_ptn(app,57,913 + this.screen_ofx,456 + this.screen_ofy + 125 - 12 + app.sysTim / 4 % 5);
+				this.sys_key_req(10,-this.screen_ofx,-this.screen_ofy,this.screen_width,this.screen_height,1,2);
 				// Confirming writes the clear save, sets sys_save[19], saves, and opens the save
 				// menu in phase 24.
 				if((app.joyTrg & _KEY_DIR_SELECT) != 0){
@@ -2584,7 +2656,7 @@ public partial class gameSystem
 				this.shared_data.key_spr_not_draw = 0;
 				app.sub_cock_draw_cancel_flg = 0;
 				app.game_load_flg = 0;
-				gameSystem.layer_zoom[1] = 1f;
+				this.layer_zoom[1] = 1f;
 				this.GSYS.res_unload_req_flg = 1;
 				// Collecting twice around WaitForPendingFinalizers also reclaims objects released
 				// by finalizers.
@@ -2602,7 +2674,7 @@ public partial class gameSystem
 				gameSystem.coroutine_make_flg = 1;
 				break;
 			case 12:
-				gameSystem.layer_zoom[1] = 1f;
+				this.layer_zoom[1] = 1f;
 				if(app.scr_flg[101] == 2){
 					this.__setColor(app,16777215);
 				}else{
@@ -2627,14 +2699,14 @@ public partial class gameSystem
 					if((int)app.scr_hensu[299] <= 2){
 						if((int)app.scr_flg[37] == 2 || (int)app.scr_flg[37] == 1){
 							gameSystem.cel_move_cnt = 4;
-							gameSystem.nuru_chk_tbl = gameSystem.nuru_chk_tbl_base;
+							this.nuru_chk_tbl = gameSystem.nuru_chk_tbl_base;
 						}else{
 							gameSystem.cel_move_cnt = 6;
-							gameSystem.nuru_chk_tbl = gameSystem.nuru_chk_tbl_world;
+							this.nuru_chk_tbl = gameSystem.nuru_chk_tbl_world;
 						}
 					}else{
 						gameSystem.cel_move_cnt = 4;
-						gameSystem.nuru_chk_tbl = gameSystem.nuru_chk_tbl_base;
+						this.nuru_chk_tbl = gameSystem.nuru_chk_tbl_base;
 					}
 					if(app.continue_flg == 0){
 						this.map_bgm_req_set(app,2);
@@ -2781,7 +2853,7 @@ public partial class gameSystem
 				this.__setColor(app,0);
 				this._fillRect(0,0,960,640);
 				if(app.bk_layer_zoom != 0f){
-					gameSystem.layer_zoom[1] = app.bk_layer_zoom;
+					this.layer_zoom[1] = app.bk_layer_zoom;
 					app.bk_layer_zoom = 0f;
 				}
 				this.key_buf_clear();
@@ -3188,14 +3260,14 @@ public partial class gameSystem
 									// A town is listed once if either of its two map_bit_tbl bits
 									// is set in the flag bits from scr_hensu[312]. Its map_str
 									// entries are offset by 3.
-									for(int town_idx = 0; town_idx < gameSystem.mini_map_town_point[world].Length; town_idx ++){
+									for(int town_idx = 0; town_idx < this.mini_map_town_point[world].Length; town_idx ++){
 										for(int bit_idx = 0; bit_idx < 2; bit_idx ++){
-											if(gameSystem.map_bit_tbl[(int)gameSystem.mini_map_town_point[world][town_idx]][bit_idx] >= 0 && this.sint_bit_get(app,app.scr_hensu,312,3,(int)(gameSystem.map_bit_tbl[(int)gameSystem.mini_map_town_point[world][town_idx]][bit_idx] + 1)) != 0){
-												app.shop_item_list[(int)app.mnuMax] = (short)gameSystem.mini_map_town_point[world][town_idx];
+											if(this.map_bit_tbl[(int)this.mini_map_town_point[world][town_idx]][bit_idx] >= 0 && this.sint_bit_get(app,app.scr_hensu,312,3,(int)(this.map_bit_tbl[(int)this.mini_map_town_point[world][town_idx]][bit_idx] + 1)) != 0){
+												app.shop_item_list[(int)app.mnuMax] = (short)this.mini_map_town_point[world][town_idx];
 												if(gameSystem.japan){
-													app.menu_one_page_data[(int)(app.mnuMax ++)] = gameSystem.map_str[(int)(gameSystem.mini_map_town_point[world][town_idx] + 3)];
+													app.menu_one_page_data[(int)(app.mnuMax ++)] = gameSystem.map_str[(int)(this.mini_map_town_point[world][town_idx] + 3)];
 												}else{
-													app.menu_one_page_data[(int)(app.mnuMax ++)] = gameSystem.e_map_str[(int)(gameSystem.mini_map_town_point[world][town_idx] + 3)];
+													app.menu_one_page_data[(int)(app.mnuMax ++)] = gameSystem.e_map_str[(int)(this.mini_map_town_point[world][town_idx] + 3)];
 												}
 												break;
 											}

@@ -1,8 +1,14 @@
 using System;
 using System.Text;
 
-public class gameSystem
+public partial class gameSystem
 {
+    public int[] tbl_make_base;
+    public int[] tbl_make_makFlg;
+    public int[][] rnd_sel_tbl;
+    public int[][][] rand_item_data_tbl;
+    public string[] e_tougijyou_emy_grp_name;
+    public string[] tougijyou_emy_grp_name;
     /// <summary>
     /// Runs the script for one call. With a message active or a wait pending, it types text and
     /// handles keys and returns 1. Otherwise it runs script commands until one starts a message or
@@ -366,7 +372,7 @@ public class gameSystem
                                                 else if (app.scr_flg[202] != 0)
                                                     text = string.Empty + app.btl_total_dam.ToString();
                                             }
-                                            else if (this.japan)
+                                            else if (gameSystem.japan)
                                                 text = this.tougijyou_emy_grp_name[app.scr_hensu[KEY_DIR_4] * 4 * 3 + app.scr_hensu[KEY_DIR_5] * 4 + app.scr_hensu[KEY_DIR_SHARP]];
                                             else
                                                 text = this.e_tougijyou_emy_grp_name[app.scr_hensu[KEY_DIR_4] * 4 * 3 + app.scr_hensu[KEY_DIR_5] * 4 + app.scr_hensu[KEY_DIR_SHARP]];
@@ -947,15 +953,15 @@ public class gameSystem
                         // out of scr_hensu.
                         if (target == 3998)
                         {
-                            this.code_analytics_value = value;
+                            gameSystem.code_analytics_value = value;
                             target = -1;
                         }
                         else if (target == 3999)
                         {
-                            if (this.code_analytics_value == 0)
-                                this.code_analytics_value = 1;
-                            this.analytics_send_idx(app, value, (long)this.code_analytics_value);
-                            this.code_analytics_value = 0;
+                            if (gameSystem.code_analytics_value == 0)
+                                gameSystem.code_analytics_value = 1;
+                            this.analytics_send_idx(app, value, (long)gameSystem.code_analytics_value);
+                            gameSystem.code_analytics_value = 0;
                             target = -1;
                         }
                         else if (target == 3996)
@@ -1539,7 +1545,7 @@ public class gameSystem
                                     app.scr_flg[2] = 2;
                                 app.item_col_idx2 = -1;
                                 app.item_col_idx = 10;
-                                app.code_put_work_str[0] = !this.japan ? count.ToString() + " G" : count.ToString() + " GOLD";
+                                app.code_put_work_str[0] = !gameSystem.japan ? count.ToString() + " G" : count.ToString() + " GOLD";
                                 app.code_put_work[0] = 1;
                             }
                             else if (group == 1)
@@ -1585,10 +1591,10 @@ public class gameSystem
                                 if (group > 3)
                                     app.item_col_idx = 10 + group - 1;
                                 this.item_chk(app, itemIdx, 2);
-                                if (this.japan)
-                                    app.code_put_work_str[0] = this.item_nam_tbl[itemIdx];
+                                if (gameSystem.japan)
+                                    app.code_put_work_str[0] = gameSystem.item_nam_tbl[itemIdx];
                                 else
-                                    app.code_put_work_str[0] = this.e_item_nam_tbl[itemIdx];
+                                    app.code_put_work_str[0] = gameSystem.e_item_nam_tbl[itemIdx];
                                 app.code_put_work[0] = count;
                             }
                             app.scr_hensu[318] = (short)app.code_put_work[0];

@@ -1,4 +1,6 @@
 public partial class gameSystem {
+    public const int USER_KEY_BUTTON_MAX = 73;
+    public int[] item_base_tbl;
     /// <summary>
     /// Draws one message string from index start and carries out the %-commands embedded in it.
     /// put_cnt selects the kind of pass. 65534 runs commands and draws nothing, since every draw is

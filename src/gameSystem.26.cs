@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public partial class gameSystem {
+    public int[] flg_eve_sys_set_cancel_tbl;
 
     //---- Scr系処理 ----//
 

@@ -222,7 +222,7 @@ public partial class gameSystem {
                                             if ((this.item_dat_tbl[app.shop_item_list[i]][0] & 1) != 0) {
                                                 // Weapon item ids start at 0x73, so the first-skill
                                                 // table is indexed from zero by subtracting it.
-                                                app.wep_set_skill = this.wep_fast_skill_tbl[app.shop_item_list[i] - 0x73];
+                                                app.wep_set_skill = gameSystem.wep_fast_skill_tbl[app.shop_item_list[i] - 0x73];
                                             }
                                             item_chk(app, app.shop_item_list[i], 1);
                                         } else if (((app.shop_mode == 1) || (app.shop_mode == 5)) || (app.shop_mode == 7)) {

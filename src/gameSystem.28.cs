@@ -2,6 +2,8 @@ using UnityEngine;
 using System;
 
 public partial class gameSystem {
+	public static int cock_draw_alpha;
+	public string[] num_str_large;
 
 	/// <summary>
 	/// Returns menu_csr when select is pressed, or when a direct key points at the row that is

@@ -1,4 +1,11 @@
 public partial class gameSystem{
+	public sbyte[] opt_dat_idx_nor;
+	public short[][] ini_ply_data;
+	public short[][] ini_zoku_data;
+	public string[] chr_name_tbl;
+	public string[] e_chr_name_tbl;
+	public string[] e_quest_name_tbl;
+	public string[] quest_name_tbl;
 
 
 	/// <summary>

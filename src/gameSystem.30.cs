@@ -2,6 +2,21 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	public int[,] tougijyou_info_tbl;
+	public int[] tougijyou_syouhin_icon_tbl;
+	public string[,] e_tougijyou_syouhin_list;
+	public string[,] tougijyou_syouhin_list;
+	public string[] e_name_input_str_tbl;
+	public string[] e_tougijyou_cup_tbl;
+	public string[] e_tougijyou_jyouken_list;
+	public string[] e_tougijyou_level_tbl;
+	public string[] name_input_str2_tbl;
+	public string[] name_input_str3_tbl;
+	public string[] name_input_str_tbl;
+	public string[] tougijyou_cup_tbl;
+	public string[] tougijyou_jyouken_list;
+	public string[] tougijyou_level_tbl;
+	public string[][] name_input_btn_str_tbl;
 	private void   name_input_draw( GameLib app )
 	{
 		draw_menu_back( app );

@@ -4,6 +4,7 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	public const long _KEY_DIR_ANA_ALL3 = 1L << 52;
 	private void rireki_draw(GameLib app)
 	{
 		int i, j, k;

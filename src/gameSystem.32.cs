@@ -3,6 +3,8 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+    public const long _KEY_DIR_SOFT1 = 256;
+    public short[][][][] gatya_item_tbl;
     /// <summary>
     /// This is the per-frame input handler for the premium shop. selSys 0 is the top list, where
     /// selGrp picks an entry, and selSys 1 is inside that entry. selItm is the step within an

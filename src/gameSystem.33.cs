@@ -2,6 +2,23 @@ using UnityEngine;
 using System;
 public partial class gameSystem 
 {
+	public int[] gatya_10_price_tbl;
+	public int[] gatya_price_tbl;
+	public short[][] gatya_atk_tbl;
+	public short[][] gatya_op_lv_tbl;
+	public short[][][] gatya_op_tbl;
+	public static string[] ask_str;
+	public static string[] e_ask_str;
+	public string[] e_gatya_help;
+	public string[] e_gatya_rare_str_tbl;
+	public string[] e_gatya_str_tbl;
+	public string[] e_gatya_type_tbl;
+	public string[] gatya_help;
+	public string[] gatya_rare_str_tbl;
+	public string[] gatya_str_tbl;
+	public string[] gatya_type_tbl;
+	public string[][] e_menu_sel_str_tbl;
+	public string[][] menu_sel_str_tbl;
 	/// <summary>
 	/// Draws one frame of the shop. selSys picks the top menu (0) or a sub page (1), selGrp the
 	/// menu row, and selItm the step within it. Besides drawing, it sets the drag area and key

@@ -2,6 +2,17 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+    public bool clip_enable_flg;
+    public int[,,] kumo2_ctrl_tbl;
+    public int[,] top_obj_make_tbl;
+    public int[,] world_snow_area_tbl;
+    public int[] gatya_op_num_tbl;
+    public int[] kumo2_col_tbl;
+    public int[][] top_half_area_tbl;
+    public int[][] top_obj_make_area_tbl;
+    public int[][][] gatya_rare_tbl;
+    public short[] ply_chr_narabi_tbl;
+    public string pack_name;
     private void review_jump_set(GameLib app)
     {
         // Opens the Play Store page for this package.

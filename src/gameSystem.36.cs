@@ -1,6 +1,16 @@
 using System;
 
 public partial class gameSystem {
+	public int twitter_req_mode;
+	public int twitter_req_stat;
+	public int twitter_req_time;
+	public int twitter_sel_idx;
+	public int[,] rand_map_start_end_pos;
+	public int[] rand_map_nanido_max;
+	public int[][] map_circle_tbl;
+	public int[][] map_floor_tbl;
+	public short[][] rand_get_item_tbl;
+	public string[] rand_dun_str;
 	private void randam_dun_start_set(GameLib app, int init_flg) {
 		int i, j;
 		int num = 0;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ut;
 
 public partial class gameSystem
 {

@@ -2,6 +2,10 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	public int move_time_cnter;
+	public int move_time_cnter_w;
+	public int[][] saikoro_ptn_chg_tbl;
+	public static short cel_move_cnt;
 	private void airship_ori_pos_hosei(gameSystem.GameLib app)
 	{
 		// Both branches snap the player's centre down to the 60-unit cell grid. For example, x 130
@@ -84,7 +88,7 @@ public partial class gameSystem
 		}
 		if (num < 2)
 		{
-			this.player_move_flg = 1;
+			gameSystem.player_move_flg = 1;
 		}
 		int specialMove = 0;
 		if (num < 2 && app.chr_ptn_lock_wait[num] == -1)

@@ -1,4 +1,9 @@
 public partial class gameSystem {
+    public int old_select_out_flg;
+    public int player_old_mov;
+    public int[] ply_act_kyori_tbl;
+    public int[][][] nuru_chk_tbl;
+    public sbyte[][] move_point_tbl2;
     /// <summary>
     /// Advances character num one step toward gchr_object_x/y. Returns 255 while still moving, 2 on
     /// arrival, and 0 when the player arrives and a character, event or fall check stops the

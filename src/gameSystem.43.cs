@@ -2,6 +2,7 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+    public int[][] ply_act_ach_tbl;
     private int ply_act_go(GameLib app, int num)
     {
         int wTail;

@@ -7,6 +7,10 @@ using UnityEngine;
 *		キャラクター移動
 *-------------------------------*/
 partial class gameSystem {
+	public int warp_chk_flg;
+	public int[][] chr_ver_chk_tbl;
+	public int[][] jmp_chk_hosei_tbl;
+	public sbyte[][] move_point_tbl;
 
 	/*-------------------------------------
 	*		移動判定

@@ -1,5 +1,6 @@
 public partial class gameSystem
 {
+    public short[][][] mag_bom_tbl;
     /// <summary>
     /// Tests whether character num, thrown by oya, can travel masu tiles in oya's facing. Returns 1
     /// and stores the landing point in throw_chk_pos. Returns -1 when the first probe leaves the

@@ -1,5 +1,10 @@
 public partial class gameSystem
 {
+    public int[] sikake_wit;
+    public int[][] flo_thk_tbl;
+    public int[][] map_flo_max_tbl;
+    public sbyte[][] mst_think_tbl;
+    public short[] sikake_pos;
     private int sp_chr_save_chk(GameLib app)
     {
         int idx;

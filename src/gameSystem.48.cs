@@ -1,5 +1,10 @@
 public partial class gameSystem
 {
+	public const long DEF_KEY_MOVE = 0 /*UNKNOWN*/;
+	public int[][] fall_area_tbl;
+	public int[][] fall_worp_tbl;
+	public short[][] bos_war_item_stat_tbl;
+	public string[] bos_war_item_name_tbl;
 	private int player_main_sub(GameLib app, int num)
 	{
 		int a = 0;

@@ -2,6 +2,26 @@ using System;
 
 public partial class gameSystem
 {
+    public static int[,] chr_wep_hen_idx_tbl;
+    public static int[,] chr_wep_param_hen_idx_tbl;
+    public int[] mini_map_png_size_tbl;
+    public int[][] mini_map_png_data_tbl;
+    public int[][][][] map_ani_ofs_tbl;
+    public static Delegate[][] menu_func_tbl = new Delegate[10][];
+    public static int delegate_idx;
+    public static int map_name_pos_y;
+    public static int[,] slot_to_item_tbl;
+    public static int[,] stat_hyoujyou_ofs_tbl;
+    public static int[] file_cash_buff_size = new int[1];
+    public static int[] option_bunkai_ok_tbl;
+    public static int[] stat_bup_start_tbl;
+    public static int[] stat_hyoujyou_start_tbl;
+    public static int[][] home_map_pos_tbl;
+    public static int[][] map_floor_num_sp_tbl;
+    public static int[][] map_floor_num_tbl;
+    public static int[][][] map_floor_num_sp_data;
+    public static sbyte[] file_cash_buff;
+    public static string[][] map_png_name_tbl;
     private void mini_map_obj_pos_set(gameSystem.GameLib app, int mapNum, int mx, int my)
     {
         // Cleared first, so the marker stays off unless a table row matches this map.
@@ -12,14 +32,14 @@ public partial class gameSystem
             {
                 // Rows are [mapNum, sizeIdx, baseX, baseY], ending with -1 in column 0. The first
                 // matching row wins.
-                for (int i = 0; gameSystem.mini_map_png_data_tbl[i][0] != -1; i++)
+                for (int i = 0; this.mini_map_png_data_tbl[i][0] != -1; i++)
                 {
-                    if (gameSystem.mini_map_png_data_tbl[i][0] == mapNum)
+                    if (this.mini_map_png_data_tbl[i][0] == mapNum)
                     {
-                        int sizeIdx = gameSystem.mini_map_png_data_tbl[i][1];
-                        int pngSize = gameSystem.mini_map_png_size_tbl[sizeIdx];
-                        int baseX = gameSystem.mini_map_png_data_tbl[i][2];
-                        int baseY = gameSystem.mini_map_png_data_tbl[i][3];
+                        int sizeIdx = this.mini_map_png_data_tbl[i][1];
+                        int pngSize = this.mini_map_png_size_tbl[sizeIdx];
+                        int baseX = this.mini_map_png_data_tbl[i][2];
+                        int baseY = this.mini_map_png_data_tbl[i][3];
                         int mapW = (int)app.map_size_x * 60;
                         int mapH = (int)app.map_size_y * 60;
                         // mapW is map_size_x * 60, so this reduces to mx * pngSize / map_size_x.
@@ -316,7 +336,7 @@ public partial class gameSystem
             shared_data.sys_2d_ofs_y = 0;
             int width = this.get_str_width(text) + KEY_DIR_18;
             int height = KEY_DIR_26;
-            int px = (gameSystem.screen_width - width) / 2;
+            int px = (this.screen_width - width) / 2;
             int py = gameSystem.cock_draw_alpha - 100;
             // Records the banner's bottom edge for use elsewhere.
             gameSystem.map_name_pos_y = py + height;
@@ -393,7 +413,7 @@ public partial class gameSystem
         i = 0;
         while (i < 8)
         {
-            gameSystem.spc_key_buff[i] = new long[6];
+            this.spc_key_buff[i] = new long[6];
             i++;
         }
         i = 0;
@@ -441,7 +461,7 @@ public partial class gameSystem
         int minY = app.scr_min_y / 60;
         int maxY = app.scr_max_y / 60;
         int pngIdx = this.gctrl_map_png_idx_get(app);
-        if (pngIdx >= 0 && pngIdx < gameSystem.map_ani_ofs_tbl.Length && gameSystem.map_ani_ofs_tbl[pngIdx][layer][0][0] != -1)
+        if (pngIdx >= 0 && pngIdx < this.map_ani_ofs_tbl.Length && this.map_ani_ofs_tbl[pngIdx][layer][0][0] != -1)
         {
             aniIdx = pngIdx;
         }
@@ -469,14 +489,14 @@ public partial class gameSystem
         }
         if (aniIdx != 9999)
         {
-            for (int i = 0; i < gameSystem.map_ani_ofs_tbl[aniIdx][layer].Length; i++)
+            for (int i = 0; i < this.map_ani_ofs_tbl[aniIdx][layer].Length; i++)
             {
                 // A row is [basePtn, wait, frame1..frameN]. frameCnt counts the base as frame 0,
                 // so a 4-element row cycles base, [2], [3]. Example: wait 8, sysTim 40 gives 40/8
                 // = 5, and 5 % 3 = 2, so element 2+2-1 = 3 is used. wait must be above zero.
-                int frameCnt = gameSystem.map_ani_ofs_tbl[aniIdx][layer][i].Length - 2 + 1;
-                int basePtn = gameSystem.map_ani_ofs_tbl[aniIdx][layer][i][0];
-                int wait = (int)gameSystem.map_ani_ofs_tbl[aniIdx][layer][i][1];
+                int frameCnt = this.map_ani_ofs_tbl[aniIdx][layer][i].Length - 2 + 1;
+                int basePtn = this.map_ani_ofs_tbl[aniIdx][layer][i][0];
+                int wait = (int)this.map_ani_ofs_tbl[aniIdx][layer][i][1];
                 if (basePtn == ptn)
                 {
                     int frame = app.sysTim / wait % frameCnt;
@@ -484,7 +504,7 @@ public partial class gameSystem
                     // Only a substituted frame stops it.
                     if (frame != 0)
                     {
-                        ptn = gameSystem.map_ani_ofs_tbl[aniIdx][layer][i][2 + frame - 1];
+                        ptn = this.map_ani_ofs_tbl[aniIdx][layer][i][2 + frame - 1];
                         break;
                     }
                 }
@@ -789,9 +809,9 @@ public partial class gameSystem
             gameSystem.menu_func_tbl[i] = new gameSystem.Delegate[3];
         }
         gameSystem.delegate_idx = 0;
-        gameSystem.menu_ret_snd_cancel_flg = 0;
+        this.menu_ret_snd_cancel_flg = 0;
         gameSystem.menu_ret_cancel_flg = 0;
-        gameSystem.menu_ret_req_flg = 0;
+        this.menu_ret_req_flg = 0;
     }
 
     private void menu_work_init()
@@ -803,11 +823,12 @@ public partial class gameSystem
             gameSystem.menu_func_tbl[i][2] = null;
         }
         gameSystem.delegate_idx = 0;
-        gameSystem.menu_ret_snd_cancel_flg = 0;
+        this.menu_ret_snd_cancel_flg = 0;
         gameSystem.menu_ret_cancel_flg = 0;
-        gameSystem.menu_ret_req_flg = 0;
+        this.menu_ret_req_flg = 0;
     }
 
+    public delegate void Delegate(GameLib app);
     private void add_menu(gameSystem.Delegate func_ctrl, gameSystem.Delegate func_draw, gameSystem.Delegate func_ret)
     {
         // A push is ignored when the stack is full or the top slot is still occupied.
@@ -911,7 +932,7 @@ public partial class gameSystem
         int col = 100;
         int imgIdx = (int)app.all_idx[gameSystem.stat_bup_start_tbl[chr]];
         // Nothing is drawn until the portrait image is loaded.
-        if (gameSystem.shared_data.all_img[imgIdx] == -1)
+        if (this.shared_data.all_img[imgIdx] == -1)
         {
             return;
         }
@@ -1004,7 +1025,7 @@ public partial class gameSystem
         // chr must be 0-3 and hyoujyou 0-3 to stay inside the tables.
         int bupPtn = bupPtnTbl[chr];
         int imgIdx = (int)app.all_idx[bupPtn];
-        if (gameSystem.shared_data.all_img[imgIdx] == -1)
+        if (this.shared_data.all_img[imgIdx] == -1)
         {
             return;
         }
@@ -1013,26 +1034,26 @@ public partial class gameSystem
         // Blushing takes its own eye set and is drawn even for face column 0.
         if (tere != 0)
         {
-            eyePtn = bupPtn + (int)gameSystem.face_ptn_ofs_tbl[KEY_DIR_16 + faceTbl[hyoujyou, 0]];
+            eyePtn = bupPtn + (int)this.face_ptn_ofs_tbl[KEY_DIR_16 + faceTbl[hyoujyou, 0]];
         }
         else if (faceTbl[hyoujyou, 0] > 0)
         {
-            eyePtn = bupPtn + (int)gameSystem.face_ptn_ofs_tbl[0 + (faceTbl[hyoujyou, 0] - 1)];
+            eyePtn = bupPtn + (int)this.face_ptn_ofs_tbl[0 + (faceTbl[hyoujyou, 0] - 1)];
         }
         if (faceTbl[hyoujyou, 1] > 0)
         {
-            mouthPtn = bupPtn + (int)gameSystem.face_ptn_ofs_tbl[KEY_DIR_1 + (faceTbl[hyoujyou, 1] - 1)];
+            mouthPtn = bupPtn + (int)this.face_ptn_ofs_tbl[KEY_DIR_1 + (faceTbl[hyoujyou, 1] - 1)];
         }
         if (eyePtn >= 0)
         {
-            int fx = x + (int)gameSystem.face_pos_tbl[chr][0];
-            int fy = y + (int)gameSystem.face_pos_tbl[chr][1];
+            int fx = x + (int)this.face_pos_tbl[chr][0];
+            int fy = y + (int)this.face_pos_tbl[chr][1];
             this.draw_ptn_sub2(app, eyePtn, fx, fy, 100, 100, 0, 100, 100, 0, 0, 0, 0, 0, 0);
         }
         if (mouthPtn >= 0)
         {
-            int fx = x + (int)gameSystem.face_pos_tbl[chr][2];
-            int fy = y + (int)gameSystem.face_pos_tbl[chr][3];
+            int fx = x + (int)this.face_pos_tbl[chr][2];
+            int fy = y + (int)this.face_pos_tbl[chr][3];
             this.draw_ptn_sub2(app, mouthPtn, fx, fy, 100, 100, 0, 100, 100, 0, 0, 0, 0, 0, 0);
         }
     }
@@ -1259,13 +1280,13 @@ public partial class gameSystem
     private int get_chr_wep_item_no2(gameSystem.GameLib app, int chr, int equ_idx)
     {
         // Equipment index is mapped to a weapon index before the lookup.
-        int hen_idx = gameSystem.chr_wep_hen_idx_tbl[chr, gameSystem.soubi_idx_sub_tbl[equ_idx]];
+        int hen_idx = gameSystem.chr_wep_hen_idx_tbl[chr, this.soubi_idx_sub_tbl[equ_idx]];
         return (int)app.scr_hensu[hen_idx];
     }
 
     private int get_chr_wep_param_no2(gameSystem.GameLib app, int chr, int equ_idx)
     {
-        int hen_idx = gameSystem.chr_wep_param_hen_idx_tbl[chr, gameSystem.soubi_idx_sub_tbl[equ_idx]];
+        int hen_idx = gameSystem.chr_wep_param_hen_idx_tbl[chr, this.soubi_idx_sub_tbl[equ_idx]];
         return (int)app.scr_hensu[hen_idx];
     }
 
@@ -1284,7 +1305,7 @@ public partial class gameSystem
     {
         int result = 0;
         // The range test runs first, so item_dat_tbl is indexed only for items 115-194.
-        if (item_no >= 115 && item_no < 195 && gameSystem.item_dat_tbl[item_no][1] == 1)
+        if (item_no >= 115 && item_no < 195 && this.item_dat_tbl[item_no][1] == 1)
         {
             result = 1;
         }

@@ -1,4 +1,7 @@
 public partial class gameSystem {
+    public int[][] map_png_tbl;
+    public int[][] map_sea_ofs_tbl;
+    public int[][] shake_pos_tbl;
     /// <summary>
     /// Moves the main view and the minimap view only when the point leaves a dead zone around the
     /// view centre, so small moves don't scroll. For example, with 32-pixel cells the zone is 16

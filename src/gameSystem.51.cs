@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 
 public partial class gameSystem {
+	public int[] gatya_only_tbl;
+	public static int menu_ret_cancel_flg;
 	/// <summary>
 	/// Draws a weapon's two bonus slots. Slot ids sit in parameters 10 and 11 and their values in 2
 	/// and 3. Ids are 1-based into the name and rarity tables; 0, negative or 59 is skipped. A

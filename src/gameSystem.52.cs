@@ -3,6 +3,12 @@ using UnityEngine.SceneManagement;
 
 public partial class gameSystem
 {
+	public int[] opt_idx_cnt;
+	public int[] sys_sav_tbl;
+	public sbyte[] opt_dat_idx_clr;
+	public short[] sound_test_num_tbl;
+	public string[] e_sound_test_str_tbl;
+	public string[] sound_test_str_tbl;
 	private void menu_option_ctrl(GameLib app)
 	{
 		int analogTouched = 0;

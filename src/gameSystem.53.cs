@@ -2,6 +2,14 @@ using System;
 using UnityEngine;
 
 public partial class gameSystem {
+	public const long _KEY_DIR_ANA_ALL2 = 1L << 51;
+	public const long _KEY_DIR_DOWN_R = 0 /*UNKNOWN*/;
+	public string[] e_opt_idx_str;
+	public string[] e_opt_setumei_tbl;
+	public string[] opt_idx_str;
+	public string[] opt_setumei_tbl;
+	public string[][] e_opt_dat_str;
+	public string[][] opt_dat_str;
 
 	private void menu_option_draw(gameSystem.GameLib app){
 

@@ -1,5 +1,13 @@
 public partial class gameSystem
 {
+    public int[][] help_ptn_tbl;
+    public short[] help_ptn;
+    public string[] e_help_head;
+    public string[] e_help_head_setumei;
+    public string[] help_head;
+    public string[] help_head_setumei;
+    public string[][] e_help;
+    public string[][] help;
     /// <summary>
     /// Per-frame input for the help screen. sys_menu_pha 0 is the topic list and any other value a
     /// topic page. No input is handled while menu_act_time is nonzero or an exit is pending.

@@ -1,5 +1,6 @@
 public partial class gameSystem
 {
+    public int[][][] wep_custom_per_tbl;
     /// <summary>
     /// Per-frame handler for the upgrade menu, driven by selOpt. 0 is slot or material picking;
     /// show_equ_sel picks the slot row (0) or the material list (1). 1 and 2 are quantity and

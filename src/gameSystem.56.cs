@@ -1,5 +1,9 @@
 using System;
 public partial class gameSystem {
+	public const int KEY_DIR_ASTER = 47;
+	public int[] kyoka_price_tbl;
+	public string[] add_para_name;
+	public string[] e_add_para_name;
 	/// <summary>
 	/// Draws the weapon customisation screen for the weapon at have_item_list[itemIdx]. When
 	/// show_equ_sel is 0 it shows the slot overview; otherwise it shows the material list, with a

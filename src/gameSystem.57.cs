@@ -2,6 +2,8 @@ using System;
 using UnityEngine;
 
 public partial class gameSystem {
+	public const int KEY_DIR_MENU = 0 /*UNKNOWN*/;
+	public int[] bunkai_rand__base_tbl;
 
 	void menu_custom_sub_ret(GameLib app)
 	{

@@ -2,6 +2,7 @@ using System;
 
 public partial class gameSystem
 {
+    public int[] ply_next_lv;
 
     private void menu_stat_draw(gameSystem.GameLib app)
     {

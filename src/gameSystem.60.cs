@@ -3,6 +3,8 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 public partial class gameSystem
 {
+	public int[] soubi_idx_sub_tbl;
+	public int[] soubi_type_tbl;
 	/// <summary>
 	/// Draws the stat panel for character chr. When the equip list is open it also previews the
 	/// highlighted item: it records the current stats, equips the item on trial, and draws the gain

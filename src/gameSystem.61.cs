@@ -1,4 +1,10 @@
 public partial class gameSystem{
+	public int[,] sub_quest_mon_cnt;
+	public int[][] map_item_max_tbl;
+	public string[] e_rireki_str_tbl;
+	public string[] rireki_str_tbl;
+	public string[][] e_quest_setumei_tbl;
+	public string[][] quest_setumei_tbl;
 
 	void menu_quest_ctrl( GameLib app ){
 	int len;

@@ -1,5 +1,10 @@
 using UnityEngine;
 public partial class gameSystem {
+	public float[,] zukan_cam_tbl;
+	public int[] kantei_price_tbl;
+	public short[] mon_zukan_narabi_tbl;
+	public string[] e_monster_name_tbl;
+	public string[] monster_name_tbl;
 	private void menu_sys_ret(GameLib app) {
 		// While an effect is drawing, the return is deferred and only its cancel sound is
 		// suppressed. A nonzero genCnt is cleared by a first press before the menu can close.

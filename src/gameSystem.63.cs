@@ -1,5 +1,19 @@
 public partial class gameSystem
 {
+	enum DRAW_ROLL { BGM, CHARA, COVER, PICT, SHOP, STORY, TITLE, ZKN_NAME } /*UNKNOWN*/
+	enum SYSTEM_SAVE { BTN_CHK, PICT_BOOK_PLAY } /*UNKNOWN*/
+	enum WIN_COL { PURPLE_MIX } /*UNKNOWN*/
+	public int[] drag_btn_height = new int[3];
+	public int[] drag_key_area_ofy = new int[3];
+	public int[] dram_roll_height = new int[3];
+	public int[] dram_roll_move_flg = new int[3];
+	public int[] dram_roll_width = new int[3];
+	public short[][] dram_roll_icon_list = new short[3][];
+	public short[][] dram_roll_list = new short[3][];
+	public string[] e_title_str_tbl;
+	public string[] title_str_tbl;
+	public string[] zukan_kasira_str;
+	public string[][] dram_roll_str_list = new string[3][];
 	void dram_roll_item_draw(GameLib app, int drag_id, int x, int y, ref int draw_idx_sta, int stop_sel, int draw_type)
 	{
 		setFont(0, KEY_DIR_14);

@@ -2,6 +2,14 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	public Material[] btcha_mtl_tbl = new Material[9];
+	public Quaternion _rot;
+	public float[,] btl_mon_pos_dat;
+	public float[][] monster_pos_hosei;
+	public int page_window_touch_id;
+	public int page_window_touch_idx;
+	public int[] btl_chr_mat_idx;
+	public string[] btl_chr_mat_name;
 	//--------------------------------------------------------------
 	int chr_zoku_chk(GameLib app, int chr, int skill_no)
 	{

@@ -3,6 +3,13 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	public int[] dam_dankai_tbl;
+	public int[] heel_item_tbl;
+	public int[] hp_heel_item_tbl;
+	public int[] hp_heel_item_tbl_num;
+	public int[] ijyou_tbl;
+	public int[] sp_heel_item_tbl;
+	public int[] zen_hp_heel_item_tbl;
 	#region ＣＯＭ動作時各思考情報（AI）
 
 	/// <summary>

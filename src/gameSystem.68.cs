@@ -1,4 +1,14 @@
 public partial class gameSystem {
+    public int[] chk_flg_tbl;
+    public int[] chr_brain_idx_tbl;
+    public int[] sort_mode_tbl;
+    public int[] sta_dowm_flg_tbl;
+    public int[] sta_dowm_tim_flg_tbl;
+    public int[] sta_ijyou_flg_tbl;
+    public int[] sta_ijyou_tim_flg_tbl;
+    public int[] sup_chk_para_tbl;
+    public int[] sup_skill_tbl;
+    public sbyte[,] job_brain_tbl_sub;
     int skill_all_up_kouka_tag_chk(gameSystem.GameLib app, int mode){
 	int i;
 	int j;

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+    public int[][] item_effect_no_tbl;
     private void btl_efe_draw(GameLib app, int idx)
     {
         int prv;
@@ -160,7 +161,7 @@ public partial class gameSystem
                                     {
                                         if ((this.item_effect_no_tbl[app.have_item_list[app.itemIdx]][2] & 1) != 0)
                                         {
-                                            this.dam_draw_req(app, idx, this.item_heal_hmp_add_tbl[0][this.item_dat_tbl[app.have_item_list[app.itemIdx]][2] - 14] * DRAW_SPD / 100, 0, 10, 0);
+                                            this.dam_draw_req(app, idx, gameSystem.item_heal_hmp_add_tbl[0][this.item_dat_tbl[app.have_item_list[app.itemIdx]][2] - 14] * DRAW_SPD / 100, 0, 10, 0);
                                             // The draw position is reset between the two draws of
                                             // the bit-1 branch.
                                             app.dam_draw_position = 0;
@@ -340,7 +341,7 @@ public partial class gameSystem
                             // everything later in the battle. The roll gives a bunsan_wep_param
                             // percent chance; for example, a parameter of 15 succeeds when the
                             // roll is 0 to 14.
-                            if (gameSystem.srnd(app) % 100 < bunsan_wep_param && dam == 0)
+                            if (this.srnd(app) % 100 < bunsan_wep_param && dam == 0)
                             {
                                 if (app.btl_esc_flg || fore < app.btl_ply_max)
                                 {

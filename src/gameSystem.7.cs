@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	public int[] chr_ptn;
+	public int[] kage_tbl;
 	/// <summary>
 	/// Sets up character slot num from map data. Later branches by slot, image and type override
 	/// the generic setup, so gchr_hig_get runs last, at the final position.

@@ -1,23 +1,11 @@
 using UnityEngine;
 
 public partial class gameSystem {
-    public const int KEY_DIR_SC_UP = 12;
-    public const int KEY_DIR_1 = 15;
-    public const int KEY_DIR_2 = 16;
-    public const int KEY_DIR_7 = 21;
-    public const int KEY_DIR_10 = 24;
-    public const int KEY_DIR_11 = 25;
     public const int KEY_DIR_12 = 26;
     public const int KEY_DIR_14 = 28;
-    public const int KEY_DIR_17 = 31;
-    public const int KEY_DIR_18 = 32;
-    public const int KEY_DIR_19 = 33;
-    public const int KEY_DIR_24 = 38;
     public const int KEY_DIR_30 = 44;
     public const int KEY_DIR_ANA_ALL = 50;
     public const int SYS_KEY_BUTTON_ON = 256;
-    private short[][] skill_data_tbl;
-    private float[] btl_chr_back_pos_ofs;
     private int[][] item_dat_tbl;
 
     private void btl_que_chr_pos_set(GameLib app, int idx, int set_idx) {
@@ -49,6 +37,37 @@ public partial class gameSystem {
                 app.btl_act_que_time_cnt[a] = 0;
             }
         }
+    }
+
+    /// <summary>
+    /// Position of idx among the living entries of the action queue (the first btl_chr_max -
+    /// btl_chr_death), or KEY_DIR_SC_UP when it is not among them.
+    /// </summary>
+    private int que_tbl_pos_get(GameLib app, int idx) {
+        int a;
+        for (a = 0; a < app.btl_chr_max - app.btl_chr_death; a++) {
+            if (app.btl_act_que_tbl[a] == idx) {
+                return a;
+            }
+        }
+        return KEY_DIR_SC_UP;
+    }
+
+    /// <summary>
+    /// Takes idx out of the living part of the action queue: the entries behind it move up one
+    /// and idx goes to the last living slot. The caller then either counts the death, which leaves
+    /// that slot out, or writes idx back elsewhere as btl_que_chr_pos_set does.
+    /// </summary>
+    private void btl_que_chr_del(GameLib app, int idx) {
+        int a;
+        int b = que_tbl_pos_get(app, idx);
+        if (b >= KEY_DIR_SC_UP) {
+            return;
+        }
+        for (a = b; a < app.btl_chr_max - app.btl_chr_death - 1; a++) {
+            app.btl_act_que_tbl[a] = app.btl_act_que_tbl[a + 1];
+        }
+        app.btl_act_que_tbl[a] = (short)idx;
     }
 
     private void btl_que_chr_pos_ini_init(GameLib app) {

@@ -2,6 +2,9 @@
 
 public partial class gameSystem
 {
+	public int[] dam_move;
+	public int[] multi_dam_pos;
+	public int[] up_move;
 /*===========================================================================*/
 /*
  *	触Ε驍[ゑ

@@ -3,6 +3,7 @@ using System;
 
 public partial class gameSystem
 {
+	public int[] wep_aura_fever_rnd_tbl;
 	void btl_act_end (gameSystem.GameLib app, int mode)
 	{
 		int j;

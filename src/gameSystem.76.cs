@@ -6,6 +6,11 @@ using System.Runtime.InteropServices.WindowsRuntime;
 #endif
 
 public partial class gameSystem {
+	public int[,] num_size_tbl2;
+	public int[] btl_mon_atk_efe_dat;
+	public int[] buki_effect_no_tbl;
+	public int[] dam_move2;
+	public int[] ptn_col_tbl;
 
 	void skl_target_set(GameLib app, int idx, int tag) {
 		int i, j;
@@ -802,6 +807,54 @@ public partial class gameSystem {
 		act_tbl_copy(app);
 		app.btl_act_que_tbl_back [app.btl_chr_max - app.btl_chr_death - 1]	= (short)idx;
 		jskill_chk(app, idx);
+	}
+
+	/// <summary>
+	/// Takes idx out of the fight; revival_set undoes it. HP goes to 0, idx leaves the action
+	/// queue and counts in btl_chr_death, and flags and statuses keep only the bits revival_set
+	/// keeps. A party member also counts in btl_ply_death, its stored HP becomes 0 and it takes
+	/// motion 9, the down pose revival_set stops. An enemy leaves btl_mst_max and its row count,
+	/// its death turns restart from 0, and it gets flag KEY_DIR_18, which btl_char_disp draws as
+	/// dying until btldeathTime runs out; an eaten one (hoshoku_flg) vanishes at once instead.
+	/// Mode 1, used when the short-cut start kills every enemy, sets no motion and no death time.
+	/// </summary>
+	void btl_death_set(GameLib app, int idx, int mode) {
+		app.btl_chr_hp [idx] = 0;
+		app.btl_chr_hp_write [idx] = 0;
+		btl_que_chr_del(app, idx);
+		app.btl_chr_death++;
+		app.btl_chr_flg [idx] &= 33554432;
+		app.btl_chr_flg2 [idx] &= 490734592;
+		app.btl_chr_flg3 [idx] &= 65684;
+		app.btl_chr_stat [idx] = 0;
+		if (idx < app.btl_ply_max) {
+			int j = app.scr_hensu [269 + idx];
+			sint_set2(app, app.scr_hensu, 394 + j, 1115 + j, 0);
+			if (mode == 0) {
+				btl_animation_req(j, 9, 0.05f, 1);
+			}
+			app.btl_ply_death++;
+		}
+		else {
+			app.btl_mst_max--;
+			app.btl_chr_death_turn [idx - app.btl_ply_max] = 0;
+			if (app.btl_chr_pos [idx] == 0) {
+				app.forward_cnt--;
+			}
+			else {
+				app.back_cnt--;
+			}
+			if (app.hoshoku_flg) {
+				app.btl_chr_alpha [idx] = 0;
+				g3d_col_set_chr(app, idx, app.btl_chr_col [idx, 0], app.btl_chr_col [idx, 1], app.btl_chr_col [idx, 2], 0, 0);
+			}
+			else {
+				app.btl_chr_flg [idx] |= KEY_DIR_18;
+				if (mode == 0) {
+					app.btldeathTime = app.btldeathTime2 = KEY_DIR_16;
+				}
+			}
+		}
 	}
 
 	int skill_use_chk(GameLib app, int chr, int skill_no, int sp, int mode) {

@@ -3,6 +3,7 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	public int[] fever_wep_data;
 	/// <summary>
 	/// Damage with attacker and defender modifiers. mode 0 is physical and mode 1 magical; other
 	/// modes skip the buff section. Each step works on the already-adjusted value with integer

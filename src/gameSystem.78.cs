@@ -2,6 +2,7 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+    public float[] cpos_tbl;
     /// <summary>
     /// Setup character's 2D ui position
     /// </summary>

@@ -2,6 +2,8 @@
 // gameSystem.cs -> ゲームシステム
 //----------------------------------------------------
 public partial class gameSystem {
+	public int chr_draw_scale_half_flg;
+	public short[][] chr_ptn_idx_tbl;
 
 	//----------------------------------------------------
 	// gchr_disp()

@@ -1,6 +1,11 @@
 using UnityEngine;
 
 public partial class gameSystem {
+	public int efe_cam_view_ofs;
+	public int[] emy_anime_layer_tbl;
+	public int[][] est_mon_param_up_tbl;
+	public int[][] est_mon_seichou_tbl;
+	public short[][] btl_chr_cen_pos_tbl;
 
 	/// <summary>
 	/// Draws the message log and, while moji_time runs, the name of the skill or item in use.

@@ -3,6 +3,8 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+    public UnityEngine.Object gcam_w;
+    public int[] emy_ico_ptn_tbl;
     private void btl_chr_img_init(GameLib app) {
         image_delete(app, KEY_DIR_3);
         image_delete(app, KEY_DIR_4);

@@ -2,6 +2,11 @@ using System;
 
 public partial class gameSystem
 {
+	public int[] atk_ret_wait;
+	public int[] est_fast_lv_tbl;
+	public short[][] monster_dat_tbl2;
+	public short[][] monster_group_tbl;
+	public string[] hako_name_tbl;
 	/// <summary>
 	/// Fills up to six enemy slots for group row tbl_idx. Rows below 60 are rolled randomly. Other
 	/// rows are copied as fixed lineups and must hold at most six ids.
@@ -189,6 +194,76 @@ public partial class gameSystem
 		// The table has only index 0, so sp_idx must be 0.
 		string []sp_msg_tbl = new string[]{"" } ;
 		btl_msg_log_set(app, "", sp_msg_tbl[ sp_idx ], time);
+	}
+
+	/// <summary>
+	/// The battle log has two lines, each with its own time in frames. This sets line 1 to str
+	/// followed by str2 (a name and what it did, or one text and ""). A time of -1 keeps the line
+	/// until btl_msg_log_clear.
+	/// </summary>
+	private void btl_msg_log_set( GameLib app , string str , string str2 , int time )
+	{
+		app.btl_msg_log_str = str + str2;
+		app.btl_msg_log_time = time;
+	}
+
+	/// <summary>
+	/// Sets line 2, which is shown below line 1 and keeps its own time.
+	/// </summary>
+	private void btl_msg_log_set2( GameLib app , string str , int time )
+	{
+		app.btl_msg_log_str2 = str;
+		app.btl_msg_log_time2 = time;
+	}
+
+	private void btl_msg_log_clear( GameLib app )
+	{
+		app.btl_msg_log_str = "";
+		app.btl_msg_log_str2 = "";
+		app.btl_msg_log_time = 0;
+		app.btl_msg_log_time2 = 0;
+	}
+
+	/// <summary>
+	/// Draws the shown lines at the top of the screen, one KEY_DIR_14 row each, on the same
+	/// half-dark band as skill_target_name_draw. A line whose time is 0 takes no row, so line 2
+	/// moves up once line 1 is gone. The caller sets the font.
+	/// </summary>
+	private void btl_msg_log_draw( GameLib app )
+	{
+		int		i;
+		int		y = 0 - screen_ofy;
+		int[]	time = { app.btl_msg_log_time , app.btl_msg_log_time2 };
+		string[]	str = { app.btl_msg_log_str , app.btl_msg_log_str2 };
+		Color	req = this.req_col2;
+
+		for( i = 0 ; i < 2 ; i++ ){
+			if( time[ i ] == 0 ){
+				continue;
+			}
+			setColor( 0 );
+			fillRect_half( 280 , y , 400 , KEY_DIR_14 , 70 );
+			fillRectGradationRGB( 140 , y , 140 , KEY_DIR_14 , 0 , 0 , 0 , 70 , 1 );
+			fillRectGradationRGB( 680 , y , 140 , KEY_DIR_14 , 0 , 0 , 70 , 0 , 1 );
+			this.req_col2 = req;
+			__setColor( app , 0xFFFFFF );
+			drawString_sub( app , str[ i ] , 480 , y + 2 , 1 );
+			y += KEY_DIR_14;
+		}
+	}
+
+	/// <summary>
+	/// Counts each line's time down by one a frame; the line goes at 0. A negative time is not
+	/// counted, so such a line stays until btl_data_ini clears the log at the next turn.
+	/// </summary>
+	private void btl_msg_log_ctrl( GameLib app )
+	{
+		if( app.btl_msg_log_time > 0 ){
+			app.btl_msg_log_time--;
+		}
+		if( app.btl_msg_log_time2 > 0 ){
+			app.btl_msg_log_time2--;
+		}
 	}
 
 	/// <summary>

@@ -1,6 +1,10 @@
 using UnityEngine;
 
 public partial class gameSystem : MonoBehaviour {
+	public Vector3 now_tag_pos;
+	public string del_motion_name;
+	public string[] e_retry_str;
+	public string[] retry_str;
 
 	/// <summary>
 	/// Returns 0 or 1 for the current command. A skill index of 0 to 79 always gives 0. Item
@@ -335,6 +339,42 @@ public partial class gameSystem : MonoBehaviour {
 		app.brave_skill_flg = false;
 	}
 
+	//オーラ増減
+	/// <summary>
+	/// Adds num (a negative num lowers it) to the aura level of party member idx's weapon wep_idx,
+	/// or of every equipped weapon when wep_idx is -1. Enemies have no aura.
+	/// </summary>
+	private void btl_aura_add(GameLib app, int idx, int wep_idx, int num){
+		int ii;
+		int max;
+
+		if(idx >= app.btl_ply_max){
+			return;
+		}
+		if(wep_idx != -1){
+			btl_aura_set(app, idx, wep_idx, app.aura_dam_up_num[idx, wep_idx] + num);
+			return;
+		}
+		max = get_wep_soubi_max(app);
+		for(ii = 0; ii < max; ii++){
+			btl_aura_set(app, idx, ii, app.aura_dam_up_num[idx, ii] + num);
+		}
+	}
+
+	//オーラ設定
+	/// <summary>
+	/// Sets the aura level of party member idx's weapon wep_idx, held within 0 to 8: the gauge in
+	/// btl_cock_draw is full at 8, and aura_dam_up_tbl has one entry per level.
+	/// </summary>
+	private void btl_aura_set(GameLib app, int idx, int wep_idx, int lv){
+		if(lv < 0){
+			lv = 0;
+		}else if(lv > 8){
+			lv = 8;
+		}
+		app.aura_dam_up_num[idx, wep_idx] = (sbyte)lv;
+	}
+
 	//死亡キャラチェック
 	private int chr_death_get(GameLib app, int chr){
 		int ii;
@@ -487,6 +527,31 @@ public partial class gameSystem : MonoBehaviour {
 		
 		if(hit == 1) app.attack_hit_flg = true;
 
+	}
+
+
+	//ランダムステータス異常
+	/// <summary>
+	/// Picks one of the seven ailments all_stat_set mode 2 gives and inflicts it with chance rnd
+	/// through btl_status_set, starting its counter on a hit. attack_hit_flg tells the caller
+	/// whether it landed.
+	/// </summary>
+	private void rand_ijyou_set(GameLib app, int idx, short rnd){
+		// Status bit and counter pairs, as all_stat_set mode 2 sets them.
+		int[] ijyou_tbl = { 10,2, 9,1, KEY_DIR_SC_UP,6, KEY_DIR_1,5, KEY_DIR_SC_DN,KEY_DIR_18, 8,3, 11,4 };
+		int no = srnd(app) % (ijyou_tbl.Length / 2);
+
+		app.attack_hit_flg = false;
+		if(ijyou_tbl[no * 2] == 8){
+			app.btl_chr_stat[idx] &= ~(0x10100);
+		}
+		btl_status_set(app, idx, ijyou_tbl[no * 2], rnd);
+		if(app.attack_hit_flg){
+			stat_counter_set(app, idx, ijyou_tbl[no * 2 + 1], 5, 8);
+			if(ijyou_tbl[no * 2] == 11){
+				app.btl_chr_flg[idx] |= 0x40000;		//通常攻撃用で付加される
+			}
+		}
 	}
 
 
@@ -864,6 +929,56 @@ public partial class gameSystem : MonoBehaviour {
 		}
 	
 		return ret;
+	}
+
+	/// <summary>
+	/// Returns 1 when idx is among the targets of the selection being made, else 0. During target
+	/// selection (phases 6 and 7) btl_tag_set_tbl holds those targets: fast_tag_set_sub fills it,
+	/// and que_tbl_move_chk blinks the same entries. Only the used part, up to tag_set_idx_max, is
+	/// searched.
+	/// </summary>
+	private int target_set_chk(GameLib app, int idx){
+		int ii;
+		for(ii = 0; ii < app.tag_set_idx_max; ii++){
+			if(app.btl_tag_set_tbl[ii] == idx){
+				return 1;
+			}
+		}
+		return 0;
+	}
+
+	/// <summary>
+	/// Target cursors of phases 6 and 7: a yellow arrow bobs above every fighter target_set_chk
+	/// marks. tag_cur_pos keeps each arrow's x and y and tag_cur_pos_max their number, so when the
+	/// selection moves an arrow glides half the remaining way each frame. Other phases keep none.
+	/// </summary>
+	private void tag_sel_draw(GameLib app){
+		int ii;
+		int num = 0;
+		int x, y;
+
+		if(app.btl_pha != 6 && app.btl_pha != 7){
+			app.tag_cur_pos_max = 0;
+			return;
+		}
+		for(ii = 0; ii < app.btl_chr_max; ii++){
+			if(target_set_chk(app, ii) == 0){
+				continue;
+			}
+			x = app.btl_chr_down_x[ii] + shared_data.btl_scr_ofs_x;
+			y = app.btl_chr_down_y[ii] - app.btl_chr_height[ii] - KEY_DIR_10;
+			if(num < app.tag_cur_pos_max){
+				x = app.tag_cur_pos[num * 2] + (x - app.tag_cur_pos[num * 2]) / 2;
+				y = app.tag_cur_pos[num * 2 + 1] + (y - app.tag_cur_pos[num * 2 + 1]) / 2;
+			}
+			app.tag_cur_pos[num * 2] = (short)x;
+			app.tag_cur_pos[num * 2 + 1] = (short)y;
+			// Bobs 0 to 6 pixels, one step every two frames.
+			y -= ((app.sysTim & 7) >> 1) * 2;
+			fillTrianglePoly(x - 10, y - 14, x + 10, y - 14, x, y, 0, 0xFFFF00, 3);
+			num++;
+		}
+		app.tag_cur_pos_max = num;
 	}
 
 	/// <summary>

@@ -2,6 +2,16 @@ using System;
 using UnityEngine;
 
 public partial class gameSystem {
+    public const int KEY_DIR_5 = 19;
+    public int[,] btl_bgm_bos_tbl;
+    public int[] btl_ptn_start;
+    public int[] game_lv_def_late;
+    public int[] game_lv_late;
+    public int[] game_lv_spd_late;
+    public int[] slv_late;
+    public int[][] btl_mon_thk_tbl;
+    public sbyte[][] btl_mon_tag_thk_tbl;
+    public short[] est_boss_data;
     /// <summary>
     /// Builds the party from scr_hensu stats, then places the monsters and rolls their giant, tiny
     /// or hardened variants, then decides a preemptive or surprise start. It ends by clearing the

@@ -4,20 +4,24 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 using Random = UnityEngine.Random;
 //
-using ensD;
-using ensDB;
 //
-using sys_wnd_dat;
-using item_dat;
 //
-using gm3dSystem;
-using Cfg;
 //
 using GSYS = GameSystem;
-using CS = CS_Ctl;
-using DX2User = berkelium.DX2User;
 
-public partial class gameSystem : game_sys {
+public partial class gameSystem {
+	public GameObject gcam_kp;
+	public const int DEF_EXP_IN_BATTLE = 0 /*UNKNOWN*/;
+	public const int DEF_PRM_IN_BATTLE = 0 /*UNKNOWN*/;
+	public const int DEF_WINDOW_IN_BATTLE = 0 /*UNKNOWN*/;
+	public const int GAME_APL_BTL_END = 0 /*UNKNOWN*/;
+	public const int GOD_SCREEN_CX = 480;
+	public const int GOD_SCREEN_HEIGHT = 640;
+	public const int GOD_SCREEN_WIDTH = 960;
+	public float[][] btl_amb_light_col_tbl;
+	public int[] fever_kouka_rnd_tbl;
+	public int[] skl_light_strength_tbl;
+	public int[][] wep_set_skill_rnd_tbk;
 
 	private void pha_btl(GameLib app)
 	{

@@ -3,6 +3,33 @@ using System;
 
 
 public partial class gameSystem{
+	public GameObject now_act_ply_obj2;
+	public GameObject now_act_ply_obj;
+	public GameObject now_tag_obj;
+	public Vector3 now_act_ply_pos2;
+	public Vector3 now_act_ply_pos;
+	public Vector3[] efe_buff_hatudou_pos = new Vector3[100];
+	public Vector3[] efe_buff_target_pos = new Vector3[100];
+	public bool efe_cam_idx_off_flg;
+	public byte now_act_ply_obj_idx2;
+	public byte now_act_ply_obj_idx;
+	public const int BFIXED = 4096;
+	public const long _KEY_DIR_2 = 1L << 16;
+	public float[] efe_buff_data_size = new float[100];
+	public int efe_cam_idx;
+	public int efe_cam_time;
+	public int old_font_size;
+	public int req_efe_idx;
+	public int search_fixpi;
+	public int[][] anime_link_tbl2;
+	public int[][] anime_link_tbl;
+	public int[][] mov_efe_tbl;
+	public sbyte[] efe_buff_data_act_mode = new sbyte[100];
+	public sbyte[] efe_buff_data_mode = new sbyte[100];
+	public short[] efe_buff_data_efe_file_no = new short[100];
+	public short[] efe_buff_data_mk_wait = new short[100];
+	public string now_ply_motion_name2;
+	public string now_ply_motion_name;
 	public int fix_div( int x, int y )
 	{
 		return ( int )( x * _KEY_DIR_SC_UP / y );

@@ -6,6 +6,10 @@ using Def = Glb.Def;
 
 public partial class gameSystem
 {
+    public int draw_cut_bai_flg;
+    public int draw_pos_bai_flg;
+    public int[] boss_voi_tbl_idx;
+    public int[] img_load_type = new int[256];
     //------------------------------------------------------------------------------
 
     /*!***********************************************************************

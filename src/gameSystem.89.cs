@@ -4,6 +4,29 @@ using System.Text;
 
 public partial class gameSystem
 {
+    public System.Collections.Generic.Dictionary<int, char> uni;
+    public bool network_act;
+    public int analytics_item_cnt;
+    public int news_flg;
+    public int web_view_ctrl_pha;
+    public int web_view_md;
+    public int web_view_ml;
+    public int web_view_mr;
+    public int web_view_mt;
+    public int web_view_window_h;
+    public int web_view_window_w;
+    public int web_view_window_x;
+    public int web_view_window_y;
+    public int[] analytics_item_req_idx = new int[101];
+    public int[] analytics_item_req_val = new int[101];
+    public int[] e_pos = new int[2];
+    public int[] num_keta_tbl;
+    public int[][] analytics_item_send_idx_tbl;
+    public string nums;
+    public string web_view_url;
+    public string[] e_texture_tbl;
+    public string[] texture_tbl;
+    public string[][] data_in_bundle_tbl;
     /// <summary>
     /// Exact table entries match whole names. Entries starting with '@' match any non-png name
     /// containing the rest of the entry. The row index picks the file, so row 0 gives "data01.bin".

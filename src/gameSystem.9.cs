@@ -1,5 +1,6 @@
 public partial class gameSystem
 {
+	public int[][] pyon_spd_tbl;
 	private int gchr_think(gameSystem.GameLib app, int num, int flg)
 	{
 		int step, apply;

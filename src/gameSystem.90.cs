@@ -5,6 +5,53 @@ using System.Collections.Generic;
 
 public partial class gameSystem
 {
+	public GameObject gobj2d;
+	public GameObject[] gcam_tbl = new GameObject[7];
+	public GameObject[] gobj2d_tbl = new GameObject[7];
+	public float view_scale;
+	public int all_trophy_cnt;
+	public int cam_layer;
+	public int game_center_access;
+	public int game_center_access_mode;
+	public int game_center_chk_timer;
+	public int gc_authenticateLocalPlayer_result;
+	public int gc_signin_chk_flg;
+	public int gms_sign_in_btn_ctrl_draw;
+	public int gms_sign_in_btn_ctrl_mode;
+	public int gms_sign_in_btn_ctrl_wait;
+	public int idx_trophy;
+	public int loop_trophy;
+	public int n_icon_w;
+	public int n_icon_x;
+	public int notify_draw_idx;
+	public int notify_dy;
+	public int notify_h;
+	public int notify_mh;
+	public int notify_pha;
+	public int notify_req_cnt;
+	public int notify_req_idx;
+	public int notify_spd;
+	public int notify_th;
+	public int notify_w;
+	public int notify_wait;
+	public int notify_x;
+	public int notify_y;
+	public sbyte[] game_center_save_trans = new sbyte[8];
+	public sbyte[] game_center_save = new sbyte[8];
+	public sbyte[] game_center_save_back = new sbyte[8];
+	public sbyte[] game_center_save_back_trans = new sbyte[8];
+	public sbyte[][] analytics_option_mem = new sbyte[opt_chg_chk_tbl.Length][];
+	public static int[][] opt_chg_chk_tbl;
+	public static int[][] trophy_tbl;
+	public static string[] achievement_id_tbl;
+	public static string[][] analytics_send_str;
+	public static string[][] e_notify_achievement_tbl;
+	public static string[][] notify_achievement_tbl;
+	public string notify_draw_mes;
+	public string notify_draw_tit;
+	public string ns_msg_null;
+	public string[] notify_mes = new string[10];
+	public string[] notify_tit = new string[10];
 	private void analytics_check_point( gameSystem.GameLib app, int idx )
 	{
 		switch( idx ){
@@ -693,7 +740,7 @@ public partial class gameSystem
 			try {
 				// OpenOrCreate does not truncate, so only the first num bytes of an existing file
 				// are replaced.
-				fileStream = new FileStream( this.mem_path + text, FileMode.OpenOrCreate, FileAccess.Write );
+				fileStream = new FileStream( gameSystem.mem_path + text, FileMode.OpenOrCreate, FileAccess.Write );
 				fileStream.Write( array, 0, num );
 			} catch( Exception ) {
 				num2 = 1;
@@ -727,7 +774,7 @@ public partial class gameSystem
 		for( i = 0; i < 5; i++ ){
 			int num2 = 0;
 			try {
-				fileStream = new FileStream( this.mem_path + text, FileMode.Open, FileAccess.Read );
+				fileStream = new FileStream( gameSystem.mem_path + text, FileMode.Open, FileAccess.Read );
 				int num3 = (int)fileStream.Length;
 				if( array != null ){
 					array = null;
@@ -1012,8 +1059,8 @@ public partial class gameSystem
 		this.req_cnt = 0;
 		this.g3d_req_cnt = 0;
 		this.cam_layer = 1;
-		if( gameSystem.gameLibWork.game_end_flg == 4 ){
-			gameSystem.gameLibWork.game_end_flg = 0;
+		if( this.gameLibWork.game_end_flg == 4 ){
+			this.gameLibWork.game_end_flg = 0;
 		}
 	}
 	

@@ -3,6 +3,51 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+  public Color req_col2;
+  public Color[][] req_col = new Color[3000][];
+  public Dictionary<int, string> dynamic_font_tex_dict;
+  public Dictionary<long, int> mtl_dict;
+  public Font[] tex_font_res = new Font[2];
+  public Material[] mtl_tbl = new Material[300];
+  public Texture2D[] tex_tbl = new Texture2D[200];
+  public bool bold_flg;
+  public bool[] cobj_data_del_flg = new bool[200];
+  public bool[] cobj_tex_del_flg = new bool[200];
+  public float draw_ofx;
+  public float draw_ofy;
+  public float draw_pofs;
+  public float pofs;
+  public int bold_col;
+  public int bold_type;
+  public int clip_h;
+  public int clip_w;
+  public int clip_x;
+  public int clip_y;
+  public int end_cam_layer;
+  public int font_render_flg;
+  public int g3d_req_cnt;
+  public int mtl_idx;
+  public int particle_req_cnt;
+  public int req_cnt;
+  public int save_clip_idx;
+  public int tex_font_ed;
+  public int tex_font_st;
+  public int[] mtl_flg = new int[3000];
+  public int[] mtl_s = new int[3000];
+  public int[] mtl_tcnt = new int[3000];
+  public int[] mtl_tno = new int[3000];
+  public int[] req_flg = new int[3000];
+  public int[] req_mtl = new int[3000];
+  public int[] req_tno = new int[3000];
+  public int[] req_vcnt = new int[3000];
+  public int[][] save_clip = new int[10][];
+  public string[] bind_tbl;
+  public string[] blend_tbl;
+  public string[] combine_tbl;
+  public string[] cull_tbl;
+  public string[] lighting_tbl;
+  public string[] properties_tbl;
+  public string[] zwrite_tbl;
 
   //更新リクエストを全て描画
   public void req_flush(int mode)

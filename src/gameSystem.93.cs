@@ -1,6 +1,56 @@
 using System.Text;			//エンコード取得用
 
 public partial class gameSystem{
+	public bool[] cam_flush_flg = new bool[3];
+	public const int SYS_TOUCH_MAX = 0 /*UNKNOWN*/;
+	public float pinch_dist;
+	public float pinch_old_dist;
+	public int calac_key_x;
+	public int calac_key_y;
+	public int cam_shake_set_id;
+	public int canvas_rotate;
+	public int canvas_scale;
+	public int disp_height;
+	public int disp_size_ofs;
+	public int disp_width;
+	public int first_exec_flg;
+	public int kakin_ans_flg;
+	public int kakin_cancel_flg;
+	public int kakin_req_flg;
+	public int last_mv_timer;
+	public int last_mv_x;
+	public int last_mv_y;
+	public int not_render_flg;
+	public int old_ev_time;
+	public int pinch_flg;
+	public int screen_rotate;
+	public int sys_height;
+	public int sys_key_old_cnt;
+	public int sys_touch_swap;
+	public int sys_width;
+	public int touch_offheight;
+	public int touch_offwidth;
+	public int touch_screen_height;
+	public int touch_screen_width;
+	public int xplay_chk_cnt;
+	public int xplay_flg;
+	public int[,,] sys_touch_on_buff = new int[2, SYS_TOUCH_MAX, 3];
+	public int[] first_touch_pos_x = new int[3];
+	public int[] first_touch_pos_y = new int[3];
+	public int[] key_flgp = new int[3];
+	public int[] key_newidx = new int[3];
+	public int[] key_newx = new int[3];
+	public int[] key_newy = new int[3];
+	public int[] last_touch_pos_x = new int[3];
+	public int[] last_touch_pos_y = new int[3];
+	public int[] old_mv_x2 = new int[3];
+	public int[] old_mv_x = new int[3];
+	public int[] old_mv_y2 = new int[3];
+	public int[] old_mv_y = new int[3];
+	public int[] sys_touch_on_cnt = new int[2];
+	public int[] touch_pos_y = new int[3];
+	public string ama_key_str_back;
+	public string model_name;
 
 	/*------------------------------------------------------------------*/
 	/*	タッチイベント													*/
@@ -581,6 +631,38 @@ public partial class gameSystem{
 	/*------------------------------------------------------------------*/
 	/*	ゲーム処理													*/
 	/*------------------------------------------------------------------*/
+	/*------------------------------------------------------------------*/
+	/*	エンジンからの呼び出し											*/
+	/*------------------------------------------------------------------*/
+	void Awake() {
+		gameLibWork = new GameLib();
+		gameWork = new GameWork();
+		shared_data = new SHARED_DATA();
+		GSYS = new GameSystem();
+		Glb.Wk.game_system = this;
+		Glb.Wk.main_camear = camera;
+		mem_path = sdcard_path = UnityEngine.Application.persistentDataPath + "/";
+	}
+	void Start() {
+		set_screen_size();
+		game_sys_init();
+		g2d_init(960, 640);
+	}
+	void Update() {
+		// 1 map load, 2 same-map warp (the loader skips the resources), 3 download, 4 version check.
+		if(coroutine_make_flg != 0) {
+			if(coroutine_make_flg <= 2) {
+				coroutine_pha = coroutine_make_flg;
+				StartCoroutine(coroutine_map_res_read(gameLibWork));
+			} else if(coroutine_make_flg == 3) {
+				StartCoroutine(coroutine_data_download(gameLibWork));
+			} else {
+				StartCoroutine(coroutine_data_chk(gameLibWork));
+			}
+			coroutine_make_flg = 0;
+		}
+		game_exec();
+	}
 	public void game_exec() {
 		int 	ret;
 		int 	cmd_key_flg = 0;

@@ -1,6 +1,41 @@
 using UnityEngine;
  
 public partial class gameSystem {
+	public const int KEY_DIR_MOVE = 0 /*UNKNOWN*/;
+	public const int SYS_KEY_BUTTON_MOVE = 0 /*UNKNOWN*/;
+	public const int SYS_KEY_BUTTON_OFF = 0 /*UNKNOWN*/;
+	public const int TOUCH_CTRL_MAX = 0 /*UNKNOWN*/;
+	public const long _KEY_DIR_MOVE = 0 /*UNKNOWN*/;
+	public int SysScreenSizeX;
+	public int SysScreenSizeY;
+	public int l2r2_flg;
+	public int sys_key_buff_idx;
+	public int sys_key_clr_time;
+	public int sys_key_old_cnt_w;
+	public int sys_key_req_num;
+	public int sys_key_req_tag;
+	public int sys_key_spd_x;
+	public int sys_key_spd_y;
+	public int touch_time;
+	public int[,,] sys_button_set_move = new int[KEY_ALL_WORK_IDX, 3, 2];
+	public int[,] sys_buton_old_posi = new int[2, 3];
+	public int[,] sys_key_ana = new int[KEY_ALL_WORK_IDX, 2];
+	public int[,] touch_posi_work = new int[TOUCH_CTRL_MAX, 5];
+	public int[] sys_button_set_idx = new int[KEY_ALL_WORK_IDX];
+	public int[] sys_key_draw_proc = new int[KEY_ALL_WORK_IDX];
+	public int[] sys_key_proc = new int[KEY_ALL_WORK_IDX];
+	public int[] sys_req_release_req = new int[KEY_ALL_WORK_IDX];
+	public long end_off_key;
+	public long in_key_work;
+	public long out_key_work;
+	public long[,] sys_button_key = new long[KEY_ALL_WORK_IDX, 15];
+	public long[] last_sys_key_buff = new long[2];
+	public long[] sys_off_key_buff = new long[2];
+	public long[] sys_on_key_buff = new long[2];
+	public long[] up_sys_key_buff = new long[2];
+	public static long[] key_idx_flg_tbl;
+	public string ama_key_str;
+	public string[] ama_key;
 
 	bool Input_GetButtonDown( int no )
 	{

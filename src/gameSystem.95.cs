@@ -1,6 +1,42 @@
 using UnityEngine;
 
 public partial class gameSystem {
+	public GameLib gameLibWork;
+	public GameWork gameWork;
+	public KATAMUKI _sys_katamuki;
+	public KATAMUKI _sys_now_katamuki;
+	public KATAMUKI_KEY_WORK _katamuki_key_work = new KATAMUKI_KEY_WORK();
+	public const float PI = 3.14159265f;
+	public const int E_DIR_4DIR = 0 /*UNKNOWN*/;
+	public const int E_DIR_8DIR = 0 /*UNKNOWN*/;
+	public int backKeyOnFlg;
+	public int backKeyPadFlg;
+	public int key_ctrl_move_flg;
+	public int key_reset_buff_idx;
+	public int key_up_down_flg;
+	public int sensor_data_in;
+	public int sys_touch_now_idx;
+	public int[] drag_area_ht2 = new int[3];
+	public int[] drag_area_ht = new int[3];
+	public int[] drag_area_wh2 = new int[3];
+	public int[] drag_area_wh = new int[3];
+	public int[] drag_area_x2 = new int[3];
+	public int[] drag_area_x = new int[3];
+	public int[] drag_area_y2 = new int[3];
+	public int[] drag_area_y = new int[3];
+	public int[] drag_key_area_height = new int[3];
+	public int[] drag_key_area_max = new int[3];
+	public int[] drag_key_area_ofx = new int[3];
+	public int[] drag_key_area_width = new int[3];
+	public int[] drag_reset_flg = new int[3];
+	public int[] drag_sub_dist_x = new int[3];
+	public int[] drag_sub_dist_y = new int[3];
+	public int[] drag_wait = new int[3];
+	public int[] sys_touch_off_cnt = new int[2];
+	public long backKeyChk;
+	public long backKeyTrg;
+	public long menuKeyTrg;
+	public long old_key;
 	public void sys_katamuki_init (int asobix, int asobiy) {
 		
 		int i;

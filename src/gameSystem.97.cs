@@ -1,6 +1,27 @@
 using UnityEngine;
 
 public partial class gameSystem {
+	public bool double_touch_chk_flg;
+	public float[] double_touch_chk_time = new float[3];
+	public int check_key_dim_min_x;
+	public int check_key_dim_sx;
+	public int check_key_dim_sy;
+	public int flick_end_flg;
+	public int sys_menu_csr_add_x_old;
+	public int sys_menu_csr_add_y_old;
+	public int[] double_touch_stat = new int[3];
+	public int[] drag_btn_hosei_addy = new int[3];
+	public int[] drag_btn_idx = new int[3];
+	public int[] drag_btn_list_all_num = new int[3];
+	public int[] drag_btn_select_idx = new int[3];
+	public int[] drag_btn_select_roll_cnt = new int[3];
+	public int[] flick_start_x = new int[4];
+	public int[] flick_start_y = new int[4];
+	public int[] flick_time = new int[4];
+	public int[] touch_move_chk_area_wx2 = new int[3];
+	public int[] touch_move_chk_area_wx = new int[3];
+	public int[] touch_move_chk_area_wy2 = new int[3];
+	public int[] touch_move_chk_area_wy = new int[3];
 
 	/// <summary>
 	/// Scrolls one grid of buttons. It coasts, snaps to whole cells and turns a tap into a

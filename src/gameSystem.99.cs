@@ -1,4 +1,13 @@
 public partial class gameSystem {
+    public int icade_btn_num_trg;
+    public int icade_opt_chg_btn;
+    public int icade_opt_chg_num;
+    public long chk_real_ana_key;
+    public long chk_real_ana_key_old;
+    public long chk_real_ana_key_trg;
+    public short icade_button_type_now;
+    public short[] icade_button_type = new short[12];
+    public short[][] icade_key_code_tbl;
     private void icade_opt_chk(sbyte[] idx_cnt_tbl, sbyte[] syssave_idx_tbl, sbyte[] typ_tbl) {
         int i, typ;
         gameSystem.GameLib gl;
@@ -1005,6 +1014,15 @@ public partial class gameSystem {
             x = y = z = 0f;
             init_wait = 0;
         }
+    }
+    /// 傾き入力の作業領域.
+    public class KATAMUKI_KEY_WORK {
+        public long _katamuki_key;
+        public UnityEngine.Vector3 _katamuki_key_move_spd, _katamuki_key_pos, _katamuki_key_pos_old;
+        public short _katamuki_power_right_left, _katamuki_power_up_down;
+        public int _key_asobix, _key_asobiy;
+        public short base_degx, base_degy, base_degz, mv_degx, mv_degy, mv_degz;
+        public short nor_degx, nor_degy, nor_degz, now_degx, now_degy, now_degz;
     }
     public class GameWork {
         public long analog_key_dir_flg;

@@ -3,6 +3,13 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+		public int[] lvup_par_tbl;
+		public int[] map_monster_lv_tbl;
+		public int[] ply_next_lv2;
+		public int[][] chr_stat_hosei;
+		public int[][] chr_up_rank;
+		public int[][] equ_up_stat_tbl;
+		public int[][] stat_tbl;
 		private void id_drawImageNum(gameSystem.GameLib app, int idx, int x, int y)
 		{
 				if (idx >= 256) {
@@ -396,8 +403,8 @@ public partial class gameSystem
 										this.item_soubi_sub(app, slot, 9999, chr, -1, 1, 1);
 								}
 								for (slot = 1; slot < 4; slot++) {
-										wepItemTbl [slot] = (int)app.scr_hensu [(int)this.chr_wep_hen_idx_tbl [chr, slot]];
-										wepParamTbl [slot] = (int)app.scr_hensu [(int)this.chr_wep_param_hen_idx_tbl [chr, slot]];
+										wepItemTbl [slot] = (int)app.scr_hensu [(int)gameSystem.chr_wep_hen_idx_tbl [chr, slot]];
+										wepParamTbl [slot] = (int)app.scr_hensu [(int)gameSystem.chr_wep_param_hen_idx_tbl [chr, slot]];
 										this.item_soubi_sub(app, (int)this.soubi_idx [slot], 9999, chr, -1, 1, 1);
 								}
 								if (idx == 0) {

@@ -2,6 +2,11 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	public int[,] world_ptn_enc_tbl;
+	public short[][] map_mon_png_tbl;
+	public short[][] map_monster_group_tbl;
+	public static string[] e_map_str;
+	public static string[] map_str;
 	private void encounter_chk(GameLib app)
 	{
 		int i;

@@ -1,4 +1,13 @@
 public partial class gameSystem {
+    COBWEB_CTRL[] cobweb_ctrl_work;
+    COBWEB_TCB cobweb_mag_lock;
+    GCHR_PTN_CTRL[] gchr_ptn_ctrl_work;
+    public int cobweb_ctrl_cnt;
+    public int spc_key_ed;
+    public int spc_key_st;
+    public int[] cobweb_yure_tbl;
+    public int[][] vect_spd_tbl;
+    public long[][] spc_key_buff = new long[8][];
     /// <summary>
     /// Places a drop in the first of 8 slots whose count is 0. Returns 1 when placed and 0 when all
     /// slots are busy. Tile coordinates become pixels at 16 per tile: (3, 5) becomes (48, 80).

@@ -5,6 +5,15 @@ using System.Text;
 	//========================
 	public partial class gameSystem
 	{
+		public float[,] btl_result_pos_tbl;
+		public int[] est_drop_data;
+		public int[] non_jaaku_mon_tbl;
+		public int[] slot_param_mode_rnd_tbl;
+		public int[] slot_rnd_tbl;
+		public int[][] ran_dam_draw_wait;
+		public int[][] ran_efe_draw_tbl;
+		public int[][] ran_end_efe_draw_tbl;
+		public short[][] monster_skill_tbl;
 		//[逃走OKフラグ到達時の処理]
 		//引数 app        クラスアクセス用
 		private void btl_escape_set( GameLib app )

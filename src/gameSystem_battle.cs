@@ -3,6 +3,19 @@ using System.Runtime.CompilerServices;
 
 public partial class gameSystem
 {
+    public const int KEY_SENSOR_INIT = 0 /*UNKNOWN*/;
+    public int[] b_chk_area;
+    public int[] btl_mon_model_size;
+    public int[] emy_ico_ptn_idx_tbl;
+    public int[][] b_key_tbl;
+    public string[] btl_wep_msg;
+    public string[] e_btl_wep_msg;
+    public string[] e_esc_ask_str;
+    public string[] e_fever_kouka_str;
+    public string[] e_fever_wep_setumei;
+    public string[] esc_ask_str;
+    public string[] fever_kouka_str;
+    public string[] fever_wep_setumei;
     /// <summary>
     /// Draws the battle command overlay for the current frame and registers its touch regions
     /// through sys_key_req. Which part is drawn depends on app.btl_pha, and these regions exist
@@ -308,13 +321,13 @@ public partial class gameSystem
                             skillNo = this.get_wep_param(app, this.get_chr_wep_param_no(app, chrNo, idx), KEY_DIR_3);
                             if (japan)
                             {
-                                this.drawString_sub(app, this.skill_name_tbl[skillNo], winX + KEY_DIR_SC_UP, winY + KEY_SENSOR_INIT, 8);
+                                this.drawString_sub(app, gameSystem.skill_name_tbl[skillNo], winX + KEY_DIR_SC_UP, winY + KEY_SENSOR_INIT, 8);
                                 this.drawString_sub(app, "消費ＳＰ", winX + KEY_DIR_MAX, winY + 0x4e, 8);
                                 this.draw_kazu_str_sub(app, this.skill_data_tbl[skillNo][0], 1, winX + 0xac, winY + 0x4e, 1, 8, KEY_DIR_3);
                             }
                             else
                             {
-                                this.drawString_sub(app, this.e_skill_name_tbl[skillNo], winX + KEY_DIR_SC_UP, winY + KEY_SENSOR_INIT, 8);
+                                this.drawString_sub(app, gameSystem.e_skill_name_tbl[skillNo], winX + KEY_DIR_SC_UP, winY + KEY_SENSOR_INIT, 8);
                                 this.drawString_sub(app, "SP used", winX + KEY_DIR_MAX, winY + 0x4e, 8);
                                 this.draw_kazu_str_sub(app, this.skill_data_tbl[skillNo][0], 1, winX + 0xac, winY + 0x4e, 1, 8, KEY_DIR_3);
                             }

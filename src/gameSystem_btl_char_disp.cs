@@ -2,6 +2,12 @@ using System;
 using UnityEngine;
 
 partial class gameSystem {
+	public Color[] cam_flush_col;
+	public int[] cam_flush_num = new int[3];
+	public int[] cam_flush_tim = new int[3];
+	public int[] pri_tbl;
+	public int[] tag_ani;
+	public int[][] btl_mon_tap_aera_ofs_tbl;
 
 	void btl_char_disp( gameSystem.GameLib app )
 	{

@@ -1,5 +1,6 @@
 public partial class gameSystem
 {
+	public int[] fld_menu_idx_tbl;
 	private void menu_skill_ctrl(GameLib app)
 	{
 		int num = 0;

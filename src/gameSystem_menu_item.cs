@@ -3,6 +3,7 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	public int[] item_grp_tbl;
 	private void menu_item_ctrl(gameSystem.GameLib app)
 	{
 		int txDir;
@@ -366,7 +367,7 @@ public partial class gameSystem
 												// Type 41 is refused when the current map has a
 												// negative map_escape_tbl entry or scr_hensu[264] is
 												// set.
-												if (item_dat_tbl[(int)app.have_item_list[app.itemIdx]][2] == 41 && ((int)this.map_escape_tbl[(int)app.scr_hensu[260]][0] < 0 || app.scr_hensu[264] != 0))
+												if (item_dat_tbl[(int)app.have_item_list[app.itemIdx]][2] == 41 && ((int)gameSystem.map_escape_tbl[(int)app.scr_hensu[260]][0] < 0 || app.scr_hensu[264] != 0))
 												{
 													app.sftKeyChg = 0;
 													app.dialogFlg = 2;

@@ -1,13 +1,20 @@
 using UnityEngine;
 using System;
 
-using enemyData;
-using userData;
-using mapData;
-using stageData;
 
 public partial class gameSystem
 {
+    public const int MOVE_DOWN = 0 /*UNKNOWN*/;
+    public const int MOVE_LEFT = 0 /*UNKNOWN*/;
+    public const int MOVE_LEFT_DOWN = 0 /*UNKNOWN*/;
+    public const int MOVE_LEFT_UP = 0 /*UNKNOWN*/;
+    public const int MOVE_RIGHT = 0 /*UNKNOWN*/;
+    public const int MOVE_RIGHT_DOWN = 0 /*UNKNOWN*/;
+    public const int MOVE_RIGHT_UP = 0 /*UNKNOWN*/;
+    public const int MOVE_UP = 0 /*UNKNOWN*/;
+    public int[][] KyukaTbl;
+    public int[][] MyukaTbl;
+    public int[][] chr_soubi_wep_tbl;
     /// <summary>
     /// Draws the field menu: ten icons, the share button, the money and time boxes, and the party
     /// status.

@@ -1,6 +1,12 @@
 using UnityEngine;
 public partial class gameSystem
 {
+	public Vector3 _cam;
+	public float[,] zukan_mon_cam_tbl;
+	public int[] mon_zukan_atama_tbl;
+	public long[] key_def_tbl;
+	public string[] e_zukan_zoku_name_tbl;
+	public string[] zukan_zoku_name_tbl;
 	// ---------------------------------------------------------
 	// 図鑑
 	// ---------------------------------------------------------

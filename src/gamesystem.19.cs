@@ -12,6 +12,10 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+    public int trppy_data_ana_ach_fidx;
+    public int trppy_data_ana_ach_fmem;
+    public int trppy_data_ana_ach_hidx;
+    public string[] name_str_tbl;
     /// <summary>
     /// Applies a change to one play counter, caps it, then always re-checks the trophies for that
     /// counter, including the default case. Additive counters stop at 99999999; the cap is applied

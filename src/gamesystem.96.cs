@@ -5,6 +5,32 @@ using Random = System.Random;
 
 public partial class gameSystem
 {
+	public int[] drag_btn_add_idx = new int[3];
+	public int[] drag_btn_add_posx = new int[3];
+	public int[] drag_btn_add_posy = new int[3];
+	public int[] drag_btn_addx = new int[3];
+	public int[] drag_btn_addy = new int[3];
+	public int[] drag_btn_gyo = new int[3];
+	public int[] drag_btn_hosei_addx = new int[3];
+	public int[] drag_btn_hoseix = new int[3];
+	public int[] drag_btn_hoseiy = new int[3];
+	public int[] drag_btn_mode = new int[3];
+	public int[] drag_btn_retu = new int[3];
+	public int[] drag_btn_spdx = new int[3];
+	public int[] drag_btn_spdy = new int[3];
+	public int[] drag_btn_stat = new int[3];
+	public int[] drag_btn_width = new int[3];
+	public int[] drag_end_x = new int[3];
+	public int[] drag_end_y = new int[3];
+	public int[] drag_idx = new int[3];
+	public int[] drag_key_area_addx = new int[3];
+	public int[] drag_key_area_addy = new int[3];
+	public int[] drag_key_area_xlen = new int[3];
+	public int[] drag_mode = new int[3];
+	public int[] drag_set_flg = new int[3];
+	public int[] drag_start_x = new int[3];
+	public int[] drag_start_y = new int[3];
+	public int[] drag_time = new int[3];
 	/// <summary>
 	/// Polls one drag area each frame. It returns 0 when idle, 1 while dragging, KEY_DIR_5 on key
 	/// input, KEY_DIR_4 on a tap that hits a key cell, or a flick code. Flick codes are 2–5

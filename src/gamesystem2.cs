@@ -3,6 +3,48 @@ using System;
 using Pnt;
 public partial class gameSystem
 {
+	public const int BUP_DAIZA = 0 /*UNKNOWN*/;
+	public const int BUP_NONE = 0 /*UNKNOWN*/;
+	public const int BUP_NORMAL = 0 /*UNKNOWN*/;
+	public const int BUP_YMCHA = 0 /*UNKNOWN*/;
+	public const int CHR_MAP_SIZE_DOT = 60;
+	public const int COMPANION_DATA_ST_IDX = 0 /*UNKNOWN*/;
+	public const int DATA_RGB_BAR_BASESC = 0 /*UNKNOWN*/;
+	public const int DATA_RGB_BLACK = 0x000000;
+	public const int DATA_RGB_RED = 0xFF0000;
+	public const int DATA_RGB_WHITE = 0xFFFFFF;
+	public const int KEY_DIR_A4 = 0 /*UNKNOWN*/;
+	public const int KEY_DIR_A8 = 0 /*UNKNOWN*/;
+	public const int MAP_CHIP_DOT = 60;
+	public const int MAP_CHIP_TEN_DOT = 30;
+	public const int MENU_ROUTE_ADD_DATA = 0 /*UNKNOWN*/;
+	public const int SKILL_AREA_COST_NUM = 0 /*UNKNOWN*/;
+	public const int SKILL_AREA_COST_ST = 0 /*UNKNOWN*/;
+	public const int SKILL_AREA_GENRE_NUM = 0 /*UNKNOWN*/;
+	public const int SKILL_AREA_HITSUYOUP_NUM = 0 /*UNKNOWN*/;
+	public const int SKILL_AREA_YUUGOUP_ST = 0 /*UNKNOWN*/;
+	public const int SKILL_CHR_BIT_NUM = 15;
+	public const int SKILL_CHR_BIT_ST = 602;
+	public const int SKILL_ELE_DIGI1 = 0 /*UNKNOWN*/;
+	public const int SKILL_ELE_DIGI2 = 0 /*UNKNOWN*/;
+	public const int SKILL_ELE_DIGI3 = 0 /*UNKNOWN*/;
+	public const int SKILL_ELE_HIDEN = 0 /*UNKNOWN*/;
+	public const int SKILL_ELE_KING = 0 /*UNKNOWN*/;
+	public const int SKILL_ELE_RYU = 0 /*UNKNOWN*/;
+	public const int SKILL_SCR_BIT_1 = 0 /*UNKNOWN*/;
+	public const int SYS_W_NONE = 0 /*UNKNOWN*/;
+	public const int WINDOW_COCK_WAIT_TIME = 40;
+	public float[] layer_zoom = new float[7];
+	public int PTN_check24;
+	public int PTN_keyshDN0;
+	public int PTN_keyshUP0;
+	public int har_CMN_PLY_AREA;
+	public int zoom_tx;
+	public int zoom_ty;
+	public int[] image_file_size;
+	public int[] monster_image_size;
+	public int[] touch_pos_x = new int[3];
+	public long[] sc_key_tbl;
 void menu_ckpt_item_draw(GameLib app,int menu_item,int x,int y,int menu_item_type,int menu_item_sel,int key_req)
 {
 	int[] menu_item_type_work=new int[]{

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+//==============================
+//	パーティクル生成 (シーンの "Particle2" に付く)
+//==============================
+public class ParticleScript2 : MonoBehaviour
+{
+	/// <summary>
+	/// Puts effect efe_name at (x, y, z) with the given scale and turn, as an object named par_name
+	/// so the caller can find it (an empty par_name takes the effect's own name). The engine draws
+	/// the particles; tag/tag2 are where the effect starts and aims, vol its sound volume.
+	/// </summary>
+	public void make_particle2(string efe_name, float x, float y, float z, float sx, float sy, float sz, float rot_y, float z_vec
+							, Vector3 tag, Vector3 tag2, float vol, string par_name, int mode, bool mo_flg)
+	{
+		if(string.IsNullOrEmpty(par_name))
+			par_name = efe_name.Substring(efe_name.LastIndexOf('/') + 1);
+		GameObject obj = new GameObject(par_name);
+		obj.transform.position = new Vector3(x, y, z);
+		obj.transform.localScale = new Vector3(sx, sy, sz);
+		obj.transform.rotation = Quaternion.Euler(0, rot_y, 0);
+	}
+}
