@@ -403,7 +403,7 @@ public partial class gameSystem {
 		}
 	}
 
-	private void player_main(GameLib app) {
+	private void gctrl_player_main(GameLib app) {
 		int j;
 		int d;
 		int e;

@@ -292,11 +292,11 @@ public partial class gameSystem
 				{
 					if (gameSystem.japan)
 					{
-						this.drawString_sub(app, this.get_quest_setumei_chg(app, (int)gameSystem.item_setumei_tbl[num9 * 3 + l]), 480, 155 + l * 14, 9);
+						this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.item_setumei_tbl[num9 * 3 + l]), 480, 155 + l * 14, 9);
 					}
 					else
 					{
-						this.drawString_sub(app, this.get_quest_setumei_chg(app, (int)gameSystem.e_item_setumei_tbl[num9 * 3 + l]), 480, 155 + l * 14, 9);
+						this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.e_item_setumei_tbl[num9 * 3 + l]), 480, 155 + l * 14, 9);
 					}
 				}
 			}
@@ -551,7 +551,7 @@ public partial class gameSystem
 			{
 				num21 = 2;
 			}
-			this.item_list_draw2(app, 68, 227, 406, 95, 426, 100, app.shop_item_list, (int)app.menu_one_page_data, app.menu_idx_start, num10, app.mnuMax, 2, app.menu_csr, num21, 6, 0, 14);
+			this.item_list_draw2(app, 68, 227, 406, 95, 426, 100, app.shop_item_list, app.menu_one_page_data, app.menu_idx_start, num10, app.mnuMax, 2, app.menu_csr, num21, 6, 0, 14);
 			// Descriptions need a non-empty list, because shop_item_list[menu_csr] is indexed, and
 			// they are hidden while the list is scrolling.
 			if (app.mnuMax > 0 && app.menu_pos_spd_x == 0)
@@ -593,12 +593,12 @@ public partial class gameSystem
 							int num22 = (int)((ushort)app.scr_hensu[1700 + (int)app.have_item_list[app.menu_csr]] >> 8 & 255);
 							if (gameSystem.japan)
 							{
-								this.drawString_sub(app, this.get_quest_setumei_chg(app, (int)gameSystem.item_setumei_tbl[(int)app.shop_item_list[app.menu_csr] * 3]), 480, 100, 9);
+								this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.item_setumei_tbl[(int)app.shop_item_list[app.menu_csr] * 3]), 480, 100, 9);
 								this.drawString_sub(app, "スキル効果：" + gameSystem.skill_one_setumei_tbl[this.get_wep_param(app, num22, 3) * 3], 480, 128, 9);
 							}
 							else
 							{
-								this.drawString_sub(app, this.get_quest_setumei_chg(app, (int)gameSystem.e_item_setumei_tbl[(int)app.shop_item_list[app.menu_csr] * 3]), 480, 100, 9);
+								this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.e_item_setumei_tbl[(int)app.shop_item_list[app.menu_csr] * 3]), 480, 100, 9);
 								this.drawString_sub(app, "Skill effect: " + gameSystem.e_skill_one_setumei_tbl[this.get_wep_param(app, num22, 3) * 3], 480, 128, 9);
 							}
 							this.wep_option_setumei_draw(app, 3, 156, num22);
@@ -607,12 +607,12 @@ public partial class gameSystem
 						{
 							if (gameSystem.japan)
 							{
-								this.drawString_sub(app, this.get_quest_setumei_chg(app, (int)gameSystem.item_setumei_tbl[(int)app.shop_item_list[app.menu_csr] * 3]), 480, 100, 9);
+								this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.item_setumei_tbl[(int)app.shop_item_list[app.menu_csr] * 3]), 480, 100, 9);
 								this.drawString_sub(app, "スキル効果：" + gameSystem.skill_one_setumei_tbl[(int)gameSystem.wep_fast_skill_tbl[(int)(app.shop_item_list[app.menu_csr] - 115)] * 3], 480, 128, 9);
 							}
 							else
 							{
-								this.drawString_sub(app, this.get_quest_setumei_chg(app, (int)gameSystem.e_item_setumei_tbl[(int)app.shop_item_list[app.menu_csr] * 3]), 480, 100, 9);
+								this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.e_item_setumei_tbl[(int)app.shop_item_list[app.menu_csr] * 3]), 480, 100, 9);
 								this.drawString_sub(app, "Skill effect: " + gameSystem.e_skill_one_setumei_tbl[(int)gameSystem.wep_fast_skill_tbl[(int)(app.shop_item_list[app.menu_csr] - 115)] * 3], 480, 128, 9);
 							}
 							this.wep_option_setumei_draw2(app, 3, 156, (int)this.wep_fast_kouka_tbl[((int)app.shop_item_list[app.menu_csr] - 115) * 2], (int)this.wep_fast_kouka_tbl[((int)app.shop_item_list[app.menu_csr] - 115) * 2 + 1]);
@@ -621,14 +621,14 @@ public partial class gameSystem
 						{
 							for (int k = 0; k < 3; k++)
 							{
-								this.drawString_sub(app, this.get_quest_setumei_chg(app, (int)gameSystem.item_setumei_tbl[(int)app.shop_item_list[app.menu_csr] * 3 + k]), 480, 100 + k * 14, 9);
+								this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.item_setumei_tbl[(int)app.shop_item_list[app.menu_csr] * 3 + k]), 480, 100 + k * 14, 9);
 							}
 						}
 						else
 						{
 							for (int l = 0; l < 3; l++)
 							{
-								this.drawString_sub(app, this.get_quest_setumei_chg(app, (int)gameSystem.e_item_setumei_tbl[(int)app.shop_item_list[app.menu_csr] * 3 + l]), 480, 100 + l * 14, 9);
+								this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.e_item_setumei_tbl[(int)app.shop_item_list[app.menu_csr] * 3 + l]), 480, 100 + l * 14, 9);
 							}
 						}
 					}

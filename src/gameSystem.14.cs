@@ -5,7 +5,7 @@ public partial class gameSystem
 {
 	public const int KEY_DIR_25 = 39;
 	public const long _KEY_DIR_20 = 1L << 34;
-	public const long _KEY_DIR_NUM = 0 /*UNKNOWN*/;
+	public const long _KEY_DIR_NUM = 0xFFC000L;
 	public int menu_ret_req_flg;
 	public int menu_ret_snd_cancel_flg;
 	public int twitter_button_flg;

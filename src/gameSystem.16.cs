@@ -979,6 +979,16 @@ public partial class gameSystem
         }
     }
 
+    /// <summary>
+    /// HP gauge of enemy idx, centred on x with its bottom edge at y, drawn as the party's HP gauge
+    /// (stat_gage_draw colour 0) from the shown HP, so it runs down with the damage count.
+    /// </summary>
+    private void emy_hp_bar_draw(GameLib app, int idx, short x, int y)
+    {
+        int ptnIdx = 64 * 4;
+        stat_gage_draw(app, app.btl_chr_hp_write[idx], app.btl_chr_hp_max[idx], x - app.all_ptn[ptnIdx + 2] / 2, y - app.all_ptn[ptnIdx + 3], 0);
+    }
+
     private void vol_gage_draw(GameLib app, int num, int num_max, int x, int y, int wid)
     {
         int barLen;

@@ -1,8 +1,8 @@
 public partial class gameSystem
 {
-	public const int KEY_ALL_WORK_IDX = 0 /*UNKNOWN*/;
-	public const long KEY_LADDER = 0 /*UNKNOWN*/;
-	public const long KEY_MANUVA = 0 /*UNKNOWN*/;
+	public const int KEY_ALL_WORK_IDX = 120;
+	public const long KEY_LADDER = 24;
+	public const long KEY_MANUVA = 25;
 	public const long _KEY_DIR_0 = 1L << 14;
 	public const long _KEY_DIR_1 = 1L << 15;
 	public const long _KEY_DIR_3 = 1L << 17;
@@ -72,7 +72,7 @@ public partial class gameSystem
 	public static string[][] prologue2_str;
 	public string[] e_sftKeyTbl;
 	public string[] sftKeyTbl;
-	private void paint_sub(gameSystem.GameLib app){
+	private void paint(gameSystem.GameLib app){
 		// msg_show_flg counts down one per frame. Once it reaches 0, msg_skip_wait is held at 5.
 		if(this.msg_show_flg > 0){
 			this.msg_show_flg --;

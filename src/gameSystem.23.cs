@@ -688,7 +688,7 @@ public partial class gameSystem
                                         else if (app.scr_msg_shop_msg_flg != 0 || app.yad_plate_flg != 0 && app.yad_plate_flg != 2)
                                             app.sel_idx = (short)(app.uin_cnt_max - 1 - app.sel_idx);
                                     }
-                                    app.scr_hensu[4] = app.sel_idx;
+                                    app.scr_hensu[4] = (short)app.sel_idx;
                                     // The chosen branch is sub-message 4000 + sel_idx + (uin_sindo
                                     // - 1) * 10. With no digit after \U, uin_sindo is 1, so
                                     // picking the second entry (sel_idx 1) jumps to 4001. The

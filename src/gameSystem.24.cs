@@ -100,7 +100,7 @@ public partial class gameSystem
 		// The up flag and user x are saved here and restored after the layout is computed. The
 		// restore below therefore changes only this frame's positions, though scr_msg_user_y stays
 		// changed.
-		sbyte bk_scr_msg_up_flg = app.scr_msg_up_flg;
+		sbyte bk_scr_msg_up_flg = (sbyte)app.scr_msg_up_flg;
 		int bk_scr_msg_user_x = (int)app.scr_msg_user_x;
 		if( app.scr_msg_shop_msg_flg == 0 )
         {

@@ -1,5 +1,5 @@
 public partial class gameSystem {
-    public const int USER_KEY_BUTTON_MAX = 73;
+    public const int USER_KEY_BUTTON_MAX = 64;
     public int[] item_base_tbl;
     /// <summary>
     /// Draws one message string from index start and carries out the %-commands embedded in it.

@@ -863,7 +863,7 @@ public partial class gameSystem {
             
             // ワールドマップ移動処理
             if (j == 0 && (app.worpMap == 207 || app.worpMap == app.mapNum) && app.scr_flg[1330] == 0) {
-                chara_worp(app, (short)app.worpPosX, (short)app.worpPosY, app.worpMuki);
+                chara_worp(app, (short)app.worpPosX, (short)app.worpPosY, (sbyte)app.worpMuki);
                 if (app.scr_flg[KEY_DIR_ANA_ALL4] == 2) {
                     efe_set(app, 11, 4, 480, 320, 0);
                     app.scr_flg[KEY_DIR_ANA_ALL4] = 0;

@@ -92,6 +92,18 @@ public partial class gameSystem {
 	}
 
 	/// <summary>
+	/// One-time set-up of the application, run once at the end of game_sys_init: the inner arrays of
+	/// app's work buffers, the achievement sync state and the analytics option memory.
+	/// </summary>
+	void appCanvas(GameLib app)
+	{
+		app_mem_init(app);
+		gctrl_mem_init(app);
+		game_center_ctrl_init(app);
+		analytics_init();
+	}
+
+	/// <summary>
 	/// Fills in the inner arrays of jagged buffers. Each outer array must already exist and be long
 	/// enough for its loop count, or this throws.
 	/// </summary>

@@ -63,7 +63,7 @@ public partial class gameSystem
                     {
                         // The mask lets through one bit per slot this screen offers: 0x7c000 has
                         // five bits, 0x3c000 four, 0x1c000 three and 0xc000 two.
-                        keyIdx = this.get_sc_key_idx((ulong) (app.joyTrg & 0x7c000L));
+                        keyIdx = this.get_sc_key_idx((long) (app.joyTrg & 0x7c000L));
                         if (app.selGrp != keyIdx)
                         {
                             app.selGrp = (sbyte) keyIdx;
@@ -186,7 +186,7 @@ public partial class gameSystem
                         }
                         if (((app.joyCnt & 0x4c9L) == 0L) && ((loop == 0) && ((app.joyTrg & 0xc000L) != 0L)))
                         {
-                            keyIdx = this.get_sc_key_idx((ulong) (app.joyTrg & 0xc000L));
+                            keyIdx = this.get_sc_key_idx((long) (app.joyTrg & 0xc000L));
                             if (app.selAsk != keyIdx)
                             {
                                 app.selAsk = (short) keyIdx;
@@ -258,7 +258,7 @@ public partial class gameSystem
                         }
                         if (((app.joyCnt & 0x4c9L) == 0L) && ((loop == 0) && ((app.joyTrg & 0xc000L) != 0L)))
                         {
-                            keyIdx = this.get_sc_key_idx((ulong) (app.joyTrg & 0xc000L));
+                            keyIdx = this.get_sc_key_idx((long) (app.joyTrg & 0xc000L));
                             if (app.selAsk != keyIdx)
                             {
                                 app.selAsk = (short) keyIdx;
@@ -344,7 +344,7 @@ public partial class gameSystem
                     {
                         if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0x3c000L) != 0L))
                         {
-                            keyIdx = this.get_sc_key_idx((ulong) (app.joyTrg & 0x3c000L));
+                            keyIdx = this.get_sc_key_idx((long) (app.joyTrg & 0x3c000L));
                             if (app.selAsk != keyIdx)
                             {
                                 app.selAsk = (short) keyIdx;
@@ -522,7 +522,7 @@ public partial class gameSystem
                         {
                             if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0x3c000L) != 0L))
                             {
-                                keyIdx = this.get_sc_key_idx((ulong) (app.joyTrg & 0x3c000L));
+                                keyIdx = this.get_sc_key_idx((long) (app.joyTrg & 0x3c000L));
                                 if (app.selOdr != keyIdx)
                                 {
                                     app.selOdr = (short) keyIdx;
@@ -617,7 +617,7 @@ public partial class gameSystem
                             {
                                 // In the count prompt, a tap confirms at once, even on the slot
                                 // that is already selected.
-                                app.selEqu = this.get_sc_key_idx((ulong) (app.joyTrg & 0x1c000L));
+                                app.selEqu = this.get_sc_key_idx((long) (app.joyTrg & 0x1c000L));
                                 loop = 1;
                             }
                             if ((app.joyTrg & _KEY_DIR_SOFT1) != 0L)
@@ -740,7 +740,7 @@ public partial class gameSystem
                     {
                         if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0xc000L) != 0L))
                         {
-                            app.selEqu = this.get_sc_key_idx((ulong) (app.joyTrg & 0xc000L));
+                            app.selEqu = this.get_sc_key_idx((long) (app.joyTrg & 0xc000L));
                             loop = 1;
                         }
                         idx = 0;
@@ -846,7 +846,7 @@ public partial class gameSystem
                             idx = app.selOdr;
                             if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0x7c000L) != 0L))
                             {
-                                app.selOdr = (short) this.get_sc_key_idx((ulong) (app.joyTrg & 0x7c000L));
+                                app.selOdr = (short) this.get_sc_key_idx((long) (app.joyTrg & 0x7c000L));
                             }
                             if ((app.joyTrg & _KEY_DIR_SOFT1) != 0L)
                             {
@@ -1156,7 +1156,7 @@ public partial class gameSystem
                         {
                             if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0xc000L) != 0L))
                             {
-                                app.selPos = (short) this.get_sc_key_idx((ulong) (app.joyTrg & 0xc000L));
+                                app.selPos = (short) this.get_sc_key_idx((long) (app.joyTrg & 0xc000L));
                                 loop = 1;
                             }
                             if (((app.joyTrg & 0x500L) != 0L) || (loop != 0))
@@ -1258,7 +1258,7 @@ public partial class gameSystem
                 {
                     if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0xc000L) != 0L))
                     {
-                        keyIdx = this.get_sc_key_idx((ulong) (app.joyTrg & 0xc000L));
+                        keyIdx = this.get_sc_key_idx((long) (app.joyTrg & 0xc000L));
                         if (app.selAsk != keyIdx)
                         {
                             app.selAsk = (short) keyIdx;
@@ -1316,7 +1316,7 @@ public partial class gameSystem
                 {
                     if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0xc000L) != 0L))
                     {
-                        keyIdx = this.get_sc_key_idx((ulong) (app.joyTrg & 0xc000L));
+                        keyIdx = this.get_sc_key_idx((long) (app.joyTrg & 0xc000L));
                         if (app.selAsk != keyIdx)
                         {
                             app.selAsk = (short) keyIdx;
@@ -1391,7 +1391,7 @@ public partial class gameSystem
                 {
                     if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0xc000L) != 0L))
                     {
-                        keyIdx = this.get_sc_key_idx((ulong) (app.joyTrg & 0xc000L));
+                        keyIdx = this.get_sc_key_idx((long) (app.joyTrg & 0xc000L));
                         if (app.selAsk != keyIdx)
                         {
                             app.selAsk = (short) keyIdx;

@@ -903,7 +903,7 @@ public partial class gameSystem
                 a = app.map_top_obj_sub_time / 2;
                 // Alpha grows with sub_time / 2 in steps of 10%, reaching at most 4 * 10 * 255 /
                 // 100 = 102 before mode 2 holds 0x7F.
-                fillRectRGB(-this.screen_ofx, -this.screen_ofy, this.screen_width, this.screen_height, 0x00000000 + (a * 10 * 255 / 100) << 24, 0.0f, 1.0f);
+                fillRectRGB(-this.screen_ofx, -this.screen_ofy, this.screen_width, this.screen_height, 0x00000000 + (a * 10 * 255 / 100) << 24, 0, 1);
             }
             else if (app.map_top_obj_mode == 3)
             {
@@ -914,11 +914,11 @@ public partial class gameSystem
                     // leaves 25.
                     a = (app.map_top_obj_sub_time - 10) / 2;
                 }
-                fillRectRGB(-this.screen_ofx, -this.screen_ofy, this.screen_width, this.screen_height, 0x00000000 + ((5 - a) * 10 * 255 / 100) << 24, 0.0f, 1.0f);
+                fillRectRGB(-this.screen_ofx, -this.screen_ofy, this.screen_width, this.screen_height, 0x00000000 + ((5 - a) * 10 * 255 / 100) << 24, 0, 1);
             }
             else if (app.map_top_obj_mode == 2)
             {
-                fillRectRGB(-this.screen_ofx, -this.screen_ofy, this.screen_width, this.screen_height, 0x7F000000, 0.0f, 1.0f);
+                fillRectRGB(-this.screen_ofx, -this.screen_ofy, this.screen_width, this.screen_height, 0x7F000000, 0, 1);
             }
             this.clip_enable_flg = false;
             this.clip_enable_flg = true;
@@ -972,7 +972,7 @@ public partial class gameSystem
                     {
                         this.shared_data.alpha_mode = (sbyte)this.top_half_area_tbl[cnt][4];
                         fillRectRGB(-this.screen_ofx, -this.screen_ofy, this.screen_width, this.screen_height,
-                            this.top_half_area_tbl[cnt][2] | (this.top_half_area_tbl[cnt][3] * 255 / 100) << 24, 0.0f, 1.0f);
+                            this.top_half_area_tbl[cnt][2] | (this.top_half_area_tbl[cnt][3] * 255 / 100) << 24, 0, 1);
                         // Reset so later draws use the default alpha mode.
                         this.shared_data.alpha_mode = 0;
                         break;
@@ -1089,5 +1089,44 @@ public partial class gameSystem
             draw_ptn(app, 337, 480 - get_ptn_width(app, 337) / 2, -screen_ofy + y);
         }
         _drawImageNum(app, 3, 480 - Iget_image_width(3) / 2, 610 + this.screen_ofy);
+    }
+
+    /// <summary>
+    /// Title button at (x, y), 242 by 96, with its label; flg is 0 for draw_ptn_key.
+    /// </summary>
+    private void draw_ptn_key(GameLib app, string str, int x, int y, int key, int idx, int sel)
+    {
+        draw_ptn_key2(app, str, x, y, key, idx, sel, 0);
+    }
+
+    private void draw_ptn_key2(GameLib app, string str, int x, int y, int key, int idx, int sel, int flg)
+    {
+        draw_ptn_key_sub(app, str, x, y, 242, 96, key, idx, sel, flg);
+    }
+
+    /// <summary>
+    /// Button window w by h at (x, y) with str centred on it, outlined in the colours the caller set.
+    /// Touching it sets key bit key (1 << key), which the title and difficulty screens read. The
+    /// cursor button (idx == sel) pulses while the cursor is shown (sys_save[KEY_DIR_17]); flg
+    /// nonzero greys it out, but it stays touchable so the screen can refuse the choice itself.
+    /// </summary>
+    private void draw_ptn_key_sub(GameLib app, string str, int x, int y, int w, int h, int key, int idx, int sel, int flg)
+    {
+        int col = shared_data.now_col;
+        int win_flg = 8;
+        int alpha = 100;
+
+        if (idx == sel && app.sys_save[KEY_DIR_17] != 0)
+        {
+            win_flg |= 16384;
+        }
+        if (flg != 0)
+        {
+            alpha = 50;
+            __setColor(app, 9737364);
+        }
+        draw_win_cur_area(app, x, y, w, h, win_flg, 0, alpha, key);
+        drawString_sub(app, str, x + w / 2, y + (h - font_size) / 2, 5);
+        __setColor(app, col);
     }
 }

@@ -36,7 +36,7 @@ public partial class gameSystem
         }
         if (sub == 0 && noWorpFlg == 0)
         {
-            int worpIdx = this.gctrl_worp_hit_chk(app, num, (int)x, (int)y, 0);
+            int worpIdx = this.gctrl_worp_hit_chk(app, num, x, y, 0);
             if (worpIdx >= 0)
             {
                 if (app.gchr_char_type[num] == 1)

@@ -1,6 +1,6 @@
 public partial class gameSystem
 {
-	public const long DEF_KEY_MOVE = 0 /*UNKNOWN*/;
+	public const long DEF_KEY_MOVE = 201;
 	public int[][] fall_area_tbl;
 	public int[][] fall_worp_tbl;
 	public short[][] bos_war_item_stat_tbl;
@@ -176,35 +176,35 @@ public partial class gameSystem
 			// Direction codes match move_muki_get2: 0 is +x, 1 is -y, 2 is -x, 3 is +y, and 4 to 7
 			// are diagonals. Each diagonal key is the OR of its two straight keys (4 = 64|1, 7 =
 			// 64|8). 127 leaves key at 0.
-			case (byte) 0:
+			case (sbyte) 0:
 				key = 64L;
 				break;
 			
-			case (byte) 1:
+			case (sbyte) 1:
 				key = 1L;
 				break;
 			
-			case (byte) 2:
+			case (sbyte) 2:
 				key = 128L;
 				break;
 			
-			case (byte) 3:
+			case (sbyte) 3:
 				key = 8L;
 				break;
 			
-			case (byte) 4:
+			case (sbyte) 4:
 				key = 65L;
 				break;
 			
-			case (byte) 5:
+			case (sbyte) 5:
 				key = 129L;
 				break;
 			
-			case (byte) 6:
+			case (sbyte) 6:
 				key = 136L;
 				break;
 			
-			case (byte) 7:
+			case (sbyte) 7:
 				key = 72L;
 				break;
 			}
@@ -863,7 +863,7 @@ public partial class gameSystem
 					{
 						app.ply_fmov_x[app.ply_act_num] = app.gchr_x[app.ply_act_num] << 16;
 						app.ply_fmov_y[app.ply_act_num] = app.gchr_y[app.ply_act_num] << 16;
-						app.ply_fmov_muki[app.ply_act_num] = (short) app.gchr_move_muki[app.ply_act_num];
+						app.ply_fmov_muki[app.ply_act_num] = (sbyte) app.gchr_move_muki[app.ply_act_num];
 					}
 				}
 				else if (app.old_ply_act_num == - 1)

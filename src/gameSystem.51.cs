@@ -460,7 +460,7 @@ public partial class gameSystem {
 			// Remaining distance to a full 960 px page in the swipe direction. Each frame moves
 			// 85% of it, clamped to ±100 px: from rest, -960 * 85 / 100 = -816 is clamped to -100;
 			// with 50 px left the step is 42.
-			tgt_x = 960 * app.menu_pos_spd_x - app.menu_pos_add_x;
+			tgt_x = (int)(960 * app.menu_pos_spd_x) - app.menu_pos_add_x;
 			tgt_diff_x = tgt_x * 85 / 100;
 			if(tgt_diff_x > 100) {
 				tgt_diff_x = 100;

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public partial class gameSystem {
 	public const long _KEY_DIR_ANA_ALL2 = 1L << 51;
-	public const long _KEY_DIR_DOWN_R = 0 /*UNKNOWN*/;
+	public const long _KEY_DIR_DOWN_R = 16;
 	public string[] e_opt_idx_str;
 	public string[] e_opt_setumei_tbl;
 	public string[] opt_idx_str;

@@ -2,6 +2,25 @@ public partial class gameSystem
 {
     public int[][][] wep_custom_per_tbl;
     /// <summary>
+    /// Opens the upgrade menu for the weapon picked in the weapon list (have_item_list[itemIdx]),
+    /// starting on the slot overview at the upgrade row. When dismantling (menu_kaji_mode 1) the
+    /// list stays up and selOpt 1 opens its confirmation in menu_custom_ctrl instead.
+    /// </summary>
+    void menu_custom_sub_init(GameLib app)
+    {
+        app.selOpt = 0;
+        if(app.menu_kaji_mode == 1) {
+            app.selOpt = 1;
+            app.selAsk = 1;
+            return;
+        }
+        app.show_equ_sel = 0;
+        app.selOptSta = 0;
+        custom_idx_list_set( app );
+        add_menu( menu_custom_sub_ctrl, menu_custom_sub_draw, menu_custom_sub_ret );
+    }
+
+    /// <summary>
     /// Per-frame handler for the upgrade menu, driven by selOpt. 0 is slot or material picking;
     /// show_equ_sel picks the slot row (0) or the material list (1). 1 and 2 are quantity and
     /// OK/CANCEL. 3, 5 and 7 are confirmations. Every other value is a closing dialog.

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 public partial class gameSystem {
-	public const int KEY_DIR_MENU = 0 /*UNKNOWN*/;
+	public const int KEY_DIR_MENU = 46;
 	public int[] bunkai_rand__base_tbl;
 
 	void menu_custom_sub_ret(GameLib app)
@@ -370,6 +370,117 @@ public partial class gameSystem {
 	}
 
 
+
+	//--------------------------------------------------
+	// 武器強化・分解メニュー（メインメニューと武器の妖精から）
+	//	キャラと武器は menu_bunkai_* で選び、強化は menu_custom_sub_*、
+	//	分解（menu_kaji_mode 1）はここで確認して custom_bunkai_end
+	//--------------------------------------------------
+	void menu_custom_init(GameLib app)
+	{
+		// -1 marks the field menu. The weapon fairy sets 0 (upgrade) or 1 (dismantle) right after
+		// this call, together with its own title and sub_cock_draw_cancel_flg.
+		app.menu_kaji_mode = -1;
+		app.sub_cock_draw_cancel_flg = 1;
+		app.selOpt = 0;
+		menu_bunkai_init(app);
+	}
+
+	void menu_custom_ctrl(GameLib app)
+	{
+		int idx, key_on_flg = 0;
+
+		if (app.selOpt == 0) {
+			menu_bunkai_ctrl(app);
+			return;
+		}
+		// 分解の確認：selAsk 1 で分解、0 でやめる
+		if ((app.joyCnt & 0x4C9) == 0 && (app.joyTrg & 0xC000) != 0) {
+			idx = get_sc_key_idx(app.joyTrg & 0xC000);
+			if (app.selAsk != idx) {
+				app.selAsk = idx;
+				if (touch_mode == 0) {
+					snd_req_sub(app, KEY_DIR_SC_UP, 1);
+				} else {
+					key_on_flg = 1;
+				}
+			} else {
+				key_on_flg = 1;
+			}
+		}
+		if ((app.joyTrg & _KEY_DIR_SELECT) != 0 || key_on_flg == 1) {
+			snd_req_sub(app, KEY_DIR_SC_DN, 1);
+			app.selOpt = 0;
+			if (app.selAsk != 0) {
+				custom_bunkai_end(app);
+				// The materials and effect items gained are listed three to a line under the
+				// message, in the dialog's three sub lines.
+				string[] line = {"", "", ""};
+				int n = 0;
+				for (idx = 0; idx < app.bunkai_atk_num + app.bunkai_op_num && n < 9; ++idx) {
+					if (app.bunkai_item_no[idx] < 0) {
+						continue;
+					}
+					if (n % 3 != 0) {
+						line[n / 3] += japan ? "　" : ", ";
+					}
+					if (japan) {
+						line[n / 3] += item_nam_tbl[app.bunkai_item_no[idx]] + "×" + get_str_large_num(app, app.bunkai_item_num[idx], 1);
+					} else {
+						line[n / 3] += e_item_nam_tbl[app.bunkai_item_no[idx]] + " x" + get_str_large_num(app, app.bunkai_item_num[idx], 1);
+					}
+					n++;
+				}
+				app.diaSubStr = line[0];
+				app.dia_sub_str[0] = line[1];
+				app.dia_sub_str[1] = line[2];
+				app.dialogFlg = 2;
+				if (japan) {
+					dialog(app, "分解しました。");
+				} else {
+					dialog(app, "Dismantled.");
+				}
+			}
+		} else if ((app.joyCnt & 0xC0) != 0) {
+			snd_req_sub(app, KEY_DIR_SC_UP, 1);
+			app.selAsk = ((app.selAsk + 1) & 1);
+		}
+	}
+
+	void menu_custom_draw(GameLib app)
+	{
+		int i;
+		string[] str = new string[2];
+
+		menu_bunkai_draw(app);
+		if (app.selOpt != 0) {
+			if (app.have_item_list[app.itemIdx] >= 96) {
+				i = get_chr_wep_item_no(app, (app.have_item_list[app.itemIdx] - 96) / 4, (app.have_item_list[app.itemIdx] - 96) % 4);
+			} else {
+				i = (short)((app.scr_hensu[1700+app.have_item_list[app.itemIdx]]) & 0xFF) + 115;
+			}
+			fillRectRGB(0, 0, 960, 640, 0x7f000000, 0, 1);
+			if (japan) {
+				str[0] = item_nam_tbl[i];
+				str[1] = "を分解しますか？";
+				sel_window_draw(app, 0, 205, str, new string[] {"やめる", "分解する"}, 2, app.selAsk, 14, 0);
+			} else {
+				str[0] = e_item_nam_tbl[i];
+				str[1] = "Dismantle this weapon?";
+				sel_window_draw(app, 0, 205, str, new string[] {"Cancel", "Dismantle"}, 2, app.selAsk, 14, 0);
+			}
+		}
+	}
+
+	void menu_custom_ret(GameLib app)
+	{
+		// Back closes the dismantling confirmation before leaving the list.
+		if (app.selOpt != 0) {
+			app.selOpt = 0;
+		} else {
+			menu_bunkai_ret(app);
+		}
+	}
 
 	//--------------------------------------------------
 	// 強化メニュー

@@ -1,8 +1,8 @@
 public partial class gameSystem
 {
-	enum DRAW_ROLL { BGM, CHARA, COVER, PICT, SHOP, STORY, TITLE, ZKN_NAME } /*UNKNOWN*/
-	enum SYSTEM_SAVE { BTN_CHK, PICT_BOOK_PLAY } /*UNKNOWN*/
-	enum WIN_COL { PURPLE_MIX } /*UNKNOWN*/
+	enum DRAW_ROLL { BGM = 7, CHARA = 4, COVER = 6, PICT = 0, SHOP = 3, STORY = 1, TITLE = 2, ZKN_NAME = 5 }
+	enum SYSTEM_SAVE { BTN_CHK = 31, PICT_BOOK_PLAY = 31 }
+	enum WIN_COL { PURPLE_MIX = 6 }
 	public int[] drag_btn_height = new int[3];
 	public int[] drag_key_area_ofy = new int[3];
 	public int[] dram_roll_height = new int[3];

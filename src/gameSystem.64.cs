@@ -39,7 +39,7 @@ public partial class gameSystem
 		for (i = 0; i < max; i++) {
 
 			if (i == sel && add == 0) {
-				fillRectRGB(x - (width / 2) - (max - 1) * (ofx / 2) + (i * ofx) + 6, y + 6, width - 12, 16, 0, ((byte)(255 * icade_col_par_get() / 100) << 8) | unchecked((int)0xff000000), 0, 1);	//30fps
+				fillRectRGB(x - (width / 2) - (max - 1) * (ofx / 2) + (i * ofx) + 6, y + 6, width - 12, 16, ((byte)(255 * icade_col_par_get() / 100) << 8) | unchecked((int)0xff000000), 0, 1);	//30fps
 			}
 			draw_ptn_sub2(app, 253, x - (width / 2) - (max - 1) * (ofx / 2) + (i * ofx), y, size, 100, 0, 100, 100, 0, 0, 0, 0, 0, 0);
 		}

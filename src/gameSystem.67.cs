@@ -93,7 +93,7 @@ public partial class gameSystem
 				if((int)(app.auto_brain_hosei_chk[chr_idx]) > 0)
 				{
 					koudou = ((int)(app.job_brain_tbl[koukou_v_num, 1]));
-					app.auto_brain_hosei_chk[chr_idx] = ((byte)((int)(0)));
+					app.auto_brain_hosei_chk[chr_idx] = ((sbyte)((int)(0)));
 					// Action 3 is refused while bit 33554432 of btl_chr_flg2 is set, actions 1 and
 					// 2 while scr_flg[142] is set and scr_hensu[KEY_DIR_4] * 3 +
 					// scr_hensu[KEY_DIR_5] equals 7; the random pick below repeats these vetoes.
@@ -388,7 +388,7 @@ public partial class gameSystem
 							if(!app.bcombo_ply_flg && (((int)(app.brain_action_time[chr_idx])) >= tx || app.btl_chr_turn[chr_idx] == 1) && !app.btl_esc_flg && ((int)(srnd(app) % 100)) < 60)
 							{
 								have_skill_list_data_get_sub(app, (int)(koudou), 0, (int)(chr_idx));
-								app.brain_action_time[chr_idx] = ((byte)((int)(0)));
+								app.brain_action_time[chr_idx] = ((sbyte)((int)(0)));
 								kou_turn_max = ((int)(1));
 							}
 							else

@@ -374,7 +374,7 @@ public partial class gameSystem
 				UnityEngine.Debug.Log("goal x=" + (int)((int)x / 60) + " y=" + (int)((int)y / 60));
 			}
 		}
-		gchr_hig_get(app, num, (int)app.gchr_x[num], (int)app.gchr_y[num]);
+		gchr_hig_get(app, num, app.gchr_x[num], app.gchr_y[num]);
 	}
 	private void tbx_open_set(gameSystem.GameLib app, int num)
 	{

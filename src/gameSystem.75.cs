@@ -604,4 +604,39 @@ public partial class gameSystem
 		app.tag_set_idx_max = (short)0;
 		app.top_tag_idx = (sbyte)-1;
 	}
+	/// <summary>
+	/// First target for the current skill: fast_tag_set_sub with the skill's range (column 3),
+	/// searching from the side's first slot. side 0 is the party, 1 the enemies.
+	/// </summary>
+	void fast_tag_set (gameSystem.GameLib app, int side)
+	{
+		fast_tag_set_sub (app, side, 0, skill_data_tbl [app.skillIdxSta] [3]);
+	}
+	/// <summary>
+	/// Puts the target cursor on the first fighter of the side (0 party, 1 enemies) that
+	/// zen_tag_chk accepts, searching from slot srt of the side and wrapping round; if none is
+	/// accepted the cursor stays on srt. selUse takes the slot within the side, and
+	/// btl_tag_set_tbl is refilled by skl_target_set from that fighter with range tag, so every
+	/// fighter the range covers is marked. Moving the cursor to slot n is the same call with n.
+	/// </summary>
+	void fast_tag_set_sub (gameSystem.GameLib app, int side, int srt, int tag)
+	{
+		int i;
+		int top = 0;
+		int num = app.btl_ply_max;
+		int idx = srt;
+		if (side != 0) {
+			top = app.btl_ply_max;
+			num = app.btl_chr_max - app.btl_ply_max;
+		}
+		for (i = 0; i < num; i++) {
+			if (zen_tag_chk (app, top + (srt + i) % num) != 0) {
+				idx = (srt + i) % num;
+				break;
+			}
+		}
+		app.selUse = idx;
+		btl_target_reset (app);
+		skl_target_set (app, top + idx, tag);
+	}
 }

@@ -4,6 +4,7 @@ using UnityEngine;
 public partial class gameSystem
 {
 	public int[] fever_wep_data;
+	public int[][] rev_type_no_tbl;
 	/// <summary>
 	/// Damage with attacker and defender modifiers. mode 0 is physical and mode 1 magical; other
 	/// modes skip the buff section. Each step works on the already-adjusted value with integer
@@ -302,6 +303,18 @@ public partial class gameSystem
 		}
 		
 		return dam;
+	}
+	/// <summary>
+	/// Type (0 to 3) of form rev_idx of party character chr_no, which sets the bonuses while
+	/// btl_chr_flg3 bit 65536 is on. rev_type_no_tbl holds one row per character number, one entry
+	/// per form. A rev_idx of -1 (no form, as btl_init leaves now_rev_idx) gives -1, no type.
+	/// </summary>
+	int get_rev_type_no(GameLib app, int chr_no, int rev_idx)
+	{
+		if (rev_idx < 0) {
+			return -1;
+		}
+		return rev_type_no_tbl[chr_no][rev_idx];
 	}
 	/// <summary>
 	/// Icons are drawn only for living enemies. e counts the buff group, and f counts ailment icons

@@ -235,7 +235,7 @@ public partial class gameSystem
 		int		y = 0 - screen_ofy;
 		int[]	time = { app.btl_msg_log_time , app.btl_msg_log_time2 };
 		string[]	str = { app.btl_msg_log_str , app.btl_msg_log_str2 };
-		Color	req = this.req_col2;
+		UnityEngine.Color	req = this.req_col2;
 
 		for( i = 0 ; i < 2 ; i++ ){
 			if( time[ i ] == 0 ){

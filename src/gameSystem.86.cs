@@ -11,10 +11,10 @@ using GSYS = GameSystem;
 
 public partial class gameSystem {
 	public GameObject gcam_kp;
-	public const int DEF_EXP_IN_BATTLE = 0 /*UNKNOWN*/;
-	public const int DEF_PRM_IN_BATTLE = 0 /*UNKNOWN*/;
-	public const int DEF_WINDOW_IN_BATTLE = 0 /*UNKNOWN*/;
-	public const int GAME_APL_BTL_END = 0 /*UNKNOWN*/;
+	public const int DEF_EXP_IN_BATTLE = 9;
+	public const int DEF_PRM_IN_BATTLE = 8;
+	public const int DEF_WINDOW_IN_BATTLE = 2;
+	public const int GAME_APL_BTL_END = 37;
 	public const int GOD_SCREEN_CX = 480;
 	public const int GOD_SCREEN_HEIGHT = 640;
 	public const int GOD_SCREEN_WIDTH = 960;
@@ -114,7 +114,7 @@ public partial class gameSystem {
 		}
 		cock_disp(app);
 		cock_waku_draw(app,1);
-		if(app.btl_pha == 24)
+		if(app.btl_pha == KEY_DIR_24)
 		{
 			btl_chart_draw(app);
 		}
@@ -165,6 +165,950 @@ public partial class gameSystem {
 			voice_req(app.btl_in_voi_idx);
 			app.btl_in_voi_req_flg = true;
 		}
+	}
+
+	/**
+	 * 戦闘のフェーズ処理（pha_btl から毎フレーム）
+	 * Phases are advanced here or by the routine that runs in that phase: btl_char_disp runs 4
+	 * (btl_efe_draw, skill_effect_draw_end) and 33, btl_chart_draw runs KEY_DIR_24, and the queue
+	 * counts down in que_tbl_move_chk while act_chr_flg is clear.
+	 */
+	private void btl_main(GameLib app)
+	{
+		int i, j, k;
+		int act = app.btl_act_que_tbl[0];
+
+		// During auto battle btl_cock_draw makes the whole screen key KEY_DIR_4; a tap ends auto.
+		if(app.btl_auto_flg && (app.joyTrg & (1L << KEY_DIR_4)) != 0)
+		{
+			app.btl_auto_flg = app.btl_auto_flg_keep = false;
+			app.btl_auto_flg_chg_chk_flg = true;
+			app.joyTrg &= ~(1L << KEY_DIR_4);
+		}
+		switch(app.btl_pha)
+		{
+		case 0:
+			// Opening camera of pha_btl_ini3: gcam_rotate_ctrl counts btl_start_mov_time down, a
+			// boss voice adds btl_start_mov_wait. Then the status panel slides in (cock_wrt).
+			if(app.btl_start_mov_wait > 0)
+			{
+				app.btl_start_mov_wait--;
+			}
+			if(app.btl_start_mov_time == 0 && app.btl_start_mov_wait == 0)
+			{
+				app.btl_start_mov = false;
+			}
+			if(!app.btl_start_mov)
+			{
+				if(app.command_ini_wait_time > 0)
+				{
+					app.command_ini_wait_time--;
+				}
+				else
+				{
+					app.btl_pha = 1;
+				}
+			}
+			break;
+		case 1:
+			// Waits for a count to reach 0 (act_que_time_cnt_zero_chk sets act_chr_flg), then starts
+			// the turn of btl_act_que_tbl[0].
+			if(!app.act_chr_flg)
+			{
+				break;
+			}
+			// A charged skill fires within its turn, so statuses run at a fresh turn, or while they
+			// keep the member from acting.
+			if((app.btl_chr_flg[act] & 4) == 0 || (app.btl_chr_stat[act] & 265216) != 0)
+			{
+				btl_stat_turn_chk(app, act);
+			}
+			btl_data_ini(app);
+			if((app.btl_chr_stat[act] & 265216) != 0)
+			{
+				// Same statuses as now_action_chr_chk: the turn passes.
+				app.btl_pha = 5;
+			}
+			else if((app.btl_chr_flg[act] & 4) != 0)
+			{
+				btl_skl_act_start(app, act, app.btl_chr_skill[act], app.btl_chr_skill_tag[act]);
+			}
+			else if(act >= app.btl_ply_max)
+			{
+				btl_emy_brain_set(app, act);
+			}
+			else if(app.btl_auto_flg || (app.btl_chr_flg2[act] & 0x900) != 0 || (app.btl_chr_stat[act] & 0x8000) != 0)
+			{
+				// btl_cock_draw shows no menu for these, so the member acts by itself.
+				btl_auto_act_set(app, act);
+			}
+			else
+			{
+				app.btl_pha = 2;
+				for(i = 0; i < chart_chk_tbl.Length; i++)
+				{
+					if(btl_chart_draw_chk(app, i) != 0)
+					{
+						break;
+					}
+				}
+			}
+			break;
+		case 2:
+			// Command ring of btl_cock_draw. A menu opened from here (btl_jump) runs in menu_ctrl
+			// until menu_sys_ret closes it.
+			if(app.mnuFlg != 0)
+			{
+				menu_ctrl(app);
+				break;
+			}
+			if((app.joyTrg & (1L << b_key_tbl[1][0])) != 0 || ((app.joyTrg & _KEY_DIR_SELECT) != 0 && app.selBtlBk == 2))
+			{
+				snd_req_sub(app, 13);
+				app.btl_auto_flg = app.btl_auto_flg_keep = true;
+				btl_auto_act_set(app, act);
+			}
+			else if((app.joyTrg & (1L << KEY_DIR_5)) != 0)
+			{
+				// Turns the ring to the other pair of commands; btl_cock_draw plays the roll.
+				snd_req_sub(app, 12);
+				app.btl_com_roll_idx ^= 1;
+				app.btl_com_roll_time = 3;
+				app.selBtlBk = 0;
+			}
+			else if((app.joyTrg & (1L << KEY_DIR_13)) != 0)
+			{
+				snd_req_sub(app, 13);
+				app.btl_jump = 1;
+				app.mnuFlg = KEY_DIR_2;
+				menu_sys_init(app);
+			}
+			else if((app.joyTrg & _KEY_DIR_SELECT) != 0)
+			{
+				btl_com_sel_set(app, app.selBtlBk + app.btl_com_roll_idx * 2);
+			}
+			else
+			{
+				// Only the front pair of the ring has keys.
+				for(i = app.btl_com_roll_idx * 2; i < app.btl_com_roll_idx * 2 + 2; i++)
+				{
+					if((app.joyTrg & (1L << b_key_tbl[0][i])) != 0)
+					{
+						btl_com_sel_set(app, i);
+						break;
+					}
+				}
+			}
+			break;
+		case 3:
+			// Retreat after the prompt: btl_escape_set runs until it sets 16 (got away) or 5.
+			btl_escape_set(app);
+			break;
+		case 4:
+			// The action itself: btl_char_disp draws it per btl_effect and moves on to KEY_DIR_18,
+			// KEY_DIR_19, KEY_DIR_22 or 5.
+			break;
+		case 5:
+			// End of a turn. Dying enemies fade first (btl_char_disp hides them at 0).
+			if(app.btldeathTime > 0)
+			{
+				app.btldeathTime--;
+				break;
+			}
+			// The revive of q_select marks the party with flg3 128.
+			for(i = 0; i < app.btl_ply_max; i++)
+			{
+				if((app.btl_chr_flg3[i] & 128) != 0)
+				{
+					app.btl_chr_flg3[i] &= ~128;
+					if(app.btl_chr_hp[i] <= 0)
+					{
+						revival_set(app, i, 100);
+					}
+					app.btl_chr_hp[i] = app.btl_chr_hp_write[i] = app.btl_chr_hp_max[i];
+					app.btl_chr_sp[i] = app.btl_chr_sp_write[i] = app.btl_chr_sp_max[i];
+					sint_set2(app, app.scr_hensu, 394 + app.scr_hensu[269 + i], 1115 + app.scr_hensu[269 + i], app.btl_chr_hp[i]);
+					app.scr_hensu[410 + app.scr_hensu[269 + i]] = (short)app.btl_chr_sp[i];
+				}
+			}
+			// Burst button of a stun (btl_burst_button_draw keys KEY_DIR_1 and counts it down).
+			if(app.stan_button_draw_time != 0)
+			{
+				if((app.joyTrg & (1L << KEY_DIR_1)) != 0)
+				{
+					snd_req_sub(app, 13);
+					app.stan_button_draw_time = 0;
+					app.stan_button_ani_time = 0;
+					fever_kouka_set(app);
+					app.break_atk_set_num = 0;
+					app.selGrp = app.btl_chr_now_wep_idx[act];
+					app.sftKeyChg = 3;
+					app.btl_pha = KEY_DIR_SHARP;
+				}
+				break;
+			}
+			if(app.battle_kyousei_end_flg)
+			{
+				app.btl_pha = 16;
+			}
+			else if(living_chr_get(app, 0) == 0)
+			{
+				app.zenmetu_flg = true;
+				app.battle_end_flg = true;
+				app.genCnt = 0;
+				app.btl_pha = 17;
+			}
+			else if(app.btl_mst_max - app.takara_num <= 0)
+			{
+				app.btl_end_flg = true;
+				app.genCnt = 0;
+				app.btl_pha = 14;
+			}
+			else
+			{
+				i = app.now_turn_chr;
+				if(app.btl_chr_hp[i] > 0)
+				{
+					if((app.btl_chr_flg[i] & 4) != 0)
+					{
+						// A skill that started charging waits (column 4 - 10) tenths of a bar, less
+						// weapon parameter KEY_DIR_17, as the pointer of que_tbl_move_chk shows.
+						k = 0;
+						if(app.btl_chr_skill[i] < 201)
+						{
+							k = skill_data_tbl[app.btl_chr_skill[i]][4] - 10;
+						}
+						if(i < app.btl_ply_max && k > 0)
+						{
+							j = get_wep_param_chk(app, get_chr_wep_param_no(app, app.scr_hensu[269 + i], app.btl_chr_now_wep_idx[i]), KEY_DIR_17);
+							k -= k * j / 100;
+						}
+						if(k < 0)
+						{
+							k = 0;
+						}
+						app.btl_act_que_time_cnt[i] = k * (app.btl_act_stn_time * KEY_DIR_6) / 10;
+					}
+					else
+					{
+						// A full bar, as at the start of the battle.
+						app.btl_act_que_time_cnt[i] = app.btl_act_stn_time * KEY_DIR_6;
+					}
+				}
+				app.bcombo_ply_flg = false;
+				que_tbl_reset(app);
+				app.ply_stat_draw_flg = 1;
+				app.act_chr_flg = false;
+				app.btl_pha = 1;
+			}
+			break;
+		case 6:
+		case 7:
+			// Target choice: 6 among the party, 7 among the enemies (btl_cock_draw windows).
+			btl_tag_sel_ctrl(app);
+			break;
+		case 8:
+		case 9:
+			// Skill (8) and item (9) lists in battle: drawn by btl_skill_item_menu through cptDrw 4;
+			// a choice moves on to 6 or 7 and keeps this phase in ret_btl_pha.
+			app.cptDrw |= 4;
+			if((app.joyTrg & _KEY_DIR_SOFT1) != 0)
+			{
+				snd_req_sub(app, 14);
+				app.sftKeyChg = 0;
+				app.btl_pha = 2;
+			}
+			else if(app.btl_pha == 8)
+			{
+				menu_skill_ctrl(app);
+			}
+			else
+			{
+				menu_item_ctrl(app);
+			}
+			break;
+		case 14:
+			// Won: the victory portraits show (btl_end_flg) until the numbers are done, then the
+			// result screen.
+			app.genCnt++;
+			if(app.genCnt >= 30 && !app.draw_dam_num_chk)
+			{
+				btl_alpha_pos_reset(app);
+				result_chr_pos_set(app);
+				app.result_start_flg = true;
+				btl_pha_result_ini_set(app);
+			}
+			break;
+		case 16:
+			// Got away (btl_escape_set) or an effect ended the battle: no results.
+			app.gamPha = 47;
+			break;
+		case 17:
+			// The party is down: game over (gamPha 38, q_select) after the last numbers.
+			app.genCnt++;
+			if(app.genCnt >= 30 && !app.draw_dam_num_chk)
+			{
+				bgm_stop(app);
+				btl_end_fbx_mov(app);
+				app.gamPha = 38;
+			}
+			break;
+		case 19:
+			// Result screen (btl_draw_result): experience first, then each tap shows the items, the
+			// learned skills, and ends the battle.
+			app.cptDrw |= 2048;
+			if(app.genCnt == 0)
+			{
+				for(i = 0; i < app.btl_ply_max; i++)
+				{
+					exp_dat_set(app, i, app.btl_get_exp + app.btl_get_exp_bonus);
+				}
+				app.genCnt = 1;
+			}
+			else if((app.joyTrg & 17408) != 0 && ((app.result_phase & 4) != 0 || party_lvup_ani_end_chk(app, -1) == 0))
+			{
+				snd_req_sub(app, 13);
+				if((app.result_phase & 2) == 0 && app.get_item_cnt > 0)
+				{
+					app.result_phase |= 2;
+					app.btlaniTime = 1;
+				}
+				else if((app.result_phase & 4) == 0 && party_skill_get_chk(app, 0) != 0)
+				{
+					app.result_phase |= 4;
+				}
+				else
+				{
+					app.gamPha = 47;
+				}
+			}
+			break;
+		case KEY_DIR_18:
+			// The action is drawn; once dam_draw shows no number btl_act_end applies them (5, or 4
+			// for a counter). A player's skill or combo may stun: the burst button is offered.
+			if(app.draw_dam_num_chk || app.dam_ani_time != 0)
+			{
+				break;
+			}
+			i = 0;
+			if(act < app.btl_ply_max && !app.btl_auto_flg && (app.btl_com_dat == 2 || app.bcombo_ply_flg))
+			{
+				i = skl_stan_chk_sub(app);
+			}
+			if(app.btl_com_dat == 2 || app.btl_com_dat == 3)
+			{
+				skl_item_act_set(app, 1, 0, 0, 0);
+				skl_item_act_set(app, 2, 0, 0, 0);
+			}
+			btl_act_end(app, 0);
+			if(i != 0 && app.btl_pha == 5 && app.btl_chr_hp[act] > 0 && app.btl_chr_hp[app.btl_chr_skill_tag[act]] > 0)
+			{
+				// 72 frames sweep the full circle at 5 degrees each; 5 pop-in frames grow it from
+				// 10 to 100 percent.
+				app.bcombo_ply_flg = false;
+				app.stan_button_draw_time = 72;
+				app.stan_button_ani_time = 5;
+			}
+			break;
+		case KEY_DIR_19:
+			// Drain numbers: btl_char_disp moves on to KEY_DIR_18.
+			break;
+		case KEY_DIR_20:
+			// Weapon choice of the attack command (btl_cock_draw): a tap picks a weapon, a second tap
+			// uses it; up or down switches between its attack and its skill (selUse).
+			if((app.joyTrg & _KEY_DIR_SOFT1) != 0)
+			{
+				snd_req_sub(app, 14);
+				app.sftKeyChg = 0;
+				app.btl_pha = 2;
+				break;
+			}
+			k = get_wep_soubi_max(app);
+			for(i = 0; i < k; i++)
+			{
+				if((app.joyTrg & (1L << b_key_tbl[2][i])) != 0)
+				{
+					break;
+				}
+			}
+			if(i < k && i != app.selGrp)
+			{
+				snd_req_sub(app, 12);
+				app.selGrp = i;
+				app.selUse = 0;
+			}
+			else if(i < k || (app.joyTrg & _KEY_DIR_SELECT) != 0)
+			{
+				btl_wep_com_set(app);
+			}
+			else if((app.joyTrg & 9L) != 0)
+			{
+				snd_req_sub(app, 12);
+				app.selUse ^= 1;
+			}
+			break;
+		case KEY_DIR_22:
+			// Drop inspection (btl_efe_draw): its log line stays 60 frames or until a tap.
+			app.btlaniTime++;
+			if(app.btlaniTime >= 60 || (app.joyTrg & 17408) != 0)
+			{
+				app.btl_pha = KEY_DIR_18;
+			}
+			break;
+		case KEY_DIR_24:
+			// Chart of btl_chart_draw_chk: btl_chart_draw (pha_btl) restores kepp_btl_pha on a tap.
+			break;
+		case KEY_DIR_SHARP:
+			// Burst: one weapon per hit until bcombo_num_max (skl_stan_chk) are chosen, each with
+			// its fever effect from fever_kouka_set.
+			if((app.joyTrg & _KEY_DIR_SOFT1) != 0)
+			{
+				snd_req_sub(app, 14);
+				app.sftKeyChg = 0;
+				app.btl_pha = 5;
+				break;
+			}
+			k = get_wep_soubi_max(app);
+			for(i = 0; i < k; i++)
+			{
+				if((app.joyTrg & (1L << b_key_tbl[2][i])) != 0)
+				{
+					break;
+				}
+			}
+			if(i < k && i != app.selGrp)
+			{
+				snd_req_sub(app, 12);
+				app.selGrp = i;
+			}
+			else if(i < k || (app.joyTrg & _KEY_DIR_SELECT) != 0)
+			{
+				snd_req_sub(app, 13);
+				app.break_atk_wep_keep[app.break_atk_set_num] = (sbyte)app.selGrp;
+				app.break_wep_kouka_keep[app.break_atk_set_num] = app.rnd_fever_kouka_tbl[app.selGrp];
+				app.break_atk_set_num++;
+				if(app.break_atk_set_num >= app.bcombo_num_max)
+				{
+					btl_bcombo_start(app);
+				}
+			}
+			break;
+		case KEY_DIR_MOVE:
+			// Retreat prompt of btl_cock_draw: keys KEY_DIR_4 + answer, answer 1 retreats.
+			i = -1;
+			if((app.joyTrg & (1L << KEY_DIR_4)) != 0)
+			{
+				i = 0;
+			}
+			else if((app.joyTrg & (1L << (KEY_DIR_4 + 1))) != 0)
+			{
+				i = 1;
+			}
+			else if((app.joyTrg & _KEY_DIR_SELECT) != 0)
+			{
+				i = app.genFlg & 1;
+			}
+			else if((app.joyTrg & _KEY_DIR_SOFT1) != 0)
+			{
+				i = 0;
+			}
+			else if((app.joyCnt & 192L) != 0)
+			{
+				snd_req_sub(app, 12);
+				app.genFlg = (sbyte)((app.genFlg + 1) & 1);
+			}
+			if(i == 1)
+			{
+				snd_req_sub(app, 13);
+				app.genFlg = 0;
+				app.sftKeyChg = 0;
+				app.btl_pha = 3;
+			}
+			else if(i == 0)
+			{
+				snd_req_sub(app, 14);
+				app.genFlg = 0;
+				app.sftKeyChg = 0;
+				app.btl_pha = 2;
+			}
+			break;
+		}
+	}
+
+	/**
+	 * ターン開始時のステータス経過
+	 * Each status ends at random through stat_counter_reset, with the counter slot that
+	 * btl_statu_reset clears with it.
+	 */
+	private void btl_stat_turn_chk(GameLib app, int idx)
+	{
+		int[][] statTbl = new int[][] {
+			new int[] { SYS_KEY_BUTTON_OFF, 1 }, new int[] { SYS_KEY_BUTTON_MOVE_END, 2 }, new int[] { 2048, 4 }, new int[] { 4096, 6 },
+			new int[] { 8192, KEY_DIR_18 }, new int[] { 32768, 5 }, new int[] { KEY_DIR_3, 10 }, new int[] { KEY_DIR_20, 8 },
+			new int[] { 68, 9 }, new int[] { 136, 11 }
+		};
+		for(int loop = 0; loop < statTbl.Length; loop++)
+		{
+			if((app.btl_chr_stat[idx] & statTbl[loop][0]) != 0)
+			{
+				stat_counter_reset(app, idx, statTbl[loop][1], statTbl[loop][0], 0);
+			}
+		}
+	}
+
+	/**
+	 * 味方の自動行動（オート・行動不能でない状態異常）
+	 */
+	private void btl_auto_act_set(GameLib app, int idx)
+	{
+		// KEY_DIR_8 while thinking: btl_target_set sends no reflection back, as in phases 6 and 7.
+		app.btl_pha = KEY_DIR_8;
+		auto_brain_set(app, idx);
+		if(app.btl_pha == KEY_DIR_8)
+		{
+			app.btl_pha = 5;
+		}
+	}
+
+	/**
+	 * コマンドリング選択
+	 * com is the ring slot: 0 attack, 1 item (selBtl 1, tag_emy_chr_chg_chk), 2 skill, 3 retreat
+	 * (dimmed without btl_esc_flg).
+	 */
+	private void btl_com_sel_set(GameLib app, int com)
+	{
+		int act = app.btl_act_que_tbl[0];
+		snd_req_sub(app, 13);
+		// Soft key 3 is the back of the menus (menu_ctrl).
+		app.sftKeyChg = 3;
+		app.selBtl = com;
+		app.selBtlBk = com - app.btl_com_roll_idx * 2;
+		// Read back by btl_data_ini when the command cursor is kept.
+		if(app.sys_save[USER_KEY_BUTTON_MAX] != 0)
+		{
+			app.scr_hensu[776 + app.scr_hensu[269 + act]] = (short)com;
+		}
+		if(com == 0)
+		{
+			app.btl_com_dat = 1;
+			app.selGrp = app.btl_chr_now_wep_idx[act];
+			app.selUse = 0;
+			app.btl_pha = KEY_DIR_20;
+		}
+		else if(com == 1)
+		{
+			app.btl_com_dat = 3;
+			// The list of menu_item_init without its menu stack entry; btl_skill_item_menu draws it.
+			menu_item_init(app);
+			kill_menu();
+			app.item_show_mode = 1;
+			app.btl_pha = 9;
+		}
+		else if(com == 2)
+		{
+			app.btl_com_dat = 2;
+			app.item_show_mode = 0;
+			app.show_chr = (sbyte)act;
+			app.selPos = 0;
+			app.selGrp = 0;
+			app.selSubMnu = 0;
+			app.itemIdx = 0;
+			app.itemIdxSta = 0;
+			use_skill_list_set(app, 0, app.scr_hensu[269 + act], 0);
+			if(japan)
+			{
+				app.menu_title = "スキル";
+			}
+			else
+			{
+				app.menu_title = "Skills";
+			}
+			menu_flick_init(app);
+			app.skill_chg_base = -1;
+			app.selOpt = 0;
+			app.selOptSta = 0;
+			page_window_touch_init(app);
+			app.selSys = 2;
+			if(app.have_item_list_max > 0)
+			{
+				app.selSys = 1;
+			}
+			app.btl_pha = 8;
+		}
+		else
+		{
+			app.genFlg = 0;
+			app.btl_pha = KEY_DIR_MOVE;
+		}
+	}
+
+	/**
+	 * 武器選択の決定（攻撃 or 武器スキル）
+	 */
+	private void btl_wep_com_set(GameLib app)
+	{
+		int act = app.btl_act_que_tbl[0];
+		int chr = app.scr_hensu[269 + act];
+		app.ret_btl_pha[app.ret_btl_pha_idx++] = app.btl_pha;
+		if(app.selUse == 0)
+		{
+			snd_req_sub(app, 13);
+			app.btl_com_dat = 1;
+			app.btl_pha = 7;
+			fast_tag_set(app, 1);
+			return;
+		}
+		// The weapon's skill, as menu_skill_ctrl takes one: list index = weapon slot.
+		use_skill_list_set(app, 0, chr, 0);
+		app.itemIdx = app.selGrp;
+		app.skillIdxSta = app.have_item_list[app.selGrp];
+		if(app.skillIdxSta != 9999 && skill_use_chk(app, chr, app.skillIdxSta, app.btl_chr_sp_write[act], 1) == 0 && (app.btl_chr_flg2[act] & 0x2000000) == 0)
+		{
+			snd_req_sub(app, 13);
+			app.selBtl = 100;
+			app.btl_com_dat = 2;
+			app.btl_chr_flg[act] |= 4;
+			app.btl_chr_skill[act] = (short)app.skillIdxSta;
+			if(skill_data_tbl[app.skillIdxSta][2] == 10 || skill_data_tbl[app.skillIdxSta][2] == 11)
+			{
+				app.btl_pha = 6;
+				fast_tag_set(app, 0);
+			}
+			else
+			{
+				app.btl_pha = 7;
+				fast_tag_set(app, 1);
+			}
+		}
+		else
+		{
+			app.ret_btl_pha_idx--;
+			app.skillIdxSta = 0;
+		}
+	}
+
+	/**
+	 * ターゲット選択（6:味方 7:敵）
+	 * A tap on a target not yet marked moves the mark there, a tap on a marked one (or select)
+	 * decides, back returns to the phase kept in ret_btl_pha.
+	 */
+	private void btl_tag_sel_ctrl(GameLib app)
+	{
+		int i;
+		int tag = -1;
+		int act = app.btl_act_que_tbl[0];
+
+		if((app.joyTrg & _KEY_DIR_SOFT1) != 0)
+		{
+			snd_req_sub(app, 14);
+			btl_target_reset(app);
+			if(app.btl_com_dat == 2)
+			{
+				app.btl_chr_flg[act] &= ~4;
+			}
+			app.btl_pha = 2;
+			app.sftKeyChg = 0;
+			if(app.ret_btl_pha_idx > 0)
+			{
+				app.ret_btl_pha_idx--;
+				app.btl_pha = app.ret_btl_pha[app.ret_btl_pha_idx];
+				app.sftKeyChg = 3;
+			}
+			// btl_cock_draw reads btl_wep_msg[selUse] in the weapon choice.
+			if(app.btl_pha == KEY_DIR_20)
+			{
+				app.selUse = 0;
+			}
+			return;
+		}
+		if(app.btl_pha == 7)
+		{
+			// Keys 14 + window (btl_cock_draw) and KEY_DIR_5 + area - 4 (the models, btl_char_disp).
+			if((app.btl_chr_flg2[app.btl_ply_max] & 0x10000000) != 0)
+			{
+				if((app.joyTrg & (1L << 14)) != 0)
+				{
+					tag = app.btl_ply_max;
+				}
+			}
+			else
+			{
+				for(i = 0; i < 4; i++)
+				{
+					if((app.joyTrg & (1L << (14 + i))) != 0)
+					{
+						tag = area_emy_idx_get(app, b_chk_area[i]);
+					}
+				}
+			}
+			for(i = 0; i < 6; i++)
+			{
+				if((app.joyTrg & (1L << (KEY_DIR_5 + i))) != 0)
+				{
+					tag = area_emy_idx_get(app, 4 + i);
+				}
+			}
+		}
+		else
+		{
+			// Keys 14 + member (the models) and KEY_DIR_4 + member (the status panels).
+			for(i = 0; i < app.btl_ply_max; i++)
+			{
+				if((app.joyTrg & ((1L << (14 + i)) | (1L << (KEY_DIR_4 + i)))) != 0)
+				{
+					tag = i;
+				}
+			}
+		}
+		if(tag >= 0 && target_set_chk(app, tag) == 0)
+		{
+			snd_req_sub(app, 12);
+			app.selUse = tag;
+			if(app.btl_pha == 7)
+			{
+				app.selUse = tag - app.btl_ply_max;
+			}
+			if(app.btl_com_dat == 1)
+			{
+				fever_atk_tag_set(app, act, tag);
+			}
+			else
+			{
+				btl_target_reset(app);
+				if(app.btl_com_dat == 3)
+				{
+					skl_target_set(app, tag, item_effect_no_tbl[app.have_item_list[app.itemIdx]][1]);
+				}
+				else
+				{
+					skl_target_set(app, tag, skill_data_tbl[app.skillIdxSta][3]);
+				}
+			}
+			return;
+		}
+		if(tag < 0 && (app.joyTrg & _KEY_DIR_SELECT) == 0)
+		{
+			return;
+		}
+		snd_req_sub(app, 13);
+		tag = app.selUse;
+		if(app.btl_pha == 7)
+		{
+			tag += app.btl_ply_max;
+		}
+		app.ret_btl_pha_idx = 0;
+		app.sftKeyChg = 0;
+		if(app.btl_com_dat == 1)
+		{
+			btl_attack_dat_set(app);
+			btl_wep_model_chg(app, 0);
+			app.Attack_Target = target_reset(app, tag, 0);
+			app.Attack_Target = (short)nor_atk_tag_set(app, act, app.Attack_Target);
+		}
+		else if(app.btl_com_dat == 2)
+		{
+			// The skill list index is the weapon slot (use_skill_list_set mode 0).
+			app.selGrp = app.itemIdx;
+			btl_wep_model_chg(app, 0);
+			btl_skill_use_dat_set(app, app.itemIdx, tag);
+		}
+		else
+		{
+			// Type 30 items act through their skill (menu_item_ctrl preloads it).
+			if(item_dat_tbl[app.have_item_list[app.itemIdx]][2] == 30)
+			{
+				btl_item_use_dat_set(app, app.itemIdx, 0, tag);
+			}
+			else
+			{
+				btl_item_use_dat_set(app, app.itemIdx, 1, tag);
+			}
+		}
+	}
+
+	/**
+	 * スキル発動（溜め終わり・敵のスキル）
+	 * btl_effect KEY_DIR_1 sends phase 4 to skill_effect_draw_end for every target.
+	 */
+	private void btl_skl_act_start(GameLib app, int idx, int skl, int tag)
+	{
+		string name;
+		app.btl_com_dat = 2;
+		app.skillIdxSta = skl;
+		app.k_skl_idx = (short)skl;
+		app.btl_chr_skill[idx] = (short)skl;
+		// A fallen target is replaced on its side, except for the revival columns KEY_DIR_8 and 92.
+		if(skill_data_tbl[skl][8] != KEY_DIR_8 && skill_data_tbl[skl][8] != 92)
+		{
+			tag = target_reset(app, tag, 0);
+		}
+		app.btl_chr_skill_tag[idx] = (sbyte)tag;
+		app.btl_keep_sp = app.btl_chr_sp_write[idx];
+		// A member pays the cost with its equipment (ace_shouhi_sp_get), as skill_use_chk checks it.
+		if(idx < app.btl_ply_max)
+		{
+			app.btl_chr_sp[idx] -= ace_shouhi_sp_get(app, idx, skill_data_tbl[skl][0], skl);
+		}
+		else
+		{
+			app.btl_chr_sp[idx] -= skill_data_tbl[skl][0];
+		}
+		if(app.btl_chr_sp[idx] < 0)
+		{
+			app.btl_chr_sp[idx] = 0;
+		}
+		app.btl_chr_sp_write[idx] = app.btl_chr_sp[idx];
+		if(idx < app.btl_ply_max)
+		{
+			app.scr_hensu[410 + app.scr_hensu[269 + idx]] = (short)app.btl_chr_sp[idx];
+			// The charge effect of btl_skill_use_dat_set ends here.
+			if(app.btl_efe_obj_id[app.scr_hensu[269 + idx]] != null)
+			{
+				UnityEngine.Object.Destroy(app.btl_efe_obj_id[app.scr_hensu[269 + idx]]);
+				app.btl_efe_obj_id[app.scr_hensu[269 + idx]] = null;
+			}
+			name = get_chr_name(app, app.scr_hensu[269 + idx]);
+		}
+		else
+		{
+			name = emy_name_get(app, idx);
+		}
+		app.btl_effect = KEY_DIR_1;
+		app.btl_pha = 4;
+		btl_target_reset(app);
+		skl_target_set(app, tag, skill_data_tbl[skl][3]);
+		tag_req_wait_set(app, tag);
+		app.Attack_Target = app.btl_tag_set_tbl[0];
+		skl_item_act_set(app, 0, 0, tag, 0);
+		if(japan)
+		{
+			btl_msg_log_set(app, string.Format("{0}の", name), skill_name_tbl[skl], KEY_DIR_6);
+		}
+		else
+		{
+			btl_msg_log_set(app, string.Format("{0}: ", name), e_skill_name_tbl[skl], KEY_DIR_6);
+		}
+	}
+
+	/**
+	 * 敵の行動決定
+	 * Its own skills (monster_skill_tbl_set, negative = empty) take 30 in 100 turns, otherwise it
+	 * attacks a random member as the enemy counter of btl_tuigeki_chk does.
+	 */
+	private void btl_emy_brain_set(GameLib app, int idx)
+	{
+		int i, num;
+		int skl = -1;
+		int tag;
+		int e = idx - app.btl_ply_max;
+
+		num = 0;
+		for(i = 0; i < 5; i++)
+		{
+			if(app.btl_emy_skill[e][i] >= 0)
+			{
+				num++;
+			}
+		}
+		if(num > 0 && srnd(app) % 100 < 30)
+		{
+			num = srnd(app) % num;
+			for(i = 0; i < 5; i++)
+			{
+				if(app.btl_emy_skill[e][i] >= 0)
+				{
+					if(num == 0)
+					{
+						skl = app.btl_emy_skill[e][i];
+						break;
+					}
+					num--;
+				}
+			}
+		}
+		if(skl != -1)
+		{
+			// Support skills (column 2 of 10 or 11) go to its own side.
+			if(skill_data_tbl[skl][2] == 10 || skill_data_tbl[skl][2] == 11)
+			{
+				tag = btl_rnd_tag_get(app, app.btl_ply_max, app.btl_chr_max);
+			}
+			else
+			{
+				tag = btl_rnd_tag_get(app, 0, app.btl_ply_max);
+			}
+			btl_skl_act_start(app, idx, skl, tag);
+			return;
+		}
+		tag = btl_rnd_tag_get(app, 0, app.btl_ply_max);
+		app.btl_com_dat = 1;
+		app.btl_effect = KEY_DIR_6;
+		app.btl_pha = 4;
+		btl_target_reset(app);
+		app.Attack_Target = btl_target_set(app, tag);
+		atk_hit_chk(app, idx, app.Attack_Target, 0);
+		app.nor_atk_hit_flg[app.Attack_Target] = app.attack_hit_flg;
+		app.btlemyTime = 4;
+		if(app.btl_auto_flg)
+		{
+			app.btlemyTime = 2;
+		}
+		app.battle_efe_idx = (short)btl_nor_atk_efe_set(app, idx, app.Attack_Target + 1, 0);
+		app.act_chr_idx = (short)idx;
+		nor_atk_act_set(app, idx, 0);
+	}
+
+	/**
+	 * st..ed-1 の生存キャラからランダムに一人（いなければ st）
+	 */
+	private int btl_rnd_tag_get(GameLib app, int st, int ed)
+	{
+		int i;
+		int num = 0;
+		for(i = st; i < ed; i++)
+		{
+			if(app.btl_chr_hp[i] > 0 && (app.btl_chr_flg[i] & 0x1000000) == 0)
+			{
+				num++;
+			}
+		}
+		if(num == 0)
+		{
+			return st;
+		}
+		num = srnd(app) % num;
+		for(i = st; i < ed; i++)
+		{
+			if(app.btl_chr_hp[i] > 0 && (app.btl_chr_flg[i] & 0x1000000) == 0)
+			{
+				if(num == 0)
+				{
+					break;
+				}
+				num--;
+			}
+		}
+		return i;
+	}
+
+	/**
+	 * バースト（連撃）開始
+	 * The chosen weapons strike the stunned target (btl_chr_skill_tag) in one phase 4:
+	 * btl_char_disp lands hit n at 9 + (n + 1) * KEY_DIR_2 frames, so the last one ends the run.
+	 */
+	private void btl_bcombo_start(GameLib app)
+	{
+		int act = app.btl_act_que_tbl[0];
+		app.sftKeyChg = 0;
+		app.bcombo_ply_flg = true;
+		app.bcombo_atk_idx++;
+		app.bcombo_wep_idx = 0;
+		btl_data_ini(app);
+		btl_attack_dat_set(app);
+		app.startbtlaniTime = app.btlaniTime = (sbyte)(9 + app.bcombo_num_max * KEY_DIR_2);
+		btl_wep_model_chg(app, 1);
+		app.Attack_Target = target_reset(app, app.btl_chr_skill_tag[act], 0);
+		app.Attack_Target = (short)nor_atk_tag_set(app, act, app.Attack_Target);
 	}
 
 	private void pha_btl_end_ini(GameLib app)

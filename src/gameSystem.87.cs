@@ -183,12 +183,12 @@ public partial class gameSystem{
 
 
 //	[i3d_flush]
-	void i3d_flush()
+	void i3d_flush(GameLib app)
 	{
 	}
 
 //	[pos_x_get]
-	int pos_x_get( int idx, int x )
+	int pos_x_get( GameLib app, int idx, int x )
 	{
 		// Only players at position 2 are shifted by KEY_DIR_29.
 		if( idx < gameLibWork.btl_ply_max ) {
@@ -198,7 +198,7 @@ public partial class gameSystem{
 		}
 		return x;
 	}
-	int pos_y_get( int idx, int y )
+	int pos_y_get( GameLib app, int idx, int y )
 	{
 		return y;
 	}
@@ -1020,7 +1020,7 @@ public partial class gameSystem{
 			}
 		}
 	}
-	void snd_req_sub( GameLib app, int no, int ch ) {
+	void snd_req_sub( GameLib app, int no, int ch = 1 ) {
 		int		idx;
 		idx = 2;
 		// BGM checks sys_save[2], other channels sys_save[KEY_DIR_12]. Nothing plays unless that

@@ -9,6 +9,7 @@ public partial class gameSystem
     public int draw_cut_bai_flg;
     public int draw_pos_bai_flg;
     public int[] boss_voi_tbl_idx;
+    public int[] chr_voi_tbl_idx;
     public int[] img_load_type = new int[256];
     //------------------------------------------------------------------------------
 
@@ -246,6 +247,16 @@ public partial class gameSystem
 		}
 		
 		return tbl_idx;
+	}
+
+	/// <summary>
+	/// Voice set of party character chr_no (the number in scr_hensu[269 + slot]): the pair index
+	/// into btl_voi_start_tbl, whose columns 2n and 2n + 1 give the first voice and the count.
+	/// chr_voi_tbl_idx holds one entry per character number, as boss_voi_tbl_idx does for bosses.
+	/// </summary>
+	private int chr_voi_idx_get(GameLib app, int chr_no)
+	{
+		return chr_voi_tbl_idx[chr_no];
 	}
 
     /*******************************************************************************************/

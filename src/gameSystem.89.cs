@@ -466,6 +466,64 @@ public partial class gameSystem
         }
     }
 
+    /// <summary>
+    /// Filled ellipse sector about (cen_x, cen_y) from fast_angle to angle_max degrees, as a fan of
+    /// triangles 10 degrees wide. Angles run clockwise on screen from the right: 0 right, 90 down,
+    /// 180 left, 270 up. flg is passed on as the triangle blend (1 half alpha, 2 additive).
+    /// </summary>
+    private void fillCirclePoly(int rx, int ry, int cen_x, int cen_y, int z, int color, int fast_angle, int angle_max, int flg)
+    {
+        int ang, ang2;
+
+        for (ang = fast_angle; ang < angle_max; ang = ang2)
+        {
+            ang2 = (ang + 10 < angle_max) ? ang + 10 : angle_max;
+            fillTrianglePoly(cen_x, cen_y,
+                cen_x + rx * cos_get(ang) / 65536, cen_y + ry * sin_get(ang) / 65536,
+                cen_x + rx * cos_get(ang2) / 65536, cen_y + ry * sin_get(ang2) / 65536, z, color, flg);
+        }
+    }
+
+    /// <summary>
+    /// Two-colour form of fillCirclePoly: the sector shades from color at fast_angle to color2 at
+    /// angle_max, each triangle taking the colour of its two rim points. flg 1 draws at half alpha,
+    /// 2 additive, anything else opaque.
+    /// </summary>
+    private void fillCirclePoly2(int rx, int ry, int cen_x, int cen_y, int z, int color, int color2, float fast_angle, int angle_max, int flg)
+    {
+        int ang, ang2, sta = (int)fast_angle;
+        int blend = Glb.Def.SPR_BLEND_NORMAL;
+        float a = 1.0f;
+        Color col0, col1;
+
+        if (flg == 1)
+        {
+            a = 0.5f;
+        }
+        else if (flg == 2)
+        {
+            blend = Glb.Def.SPR_BLEND_ADD;
+        }
+        for (ang = sta; ang < angle_max; ang = ang2)
+        {
+            ang2 = (ang + 10 < angle_max) ? ang + 10 : angle_max;
+            col0 = circle_poly_col(color, color2, ang - sta, angle_max - sta, a);
+            col1 = circle_poly_col(color, color2, ang2 - sta, angle_max - sta, a);
+            fillTriangle(cen_x, cen_y,
+                cen_x + rx * cos_get(ang) / 65536, cen_y + ry * sin_get(ang) / 65536,
+                cen_x + rx * cos_get(ang2) / 65536, cen_y + ry * sin_get(ang2) / 65536, blend, col0, col0, col1);
+        }
+    }
+
+    // 0xRRGGBB の color から color2 へ pos/max の割合で寄せた色
+    private Color circle_poly_col(int color, int color2, int pos, int max, float a)
+    {
+        float r = ((color >> 16) & 0xff) + (((color2 >> 16) & 0xff) - ((color >> 16) & 0xff)) * pos / max;
+        float g = ((color >> 8) & 0xff) + (((color2 >> 8) & 0xff) - ((color >> 8) & 0xff)) * pos / max;
+        float b = (color & 0xff) + ((color2 & 0xff) - (color & 0xff)) * pos / max;
+        return new Color(r / 255.0f, g / 255.0f, b / 255.0f, a);
+    }
+
     private void _fillCircle(int x, int y, int rx, int ry)
     {
         fillRoundRect(x - rx, y - ry, rx * 2, ry * 2, rx * 2, ry * 2);
@@ -480,6 +538,21 @@ public partial class gameSystem
         else if (shared_data.alpha_mode == 1)
         {
             drawCirclePoly(rx, ry, cen_x, cen_y, z, color, fast_angle, angle_max, 2);
+        }
+    }
+
+    /// <summary>
+    /// Ellipse arc outline, the same sector as fillCirclePoly drawn as 10-degree line segments.
+    /// </summary>
+    private void drawCirclePoly(int rx, int ry, int cen_x, int cen_y, int z, int color, int fast_angle, int angle_max, int flg)
+    {
+        int ang, ang2;
+
+        for (ang = fast_angle; ang < angle_max; ang = ang2)
+        {
+            ang2 = (ang + 10 < angle_max) ? ang + 10 : angle_max;
+            drawLinePoly(cen_x + rx * cos_get(ang) / 65536, cen_y + ry * sin_get(ang) / 65536,
+                cen_x + rx * cos_get(ang2) / 65536, cen_y + ry * sin_get(ang2) / 65536, z, color, flg);
         }
     }
 
@@ -560,6 +633,26 @@ public partial class gameSystem
         {
             drawLine(x, y, x2, y2, new Color((((float)((int)((color >> 16) & 0xff))) / 255.0f), (((float)((int)((color >> 8) & 0xff))) / 255.0f), (((float)((int)(color & 0xff))) / 255.0f), 1), 1, Glb.Def.SPR_BLEND_ADD);
         }
+    }
+
+    /// <summary>
+    /// Line from (x, y) to (x2, y2) in 0xRRGGBB. flg 1 draws at half alpha with normal blend and flg
+    /// 2 opaque with additive blend, as drawLineHalf does; any other flg draws opaque.
+    /// </summary>
+    private void drawLinePoly(int x, int y, int x2, int y2, int z, int color, int flg)
+    {
+        float a = 1.0f;
+        int blend = Glb.Def.SPR_BLEND_NORMAL;
+
+        if (flg == 1)
+        {
+            a = 0.5f;
+        }
+        else if (flg == 2)
+        {
+            blend = Glb.Def.SPR_BLEND_ADD;
+        }
+        drawLine(x, y, x2, y2, new Color((((float)((int)((color >> 16) & 0xff))) / 255.0f), (((float)((int)((color >> 8) & 0xff))) / 255.0f), (((float)((int)(color & 0xff))) / 255.0f), a), 1, blend);
     }
 
     private void drawRect(float x, float y, float w, float h)

@@ -41,7 +41,7 @@ public partial class gameSystem
 	public sbyte[] game_center_save_back = new sbyte[8];
 	public sbyte[] game_center_save_back_trans = new sbyte[8];
 	public sbyte[][] analytics_option_mem = new sbyte[opt_chg_chk_tbl.Length][];
-	public static int[][] opt_chg_chk_tbl;
+	public static int[][] opt_chg_chk_tbl = { new int[] { -1, -1, -1, -1 } };
 	public static int[][] trophy_tbl;
 	public static string[] achievement_id_tbl;
 	public static string[][] analytics_send_str;

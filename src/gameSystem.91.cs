@@ -557,6 +557,22 @@ public partial class gameSystem
     // a is in the range 0-255.
     req_col2 = new Color(((float)((rgb >> 16) & 0xFF) / 255), ((float)((rgb >> 8) & 0xFF) / 255), ((float)(rgb & 0xFF) / 255), (float)a / 255);
   }
+  //色を変更（文字の縁取り・影の後に戻す色として now_col に覚える）
+  private void __setColor(GameLib app, int rgb = 0)
+  {
+    shared_data.now_col = rgb;
+    setColor(rgb);
+  }
+  //縁取りの色
+  private void setHutiColor(GameLib app, int rgb)
+  {
+    app.huti_col = rgb;
+  }
+  //影の色
+  private void setShadowColor(GameLib app, int rgb)
+  {
+    app.shadow_col = rgb;
+  }
 
   //------------------------------------------------
   //テクスチャ簡易読み込み表示

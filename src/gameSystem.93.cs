@@ -2,7 +2,7 @@ using System.Text;			//エンコード取得用
 
 public partial class gameSystem{
 	public bool[] cam_flush_flg = new bool[3];
-	public const int SYS_TOUCH_MAX = 0 /*UNKNOWN*/;
+	public const int SYS_TOUCH_MAX = 32;
 	public float pinch_dist;
 	public float pinch_old_dist;
 	public int calac_key_x;
@@ -661,7 +661,12 @@ public partial class gameSystem{
 			}
 			coroutine_make_flg = 0;
 		}
+		not_flip_cnt_ctrl();
+		req_init();
+		g2d_req_init(layer_zoom[cam_layer]);
 		game_exec();
+		req_flush(0);
+		req_end();
 	}
 	public void game_exec() {
 		int 	ret;

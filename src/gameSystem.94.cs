@@ -1,11 +1,11 @@
 using UnityEngine;
  
 public partial class gameSystem {
-	public const int KEY_DIR_MOVE = 0 /*UNKNOWN*/;
-	public const int SYS_KEY_BUTTON_MOVE = 0 /*UNKNOWN*/;
-	public const int SYS_KEY_BUTTON_OFF = 0 /*UNKNOWN*/;
-	public const int TOUCH_CTRL_MAX = 0 /*UNKNOWN*/;
-	public const long _KEY_DIR_MOVE = 0 /*UNKNOWN*/;
+	public const int KEY_DIR_MOVE = 49;
+	public const int SYS_KEY_BUTTON_MOVE = 768;
+	public const int SYS_KEY_BUTTON_OFF = 512;
+	public const int TOUCH_CTRL_MAX = 2;
+	public const long _KEY_DIR_MOVE = 1L << 49;
 	public int SysScreenSizeX;
 	public int SysScreenSizeY;
 	public int l2r2_flg;

@@ -3,12 +3,12 @@ using UnityEngine;
 public partial class gameSystem {
 	public GameLib gameLibWork;
 	public GameWork gameWork;
-	public KATAMUKI _sys_katamuki;
-	public KATAMUKI _sys_now_katamuki;
+	public KATAMUKI _sys_katamuki = new KATAMUKI();
+	public KATAMUKI _sys_now_katamuki = new KATAMUKI();
 	public KATAMUKI_KEY_WORK _katamuki_key_work = new KATAMUKI_KEY_WORK();
 	public const float PI = 3.14159265f;
-	public const int E_DIR_4DIR = 0 /*UNKNOWN*/;
-	public const int E_DIR_8DIR = 0 /*UNKNOWN*/;
+	public const int E_DIR_4DIR = 607;
+	public const int E_DIR_8DIR = 417;
 	public int backKeyOnFlg;
 	public int backKeyPadFlg;
 	public int key_ctrl_move_flg;

@@ -169,6 +169,18 @@ public partial class gameSystem {
         check_dem_key_csr_pos_set(csr, -1);
     }
     /// <summary>
+    /// Battle start: the pad cursor and any pad request or trigger left from the field are
+    /// dropped, so the first command window places its own cursor and no battle command fires
+    /// from a key pressed before the fight.
+    /// </summary>
+    private void btl_chr_icade_reset(GameLib app) {
+        icade_key_csr_init();
+        check_dim_key_csr_init();
+        dim_key_reset();
+        icase_joy_act_clr();
+        battle_auto_trg = battle_semi_auto_trg = battle_waza_trg = battle_auto_wait = 0;
+    }
+    /// <summary>
     /// Clears only the first KEY_DIR_SC_UP entries of the button arrays.
     /// </summary>
     private void icade_init() {

@@ -811,6 +811,23 @@ using System.Text;
 			}
 		}
 		
+		//ランダム攻撃のクリティカル時のフラッシュ
+		//引数 app			クラスアクセス用
+		// ran_critical_flash_wait counts the frames until a critical hit of a random attack lands
+		// (0 = none pending; btl_data_ini clears it each turn). When it runs out the screen shakes
+		// and the flash bit is set, as for a critical normal attack, and pha_btl draws the white
+		// overlay in the same frame.
+		private void ran_critical_flash_chk( GameLib app )
+		{
+			if( app.ran_critical_flash_wait > 0 ){
+				app.ran_critical_flash_wait--;
+				if( app.ran_critical_flash_wait == 0 ){
+					app.other_flg |= SYS_KEY_BUTTON_OFF;
+					vib_time_set( app, 3 );
+				}
+			}
+		}
+
 		//スキルのダメージ演出の秒数を返す
 		private int skill_draw_dam_wait_get( GameLib app , int skl_idx , int wait_idx , int max )
 		{

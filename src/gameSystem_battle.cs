@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 
 public partial class gameSystem
 {
-    public const int KEY_SENSOR_INIT = 0 /*UNKNOWN*/;
+    public const int KEY_SENSOR_INIT = 54;
     public int[] b_chk_area;
     public int[] btl_mon_model_size;
     public int[] emy_ico_ptn_idx_tbl;

@@ -205,7 +205,7 @@ public partial class gameSystem
 								// 0x40400 clear. Otherwise a dialog refuses.
 								if (chr_para_get(app, app.scr_hensu[269 + app.show_chr], 6) > 0 && (app.scr_hensu[864 + app.scr_hensu[269 + app.show_chr]] & 0x40400) == 0)
 								{
-									if (skill_use_chk(app, app.scr_hensu[269 + app.show_chr], app.have_item_list[app.itemIdx], app.scr_hensu[410 + app.scr_hensu[269 + app.show_chr]]) == 0)
+									if (skill_use_chk(app, app.scr_hensu[269 + app.show_chr], app.have_item_list[app.itemIdx], app.scr_hensu[410 + app.scr_hensu[269 + app.show_chr]], 0) == 0)
 									{
 										snd_req_sub(app, 13);
 										// Skills with 117 in field 8 or 9 and 0 in field 7 run
@@ -255,14 +255,14 @@ public partial class gameSystem
 												{
 													app.item_use_mode = 6u;
 													app.selUse = 0;
-													sel_ctrl_init(app, 0, app.selUse);
+													sel_ctrl_init(app, 0, app.selUse, 1);
 												}
 											}
 											else
 											{
 												app.item_use_mode = 6u;
 												app.selUse = 0;
-												sel_ctrl_init(app, 0, app.selUse);
+												sel_ctrl_init(app, 0, app.selUse, 1);
 											}
 											app.use_item_num = app.have_item_list[app.itemIdx];
 											app.use_item_chr = app.scr_hensu[269 + app.show_chr];
@@ -640,7 +640,7 @@ public partial class gameSystem
 		setShadowColor(app, 0);
 		for (int i = 0; i < 2; i++)
 		{
-			window_draw(app, 5 + i * 330, 110, 150, 50);
+			window_draw(app, 5 + i * 330, 110, 150, 50, 1, 3);
 			if (japan)
 			{
 				drawString_sub(app, array[i * 2], 80 + i * 330, 123, 9);
@@ -652,7 +652,7 @@ public partial class gameSystem
 		}
 		for (int i = 0; i < 2; i++)
 		{
-			window_draw(app, 480, 110 + i * 195, 472, 50);
+			window_draw(app, 480, 110 + i * 195, 472, 50, 1, 3);
 			if (japan)
 			{
 				drawString_sub(app, array[i * 2 + 1], 716, 123 + i * 195, 9);
@@ -726,7 +726,7 @@ public partial class gameSystem
 				window_draw(app, 148 + j * 100, 164 + i * 95, 90, 68, num6, num7);
 				if (num8 != 0)
 				{
-					sys_key_req(num8, 148 + j * 100, 164 + i * 95, 90, 68);
+					sys_key_req(num8, 148 + j * 100, 164 + i * 95, 90, 68, 1, 2);
 				}
 			}
 			chr_draw_scale_half_flg = 1;
@@ -738,7 +738,7 @@ public partial class gameSystem
 			int num10 = get_ply_chr(app, num5);
 			int num11 = chr_pat_get(app, num10, num9, (int)(app.sysTim % 10));
 			int ptm_no = chr_ptn_idx_tbl[num10][1];
-			gchr_draw_chr(app, ptm_no, 168 + app.scr_hensu[538 + num5] * 100, 164 + i * 95, (short)num11);
+			gchr_draw_chr(app, ptm_no, 168 + app.scr_hensu[538 + num5] * 100, 164 + i * 95, (short)num11, 100, 100, 0, 0, 0);
 			chr_draw_scale_half_flg = 0;
 		}
 	}
@@ -973,7 +973,7 @@ public partial class gameSystem
 					{
 						// Quitting waits for this effect. It finishes in the other branch when bit
 						// 0x80 is set.
-						efe_set(app, 14u, 10u, 0, 0);
+						efe_set(app, 14, 10, 0, 0, 0);
 					}
 					else
 					{

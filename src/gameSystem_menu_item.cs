@@ -980,4 +980,108 @@ public partial class gameSystem
 		dram_roll_init(0, 1, 300, 262, app.shop_item_list, app.menu_one_page_data, null, 300, 60, (int)app.mnuMax, 5, -2, 2);
 		add_menu(new gameSystem.Delegate(this.menu_item_warp_ctrl), func_draw, new gameSystem.Delegate(this.menu_item_warp_ret));
 	}
+
+	/// <summary>
+	/// Town list of the warp item (item_use_mode 1) or warp skill (item_use_mode 5), drawn by
+	/// world_map_show. The list picks selOpt; genFlg opens the travel prompt. On yes the item or SP
+	/// is spent and the fade to black runs here; when it ends the jump is handed to the world map
+	/// phase 41, whose town branch (selOdr 0) warps to shop_item_list[selOpt].
+	/// </summary>
+	private void menu_item_warp_ctrl(gameSystem.GameLib app)
+	{
+		int decided = 0;
+		// The map opens over genCnt frames before input is taken.
+		if (app.genCnt != 0)
+		{
+			app.genCnt--;
+			return;
+		}
+		if (app.efe_draw_flg != 0)
+		{
+			if (disp_efe_ctrl(app))
+			{
+				menu_ret_cancel_flg = 0;
+				kill_menu_all();
+				app.item_use_mode = 0;
+				app.selOdr = 0;
+				app.gamPha = 41;
+			}
+			return;
+		}
+		if (app.genFlg != 0)
+		{
+			if ((app.joyCnt & 1225L) == 0L && (app.joyTrg & 49152L) != 0L)
+			{
+				app.selAsk = get_sc_key_idx(app.joyTrg & 49152L);
+				decided = 1;
+			}
+			if ((app.joyTrg & _KEY_DIR_SELECT) != 0 || decided != 0)
+			{
+				snd_req_sub(app, 13, 1);
+				if (app.selAsk == 0)
+				{
+					app.genFlg = 0;
+				}
+				else
+				{
+					// The skill costs the caster its SP; the item is used up unless its flags
+					// keep it, by the same rule as other item use.
+					if (app.item_use_mode == 5)
+					{
+						app.scr_hensu[410 + app.use_item_chr] -= (short)ace_shouhi_sp_get(app, btl_narabi_idx_get(app, app.use_item_chr), skill_data_tbl[app.use_item_num][0], app.use_item_num);
+						Update_Counter(app, 1085, 1);
+					}
+					else if ((item_dat_tbl[(int)app.have_item_list[app.itemIdx]][0] & KEY_DIR_18) == 0 || (item_dat_tbl[(int)app.have_item_list[app.itemIdx]][0] & USER_KEY_BUTTON_MAX) != 0)
+					{
+						item_chk(app, (int)app.have_item_list[app.itemIdx], 0);
+					}
+					// Back is refused while the fade runs.
+					menu_ret_cancel_flg = 1;
+					efe_set(app, 14, 10, 0, 0, 0);
+					app.sftKeyChg = 0;
+				}
+			}
+			else if ((app.joyCnt & 192L) != 0)
+			{
+				app.selAsk = (app.selAsk + 1) & 1;
+				snd_req_sub(app, 12, 1);
+			}
+		}
+		else
+		{
+			app.selOpt = dram_item_list_ctrl(app, 0, app.joyCnt);
+			if ((app.joyTrg & _KEY_DIR_SELECT) != 0)
+			{
+				snd_req_sub(app, 13, 1);
+				app.genFlg = 1;
+				app.selAsk = 1;
+			}
+		}
+	}
+
+	private void menu_item_warp_ret(gameSystem.GameLib app)
+	{
+		// Back closes the travel prompt first, then the map, returning to the item or skill list.
+		if (app.genFlg != 0)
+		{
+			app.genFlg = 0;
+		}
+		else
+		{
+			app.mnuFlg &= -1048577;
+			app.genCnt = 0;
+			image_delete(app, 1);
+			image_delete(app, 2);
+			if (japan)
+			{
+				app.menu_title = (app.item_use_mode == 5) ? "スキル" : "アイテム";
+			}
+			else
+			{
+				app.menu_title = (app.item_use_mode == 5) ? "Skills" : "Items";
+			}
+			app.item_use_mode = 0;
+			kill_menu();
+		}
+	}
 }

@@ -4,14 +4,14 @@ using System;
 
 public partial class gameSystem
 {
-    public const int MOVE_DOWN = 0 /*UNKNOWN*/;
-    public const int MOVE_LEFT = 0 /*UNKNOWN*/;
-    public const int MOVE_LEFT_DOWN = 0 /*UNKNOWN*/;
-    public const int MOVE_LEFT_UP = 0 /*UNKNOWN*/;
-    public const int MOVE_RIGHT = 0 /*UNKNOWN*/;
-    public const int MOVE_RIGHT_DOWN = 0 /*UNKNOWN*/;
-    public const int MOVE_RIGHT_UP = 0 /*UNKNOWN*/;
-    public const int MOVE_UP = 0 /*UNKNOWN*/;
+    public const int MOVE_DOWN = 3;
+    public const int MOVE_LEFT = 2;
+    public const int MOVE_LEFT_DOWN = 6;
+    public const int MOVE_LEFT_UP = 5;
+    public const int MOVE_RIGHT = 0;
+    public const int MOVE_RIGHT_DOWN = 7;
+    public const int MOVE_RIGHT_UP = 4;
+    public const int MOVE_UP = 1;
     public int[][] KyukaTbl;
     public int[][] MyukaTbl;
     public int[][] chr_soubi_wep_tbl;

@@ -3,36 +3,36 @@ using System;
 using Pnt;
 public partial class gameSystem
 {
-	public const int BUP_DAIZA = 0 /*UNKNOWN*/;
-	public const int BUP_NONE = 0 /*UNKNOWN*/;
-	public const int BUP_NORMAL = 0 /*UNKNOWN*/;
-	public const int BUP_YMCHA = 0 /*UNKNOWN*/;
+	public const int BUP_DAIZA = 1;
+	public const int BUP_NONE = -1;
+	public const int BUP_NORMAL = 0;
+	public const int BUP_YMCHA = 2;
 	public const int CHR_MAP_SIZE_DOT = 60;
-	public const int COMPANION_DATA_ST_IDX = 0 /*UNKNOWN*/;
-	public const int DATA_RGB_BAR_BASESC = 0 /*UNKNOWN*/;
+	public const int COMPANION_DATA_ST_IDX = 269;
+	public const int DATA_RGB_BAR_BASESC = 0xFFFFFF;
 	public const int DATA_RGB_BLACK = 0x000000;
 	public const int DATA_RGB_RED = 0xFF0000;
 	public const int DATA_RGB_WHITE = 0xFFFFFF;
-	public const int KEY_DIR_A4 = 0 /*UNKNOWN*/;
-	public const int KEY_DIR_A8 = 0 /*UNKNOWN*/;
+	public const int KEY_DIR_A4 = 128;
+	public const int KEY_DIR_A8 = 1;
 	public const int MAP_CHIP_DOT = 60;
 	public const int MAP_CHIP_TEN_DOT = 30;
-	public const int MENU_ROUTE_ADD_DATA = 0 /*UNKNOWN*/;
-	public const int SKILL_AREA_COST_NUM = 0 /*UNKNOWN*/;
-	public const int SKILL_AREA_COST_ST = 0 /*UNKNOWN*/;
-	public const int SKILL_AREA_GENRE_NUM = 0 /*UNKNOWN*/;
-	public const int SKILL_AREA_HITSUYOUP_NUM = 0 /*UNKNOWN*/;
-	public const int SKILL_AREA_YUUGOUP_ST = 0 /*UNKNOWN*/;
+	public const int MENU_ROUTE_ADD_DATA = 28;
+	public const int SKILL_AREA_COST_NUM = 30;
+	public const int SKILL_AREA_COST_ST = 30;
+	public const int SKILL_AREA_GENRE_NUM = 30;
+	public const int SKILL_AREA_HITSUYOUP_NUM = 30;
+	public const int SKILL_AREA_YUUGOUP_ST = 20;
 	public const int SKILL_CHR_BIT_NUM = 15;
 	public const int SKILL_CHR_BIT_ST = 602;
-	public const int SKILL_ELE_DIGI1 = 0 /*UNKNOWN*/;
-	public const int SKILL_ELE_DIGI2 = 0 /*UNKNOWN*/;
-	public const int SKILL_ELE_DIGI3 = 0 /*UNKNOWN*/;
-	public const int SKILL_ELE_HIDEN = 0 /*UNKNOWN*/;
-	public const int SKILL_ELE_KING = 0 /*UNKNOWN*/;
-	public const int SKILL_ELE_RYU = 0 /*UNKNOWN*/;
-	public const int SKILL_SCR_BIT_1 = 0 /*UNKNOWN*/;
-	public const int SYS_W_NONE = 0 /*UNKNOWN*/;
+	public const int SKILL_ELE_DIGI1 = 16;
+	public const int SKILL_ELE_DIGI2 = 17;
+	public const int SKILL_ELE_DIGI3 = 18;
+	public const int SKILL_ELE_HIDEN = 14;
+	public const int SKILL_ELE_KING = 15;
+	public const int SKILL_ELE_RYU = 13;
+	public const int SKILL_SCR_BIT_1 = 1;
+	public const int SYS_W_NONE = -1;
 	public const int WINDOW_COCK_WAIT_TIME = 40;
 	public float[] layer_zoom = new float[7];
 	public int PTN_check24;
@@ -234,7 +234,7 @@ void menu_ckpt_item_draw(GameLib app,int menu_item,int x,int y,int menu_item_typ
 			draw_ptn(app,menu_item_work[menu_item][menu_item_sel&0x1],x,y);
 			if(menu_item_work[menu_item][2]>=0)
 			{
-				setColor(app,DATA_RGB_WHITE);
+				__setColor(app,DATA_RGB_WHITE);
 				setHutiColor(app,0);
 				if(japan)
 				{
@@ -436,7 +436,7 @@ void menu_bup_img_delete(GameLib app)
 /// size plus ofx/ofy/ofw/ofh. Above 100, the icon is drawn at 100 and then drawn a second time with
 /// flag 4096 at 70.
 /// </summary>
-void draw_menu_icon_button(GameLib app,int ptn,int x,int y,int scale,int key_req,int alpha,int rgb_alpha,int ofx,int ofy,int ofw,int ofh)
+void draw_menu_icon_button(GameLib app,int ptn,int x,int y,int scale,int key_req,int alpha,int rgb_alpha,int ofx=0,int ofy=0,int ofw=0,int ofh=0)
 {
     int up;
 	int wh=get_ptn_width(app,10)*scale/100;
@@ -501,9 +501,9 @@ void draw_item_bar_analog(GameLib app,int x,int y,int all_ht,int base_ht,int dis
    
 	pos=all_ht-63;
 	
-	setColor(app,DATA_RGB_BAR_BASESC);
+	__setColor(app,DATA_RGB_BAR_BASESC);
 	fillRect(x,y,14,all_ht);
-	setColor(app,DATA_RGB_BLACK);
+	__setColor(app,DATA_RGB_BLACK);
 	fillRect(x+2,y+2,10,all_ht-4);
 	if(base_ht>disp_ht)
 	{
@@ -512,14 +512,14 @@ void draw_item_bar_analog(GameLib app,int x,int y,int all_ht,int base_ht,int dis
 		// sits (32767*100)/65535=49 dots down.
 		dot_per=now_pos*65535/(base_ht-disp_ht);
 		dot_per=dot_per*pos;
-		setColor(app,DATA_RGB_RED);
+		__setColor(app,DATA_RGB_RED);
 		fillRect(x+4,y+4,6,(y+((dot_per/65535)-(y+4)))+16);
 		draw_ptn_sub(app,258,x-10,y+(dot_per/65535),89,90,0);
 		sys_key_req(KEY_DIR_ANA_ALL3,x-3,y-KEY_DIR_31,63,all_ht+90,1,2);
 	}
 	else
 	{
-		setColor(app,DATA_RGB_RED);
+		__setColor(app,DATA_RGB_RED);
 		fillRect(x+4,y+4,6,all_ht-8);
 	}
 }
