@@ -12,7 +12,8 @@ public partial class gameSystem
 	public int coroutine_pha;
 	public int otoiawase_wait;
 	public static int[] col_tbl;
-	public int[][] get_res_mode_tbl;
+	// Loading steps of get_res_mode 1 (start-up: fonts) and 2 (map load: wait for the loader); 4 ends.
+	public int[][] get_res_mode_tbl = { new int[] { 1, 2, 3, 7, 9, 4 }, new int[] { 1, 2, 8, 7, 9, 4 } };
 	public int[][] map_bit_tbl;
 	public int[][] mini_map_town_point;
 	public static int[][][] prologue_img_tbl;
@@ -33,10 +34,12 @@ public partial class gameSystem
 	public static int storage_mode;
 	public static int[] data_download_sub_idx = new int[100];
 	public static int[] data_download_sub_max = new int[100];
-	public static int[] logo_cnt_tim;
-	public static int[] logo_pha_chg;
+	// Frames each start-up logo shows, and the phase after it (5 = title).
+	public static int[] logo_cnt_tim = { 90 };
+	public static int[] logo_pha_chg = { 5 };
 	public static int[] map_escape_ex_idx_tbl;
-	public static int[] sub_download_file_tbl;
+	// The external data set: parts of each file "dataNN" (1 = not split), and each file's extension.
+	public static int[] sub_download_file_tbl = { 1 };
 	public static int[][] air_ship_jump_pos_tbl;
 	public static int[][] map_jump_pos_tbl;
 	public static int[][] ship_jump_pos_tbl;
@@ -47,15 +50,20 @@ public partial class gameSystem
 	public static short[] data_download_tbl = new short[100];
 	public static short[] title_new_ptn;
 	public static short[][] map_escape_ex_tbl;
-	public static string analytics_privacy_url;
+	public static string analytics_privacy_url = "https://example.com/privacy/";
 	public static string e_analytics_privacy_url;
 	public static string mem_path;
 	public static string sdcard_path;
 	public static string ver_str;
-	public static string[] analytics_qes_msg_str;
-	public static string[] analytics_qes_str;
+	public static string[] analytics_qes_msg_str = {
+		"アプリの改善のため、利用状況の情報を",
+		"匿名で送信してもよろしいですか？",
+		"個人を特定する情報は送信されません。",
+		"この設定はオプションで変更できます。"
+	};
+	public static string[] analytics_qes_str = { "送信する", "送信しない" };
 	public static string[] ask_str2;
-	public static string[] download_file_ext_tbl;
+	public static string[] download_file_ext_tbl = { "bin" };
 	public static string[] e_analytics_qes_msg_str;
 	public static string[] e_analytics_qes_str;
 	public static string[] e_ask_str2;
@@ -64,14 +72,24 @@ public partial class gameSystem
 	public static string[] e_res_redown_str;
 	public static string[] e_shokai_msg_str;
 	public static string[] prologue_str;
-	public static string[] res_del_str;
-	public static string[] res_down_str;
-	public static string[] res_redown_str;
-	public static string[] shokai_msg_str;
+	public static string[] res_del_str = { "本体のデータを削除する", "外部ストレージのデータを削除する", "キャンセル" };
+	public static string[] res_down_str = { "外部ストレージに保存する", "本体に保存する", "キャンセル" };
+	public static string[] res_redown_str = { "再ダウンロードする", "キャンセル" };
+	public static string[] shokai_msg_str = {
+		"はじめに",
+		"このアプリでは、最初に追加データを",
+		"ダウンロードします。",
+		"画面をタッチして進んでください。"
+	};
 	public static string[][] e_prologue2_str;
 	public static string[][] prologue2_str;
 	public string[] e_sftKeyTbl;
-	public string[] sftKeyTbl;
+	// Soft key labels by number (sftKeyChg); c_menu_return keeps the number of the label shown.
+	public string[] sftKeyTbl = {
+		"", "", "メニュー", "戻る", "やめる", "速度", "作戦", "戻る", "", "終了", "", "", "", "",
+		"", "", "地図", "スキップ", "次へ", "", "戻る", "閉じる", "", "", "", "", "", "",
+		"", "", "売買", "戻る", "", "", "", "", "", "", "", "", "", "履歴",
+	};
 	private void paint(gameSystem.GameLib app){
 		// msg_show_flg counts down one per frame. Once it reaches 0, msg_skip_wait is held at 5.
 		if(this.msg_show_flg > 0){

@@ -3,7 +3,7 @@ using System;
 
 public partial class gameSystem {
 	public static int cock_draw_alpha;
-	public string[] num_str_large;
+	public string[] num_str_large = { "０", "１", "２", "３", "４", "５", "６", "７", "８", "９" };
 
 	/// <summary>
 	/// Returns menu_csr when select is pressed, or when a direct key points at the row that is

@@ -3,7 +3,8 @@
 //----------------------------------------------------
 public partial class gameSystem {
 	public int chr_draw_scale_half_flg;
-	public short[][] chr_ptn_idx_tbl;
+	// {pattern, image} of each character image; 1 is the player.
+	public short[][] chr_ptn_idx_tbl = { new short[] { 0, 0 }, new short[] { 67, 0 } };
 
 	//----------------------------------------------------
 	// gchr_disp()

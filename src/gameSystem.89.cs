@@ -25,8 +25,10 @@ public partial class gameSystem
     public string nums;
     public string web_view_url;
     public string[] e_texture_tbl;
-    public string[] texture_tbl;
-    public string[][] data_in_bundle_tbl;
+    // System textures loaded into slots 74-83 (buttons, pad, notice banner …).
+    public string[] texture_tbl = { "sys_tex_00", "sys_tex_01", "sys_tex_02", "sys_tex_03", "sys_tex_04", "sys_tex_05", "sys_tex_06", "sys_tex_07", "sys_tex_08", "sys_tex_09" };
+    // Images kept in the downloaded bundles data01, data02 ... (none: they load from Resources).
+    public string[][] data_in_bundle_tbl = new string[0][];
     /// <summary>
     /// Exact table entries match whole names. Entries starting with '@' match any non-png name
     /// containing the rest of the entry. The row index picks the file, so row 0 gives "data01.bin".

@@ -44,7 +44,35 @@ public partial class gameSystem
 	public static int[][] opt_chg_chk_tbl = { new int[] { -1, -1, -1, -1 } };
 	public static int[][] trophy_tbl;
 	public static string[] achievement_id_tbl;
-	public static string[][] analytics_send_str;
+	// {category, action, label (a format for the _label_num sends)} of each analytics event 0-100.
+	public static string[][] analytics_send_str = {
+		new string[] { "event", "0", "{0}" }, new string[] { "event", "1", "{0}" }, new string[] { "event", "2", "{0}" }, new string[] { "event", "3", "{0}" },
+		new string[] { "event", "4", "{0}" }, new string[] { "event", "5", "{0}" }, new string[] { "event", "6", "{0}" }, new string[] { "event", "7", "{0}" },
+		new string[] { "event", "8", "{0}" }, new string[] { "event", "9", "{0}" }, new string[] { "event", "10", "{0}" }, new string[] { "event", "11", "{0}" },
+		new string[] { "event", "12", "{0}" }, new string[] { "event", "13", "{0}" }, new string[] { "event", "14", "{0}" }, new string[] { "event", "15", "{0}" },
+		new string[] { "event", "16", "{0}" }, new string[] { "event", "17", "{0}" }, new string[] { "event", "18", "{0}" }, new string[] { "event", "19", "{0}" },
+		new string[] { "event", "20", "{0}" }, new string[] { "event", "21", "{0}" }, new string[] { "event", "22", "{0}" }, new string[] { "event", "23", "{0}" },
+		new string[] { "event", "24", "{0}" }, new string[] { "event", "25", "{0}" }, new string[] { "event", "26", "{0}" }, new string[] { "event", "27", "{0}" },
+		new string[] { "event", "28", "{0}" }, new string[] { "event", "29", "{0}" }, new string[] { "event", "30", "{0}" }, new string[] { "event", "31", "{0}" },
+		new string[] { "event", "32", "{0}" }, new string[] { "event", "33", "{0}" }, new string[] { "event", "34", "{0}" }, new string[] { "event", "35", "{0}" },
+		new string[] { "event", "36", "{0}" }, new string[] { "event", "37", "{0}" }, new string[] { "event", "38", "{0}" }, new string[] { "event", "39", "{0}" },
+		new string[] { "event", "40", "{0}" }, new string[] { "event", "41", "{0}" }, new string[] { "event", "42", "{0}" }, new string[] { "event", "43", "{0}" },
+		new string[] { "event", "44", "{0}" }, new string[] { "event", "45", "{0}" }, new string[] { "event", "46", "{0}" }, new string[] { "event", "47", "{0}" },
+		new string[] { "event", "48", "{0}" }, new string[] { "event", "49", "{0}" }, new string[] { "event", "50", "{0}" }, new string[] { "event", "51", "{0}" },
+		new string[] { "event", "52", "{0}" }, new string[] { "event", "53", "{0}" }, new string[] { "event", "54", "{0}" }, new string[] { "event", "55", "{0}" },
+		new string[] { "event", "56", "{0}" }, new string[] { "event", "57", "{0}" }, new string[] { "event", "58", "{0}" }, new string[] { "event", "59", "{0}" },
+		new string[] { "event", "60", "{0}" }, new string[] { "event", "61", "{0}" }, new string[] { "event", "62", "{0}" }, new string[] { "event", "63", "{0}" },
+		new string[] { "event", "64", "{0}" }, new string[] { "event", "65", "{0}" }, new string[] { "event", "66", "{0}" }, new string[] { "event", "67", "{0}" },
+		new string[] { "event", "68", "{0}" }, new string[] { "event", "69", "{0}" }, new string[] { "event", "70", "{0}" }, new string[] { "event", "71", "{0}" },
+		new string[] { "event", "72", "{0}" }, new string[] { "event", "73", "{0}" }, new string[] { "event", "74", "{0}" }, new string[] { "event", "75", "{0}" },
+		new string[] { "event", "76", "{0}" }, new string[] { "event", "77", "{0}" }, new string[] { "event", "78", "{0}" }, new string[] { "event", "79", "{0}" },
+		new string[] { "event", "80", "{0}" }, new string[] { "event", "81", "{0}" }, new string[] { "event", "82", "{0}" }, new string[] { "event", "83", "{0}" },
+		new string[] { "event", "84", "{0}" }, new string[] { "event", "85", "{0}" }, new string[] { "event", "86", "{0}" }, new string[] { "event", "87", "{0}" },
+		new string[] { "event", "88", "{0}" }, new string[] { "event", "89", "{0}" }, new string[] { "event", "90", "{0}" }, new string[] { "event", "91", "{0}" },
+		new string[] { "event", "92", "{0}" }, new string[] { "event", "93", "{0}" }, new string[] { "event", "94", "{0}" }, new string[] { "event", "95", "{0}" },
+		new string[] { "event", "96", "{0}" }, new string[] { "event", "97", "{0}" }, new string[] { "event", "98", "{0}" }, new string[] { "event", "99", "{0}" },
+		new string[] { "event", "100", "{0}" },
+	};
 	public static string[][] e_notify_achievement_tbl;
 	public static string[][] notify_achievement_tbl;
 	public string notify_draw_mes;

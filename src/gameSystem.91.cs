@@ -41,13 +41,13 @@ public partial class gameSystem
   public int[] req_tno = new int[3000];
   public int[] req_vcnt = new int[3000];
   public int[][] save_clip = new int[10][];
-  public string[] bind_tbl;
-  public string[] blend_tbl;
-  public string[] combine_tbl;
-  public string[] cull_tbl;
-  public string[] lighting_tbl;
-  public string[] properties_tbl;
-  public string[] zwrite_tbl;
+  public string[] bind_tbl = { "", "Bind \"texcoord\", texcoord" };
+  public string[] blend_tbl = { "Blend SrcAlpha OneMinusSrcAlpha", "Blend SrcAlpha One" };
+  public string[] combine_tbl = { "combine texture * primary", "combine primary, texture * primary" };
+  public string[] cull_tbl = { "Cull Back", "Cull Off" };
+  public string[] lighting_tbl = { "Lighting Off" };
+  public string[] properties_tbl = { "" };
+  public string[] zwrite_tbl = { "ZWrite On", "ZWrite Off" };
 
   //更新リクエストを全て描画
   public void req_flush(int mode)

@@ -9,7 +9,7 @@ public partial class gameSystem{
 	public int calac_key_y;
 	public int cam_shake_set_id;
 	public int canvas_rotate;
-	public int canvas_scale;
+	public int canvas_scale = 1;
 	public int disp_height;
 	public int disp_size_ofs;
 	public int disp_width;
@@ -24,14 +24,14 @@ public partial class gameSystem{
 	public int old_ev_time;
 	public int pinch_flg;
 	public int screen_rotate;
-	public int sys_height;
+	public int sys_height = 640;
 	public int sys_key_old_cnt;
 	public int sys_touch_swap;
-	public int sys_width;
+	public int sys_width = 960;
 	public int touch_offheight;
 	public int touch_offwidth;
-	public int touch_screen_height;
-	public int touch_screen_width;
+	public int touch_screen_height = 640;
+	public int touch_screen_width = 960;
 	public int xplay_chk_cnt;
 	public int xplay_flg;
 	public int[,,] sys_touch_on_buff = new int[2, SYS_TOUCH_MAX, 3];
@@ -636,6 +636,7 @@ public partial class gameSystem{
 	/*------------------------------------------------------------------*/
 	void Awake() {
 		gameLibWork = new GameLib();
+		gameLibWork.d_light = new UnityEngine.GameObject("Directional Light").AddComponent<UnityEngine.Light>();
 		gameWork = new GameWork();
 		shared_data = new SHARED_DATA();
 		GSYS = new GameSystem();

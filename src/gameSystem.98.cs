@@ -58,7 +58,12 @@ public partial class gameSystem : MonoBehaviour
 	public long st_select_key;
 	public long trb_button_ret;
 	public long zoom_up_down_flg_old;
-	public long[][] icade_joy_tbl;
+	// Joy bits by data row: rows 0-3 the directions of buttons 0-3, rows 4-10 the actions of save slots
+	// 102-108 (select, back (-2), menu (-3); then the on-screen buttons a screen asks for, by request type).
+	public long[][] icade_joy_tbl = {
+		new long[] {1L}, new long[] {64L}, new long[] {8L}, new long[] {128L},
+		new long[] {1024L}, new long[] {-2L}, new long[] {-3L},
+		new long[] {1L << 9, 0L}, new long[] {1L << 16, 1L << 20}, new long[] {0L, 0L}, new long[] {0L, 1L << 27} };
 	public sbyte[] icade_joy_act = new sbyte[12];
 	public sbyte[] icade_joy_act_chk = new sbyte[12];
 	public sbyte[] icade_joy_data_idx = new sbyte[12];

@@ -7,7 +7,20 @@ public partial class gameSystem {
     public long chk_real_ana_key_trg;
     public short icade_button_type_now;
     public short[] icade_button_type = new short[12];
-    public short[][] icade_key_code_tbl;
+    // {key code, 0 press / 1 release, button (4096 | n: the button saved in sys_save[n]), 0 down / 1 up edge, source}
+    // iCade letters press on one letter and release on its pair; stick and pad buttons act on both edges.
+    public short[][] icade_key_code_tbl = {
+        new short[] {4, 0, 4, 0, 0}, new short[] {16, 1, 4, 0, 0}, new short[] {5, 0, 5, 0, 0}, new short[] {17, 1, 5, 0, 0},
+        new short[] {6, 0, 6, 0, 0}, new short[] {18, 1, 6, 0, 0}, new short[] {7, 0, 7, 0, 0}, new short[] {19, 1, 7, 0, 0},
+        new short[] {8, 0, 8, 0, 0}, new short[] {20, 1, 8, 0, 0}, new short[] {9, 0, 9, 0, 0}, new short[] {21, 1, 9, 0, 0},
+        new short[] {10, 0, 10, 0, 0}, new short[] {22, 1, 10, 0, 0}, new short[] {11, 0, 11, 0, 0}, new short[] {23, 1, 11, 0, 0},
+        new short[] {24, 0, 0, 0, 1}, new short[] {24, 1, 0, 1, 1}, new short[] {25, 0, 1, 0, 1}, new short[] {25, 1, 1, 1, 1},
+        new short[] {26, 0, 2, 0, 1}, new short[] {26, 1, 2, 1, 1}, new short[] {27, 0, 3, 0, 1}, new short[] {27, 1, 3, 1, 1},
+        new short[] {28, 0, 4198, 0, 2}, new short[] {28, 1, 4198, 1, 2}, new short[] {31, 0, 4199, 0, 2}, new short[] {31, 1, 4199, 1, 2},
+        new short[] {29, 0, 4200, 0, 2}, new short[] {29, 1, 4200, 1, 2}, new short[] {30, 0, 4201, 0, 2}, new short[] {30, 1, 4201, 1, 2},
+        new short[] {33, 0, 4202, 0, 2}, new short[] {33, 1, 4202, 1, 2}, new short[] {32, 0, 4203, 0, 2}, new short[] {32, 1, 4203, 1, 2},
+        new short[] {34, 0, 4198, 0, 3}, new short[] {34, 1, 4198, 1, 3},
+        new short[] {-1, 0, 0, 0, 0} };
     private void icade_opt_chk(sbyte[] idx_cnt_tbl, sbyte[] syssave_idx_tbl, sbyte[] typ_tbl) {
         int i, typ;
         gameSystem.GameLib gl;

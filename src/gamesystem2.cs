@@ -44,7 +44,12 @@ public partial class gameSystem
 	public int[] image_file_size;
 	public int[] monster_image_size;
 	public int[] touch_pos_x = new int[3];
-	public long[] sc_key_tbl;
+	// The key bit of on-screen button i (key area 14 + i).
+	public long[] sc_key_tbl = {
+		1L << 14, 1L << 15, 1L << 16, 1L << 17, 1L << 18, 1L << 19, 1L << 20, 1L << 21, 1L << 22, 1L << 23, 1L << 24, 1L << 25, 1L << 26, 1L << 27,
+		1L << 28, 1L << 29, 1L << 30, 1L << 31, 1L << 32, 1L << 33, 1L << 34, 1L << 35, 1L << 36, 1L << 37, 1L << 38, 1L << 39, 1L << 40, 1L << 41,
+		1L << 42, 1L << 43, 1L << 44, 1L << 45, 1L << 46, 1L << 47, 1L << 48, 1L << 49, 1L << 50, 1L << 51, 1L << 52, 1L << 53, 1L << 54, 1L << 55,
+	};
 void menu_ckpt_item_draw(GameLib app,int menu_item,int x,int y,int menu_item_type,int menu_item_sel,int key_req)
 {
 	int[] menu_item_type_work=new int[]{

@@ -141,8 +141,14 @@ public static class Player
 				}
 			}
 		}
+		// The main pass comes last, so walking back keeps it and drops the copies around it.
+		var kept = new List<(float x, float y, float r, char c)>();
+		for (int i = glyphs.Count - 1; i >= 0; i--) {
+			var g = glyphs[i];
+			if (!kept.Any(k => k.c == g.c && Math.Abs(k.x - g.x) <= 3 && Math.Abs(k.y - g.y) <= 3)) kept.Add(g);
+		}
 		var runs = new List<(float x, float y, float r, string s)>();
-		foreach (var g in glyphs.OrderBy(g => Math.Round(g.y)).ThenBy(g => g.x)) {
+		foreach (var g in kept.OrderBy(g => Math.Round(g.y)).ThenBy(g => g.x)) {
 			int last = runs.Count - 1;
 			if (last >= 0 && Math.Abs(runs[last].y - g.y) < 1 && Math.Abs(runs[last].r - g.x) < 2) {
 				runs[last] = (runs[last].x, runs[last].y, g.r, runs[last].s + g.c);
@@ -151,12 +157,7 @@ public static class Player
 			}
 		}
 		var lines = new List<string>();
-		var kept = new List<(float x, float y, float r, string s)>();
-		foreach (var r in runs) {
-			if (r.s.Trim().Length == 0 || kept.Any(k => k.s == r.s && Math.Abs(k.x - r.x) <= 3 && Math.Abs(k.y - r.y) <= 3)) continue;
-			kept.Add(r);
-		}
-		foreach (var r in kept.OrderBy(r => Math.Round(r.y)).ThenBy(r => r.x)) lines.Add(Math.Round(r.x) + "," + Math.Round(r.y) + " " + r.s.TrimEnd());
+		foreach (var r in runs) if (r.s.Trim().Length > 0) lines.Add(Math.Round(r.x) + "," + Math.Round(r.y) + " " + r.s.TrimEnd());
 		if (images.Count > 0) lines.Add("images: " + string.Join(" ", images));
 		return lines;
 	}
