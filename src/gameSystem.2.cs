@@ -91,6 +91,18 @@ public partial class gameSystem
 		"", "", "売買", "戻る", "", "", "", "", "", "", "", "", "", "履歴",
 	};
 	private void paint(gameSystem.GameLib app){
+		// The Back key's quit / back-to-title dialog (game_end_flg 1) takes the frame until it
+		// closes (4).
+		if(app.game_end_flg == 1){
+			app.game_end_flg = 2;
+		}
+		if(app.game_end_flg >= 2 && app.game_end_flg != 4){
+			this.draw_end_dialog(app);
+			return;
+		}
+		this.paint_sub(app);
+	}
+	private void paint_sub(gameSystem.GameLib app){
 		// msg_show_flg counts down one per frame. Once it reaches 0, msg_skip_wait is held at 5.
 		if(this.msg_show_flg > 0){
 			this.msg_show_flg --;

@@ -7,7 +7,8 @@ public partial class gameSystem
 	public short[][] gatya_atk_tbl;
 	public short[][] gatya_op_lv_tbl;
 	public short[][][] gatya_op_tbl;
-	public static string[] ask_str;
+	// Choice labels, shown in reverse order: "yes" is entry 1.
+	public static string[] ask_str = { "いいえ", "はい" };
 	public static string[] e_ask_str;
 	public string[] e_gatya_help;
 	public string[] e_gatya_rare_str_tbl;

@@ -642,7 +642,8 @@ public partial class gameSystem{
 		GSYS = new GameSystem();
 		Glb.Wk.game_system = this;
 		Glb.Wk.main_camear = camera;
-		mem_path = sdcard_path = UnityEngine.Application.persistentDataPath + "/";
+		// sdcard_path stays null until the plugin reports a readable card (paint, gamPha 61).
+		mem_path = UnityEngine.Application.persistentDataPath + "/";
 	}
 	void Start() {
 		set_screen_size();

@@ -86,7 +86,6 @@ public static class Player
 			screen = Capture();
 			Input.NextFrame();
 			if (Application.isQuitting) {
-				Print();
 				Console.WriteLine("quit");
 				return false;
 			}
