@@ -61,7 +61,7 @@ public partial class gameSystem
 		"個人を特定する情報は送信されません。",
 		"この設定はオプションで変更できます。"
 	};
-	public static string[] analytics_qes_str = { "送信する", "送信しない" };
+	public static string[] analytics_qes_str = { "送信しない", "送信する" };
 	public static string[] ask_str2;
 	public static string[] download_file_ext_tbl = { "bin" };
 	public static string[] e_analytics_qes_msg_str;

@@ -1,0 +1,34 @@
+// Runs the game through the player as a user would: a steps file in, the printed screens out.
+using System.Diagnostics;
+using System.IO;
+
+static class Game
+{
+	// Start-up up to the title on a fresh save folder: the notice, the analytics question, the
+	// download to internal memory, the logo, and a tap on the title.
+	public const string ToTitle = "wait 200\ntap 480 320\nwait 20\ntap 480 490\nwait 30\ntap 480 330\nwait 60\ntap 480 410\nwait 150\ntap 480 300\nwait 30\n";
+
+	public static string NewSave()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Path.GetRandomFileName());
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
+	public static string Run(string save, string steps, string server = null)
+	{
+		string file = Path.Combine(save, "steps.txt");
+		File.WriteAllText(file, steps);
+		var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
+		foreach (string a in new[] { Path.Combine(System.AppContext.BaseDirectory, "Player.dll"), file, "--save", save })
+			info.ArgumentList.Add(a);
+		if (server != null) {
+			info.ArgumentList.Add("--server");
+			info.ArgumentList.Add(server);
+		}
+		using Process p = Process.Start(info);
+		string output = p.StandardOutput.ReadToEnd();
+		p.WaitForExit();
+		return output;
+	}
+}
