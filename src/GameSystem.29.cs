@@ -2,7 +2,15 @@ using System.Text;
 
 public partial class gameSystem{
 	public int touch_mode;
-	public short[][][] name_input_btn_tbl;
+	// The name_str_tbl codes of each name input button, by mode (0 A-Z, 1 a-z, 2 digits and signs,
+	// 3 hiragana, 4 katakana, 5 the list); pressing a button again steps to its next code.
+	public short[][][] name_input_btn_tbl = {
+		new short[][] { new short[] { 0, 1, 2 }, new short[] { 3, 4, 5 }, new short[] { 6, 7, 8 }, new short[] { 9, 10, 11 }, new short[] { 12, 13, 14 }, new short[] { 15, 16, 17 }, new short[] { 18, 19, 20 }, new short[] { 21, 22, 23 }, new short[] { 24, 25 } },
+		new short[][] { new short[] { 26, 27, 28 }, new short[] { 29, 30, 31 }, new short[] { 32, 33, 34 }, new short[] { 35, 36, 37 }, new short[] { 38, 39, 40 }, new short[] { 41, 42, 43 }, new short[] { 44, 45, 46 }, new short[] { 47, 48, 49 }, new short[] { 50, 51 } },
+		new short[][] { new short[] { 52, 53, 54 }, new short[] { 55, 56, 57 }, new short[] { 58, 59, 60 }, new short[] { 61, 62, 63 }, new short[] { 64, 65, 66 } },
+		new short[][] { new short[] { 68, 70, 72, 74, 76, 67, 69, 71, 73, 75 }, new short[] { 77, 79, 81, 83, 85, 78, 80, 82, 84, 86 }, new short[] { 87, 89, 91, 93, 95, 88, 90, 92, 94, 96 }, new short[] { 97, 99, 102, 104, 106, 101, 98, 100, 103, 105, 107 }, new short[] { 108, 109, 110, 111, 112 }, new short[] { 113, 116, 119, 122, 125, 114, 117, 120, 123, 126, 115, 118, 121, 124, 127 }, new short[] { 128, 129, 130, 131, 132 }, new short[] { 134, 136, 138, 133, 135, 137 }, new short[] { 139, 140, 141, 142, 143 }, new short[] { 145, 146, 147, 144 } },
+		new short[][] { new short[] { 149, 151, 153, 155, 157, 148, 150, 152, 154, 156 }, new short[] { 158, 160, 162, 164, 166, 159, 161, 163, 165, 167 }, new short[] { 168, 170, 172, 174, 176, 169, 171, 173, 175, 177 }, new short[] { 178, 180, 183, 185, 187, 182, 179, 181, 184, 186, 188 }, new short[] { 189, 190, 191, 192, 193 }, new short[] { 194, 197, 200, 203, 206, 195, 198, 201, 204, 207, 196, 199, 202, 205, 208 }, new short[] { 209, 210, 211, 212, 213 }, new short[] { 215, 217, 219, 214, 216, 218 }, new short[] { 220, 221, 222, 223, 224 }, new short[] { 226, 227, 228, 225 } },
+		new short[][] { new short[] { 52 }, new short[] { 53 }, new short[] { 54 }, new short[] { 55 }, new short[] { 56 }, new short[] { 57 }, new short[] { 58 }, new short[] { 59 }, new short[] { 60 }, new short[] { 61 }, new short[] { 62 }, new short[] { 63 }, new short[] { 64 }, new short[] { 65 }, new short[] { 66 } } };
 
 	/// <summary>
 	/// A difference smaller than spd sets no bit: with spd 4, target 120 and player 118 give 2, so

@@ -126,6 +126,10 @@ public partial class GameSystem {
 		} else if( app.ply_next_pos_set_wait > 0 ){
 			app.ply_next_pos_set_wait--;
 		}
+		// The frames a tap is still ignored after a message or the menu closed.
+		if( app.ply_next_pos_wait > 0 ){
+			app.ply_next_pos_wait--;
+		}
 	}
 
 	// A new route from the player at (x, y) to the cell of (tx, ty), all in dots. Returns the route's
@@ -204,12 +208,16 @@ public partial class GameSystem {
 		return cel_walk_chk( x / gameSystem.MAP_CHIP_DOT + x_key_w, y / gameSystem.MAP_CHIP_DOT + y_key_w );
 	}
 
-	// 1 when the player may walk on the cell: below atrWlk[1], as the tap code tests map_hit_get.
+	// 1 when the player may walk on the cell: below atrWlk[1], as the tap code tests map_hit_get, and
+	// with no character standing in the way (chr_hit_chk passes over the walk-on kinds).
 	int cel_walk_chk( int cx, int cy )
 	{
 		gameSystem gs = Glb.Wk.game_system;
 		gameSystem.GameLib app = gs.gameLibWork;
 
+		if( gs.chr_hit_chk( app, app.plyIdx, (short)( cx * gameSystem.MAP_CHIP_DOT ), (short)( cy * gameSystem.MAP_CHIP_DOT ), 0 ) >= 0 ){
+			return 0;
+		}
 		return gs.map_hit_get( app, app.plyIdx, cx, cy ) < app.atrWlk[1] ? 1 : 0;
 	}
 

@@ -516,7 +516,7 @@ public partial class gameSystem {
 					return;
 				}
 				if (app.worpWalk == 0) {
-					m = talk_chk(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], 0);
+					m = talk_chk(app, app.plyIdx, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], 0);
 					if (m != -1) {
 						// When scr_flg[KEY_DIR_23] is 2, only type-11 events fire on arrival; at
 						// any other value, type-11 events are ignored.
@@ -592,7 +592,7 @@ public partial class gameSystem {
 							if (app.movKey == 0 && ((app.joyTrg & _KEY_DIR_SELECT) != 0 || app.magTrg != 0 || app.mag_atk_cnt != 0)) {
 								m = -1;
 								if ((app.joyTrg & _KEY_DIR_SELECT) != 0) {
-									m = talk_chk(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], 1);
+									m = talk_chk(app, app.plyIdx, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], 1);
 								}
 								app.mini_map_wait = 0;
 								if (app.scr_flg[KEY_DIR_23] == 0 && m != -1 && app.gchr_char_type[m] == 8) {
@@ -610,11 +610,11 @@ public partial class gameSystem {
 								else { 
 								if (app.scr_hensu[299] <= 2) {
 									if (app.scr_flg[KEY_DIR_23] == 0) {
-										m = talk_chk(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], 3);
+										m = talk_chk(app, app.plyIdx, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], 3);
 										// A second try is made one cell to the left, only when
 										// that keeps x non-negative.
 										if (m < 0 && app.gchr_x[app.plyIdx] >= 60) {
-											m = talk_chk(app, (short)(app.gchr_x[app.plyIdx] - 60), app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], 3);
+											m = talk_chk(app, app.plyIdx, (short)(app.gchr_x[app.plyIdx] - 60), app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], 3);
 										}
 										if (m == 2 && app.scr_flg[58] != 0) {
 											app.scr_hensu[3] = KEY_DIR_14;
@@ -720,6 +720,13 @@ public partial class gameSystem {
 									e = 3;
 								}
 							}
+							// With tap control (sys_save[KEY_DIR_14] 0 or 1) and no direction held,
+							// the step toward the tapped cell comes from touch_pos_chg_key.
+							if (e == -1 && app.sys_save[KEY_DIR_14] <= 1) {
+								int mjoy = 0;
+								touch_pos_chg_key(app, ref mjoy, f);
+								e = key_vect_get(mjoy);
+							}
 							app.mov_joy_old = (int)app.joy;
 							app.mov_vec = e;
 						}
@@ -754,7 +761,7 @@ public partial class gameSystem {
 									}
 									p = 60;
 								}
-								gchr_move(app, app.plyIdx, (sbyte)e, (short)p, 0, f, 1);
+								gctrl_gchr_move(app, app.plyIdx, (sbyte)e, (short)p, 0, f, 1);
 								app.scr_hensu[92] = app.gchr_muki[app.plyIdx];
 							}
 							else {
@@ -768,7 +775,7 @@ public partial class gameSystem {
 										e = 2;
 									}
 								}
-								gchr_move(app, app.plyIdx, (sbyte)(e | KEY_DIR_2), (short)p, 0, f, 1);
+								gctrl_gchr_move(app, app.plyIdx, (sbyte)(e | KEY_DIR_2), (short)p, 0, f, 1);
 							}
 						}
 					}

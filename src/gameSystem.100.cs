@@ -76,7 +76,7 @@ public partial class gameSystem{
 		public int boss_job_type;
 		public float boss_ring_roll_num;
 		public float boss_ring_roll_num2;
-		public short bosWarItemGetNum;
+		public short bosWarItemGetNum = -1;
 		public short bosWarItemGetTim;
 		public short bosWarItemGetTimMax;
 		public bool brave_skill_flg;

@@ -9,7 +9,9 @@ public partial class gameSystem
 	public static string[] item_setumei_tbl;
 	public static string[] skill_one_setumei_tbl;
 	public string[][] e_menu_sel_ans_str_tbl;
-	public string[][] menu_sel_ans_str_tbl;
+	// The answers of each yes/no window (menu_sel_str_tbl), first the one that declines.
+	public string[][] menu_sel_ans_str_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 
+		new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" } };
 	/// <summary>
 	/// Draws one frame of interface parts chosen by the bits of flg and returns the bits of the
 	/// parts it drew. Some parts clear other parts' bits from flg, and parts drawn later sit on
@@ -55,10 +57,9 @@ public partial class gameSystem
 			}
 			num |= 2;
 		}
-		// The mask 535822336 is bits 20 through 28 (0x1FF00000). It includes 16777216, 67108864
-		// and 268435456, which are tested separately below, so those bits also start the script
-		// message path.
-		if ((flg & 535822336) != 0)
+		// Bit 1024 is the message text (msgFlg holds it in both layouts); the kakin menu below
+		// clears it so no message is drawn over that menu.
+		if ((flg & 1024) != 0)
 		{
 			this.scr_msg_code_set(app);
 			// For these effect kinds (low seven bits 1, 2, 3, 4, 8, 14, 26), portraits and the
@@ -71,7 +72,7 @@ public partial class gameSystem
 					flg &= -9;
 				}
 			}
-			num |= 535822336;
+			num |= 1024;
 		}
 		if ((int)app.scr_flg[61] != 0 && (app.gamPha == 26 || app.gamPha == 38))
 		{
@@ -1172,19 +1173,19 @@ public partial class gameSystem
 			}
 			num |= 8;
 		}
-		if ((flg & 535822336) != 0)
+		if ((flg & 1024) != 0)
 		{
 			this.scr_msg_draw(app);
 			// Bits set in cptDrw by the message script are added to flg, so later blocks in this
 			// frame, such as the 32768 text lines, follow the script.
 			flg |= app.cptDrw;
-			num |= 535822336;
+			num |= 1024;
 		}
-		if ((flg & 535822336) != 0)
+		if ((flg & 1024) != 0)
 		{
 			// Drawn after the message, so the name sits on top of it.
 			this.scr_name_draw(app);
-			num |= 535822336;
+			num |= 1024;
 		}
 		if ((flg & 32768) != 0)
 		{

@@ -11,13 +11,20 @@ public partial class gameSystem
 	public int back_draw_cnt;
 	public int coroutine_pha;
 	public int otoiawase_wait;
-	public static int[] col_tbl;
+	// Text colours (0xRRGGBB) by number: 0 plain, 1-9 script colours, 10 gold, 11-14 item groups (10 +
+	// group, one less above 3), 15 a voiced line.
+	public static int[] col_tbl = {
+		0xffffff, 0xffff00, 0xff8080, 0x80c0ff, 0x80ff80, 0xffc040, 0xc080ff, 0x808080, 0x000000, 0xff4040,
+		0xffe060, 0xffffff, 0x80c0ff, 0x80ff80, 0xffc080, 0xffd0ff };
 	// Loading steps of get_res_mode 1 (start-up: fonts) and 2 (map load: wait for the loader); 4 ends.
 	public int[][] get_res_mode_tbl = { new int[] { 1, 2, 3, 7, 9, 4 }, new int[] { 1, 2, 8, 7, 9, 4 } };
 	public int[][] map_bit_tbl;
 	public int[][] mini_map_town_point;
-	public static int[][][] prologue_img_tbl;
-	public static short[][] map_escape_tbl;
+	// The images of each scroll (0 the prologue): {set1 image, start, length, x, y, 0 full screen / 1 own size};
+	// the prologue shows none.
+	public static int[][][] prologue_img_tbl = { new int[][] { } };
+	// Per map name: {map, x, y, map name} an escape leads to, 9999 for the ex table, or -1 where escape is barred.
+	public static short[][] map_escape_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, new short[] { -1 }, new short[] { -1 } };
 	public static bool icade_active;
 	public static float movie_loop_cnt;
 	public static int back_enable_flg;
@@ -43,7 +50,17 @@ public partial class gameSystem
 	public static int[][] air_ship_jump_pos_tbl;
 	public static int[][] map_jump_pos_tbl;
 	public static int[][] ship_jump_pos_tbl;
-	public static int[][][] nuru_chk_tbl_base;
+	// Per move direction, the spots probed when a move off the world map is blocked ({x, y, direction}
+	// rows; {-1, -1} ends): only the next step ahead, so a blocked move never slides aside.
+	public static int[][][] nuru_chk_tbl_base = {
+		new int[][] { new int[] { 15, 0, 0 }, new int[] { 15, 0, 0 }, new int[] { 15, 0, 0 }, new int[] { -1, -1, 0 } },
+		new int[][] { new int[] { 0, -15, 1 }, new int[] { 0, -15, 1 }, new int[] { 0, -15, 1 }, new int[] { -1, -1, 0 } },
+		new int[][] { new int[] { -15, 0, 2 }, new int[] { -15, 0, 2 }, new int[] { -15, 0, 2 }, new int[] { -1, -1, 0 } },
+		new int[][] { new int[] { 0, 15, 3 }, new int[] { 0, 15, 3 }, new int[] { 0, 15, 3 }, new int[] { -1, -1, 0 } },
+		new int[][] { new int[] { 15, -15, 4 }, new int[] { 15, -15, 4 }, new int[] { 15, -15, 4 }, new int[] { -1, -1, 0 } },
+		new int[][] { new int[] { -15, -15, 5 }, new int[] { -15, -15, 5 }, new int[] { -15, -15, 5 }, new int[] { -1, -1, 0 } },
+		new int[][] { new int[] { -15, 15, 6 }, new int[] { -15, 15, 6 }, new int[] { -15, 15, 6 }, new int[] { -1, -1, 0 } },
+		new int[][] { new int[] { 15, 15, 7 }, new int[] { 15, 15, 7 }, new int[] { 15, 15, 7 }, new int[] { -1, -1, 0 } } };
 	public static int[][][] nuru_chk_tbl_world;
 	public static long game_q_save_data;
 	public static short[,] data_download_sub_tbl = new short[100, 100];
@@ -71,7 +88,13 @@ public partial class gameSystem
 	public static string[] e_res_down_str;
 	public static string[] e_res_redown_str;
 	public static string[] e_shokai_msg_str;
-	public static string[] prologue_str;
+	// The prologue's lines, scrolled up from below.
+	public static string[] prologue_str = {
+		"遠い昔、世界は光に守られていた。",
+		"だが、その光は少しずつ弱まっている。",
+		"小さな村に住む若者は、",
+		"まだ何も知らずにいた……。"
+	};
 	public static string[] res_del_str = { "本体のデータを削除する", "外部ストレージのデータを削除する", "キャンセル" };
 	public static string[] res_down_str = { "外部ストレージに保存する", "本体に保存する", "キャンセル" };
 	public static string[] res_redown_str = { "再ダウンロードする", "キャンセル" };

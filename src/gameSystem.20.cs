@@ -2,7 +2,8 @@ using UnityEngine;
 public partial class gameSystem
 {
     public int[] soubi_idx;
-    public int[] soubi_idx_tbl;
+    // The scr_hensu base of each equipment slot (mode): weapon, armour, accessory, 466, weapons 2-4.
+    public int[] soubi_idx_tbl = { 514, 522, 530, 466, 2700, 2708, 2716 };
     public int[] soubi_type_tbl2;
     public int[] top_msg_col_tbl;
     public static string[] e_skill_setumei_tbl;

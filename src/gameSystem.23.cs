@@ -3,8 +3,14 @@ using System.Text;
 
 public partial class gameSystem
 {
-    public int[] tbl_make_base;
-    public int[] tbl_make_makFlg;
+    // The record lists a script names, by kind: 0 characters (scr_hensu[1], opcode 6), 1 events
+    // (scr_hensu[15], Scr_event_go_chk), 2 messages (opcode 8). Header bytes of a record, code byte
+    // included: a character is code, image, facing, type << 4 | move, x, y and ten more bytes; an
+    // event is code and kind; a message is code and a label reference.
+    public int[] tbl_make_base = { 16, 2, 3 };
+    // How each kind is scanned (scr_action_chk_sub): 1 every record is logged, 2 from scr_hensu[2],
+    // 0 the first record that holds.
+    public int[] tbl_make_makFlg = { 1, 2, 0 };
     public int[][] rnd_sel_tbl;
     public int[][][] rand_item_data_tbl;
     public string[] e_tougijyou_emy_grp_name;

@@ -1,6 +1,7 @@
 public partial class gameSystem {
     public const int USER_KEY_BUTTON_MAX = 64;
-    public int[] item_base_tbl;
+    // The first item number of each item group: items, weapons, armour, accessories, specials, the end.
+    public int[] item_base_tbl = { 0, 115, 195, 245, 295, 326 };
     /// <summary>
     /// Draws one message string from index start and carries out the %-commands embedded in it.
     /// put_cnt selects the kind of pass. 65534 runs commands and draws nothing, since every draw is

@@ -1,8 +1,18 @@
 public partial class gameSystem{
 	public sbyte[] opt_dat_idx_nor;
-	public short[][] ini_ply_data;
-	public short[][] ini_zoku_data;
-	public string[] chr_name_tbl;
+	// Each party member at a new game: {level (from 0), skill set 872-874 (3), weapon, armour, accessory
+	// (-1 none), skills 7-13 (-1 none)}.
+	public short[][] ini_ply_data = {
+		new short[] {0, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1}, new short[] {0, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1},
+		new short[] {0, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1}, new short[] {0, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1},
+		new short[] {0, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1}, new short[] {0, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1},
+		new short[] {0, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1}, new short[] {0, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1} };
+	// Each party member's three element values (scr_hensu 896, 904, 912).
+	public short[][] ini_zoku_data = {
+		new short[] {0, 0, 0}, new short[] {0, 0, 0}, new short[] {0, 0, 0}, new short[] {0, 0, 0},
+		new short[] {0, 0, 0}, new short[] {0, 0, 0}, new short[] {0, 0, 0}, new short[] {0, 0, 0} };
+	// The heroes' names at a new game, made of name_str_tbl characters.
+	public string[] chr_name_tbl = { "アレン", "ミア", "カイ", "ルナ" };
 	public string[] e_chr_name_tbl;
 	public string[] e_quest_name_tbl;
 	public string[] quest_name_tbl;

@@ -10,13 +10,22 @@ public partial class gameSystem
 	public string[] e_tougijyou_cup_tbl;
 	public string[] e_tougijyou_jyouken_list;
 	public string[] e_tougijyou_level_tbl;
-	public string[] name_input_str2_tbl;
-	public string[] name_input_str3_tbl;
-	public string[] name_input_str_tbl;
+	// Name input: the right column (modes 3-5, then end), the list's side buttons (page back, page on,
+	// close, delete) and the left column (modes 0-2, then delete).
+	public string[] name_input_str2_tbl = { "かな", "カナ", "記号", "決定" };
+	public string[] name_input_str3_tbl = { "前へ", "次へ", "戻る", "削除" };
+	public string[] name_input_str_tbl = { "ＡＢＣ", "ａｂｃ", "１２３", "ret" };
 	public string[] tougijyou_cup_tbl;
 	public string[] tougijyou_jyouken_list;
 	public string[] tougijyou_level_tbl;
-	public string[][] name_input_btn_str_tbl;
+	// The label of each name input button, by mode (name_input_btn_tbl).
+	public string[][] name_input_btn_str_tbl = {
+		new string[] { "ABC", "DEF", "GHI", "JKL", "MNO", "PQR", "STU", "VWX", "YZ" },
+		new string[] { "abc", "def", "ghi", "jkl", "mno", "pqr", "stu", "vwx", "yz" },
+		new string[] { "012", "345", "678", "9!?", ".-&" },
+		new string[] { "あ", "か", "さ", "た", "な", "は", "ま", "や", "ら", "わ" },
+		new string[] { "ア", "カ", "サ", "タ", "ナ", "ハ", "マ", "ヤ", "ラ", "ワ" },
+		new string[] { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "!", "?", ".", "-", "&" } };
 	private void   name_input_draw( GameLib app )
 	{
 		draw_menu_back( app );

@@ -8,10 +8,13 @@ public partial class gameSystem
     public int[,] world_snow_area_tbl;
     public int[] gatya_op_num_tbl;
     public int[] kumo2_col_tbl;
-    public int[][] top_half_area_tbl;
-    public int[][] top_obj_make_area_tbl;
+    // Darkened map areas (see top_half_draw); none.
+    public int[][] top_half_area_tbl = { };
+    // Per map from 3: {top object type, the stop areas that show it}; maps 17 and 18 show none.
+    public int[][] top_obj_make_area_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 0 }, new int[] { 0 } };
     public int[][][] gatya_rare_tbl;
-    public short[] ply_chr_narabi_tbl;
+    // The character image (chr_ptn_idx_tbl row) of each party character.
+    public short[] ply_chr_narabi_tbl = { 1 };
     public string pack_name;
     private void review_jump_set(GameLib app)
     {

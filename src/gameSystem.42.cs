@@ -3,7 +3,8 @@ public partial class gameSystem {
     public int player_old_mov;
     public int[] ply_act_kyori_tbl;
     public int[][][] nuru_chk_tbl;
-    public sbyte[][] move_point_tbl2;
+    // All four corners of a character's box (as in move_point_tbl) for each facing, the leading ones first.
+    public sbyte[][] move_point_tbl2 = { new sbyte[] { 1, 3, 0, 2 }, new sbyte[] { 0, 1, 2, 3 }, new sbyte[] { 0, 2, 1, 3 }, new sbyte[] { 2, 3, 0, 1 } };
     /// <summary>
     /// Advances character num one step toward gchr_object_x/y. Returns 255 while still moving, 2 on
     /// arrival, and 0 when the player arrives and a character, event or fall check stops the

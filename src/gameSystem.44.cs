@@ -10,7 +10,11 @@ partial class gameSystem {
 	public int warp_chk_flg;
 	public int[][] chr_ver_chk_tbl;
 	public int[][] jmp_chk_hosei_tbl;
-	public sbyte[][] move_point_tbl;
+	// The corners of a character's box (0 top left, 1 top right, 2 bottom left, 3 bottom right) that
+	// lead a move in each direction (0 right, 1 up, 2 left, 3 down, 4-7 the diagonals).
+	public sbyte[][] move_point_tbl = {
+		new sbyte[] { 1, 3 }, new sbyte[] { 0, 1 }, new sbyte[] { 0, 2 }, new sbyte[] { 2, 3 },
+		new sbyte[] { 0, 1, 3 }, new sbyte[] { 0, 1, 2 }, new sbyte[] { 0, 2, 3 }, new sbyte[] { 1, 2, 3 } };
 
 	/*-------------------------------------
 	*		移動判定

@@ -2,11 +2,19 @@ using System;
 
 public partial class gameSystem
 {
-    public static int[,] chr_wep_hen_idx_tbl;
-    public static int[,] chr_wep_param_hen_idx_tbl;
+    // The scr_hensu index of each character's four weapon slots (514, then 2700, 2708, 2716: game_data_init).
+    public static int[,] chr_wep_hen_idx_tbl = {
+        {514, 2700, 2708, 2716}, {515, 2701, 2709, 2717}, {516, 2702, 2710, 2718}, {517, 2703, 2711, 2719},
+        {518, 2704, 2712, 2720}, {519, 2705, 2713, 2721}, {520, 2706, 2714, 2722}, {521, 2707, 2715, 2723} };
+    // The scr_hensu index of the work record number (0 none) of each character's four weapons; the code
+    // names no place for them, so they take the free words 2788-2819 after the skill lists.
+    public static int[,] chr_wep_param_hen_idx_tbl = {
+        {2788, 2796, 2804, 2812}, {2789, 2797, 2805, 2813}, {2790, 2798, 2806, 2814}, {2791, 2799, 2807, 2815},
+        {2792, 2800, 2808, 2816}, {2793, 2801, 2809, 2817}, {2794, 2802, 2810, 2818}, {2795, 2803, 2811, 2819} };
     public int[] mini_map_png_size_tbl;
     public int[][] mini_map_png_data_tbl;
-    public int[][][][] map_ani_ofs_tbl;
+    // Per tile set and layer, the animated tiles; the sets past its end (all here) have none.
+    public int[][][][] map_ani_ofs_tbl = { };
     public static Delegate[][] menu_func_tbl = new Delegate[10][];
     public static int delegate_idx;
     public static int map_name_pos_y;
@@ -14,14 +22,17 @@ public partial class gameSystem
     public static int[,] stat_hyoujyou_ofs_tbl;
     public static int[] file_cash_buff_size = new int[1];
     public static int[] option_bunkai_ok_tbl;
-    public static int[] stat_bup_start_tbl;
+    // The first portrait pattern of each hero (poses at +4, +8, +12, +16); the portrait sheet is missing
+    // art, so these patterns have no image and draw nothing.
+    public static int[] stat_bup_start_tbl = { 1100, 1120, 1140, 1160 };
     public static int[] stat_hyoujyou_start_tbl;
     public static int[][] home_map_pos_tbl;
     public static int[][] map_floor_num_sp_tbl;
     public static int[][] map_floor_num_tbl;
     public static int[][][] map_floor_num_sp_data;
     public static sbyte[] file_cash_buff;
-    public static string[][] map_png_name_tbl;
+    // The tile sheets of each tile set (map_atr_file_table column 1).
+    public static string[][] map_png_name_tbl = { new string[] { "field_a" } };
     private void mini_map_obj_pos_set(gameSystem.GameLib app, int mapNum, int mx, int my)
     {
         // Cleared first, so the marker stays off unless a table row matches this map.

@@ -2,7 +2,8 @@ using System;
 
 public partial class gameSystem
 {
-    public int[] ply_next_lv;
+    // Experience from each level (from 0) to the next.
+    public int[] ply_next_lv = { 20 };
 
     private void menu_stat_draw(gameSystem.GameLib app)
     {

@@ -3,7 +3,9 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 public partial class gameSystem
 {
-	public int[] soubi_idx_sub_tbl;
+	// The equipment mode of each row of the equipment screen (weapons 1-4, armour, accessory, 466); for a
+	// weapon mode 0/4/5/6, entry mode is its weapon index 0-3.
+	public int[] soubi_idx_sub_tbl = { 0, 4, 5, 6, 1, 2, 3 };
 	public int[] soubi_type_tbl;
 	/// <summary>
 	/// Draws the stat panel for character chr. When the equip list is open it also previews the

@@ -2,8 +2,11 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	public int[] chr_ptn;
-	public int[] kage_tbl;
+	// Character sprite patterns, six values each: x, y, width, height, centre x, centre y. 0 a person,
+	// 1 a closed chest, 2 an opened chest.
+	public int[] chr_ptn = { 0, 0, 60, 60, 0, 0, 60, 0, 60, 60, 0, 0, 120, 0, 60, 60, 0, 0 };
+	// The shadow pattern drawn under a character, by shadow kind 1 and 2 (the smaller and the larger).
+	public int[] kage_tbl = { 144, 145 };
 	/// <summary>
 	/// Sets up character slot num from map data. Later branches by slot, image and type override
 	/// the generic setup, so gchr_hig_get runs last, at the final position.

@@ -6,7 +6,9 @@ public partial class gameSystem {
     public const int KEY_DIR_30 = 44;
     public const int KEY_DIR_ANA_ALL = 50;
     public const int SYS_KEY_BUTTON_ON = 256;
-    private int[][] item_dat_tbl;
+    // Items by number: {kind bits (1 not sold, 2/4/256 weapon/armour/accessory, 16/32/128 held kinds),
+    // effect, amount, who may equip (a bit a character)}. 0 a herb.
+    private int[][] item_dat_tbl = { new int[] { 32, 0, 30, 0 } };
 
     private void btl_que_chr_pos_set(GameLib app, int idx, int set_idx) {
         // Only negative HP is rejected, so a character at 0 HP can still be moved.

@@ -3,8 +3,17 @@
 //----------------------------------------------------
 public partial class gameSystem {
 	public int chr_draw_scale_half_flg;
-	// {pattern, image} of each character image; 1 is the player.
-	public short[][] chr_ptn_idx_tbl = { new short[] { 0, 0 }, new short[] { 67, 0 } };
+	// {pattern, image} of each character image; 1 is the player, 58/59 a closed/opened chest (0x8000 | a
+	// fixed chr_ptn pattern), the rest unused.
+	public short[][] chr_ptn_idx_tbl = { new short[] { 0, 0 }, new short[] { 67, 0 },
+		new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 },
+		new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 },
+		new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 },
+		new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 },
+		new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 },
+		new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 },
+		new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 }, new short[] { 0, 0 },
+		new short[] { unchecked((short)0x8001), 0 }, new short[] { unchecked((short)0x8002), 0 } };
 
 	//----------------------------------------------------
 	// gchr_disp()

@@ -20,7 +20,8 @@ public partial class gameSystem{
 	public int efe_cam_time;
 	public int old_font_size;
 	public int req_efe_idx;
-	public int search_fixpi;
+	// Pi in the 4096-per-unit fixed point of _atan and _atan2 (their fix_pi).
+	public int search_fixpi = 12867;
 	public int[][] anime_link_tbl2;
 	public int[][] anime_link_tbl;
 	public int[][] mov_efe_tbl;

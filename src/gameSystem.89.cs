@@ -4,7 +4,7 @@ using System.Text;
 
 public partial class gameSystem
 {
-    public System.Collections.Generic.Dictionary<int, char> uni;
+    public System.Collections.Generic.Dictionary<int, char> uni = new System.Collections.Generic.Dictionary<int, char>();
     public bool network_act;
     public int analytics_item_cnt;
     public int news_flg;

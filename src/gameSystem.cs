@@ -3,13 +3,21 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-		public int[] lvup_par_tbl;
+		// Growth percentage by rank (chr_up_rank).
+		public int[] lvup_par_tbl = { 100 };
 		public int[] map_monster_lv_tbl;
 		public int[] ply_next_lv2;
-		public int[][] chr_stat_hosei;
-		public int[][] chr_up_rank;
+		// Per character, a fixed addition to each of the six stats (HP, MP, and stats 2-5).
+		public int[][] chr_stat_hosei = {
+				new int[] {0, 0, 0, 0, 0, 0}, new int[] {0, 0, 0, 0, 0, 0}, new int[] {0, 0, 0, 0, 0, 0}, new int[] {0, 0, 0, 0, 0, 0},
+				new int[] {0, 0, 0, 0, 0, 0}, new int[] {0, 0, 0, 0, 0, 0}, new int[] {0, 0, 0, 0, 0, 0}, new int[] {0, 0, 0, 0, 0, 0} };
+		// Per character, the growth rank of each of the six stats (an index of lvup_par_tbl).
+		public int[][] chr_up_rank = {
+				new int[] {0, 0, 0, 0, 0, 0}, new int[] {0, 0, 0, 0, 0, 0}, new int[] {0, 0, 0, 0, 0, 0}, new int[] {0, 0, 0, 0, 0, 0},
+				new int[] {0, 0, 0, 0, 0, 0}, new int[] {0, 0, 0, 0, 0, 0}, new int[] {0, 0, 0, 0, 0, 0}, new int[] {0, 0, 0, 0, 0, 0} };
 		public int[][] equ_up_stat_tbl;
-		public int[][] stat_tbl;
+		// The six base stats by level (from 0): HP, MP, and stats 2-5.
+		public int[][] stat_tbl = { new int[] {60, 12, 10, 8, 8, 8} };
 		private void id_drawImageNum(gameSystem.GameLib app, int idx, int x, int y)
 		{
 				if (idx >= 256) {

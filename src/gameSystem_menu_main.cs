@@ -12,8 +12,10 @@ public partial class gameSystem
     public const int MOVE_RIGHT_DOWN = 7;
     public const int MOVE_RIGHT_UP = 4;
     public const int MOVE_UP = 1;
-    public int[][] KyukaTbl;
-    public int[][] MyukaTbl;
+    // Per tile set: {ice tile pattern or -1 for none, layer}.
+    public int[][] KyukaTbl = { new int[] { -1, 0 } };
+    // Per tile set: {first and last moving-floor tile pattern (-1 none), layer}.
+    public int[][] MyukaTbl = { new int[] { -1, -1, 0 } };
     public int[][] chr_soubi_wep_tbl;
     /// <summary>
     /// Draws the field menu: ten icons, the share button, the money and time boxes, and the party

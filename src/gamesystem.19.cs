@@ -15,7 +15,11 @@ public partial class gameSystem
     public int trppy_data_ana_ach_fidx;
     public int trppy_data_ana_ach_fmem;
     public int trppy_data_ana_ach_hidx;
-    public string[] name_str_tbl;
+    // Name characters by code: 0-25, 26-51 and 52-66 take one slot; 67-147 (hiragana) and 148-228
+    // (katakana) take two.
+    public string[] name_str_tbl = System.Array.ConvertAll(("ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789!?.-&"
+        + "ぁあぃいぅうぇえぉおかがきぎくぐけげこごさざしじすずせぜそぞただちぢっつづてでとどなにぬねのはばぱひびぴふぶぷへべぺほぼぽまみむめもゃやゅゆょよらりるれろゎわをん"
+        + "ァアィイゥウェエォオカガキギクグケゲコゴサザシジスズセゼソゾタダチヂッツヅテデトドナニヌネノハバパヒビピフブプヘベペホボポマミムメモャヤュユョヨラリルレロヮワヲン").ToCharArray(), c => c.ToString());
     /// <summary>
     /// Applies a change to one play counter, caps it, then always re-checks the trophies for that
     /// counter, including the default case. Additive counters stop at 99999999; the cap is applied

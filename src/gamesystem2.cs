@@ -13,7 +13,9 @@ public partial class gameSystem
 	public const int DATA_RGB_BLACK = 0x000000;
 	public const int DATA_RGB_RED = 0xFF0000;
 	public const int DATA_RGB_WHITE = 0xFFFFFF;
+	public const int KEY_DIR_A2 = 8;
 	public const int KEY_DIR_A4 = 128;
+	public const int KEY_DIR_A6 = 64;
 	public const int KEY_DIR_A8 = 1;
 	public const int MAP_CHIP_DOT = 60;
 	public const int MAP_CHIP_TEN_DOT = 30;
@@ -38,10 +40,13 @@ public partial class gameSystem
 	public int PTN_check24;
 	public int PTN_keyshDN0;
 	public int PTN_keyshUP0;
-	public int har_CMN_PLY_AREA;
+	// The layer_zoom entry of the field (player) layer.
+	public int har_CMN_PLY_AREA = 1;
 	public int zoom_tx;
 	public int zoom_ty;
-	public int[] image_file_size;
+	// The width and height of the system images (texture_tbl) whose size sets a touch area: 0 the
+	// select button, 2 the virtual pad.
+	public int[] image_file_size = { 120, 120, 0, 0, 200, 200 };
 	public int[] monster_image_size;
 	public int[] touch_pos_x = new int[3];
 	// The key bit of on-screen button i (key area 14 + i).
@@ -873,7 +878,7 @@ int ply_next_pos_key_get(GameLib app)
 			else if(work1 >=work)
 			{
 				x_key_w =1;
-				joy |= KEY_DIR_6 ;
+				joy |= KEY_DIR_A6 ;
 			}
 		}
 		else if(ry!=0)
@@ -886,7 +891,7 @@ int ply_next_pos_key_get(GameLib app)
 			else if(work2 >=work)
 			{
 				y_key_w =1;
-				joy |= KEY_DIR_2;
+				joy |= KEY_DIR_A2;
 			}
 		}
 		else
@@ -964,7 +969,7 @@ int ply_next_pos_key_get(GameLib app)
 			else if(wx >=work)
 			{
 				x_key_w=1;
-				not_key_x |= KEY_DIR_6;
+				not_key_x |= KEY_DIR_A6;
 			}
 		}
 		if(ry!=0 && app.ply_next_pos_y>=0)
@@ -977,7 +982,7 @@ int ply_next_pos_key_get(GameLib app)
 			else if(wy >=work)
 			{
 				y_key_w =1;
-				not_key_y |= KEY_DIR_2;
+				not_key_y |= KEY_DIR_A2;
 			}
 		}
 		// The map is checked only when the player sits exactly on a chip. A blocked step cancels

@@ -8,6 +8,10 @@ static class Game
 	// download to internal memory, the logo, and a tap on the title.
 	public const string ToTitle = "wait 200\ntap 480 320\nwait 20\ntap 480 490\nwait 30\ntap 480 330\nwait 60\ntap 480 410\nwait 150\ntap 480 300\nwait 30\n";
 
+	// From the title to the start map: NEW GAME, NORMAL, the prologue hurried by holding select, and
+	// the first arrival's message closed. The player stands on cell (5, 7).
+	public const string ToField = "tap 480 440\nwait 30\ntap 356 420\nwait 30\nkey A 60\nwait 300\nkey A\nwait 20\n";
+
 	public static string NewSave()
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Path.GetRandomFileName());

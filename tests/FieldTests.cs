@@ -1,0 +1,107 @@
+// Jobs 4-8: a new game to the start map, name input, walking, talking, chests and warps.
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+public class FieldTests
+{
+	// The last screen printed.
+	static string Last(string output)
+	{
+		return output.Substring(output.LastIndexOf("--- screen"));
+	}
+
+	// The map name banner of a screen: its letters are drawn one by one on row 230.
+	static string Banner(string screen)
+	{
+		return string.Concat(screen.Split('\n').Where(l => l.Contains(",230 ")).Select(l => l.Substring(l.IndexOf(' ') + 1)));
+	}
+
+	// Variable n of the quick save (flags, then variables as LE16).
+	static int Var(string save, int n)
+	{
+		byte[] d = File.ReadAllBytes(Path.Combine(save, "savedata5"));
+		return BitConverter.ToInt16(d, 2000 + n * 2);
+	}
+
+	[Fact]
+	public void NewGameAsksTheDifficultyShowsThePrologueAndReachesTheStartMap()
+	{
+		string save = Game.NewSave();
+		string output = Game.Run(save, Game.ToTitle + "tap 480 440\nwait 30\nshow\ntap 356 420\nwait 100\nshow\nkey A 60\nwait 300\n");
+		Assert.Contains("難易度を選択してください。", output);
+		Assert.Contains("遠い昔、世界は光に守られていた。", output);
+		Assert.Contains("――はじまりの村。", Last(output));
+		Assert.Equal(1, File.ReadAllBytes(Path.Combine(save, "savedata0"))[25]);   // NORMAL
+	}
+
+	[Fact]
+	public void TheEldersNameEntryRenamesTheHero()
+	{
+		string output = Game.Run(Game.NewSave(), Game.ToTitle + Game.ToField
+			+ "key RightArrow 24\nwait 10\nkey UpArrow 12\nwait 10\nkey RightArrow 2\nwait 10\nkey A\nwait 120\nkey A\nwait 60\nshow\n"
+			+ "tap 93 467\nwait 5\ntap 93 467\nwait 5\ntap 93 467\nwait 5\ntap 93 467\nwait 5\n"      // delete アレン
+			+ "tap 480 357\nwait 5\ntap 480 357\nwait 5\ntap 480 357\nwait 30\n"                      // や, ゆ
+			+ "tap 317 137\nwait 5\ntap 317 137\nwait 5\ntap 317 137\nwait 5\ntap 317 137\nwait 30\n"  // あ, い, う
+			+ "tap 838 467\nwait 5\ntap 838 467\nwait 10\nshow\ntap 598 360\nwait 120\n");
+		Assert.Contains("名前を決めてください", output);
+		Assert.Contains("420,46 アレン", output);
+		Assert.Contains("この名前でよろしいですか？", output);
+		Assert.Contains("長老「ゆうか。よい名じゃ。」", Last(output));
+	}
+
+	[Fact]
+	public void ThePartyWalksByTapByKeysAndByThePad()
+	{
+		string save = Game.NewSave();
+		string output = Game.Run(save, Game.ToTitle + Game.ToField
+			+ "tap 500 140\nwait 90\nkey UpArrow 1\nwait 10\nkey A\nwait 60\nshow\nkey Menu\nwait 30\n"   // tap the villager, talk
+			+ "key LeftArrow 40\nwait 20\n");                                                              // keys, up to the wall
+		Assert.Contains("村人「やあ、旅の人。", output);
+		Assert.Equal(60, Var(save, 294));
+		Assert.Equal(300, Var(save, 295));
+
+		// The control type the options store in the system save: 2 is the virtual pad, its centre at
+		// 130, 440; a touch right of it walks right.
+		string pad = Game.NewSave();
+		Game.Run(pad, Game.ToTitle);
+		byte[] sys = File.ReadAllBytes(Path.Combine(pad, "savedata0"));
+		sys[28] = 2;
+		File.WriteAllBytes(Path.Combine(pad, "savedata0"), sys);
+		Game.Run(pad, "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + "tap 210 440\nwait 5\ntap 210 440\nwait 5\ntap 210 440\nwait 20\n");
+		Assert.True(Var(pad, 294) > 300);
+		Assert.Equal(420, Var(pad, 295));
+	}
+
+	[Fact]
+	public void TheVillagerTalksInPagesWithAChoiceTheHistoryListsItAndSoftKey1Skips()
+	{
+		string output = Game.Run(Game.NewSave(), Game.ToTitle + Game.ToField
+			+ "key UpArrow 12\nwait 10\nkey RightArrow 8\nwait 10\nkey A\nwait 120\nshow\nkey A\nwait 120\nshow\nkey A\nwait 60\nshow\n"
+			+ "key DownArrow\nwait 10\nkey A\nwait 120\nshow\nkey A\nwait 30\n"
+			+ "key A\nwait 120\nkey RightShift\nwait 30\nshow\nkey Y\nwait 30\nkey Menu\nwait 30\n");
+		Assert.Contains("ここは はじまりの村だよ。」", output);
+		Assert.Contains("村人「東の森へ行くのかい？」", output);
+		Assert.Contains(" いいえ", output);
+		Assert.Contains("村人「それがいいよ。」", output);
+		Assert.Contains("124,188 村人「それがいいよ。」", output);   // the history
+		Assert.DoesNotContain("村人", Last(output));
+	}
+
+	[Fact]
+	public void ChestsGiveAnItemAndGoldAndWarpsLeadToTheForestAndBack()
+	{
+		string save = Game.NewSave();
+		string output = Game.Run(save, Game.ToTitle + Game.ToField
+			+ "key DownArrow 12\nwait 10\nkey RightArrow 8\nwait 10\nkey RightArrow 2\nwait 10\nkey A\nwait 120\nshow\nkey A\nwait 30\n"
+			+ "key UpArrow 4\nwait 10\nkey RightArrow 8\nwait 10\nkey DownArrow 4\nwait 10\nkey RightArrow 2\nwait 10\nkey A\nwait 120\nshow\nkey A\nwait 30\n"
+			+ "key UpArrow 12\nwait 10\nkey RightArrow 36\nwait 60\nshow\nwait 120\nkey LeftArrow 4\nwait 60\nshow\n");
+		Assert.Contains("やくそうを手に入れた！", output);
+		Assert.Contains("100 GOLDを手に入れた！", output);
+		string[] screens = output.Split("--- screen");
+		Assert.Contains(screens, s => Banner(s) == "東の森");
+		Assert.Equal("はじまりの村", Banner(Last(output)));
+		Assert.Equal(400, Var(save, 308));   // 300 gold at the start
+	}
+}
