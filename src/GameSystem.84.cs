@@ -8,8 +8,14 @@ public partial class gameSystem
 	public float req_efe_delay;
 	public float req_efe_size;
 	public float req_efe_speed;
-	public float[][][] btl_chr_pos_dat_sub;
-	public int[][] btl_light_rotate_tbl;
+	// Where each party member stands (x, y, z, then its turn x, y, z), by the size of the party (1 to 4).
+	public float[][][] btl_chr_pos_dat_sub = {
+		new float[][] { new float[] { 0f, 0f, 2f, 0f, 180f, 0f } },
+		new float[][] { new float[] { -0.8f, 0f, 2f, 0f, 180f, 0f }, new float[] { 0.8f, 0f, 2f, 0f, 180f, 0f } },
+		new float[][] { new float[] { -1.6f, 0f, 2f, 0f, 180f, 0f }, new float[] { 0f, 0f, 2f, 0f, 180f, 0f }, new float[] { 1.6f, 0f, 2f, 0f, 180f, 0f } },
+		new float[][] { new float[] { -2.4f, 0f, 2f, 0f, 180f, 0f }, new float[] { -0.8f, 0f, 2f, 0f, 180f, 0f }, new float[] { 0.8f, 0f, 2f, 0f, 180f, 0f }, new float[] { 2.4f, 0f, 2f, 0f, 180f, 0f } } };
+	// The light's angles on each battle field.
+	public int[][] btl_light_rotate_tbl = { new int[] { 50, -30, 0 } };
 	private void mov_rol_req_reset(gameSystem.GameLib app)
 	{
 		for (int i = 0; i < gameSystem.KEY_DIR_16; i++)

@@ -4,8 +4,9 @@ public partial class gameSystem
 {
 	public const int KEY_DIR_22 = 36;
 	public int[] item_type_tbl;
-	public int[] stat_darw_icon_tbl;
-	public int[] stat_darw_list;
+	// The status bits shown as icons, and each one's icon; no status is inflicted yet.
+	public int[] stat_darw_icon_tbl = { };
+	public int[] stat_darw_list = { };
 	public int[] stat_down_flg_list;
 	public int[] stat_icon_list;
 	public int[] stat_up_flg_list;

@@ -79,7 +79,8 @@ public partial class gameSystem
 		"この設定はオプションで変更できます。"
 	};
 	public static string[] analytics_qes_str = { "送信しない", "送信する" };
-	public static string[] ask_str2;
+	// The answers of the game over screen's confirmation (the first goes ahead).
+	public static string[] ask_str2 = { "はい", "いいえ" };
 	public static string[] download_file_ext_tbl = { "bin" };
 	public static string[] e_analytics_qes_msg_str;
 	public static string[] e_analytics_qes_str;
@@ -408,6 +409,9 @@ public partial class gameSystem
 							}else{
 								this.set_seed(app,1,seed_x,seed_y,seed_z,seed_w);
 							}
+							// srnd's stream 0 (battles, encounters, every roll) starts where the stored stream 1
+							// stands.
+							this.set_seed(app,0,app.srnd_x[1],app.srnd_y[1],app.srnd_z[1],app.srnd_w[1]);
 							// sys_save[0] at 0 means the first system save has not been written
 							// yet; mode 1 writes it.
 							if(app.sys_save[0] == 0){

@@ -4,7 +4,11 @@ public partial class gameSystem {
 	public int[] kantei_price_tbl;
 	public short[] mon_zukan_narabi_tbl;
 	public string[] e_monster_name_tbl;
-	public string[] monster_name_tbl;
+	// Monster names by number (monster_dat_tbl2).
+	public string[] monster_name_tbl = {
+		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+		"ゴブリン", "オオコウモリ", "オーガ" };
 	private void menu_sys_ret(GameLib app) {
 		// While an effect is drawing, the return is deferred and only its cancel sound is
 		// suppressed. A nonzero genCnt is cleared by a first press before the menu can close.

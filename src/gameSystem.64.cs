@@ -4,8 +4,14 @@ public partial class gameSystem
 {
 	public Material[] btcha_mtl_tbl = new Material[9];
 	public Quaternion _rot;
-	public float[,] btl_mon_pos_dat;
-	public float[][] monster_pos_hosei;
+	// Where a monster stands in each battle area from 4 (x, y, z, then its turn x, y, z): 4-6 the front
+	// row, 7-9 the back row, 10 alone.
+	public float[,] btl_mon_pos_dat = {
+		{ -2f, 0f, -2f, 0f, 0f, 0f }, { 0f, 0f, -2f, 0f, 0f, 0f }, { 2f, 0f, -2f, 0f, 0f, 0f },
+		{ -2f, 0f, -4f, 0f, 0f, 0f }, { 0f, 0f, -4f, 0f, 0f, 0f }, { 2f, 0f, -4f, 0f, 0f, 0f },
+		{ 0f, 0f, -3f, 0f, 0f, 0f } };
+	// A correction (x, y, z) of where each monster model stands.
+	public float[][] monster_pos_hosei = { new float[] { 0f, 0f, 0f }, new float[] { 0f, 0f, 0f } };
 	public int page_window_touch_id;
 	public int page_window_touch_idx;
 	public int[] btl_chr_mat_idx;

@@ -1,6 +1,7 @@
 public partial class gameSystem {
     public int[] chk_flg_tbl;
-    public int[] chr_brain_idx_tbl;
+    // Which of the three thinking rows of its tactics each of the eight characters takes.
+    public int[] chr_brain_idx_tbl = { 0, 0, 0, 0, 0, 0, 0, 0 };
     public int[] sort_mode_tbl;
     public int[] sta_dowm_flg_tbl;
     public int[] sta_dowm_tim_flg_tbl;
@@ -8,7 +9,12 @@ public partial class gameSystem {
     public int[] sta_ijyou_tim_flg_tbl;
     public int[] sup_chk_para_tbl;
     public int[] sup_skill_tbl;
-    public sbyte[,] job_brain_tbl_sub;
+    // The thinking rows of tactics 0 to 2 (the new game's 2), three each (chr_brain_idx_tbl): seven
+    // pairs of chance and action (0 attack, 1 attack skill, 2 healing skill, 5 item) tried in order.
+    public sbyte[,] job_brain_tbl_sub = {
+	{ 20, 1, 20, 2, 10, 5, 100, 0, 0, 0, 0, 0, 0, 0 }, { 20, 1, 20, 2, 10, 5, 100, 0, 0, 0, 0, 0, 0, 0 }, { 20, 1, 20, 2, 10, 5, 100, 0, 0, 0, 0, 0, 0, 0 },
+	{ 20, 1, 20, 2, 10, 5, 100, 0, 0, 0, 0, 0, 0, 0 }, { 20, 1, 20, 2, 10, 5, 100, 0, 0, 0, 0, 0, 0, 0 }, { 20, 1, 20, 2, 10, 5, 100, 0, 0, 0, 0, 0, 0, 0 },
+	{ 20, 1, 20, 2, 10, 5, 100, 0, 0, 0, 0, 0, 0, 0 }, { 20, 1, 20, 2, 10, 5, 100, 0, 0, 0, 0, 0, 0, 0 }, { 20, 1, 20, 2, 10, 5, 100, 0, 0, 0, 0, 0, 0, 0 } };
     int skill_all_up_kouka_tag_chk(gameSystem.GameLib app, int mode){
 	int i;
 	int j;

@@ -2,7 +2,11 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-    public int[][] item_effect_no_tbl;
+    // What each item does in battle: {0, range (skl_target_set), effect bits, amount, skill}. The herb
+    // and the potion heal one member's HP (bit 1, item_heal_hp_add_tbl by their item type), the water
+    // one member's SP (bit 2, item_heal_mp_add_tbl).
+    public int[][] item_effect_no_tbl = {
+        new int[] { 0, 0, 1, 0, 0 }, new int[] { 0, 0, 1, 0, 0 }, new int[] { 0, 0, 2, 0, 0 } };
     private void btl_efe_draw(GameLib app, int idx)
     {
         int prv;

@@ -2,9 +2,11 @@
 
 public partial class gameSystem
 {
-	public int[] dam_move;
-	public int[] multi_dam_pos;
-	public int[] up_move;
+	// How high a damage number hops on each of its 15 frames, where the numbers of seven hits in a
+	// row sit (x, y), and how high a status mark rises on each of its 11 frames.
+	public int[] dam_move = { 0, 4, 8, 12, 14, 12, 8, 4, 0, 2, 3, 2, 0, 0, 0 };
+	public int[] multi_dam_pos = { 0, 0, 40, -20, -40, -20, 40, 20, -40, 20, 0, -40, 0, 40 };
+	public int[] up_move = { 0, 2, 4, 6, 8, 10, 12, 14, 16, 18, 20 };
 /*===========================================================================*/
 /*
  *	触Ε驍[ゑ

@@ -3,7 +3,8 @@ using System;
 
 public partial class gameSystem
 {
-	public int[] wep_aura_fever_rnd_tbl;
+	// The chance in percent that a skill stuns its target (the burst), by the weapon's aura level.
+	public int[] wep_aura_fever_rnd_tbl = { 20, 25, 30, 35, 40, 50, 60, 80, 100 };
 	void btl_act_end (gameSystem.GameLib app, int mode)
 	{
 		int j;

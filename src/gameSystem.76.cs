@@ -6,11 +6,15 @@ using System.Runtime.InteropServices.WindowsRuntime;
 #endif
 
 public partial class gameSystem {
-	public int[,] num_size_tbl2;
-	public int[] btl_mon_atk_efe_dat;
-	public int[] buki_effect_no_tbl;
-	public int[] dam_move2;
-	public int[] ptn_col_tbl;
+	// The battle numbers' size in percent and digit width, and the colours of their kinds (damage,
+	// critical, healing, SP, status).
+	public int[,] num_size_tbl2 = { { 100, 18 } };
+	public int[] ptn_col_tbl = { 0xFFFFFF, 0xFFFF00, 0x00FF00, 0x00C0FF, 0xFF4040 };
+	// The hit effect of each monster model's attack {effect, wait}, and of each weapon type.
+	public int[] btl_mon_atk_efe_dat = { 4, 0, 4, 0 };
+	public int[] buki_effect_no_tbl = { 4, 4 };
+	// How high each digit of a long damage number hops on each of its 15 frames.
+	public int[] dam_move2 = { 0, 4, 8, 12, 14, 12, 8, 4, 0, 2, 3, 2, 0, 0, 0 };
 
 	void skl_target_set(GameLib app, int idx, int tag) {
 		int i, j;
@@ -836,6 +840,7 @@ public partial class gameSystem {
 			app.btl_ply_death++;
 		}
 		else {
+			btl_emy_reward_set(app, idx - app.btl_ply_max);
 			app.btl_mst_max--;
 			app.btl_chr_death_turn [idx - app.btl_ply_max] = 0;
 			if (app.btl_chr_pos [idx] == 0) {
@@ -853,6 +858,51 @@ public partial class gameSystem {
 				if (mode == 0) {
 					app.btldeathTime = app.btldeathTime2 = KEY_DIR_16;
 				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// What beaten enemy e leaves for the result screen, as the monster book shows it: its
+	/// experience (column 14) and gold (15), ten times with bit 11 of column 21, half as much again on
+	/// hard and twice on hell, raised by the percentages its burst hits added; and at most one item,
+	/// its super rare (18), rare (17) or normal (16) drop, tried in that order at 1, 5 and 30 percent
+	/// plus those raises (the rare ones also by rare_percentage_up), one super rare a battle.
+	/// </summary>
+	void btl_emy_reward_set(GameLib app, int e) {
+		int i;
+		int exp = app.monster_dat_tbl [e] [14];
+		int gold = app.monster_dat_tbl [e] [15];
+		int[] rate = {
+			1 + app.emy_fever_gr_item_get [e] + app.rare_percentage_up,
+			5 + app.emy_fever_r_item_get [e] + app.rare_percentage_up,
+			30 + app.emy_fever_item_get [e] };
+
+		if ((app.monster_dat_tbl [e] [21] & (1 << 11)) != 0) {
+			exp *= 10;
+			gold *= 10;
+		}
+		if (app.scr_flg [140] == 2) {
+			exp = exp * 150 / 100;
+			gold = gold * 150 / 100;
+		}
+		else if (app.scr_flg [140] == 3) {
+			exp += exp;
+			gold += gold;
+		}
+		app.btl_get_exp += exp * (100 + app.emy_fever_exp_up [e]) / 100;
+		app.btl_get_gold += gold * (100 + app.emy_fever_gold_up [e]) / 100;
+		for (i = 0; i < 3; i++) {
+			if (app.monster_dat_tbl [e] [18 - i] != -1 && (i != 0 || !app.gr_item_drop_flg) && srnd(app) % 100 < rate [i]) {
+				if (i == 0) {
+					app.gr_item_drop_flg = true;
+				}
+				// getItemRareLv is the drop's rarity (0 normal to 2 super rare) btl_wep_get takes.
+				app.getItem [app.get_item_cnt] = (short)app.monster_dat_tbl [e] [18 - i];
+				app.getItemEmyLv [app.get_item_cnt] = app.btl_emy_lv [e];
+				app.getItemRareLv [app.get_item_cnt] = (short)(2 - i);
+				app.get_item_cnt++;
+				break;
 			}
 		}
 	}

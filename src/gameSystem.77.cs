@@ -3,7 +3,8 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	public int[] fever_wep_data;
+	// The damage in percent of a burst hit with each of the four weapon slots (the odd entries).
+	public int[] fever_wep_data = { 0, 100, 0, 100, 0, 100, 0, 100 };
 	public int[][] rev_type_no_tbl;
 	/// <summary>
 	/// Damage with attacker and defender modifiers. mode 0 is physical and mode 1 magical; other

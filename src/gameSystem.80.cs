@@ -2,10 +2,17 @@ using UnityEngine;
 
 public partial class gameSystem {
 	public int efe_cam_view_ofs;
-	public int[] emy_anime_layer_tbl;
+	// The layer of each of the first six monster motions (emy_anime_name_tbl).
+	public int[] emy_anime_layer_tbl = { 0, 0, 0, 0, 0, 0 };
 	public int[][] est_mon_param_up_tbl;
 	public int[][] est_mon_seichou_tbl;
-	public short[][] btl_chr_cen_pos_tbl;
+	// The screen centre (x, y) of each battle area: 0-3 the party, 4-6 the enemies' front row,
+	// 7-9 their back row, 10 a lone enemy.
+	public short[][] btl_chr_cen_pos_tbl = {
+		new short[] { 300, 460 }, new short[] { 420, 460 }, new short[] { 540, 460 }, new short[] { 660, 460 },
+		new short[] { 300, 300 }, new short[] { 480, 300 }, new short[] { 660, 300 },
+		new short[] { 300, 220 }, new short[] { 480, 220 }, new short[] { 660, 220 },
+		new short[] { 480, 260 } };
 
 	/// <summary>
 	/// Draws the message log and, while moji_time runs, the name of the skill or item in use.
@@ -400,6 +407,8 @@ public partial class gameSystem {
 		app.btl_skill_idx_bak = -1;		/*	スキル音用					*/
 		app.btl_exp_up_flg = false;
 		app.btl_gold_up_flg = false;
+		// The reward rates btl_pha_result_ini_set multiplies by (late + late2 - 1) start at 1.
+		app.get_gold_late2 = app.get_gold_late = app.get_exp_late = app.get_exp_late2 = 1;
 		app.btl_sp_up_flg = false;
 		app.btl_emy_efe_idx = -1;
 		app.emy_draw_add_cnt = 0;

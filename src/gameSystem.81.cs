@@ -4,7 +4,8 @@ using UnityEngine;
 public partial class gameSystem
 {
     public UnityEngine.Object gcam_w;
-    public int[] emy_ico_ptn_tbl;
+    // The mark (pattern) of each enemy place in the position map and the action queue.
+    public int[] emy_ico_ptn_tbl = { 84, 85, 86, 87, 88, 89 };
     private void btl_chr_img_init(GameLib app) {
         image_delete(app, KEY_DIR_3);
         image_delete(app, KEY_DIR_4);

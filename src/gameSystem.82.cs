@@ -2,10 +2,24 @@ using System;
 
 public partial class gameSystem
 {
-	public int[] atk_ret_wait;
+	// Frames each of the eight characters stays at its target before stepping back after an attack.
+	public int[] atk_ret_wait = { 20, 20, 20, 20, 20, 20, 20, 20 };
 	public int[] est_fast_lv_tbl;
-	public short[][] monster_dat_tbl2;
-	public short[][] monster_group_tbl;
+	// Each monster (ordinary ones from 30): {model (+ colour << 8), size type, size percent, level, 0,
+	// place in the monster book (-1 none)}. set1_022 holds the rest (columns 6-21): LE16 monster count,
+	// LE16 16, then 16 LE32 a monster: HP, SP, strength, defence, magic, magic defence, speed, element,
+	// experience, gold, drop, rare drop, super rare drop (-1 none), thinking, skill table (from 1, 0
+	// none), flags. 30 goblin, 31 giant bat (drains), 32 ogre.
+	public short[][] monster_dat_tbl2 = {
+		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+		new short[] { 0, 0, 125, 1, 0, -1 }, new short[] { 1, 0, 100, 1, 0, -1 }, new short[] { 256, 0, 150, 5, 0, -1 } };
+	// Each monster group: four monsters picked 40/26/24/10 percent of the time, the least and most of
+	// them, a monster limited to the count after it (-1 none). 0 the start map's fields, 1 the ogre
+	// a script sets on.
+	public short[][] monster_group_tbl = {
+		new short[] { 30, 30, 31, 31, 1, 3, -1, -1 },
+		new short[] { 32, 32, 32, 32, 1, 1, -1, -1 } };
 	public string[] hako_name_tbl;
 	/// <summary>
 	/// Fills up to six enemy slots for group row tbl_idx. Rows below 60 are rolled randomly. Other

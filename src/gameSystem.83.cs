@@ -4,7 +4,8 @@ public partial class gameSystem : MonoBehaviour {
 	public Vector3 now_tag_pos;
 	public string del_motion_name;
 	public string[] e_retry_str;
-	public string[] retry_str;
+	// The choices of the game over screen: revive (100 GSP), fight again, back to the title.
+	public string[] retry_str = { "１００ＧＳＰで全回復して復活する", "戦闘をやり直す", "タイトルへ戻る" };
 
 	/// <summary>
 	/// Returns 0 or 1 for the current command. A skill index of 0 to 79 always gives 0. Item

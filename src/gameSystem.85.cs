@@ -3,14 +3,19 @@ using UnityEngine;
 
 public partial class gameSystem {
     public const int KEY_DIR_5 = 19;
-    public int[,] btl_bgm_bos_tbl;
-    public int[] btl_ptn_start;
-    public int[] game_lv_def_late;
-    public int[] game_lv_late;
-    public int[] game_lv_spd_late;
-    public int[] slv_late;
-    public int[][] btl_mon_thk_tbl;
-    public sbyte[][] btl_mon_tag_thk_tbl;
+    // The music of the groups that have their own: {group, music}; none has.
+    public int[,] btl_bgm_bos_tbl = new int[0, 2];
+    // The first battle pattern of each of the eight characters.
+    public int[] btl_ptn_start = { 0, 0, 0, 0, 0, 0, 0, 0 };
+    // The monsters' strength and defence, HP and SP, and speed in percent, and the percent of their
+    // highest level the party is measured against, by difficulty (easy, normal, hard, hell).
+    public int[] game_lv_def_late = { 80, 100, 125, 150 };
+    public int[] game_lv_late = { 60, 100, 150, 200 };
+    public int[] game_lv_spd_late = { 90, 100, 110, 120 };
+    public int[] slv_late = { 100, 100, 100, 100 };
+    // The targeting row of each monster thinking, and each row's pairs of chance and targeting.
+    public int[][] btl_mon_thk_tbl = { new int[] { 0 } };
+    public sbyte[][] btl_mon_tag_thk_tbl = { new sbyte[] { 100, 0 } };
     public short[] est_boss_data;
     /// <summary>
     /// Builds the party from scr_hensu stats, then places the monsters and rolls their giant, tiny

@@ -18,10 +18,14 @@ public partial class gameSystem {
 	public const int GOD_SCREEN_CX = 480;
 	public const int GOD_SCREEN_HEIGHT = 640;
 	public const int GOD_SCREEN_WIDTH = 960;
-	public float[][] btl_amb_light_col_tbl;
-	public int[] fever_kouka_rnd_tbl;
-	public int[] skl_light_strength_tbl;
-	public int[][] wep_set_skill_rnd_tbk;
+	// The ambient light of each battle field (r, g, b, a), and how much a skill effect dims it.
+	public float[][] btl_amb_light_col_tbl = { new float[] { 1f, 1f, 1f, 1f } };
+	public float[] skl_light_strength_tbl = { 0.05f };
+	// The burst effects' thresholds on a roll of 0 to 199: a weapon takes the last one below it.
+	public int[] fever_kouka_rnd_tbl = { -1, 20, 40, 60, 80, 100, 120, 140, 160, 175, 190 };
+	// Each weapon from 115: its chances in 1000 of the six skills of its type (-1 first: only the
+	// first, the type's own).
+	public int[][] wep_set_skill_rnd_tbk = { new int[] { -1, 0, 0, 0, 0, 0 }, new int[] { -1, 0, 0, 0, 0, 0 } };
 
 	private void pha_btl(GameLib app)
 	{
@@ -262,13 +266,16 @@ public partial class gameSystem {
 				menu_ctrl(app);
 				break;
 			}
+			// The pad cursor btl_data_ini sets up: up and down over the front pair and the auto
+			// button (2); left and right turn the ring.
+			app.selBtlBk = sel_ctrl(app);
 			if((app.joyTrg & (1L << b_key_tbl[1][0])) != 0 || ((app.joyTrg & _KEY_DIR_SELECT) != 0 && app.selBtlBk == 2))
 			{
 				snd_req_sub(app, 13);
 				app.btl_auto_flg = app.btl_auto_flg_keep = true;
 				btl_auto_act_set(app, act);
 			}
-			else if((app.joyTrg & (1L << KEY_DIR_5)) != 0)
+			else if((app.joyTrg & ((1L << KEY_DIR_5) | 192L)) != 0)
 			{
 				// Turns the ring to the other pair of commands; btl_cock_draw plays the roll.
 				snd_req_sub(app, 12);
@@ -486,7 +493,8 @@ public partial class gameSystem {
 		case KEY_DIR_18:
 			// The action is drawn; once dam_draw shows no number btl_act_end applies them (5, or 4
 			// for a counter). A player's skill or combo may stun: the burst button is offered.
-			if(app.draw_dam_num_chk || app.dam_ani_time != 0)
+			// btl_char_disp counts the damage wait past 0 (to -1) when it ends it early.
+			if(app.draw_dam_num_chk || app.dam_ani_time > 0)
 			{
 				break;
 			}

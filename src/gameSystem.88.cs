@@ -8,8 +8,10 @@ public partial class gameSystem
 {
     public int draw_cut_bai_flg;
     public int draw_pos_bai_flg;
-    public int[] boss_voi_tbl_idx;
-    public int[] chr_voi_tbl_idx;
+    // {monster, voice set} of the monsters with their own battle voices; none has.
+    public int[] boss_voi_tbl_idx = { };
+    // The battle voice set (btl_voi_start_tbl) of each of the eight characters.
+    public int[] chr_voi_tbl_idx = { 0, 1, 2, 3, 4, 5, 6, 7 };
     public int[] img_load_type = new int[256];
     //------------------------------------------------------------------------------
 

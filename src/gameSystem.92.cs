@@ -12,11 +12,12 @@ public partial class gameSystem
     public Vector2[][] req_uv = new Vector2[3000][];
     public Vector3[][] req_vert = new Vector3[3000][];
     public bool _disp_turn_flg;
-    public float[][] btl_chr_amb_light_col_tbl;
+    // The light on the fighters on each battle field (r, g, b, a).
+    public float[][] btl_chr_amb_light_col_tbl = { new float[] { 1f, 1f, 1f, 1f } };
     public int cam_shake_time;
-    public int[] cobj_ani_ed;
-    public int[] cobj_ani_st;
-    public int[] cobj_ani_stop;
+    public int[] cobj_ani_ed = new int[200];
+    public int[] cobj_ani_st = new int[200];
+    public int[] cobj_ani_stop = new int[200];
     public int[] cobj_ani_tim = new int[200];
     public string[] keep_read_tex_name = new string[200];
     void draw_dynamic_str_tex(int tno, float x, float y, float sx, float sy, Color col, int flg, CharacterInfo cinfo, int font_idx)

@@ -637,6 +637,7 @@ public partial class gameSystem{
 	void Awake() {
 		gameLibWork = new GameLib();
 		gameLibWork.d_light = new UnityEngine.GameObject("Directional Light").AddComponent<UnityEngine.Light>();
+		gameLibWork.light_obj = gameLibWork.d_light.gameObject;
 		gameWork = new GameWork();
 		shared_data = new SHARED_DATA();
 		GSYS = new GameSystem();

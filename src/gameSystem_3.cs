@@ -5,15 +5,21 @@ using System.Text;
 	//========================
 	public partial class gameSystem
 	{
-		public float[,] btl_result_pos_tbl;
+		// Where the party stands on the result screen (x, y, z, then its turn x, y, z): a lone member,
+		// then the members of a larger party in order.
+		public float[,] btl_result_pos_tbl = {
+			{ 0f, 0f, 2f, 0f, 180f, 0f },
+			{ -0.6f, 0f, 2f, 0f, 180f, 0f }, { 0.6f, 0f, 2f, 0f, 180f, 0f }, { -1.8f, 0f, 2.5f, 0f, 180f, 0f }, { 1.8f, 0f, 2.5f, 0f, 180f, 0f } };
 		public int[] est_drop_data;
-		public int[] non_jaaku_mon_tbl;
+		// The monsters that hold the undying shield (they stay in sight when beaten); none does.
+		public int[] non_jaaku_mon_tbl = { };
 		public int[] slot_param_mode_rnd_tbl;
 		public int[] slot_rnd_tbl;
 		public int[][] ran_dam_draw_wait;
 		public int[][] ran_efe_draw_tbl;
 		public int[][] ran_end_efe_draw_tbl;
-		public short[][] monster_skill_tbl;
+		// The five skills of each monster skill table (set1_022; -1 none).
+		public short[][] monster_skill_tbl = { new short[] { 1, -1, -1, -1, -1 }, new short[] { 2, -1, -1, -1, -1 } };
 		//[逃走OKフラグ到達時の処理]
 		//引数 app        クラスアクセス用
 		private void btl_escape_set( GameLib app )

@@ -4,18 +4,31 @@ using System.Runtime.CompilerServices;
 public partial class gameSystem
 {
     public const int KEY_SENSOR_INIT = 54;
-    public int[] b_chk_area;
-    public int[] btl_mon_model_size;
-    public int[] emy_ico_ptn_idx_tbl;
-    public int[][] b_key_tbl;
-    public string[] btl_wep_msg;
+    // The enemy area of each target window: front right, front left, back right, back left.
+    public int[] b_chk_area = { 6, 4, 9, 7 };
+    // The size type of each monster model (0 one area).
+    public int[] btl_mon_model_size = { 0, 0 };
+    // The place of each enemy area (4 to 9) in the position map and its queue mark: column * 2 + row.
+    public int[] emy_ico_ptn_idx_tbl = { 0, 2, 4, 1, 3, 5 };
+    // The touch keys of the command ring (attack, item, skill, retreat, then the first two again),
+    // of the auto battle button, and of the four weapon panels.
+    public int[][] b_key_tbl = { new int[] { 28, 29, 30, 31, 28, 29 }, new int[] { 32 }, new int[] { 33, 34, 35, 36 } };
+    // The two uses of a weapon panel, the chosen one large below the other: attack, skill, attack.
+    public string[] btl_wep_msg = { "攻撃", "スキル", "攻撃" };
     public string[] e_btl_wep_msg;
     public string[] e_esc_ask_str;
     public string[] e_fever_kouka_str;
     public string[] e_fever_wep_setumei;
-    public string[] esc_ask_str;
-    public string[] fever_kouka_str;
-    public string[] fever_wep_setumei;
+    // The answers of the retreat prompt (the second retreats).
+    public string[] esc_ask_str = { "いいえ", "はい" };
+    // The burst effect a weapon rolls (fever_kouka_set): more gold, experience, drops, rare drops and
+    // super rare drops from the target, HP or SP drained, its strength, defence, magic or speed
+    // lowered.
+    public string[] fever_kouka_str = {
+        "ゴールドアップ", "経験値アップ", "ドロップ率アップ", "レアドロップ率アップ", "激レアドロップ率アップ",
+        "ＨＰ吸収", "ＳＰ吸収", "攻撃力ダウン", "防御力ダウン", "魔力ダウン", "素早さダウン" };
+    // The two lines under the burst title.
+    public string[] fever_wep_setumei = { "敵がひるんだ！", "追い打ちに使う武器を選んでください。" };
     /// <summary>
     /// Draws the battle command overlay for the current frame and registers its touch regions
     /// through sys_key_req. Which part is drawn depends on app.btl_pha, and these regions exist

@@ -5,9 +5,12 @@ partial class gameSystem {
 	public Color[] cam_flush_col;
 	public int[] cam_flush_num = new int[3];
 	public int[] cam_flush_tim = new int[3];
-	public int[] pri_tbl;
-	public int[] tag_ani;
-	public int[][] btl_mon_tap_aera_ofs_tbl;
+	// The order the enemy areas are drawn in: the back row, then the front row.
+	public int[] pri_tbl = { 7, 8, 9, 4, 5, 6 };
+	// How much a targeted enemy is brightened over its four two-frame steps.
+	public int[] tag_ani = { 0, 1, 2, 1 };
+	// How each monster model's tap area is moved (x, y) and widened (w, h), and moved for a giant.
+	public int[][] btl_mon_tap_aera_ofs_tbl = { new int[] { 0, 0, 0, 0, 0 }, new int[] { 0, 0, 0, 0, 0 } };
 
 	void btl_char_disp( gameSystem.GameLib app )
 	{

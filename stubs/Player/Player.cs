@@ -34,6 +34,7 @@ public static class Player
 		GameObject scene = new GameObject("Main Camera");
 		scene.AddComponent<Camera>();
 		game = scene.AddComponent<gameSystem>();
+		new GameObject("Particle2").AddComponent<ParticleScript2>();
 		Call("Awake");
 		Call("Start");
 		foreach (string line in steps == null ? new string[0] : File.ReadAllLines(steps)) {

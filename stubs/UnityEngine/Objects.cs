@@ -22,10 +22,14 @@ namespace UnityEngine
 			}
 		}
 
-		// A copy of a model is a new object of the same name (models carry no data here).
+		// A copy of a model is a new object of the same name with the model's renderers (models carry no
+		// other data here).
 		public static Object Instantiate(Object original)
 		{
-			return original is GameObject ? new GameObject(original.name) : original;
+			if (!(original is GameObject go)) return original;
+			GameObject copy = new GameObject(go.name);
+			foreach (Component c in go.components) if (c is MeshRenderer) copy.AddComponent<MeshRenderer>();
+			return copy;
 		}
 
 		// As in Unity, a destroyed object compares equal to null and converts to false.

@@ -32,6 +32,11 @@ namespace UnityEngine
 					return tex;
 				case ".ttf": case ".otf": case ".font":
 					return new Font(name);
+				case ".fbx":
+					// A model: one renderer (a placeholder file carries no mesh). The asset is not in the scene.
+					GameObject model = new GameObject(name) { active = false };
+					model.AddComponent<MeshRenderer>();
+					return model;
 				case ".mat":
 					return new Material(File.ReadAllText(file)) { name = name };
 				case ".wav": case ".ogg": case ".mp3":
