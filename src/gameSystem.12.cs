@@ -6,7 +6,11 @@ public partial class gameSystem
 	public static short[,] kakin_item_para;
 	public static string[] e_item_setumei_tbl;
 	public static string[] e_skill_one_setumei_tbl;
-	public static string[] item_setumei_tbl;
+	// Three lines describing each item.
+	public static string[] item_setumei_tbl = {
+		"HPを30回復する。", "", "",
+		"HPを80回復する。", "", "",
+		"SPを20回復する。", "", "" };
 	public static string[] skill_one_setumei_tbl;
 	public string[][] e_menu_sel_ans_str_tbl;
 	// The answers of each yes/no window (menu_sel_str_tbl), first the one that declines.

@@ -11,9 +11,10 @@ public partial class gameSystem
 	public int twitter_button_flg;
 	public static int[][] item_heal_hmp_add_tbl;
 	public sbyte menu_stat_img_set_flg;
-	public static short[] item_heal_hp_add_tbl;
+	// HP healed by heal type 1 (herb) and 2 (potion); SP by type 9 (magic water).
+	public static short[] item_heal_hp_add_tbl = { 30, 80 };
 	public static short[] item_heal_hp_all_add_tbl;
-	public static short[] item_heal_mp_add_tbl;
+	public static short[] item_heal_mp_add_tbl = { 20 };
 	public static short[] item_skill_gage_add_tbl;
 	/// <summary>
 	/// Runs one frame of the in-game menu. The branches are exclusive and checked in priority

@@ -3,7 +3,8 @@ using UnityEngine;
 public partial class gameSystem
 {
 	public const int KEY_DIR_22 = 36;
-	public int[] item_type_tbl;
+	// The item_dat_tbl kind bit of each equipment type: weapon, armour, accessory, 466's gear.
+	public int[] item_type_tbl = { 1, 2, 4, 256 };
 	// The status bits shown as icons, and each one's icon; no status is inflicted yet.
 	public int[] stat_darw_icon_tbl = { };
 	public int[] stat_darw_list = { };

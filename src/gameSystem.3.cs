@@ -1,9 +1,10 @@
 public partial class gameSystem{
 	public sbyte[] opt_dat_idx_nor;
 	// Each party member at a new game: {level (from 0), skill set 872-874 (3), weapon, armour, accessory
-	// (-1 none), skills 7-13 (-1 none)}.
+	// (-1 none), skills 7-13 (-1 none)}; a weapon is 0x1000 | its item number. The hero starts with the
+	// broadsword and its slash.
 	public short[][] ini_ply_data = {
-		new short[] {0, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1}, new short[] {0, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1},
+		new short[] {0, -1, -1, -1, 0x1000 | 115, -1, -1, 0, -1, -1, -1, -1, -1, -1}, new short[] {0, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1},
 		new short[] {0, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1}, new short[] {0, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1},
 		new short[] {0, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1}, new short[] {0, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1},
 		new short[] {0, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1}, new short[] {0, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1} };

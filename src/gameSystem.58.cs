@@ -3,7 +3,7 @@ using System;
 public partial class gameSystem
 {
     // Experience from each level (from 0) to the next.
-    public int[] ply_next_lv = { 20 };
+    public int[] ply_next_lv = { 20, 50, 90, 140, 200 };
 
     private void menu_stat_draw(gameSystem.GameLib app)
     {

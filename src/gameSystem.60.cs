@@ -6,7 +6,8 @@ public partial class gameSystem
 	// The equipment mode of each row of the equipment screen (weapons 1-4, armour, accessory, 466); for a
 	// weapon mode 0/4/5/6, entry mode is its weapon index 0-3.
 	public int[] soubi_idx_sub_tbl = { 0, 4, 5, 6, 1, 2, 3 };
-	public int[] soubi_type_tbl;
+	// The equipment type (item_type_tbl) of each equipment mode.
+	public int[] soubi_type_tbl = { 0, 1, 2, 3, 0, 0, 0 };
 	/// <summary>
 	/// Draws the stat panel for character chr. When the equip list is open it also previews the
 	/// highlighted item: it records the current stats, equips the item on trial, and draws the gain

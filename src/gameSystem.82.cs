@@ -15,10 +15,10 @@ public partial class gameSystem
 		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
 		new short[] { 0, 0, 125, 1, 0, -1 }, new short[] { 1, 0, 100, 1, 0, -1 }, new short[] { 256, 0, 150, 5, 0, -1 } };
 	// Each monster group: four monsters picked 40/26/24/10 percent of the time, the least and most of
-	// them, a monster limited to the count after it (-1 none). 0 the start map's fields, 1 the ogre
+	// them, a monster limited to the count after it (-1 none). 0 the east forest's one goblin or bat, 1 the ogre
 	// a script sets on.
 	public short[][] monster_group_tbl = {
-		new short[] { 30, 30, 31, 31, 1, 3, -1, -1 },
+		new short[] { 30, 30, 31, 31, 1, 1, -1, -1 },
 		new short[] { 32, 32, 32, 32, 1, 1, -1, -1 } };
 	public string[] hako_name_tbl;
 	/// <summary>

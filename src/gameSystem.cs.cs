@@ -3,10 +3,13 @@ using UnityEngine;
 public partial class gameSystem
 {
 	public int[,] world_ptn_enc_tbl;
-	// Per map, (image, put value, palette) triples ending at -1; the maps past its end (all of them
-	// here) show no monster images.
-	public short[][] map_mon_png_tbl = { };
-	public short[][] map_monster_group_tbl;
+	// Per map, (image, put value, palette) triples ending at -1: none on maps 0-18.
+	public short[][] map_mon_png_tbl = {
+		new short[] { -1 }, new short[] { -1 }, new short[] { -1 }, new short[] { -1 }, new short[] { -1 }, new short[] { -1 }, new short[] { -1 },
+		new short[] { -1 }, new short[] { -1 }, new short[] { -1 }, new short[] { -1 }, new short[] { -1 }, new short[] { -1 }, new short[] { -1 },
+		new short[] { -1 }, new short[] { -1 }, new short[] { -1 }, new short[] { -1 }, new short[] { -1 } };
+	// The monster groups (monster_group_tbl) each encounter grid value draws from: 0 the east forest's.
+	public short[][] map_monster_group_tbl = { new short[] { 0 } };
 	public static string[] e_map_str;
 	// The name of each map name index, shown on arrival.
 	public static string[] map_str = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, "はじまりの村", "東の森" };

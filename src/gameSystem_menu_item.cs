@@ -3,7 +3,8 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	public int[] item_grp_tbl;
+	// The item kinds of the item menu's groups.
+	public int[] item_grp_tbl = { 0, 1, 2, 3, 5 };
 	private void menu_item_ctrl(gameSystem.GameLib app)
 	{
 		int txDir;

@@ -11,7 +11,8 @@ def put(name, data):
     with open(os.path.join(OUT, name + '.bytes'), 'wb') as f:
         f.write(bytes(data))
 
-# A map is drawn in its .map text, one character a cell: '#' wall (tile 1), anything else floor (tile 0).
+# A map is drawn in its .map text, one character a cell: '#' wall (tile 1), anything else floor (tile 0);
+# ',' is a floor where monsters of encounter group 0 (map_monster_group_tbl) appear.
 def make_map(name):
     rows = [l.rstrip('\n') for l in open(os.path.join(SRC, name + '.map'), encoding='utf-8') if l.strip()]
     w, h = len(rows[0]), len(rows)
@@ -22,6 +23,9 @@ def make_map(name):
     put(name + '_o', struct.pack('<HH', w, h) + bytes([255] * (w * h)))
     # heights: width, height, 4-bit heights high nibble first, all 1
     put(name + '_h', bytes([w, h]) + bytes([0x11] * ((w * h + 1) // 2)))
+    # encounter grid: LE16 width, LE16 height, a byte a cell (x fastest), the group or 255 none
+    if any(',' in r for r in rows):
+        put(name + '_e', struct.pack('<HH', w, h) + bytes(0 if rows[y][x] == ',' else 255 for y in range(h) for x in range(w)))
 
 # An attribute file has a byte a tile number from offset 123: tile 0 floor (attribute 0), tile 1 wall (1).
 def make_atr(name):
