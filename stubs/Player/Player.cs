@@ -150,7 +150,7 @@ public static class Player
 		var runs = new List<(float x, float y, float r, string s)>();
 		foreach (var g in kept.OrderBy(g => Math.Round(g.y)).ThenBy(g => g.x)) {
 			int last = runs.Count - 1;
-			if (last >= 0 && Math.Abs(runs[last].y - g.y) < 1 && Math.Abs(runs[last].r - g.x) < 2) {
+			if (last >= 0 && Math.Abs(runs[last].y - g.y) < 1 && g.x > runs[last].x && g.x < runs[last].r + 2) {
 				runs[last] = (runs[last].x, runs[last].y, g.r, runs[last].s + g.c);
 			} else {
 				runs.Add((g.x, g.y, g.r, g.c.ToString()));

@@ -1,0 +1,66 @@
+// Jobs 10 and 11: a battle from an encounter in the east forest and one from the ogre's message,
+// their results and the game over. The battle's rolls come from the seed in the system save
+// (savedata0, bytes 110-125), which a first start takes from the clock; each test writes a fixed
+// one after start-up so the same steps give the same battle.
+using System.IO;
+using Xunit;
+
+public class BattleTests
+{
+	// Start-up on a fresh save, a fixed seed, then the game started again up to the east forest
+	// (the player on cell 2, 5).
+	static string ToForest()
+	{
+		string save = Game.NewSave();
+		Game.Run(save, Game.ToTitle);
+		string file = Path.Combine(save, "savedata0");
+		byte[] sys = File.ReadAllBytes(file);
+		uint s = 1;
+		uint[] seed = { s, s * 69069 + 1, s * 1103515245 + 12345, s ^ 0x5bd1e995 };
+		for (int i = 0; i < 4; i++)
+			System.BitConverter.GetBytes(seed[i]).CopyTo(sys, 110 + 4 * i);
+		File.WriteAllBytes(file, sys);
+		return save;
+	}
+
+	const string Forest = "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + "key RightArrow 56\n";
+	// One command of the hero: the ring, the skill, its target, and the go.
+	const string Command = "key A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\ntap 840 580\nwait 700\n";
+
+	[Fact]
+	public void AnEncounterInTheForestIsWonWithExperienceMoneyAndALevelUp()
+	{
+		string output = Game.Run(ToForest(), Forest + "key RightArrow 40\nwait 100\ntap 480 320\n"
+			+ Command + Command + Command + Command + "show\n");
+		Assert.Contains("獲得ＥＸＰ", output);
+		Assert.Contains("獲得金", output);
+		Assert.Contains("レベルＵＰ！", output);
+		Assert.Contains("427,91 ２", output);      // level 2
+		Assert.Contains("439,141 ７２", output);   // HP 72
+	}
+
+	// The ogre's message starts its battle, which the hero loses.
+	const string Ogre = "wait 150\nkey UpArrow 8\nwait 20\nkey A\nwait 120\nshow\nkey A\nwait 720\n" + Command + Command + "wait 300\nshow\n";
+
+	[Fact]
+	public void TheOgresScriptedBattleIsLostToTheGameOverChoices()
+	{
+		string save = ToForest();
+		string output = Game.Run(save, Forest + Ogre
+			+ "tap 480 264\nwait 10\ntap 480 264\nwait 30\nshow\n"                    // revive: no GSP, it stays
+			+ "tap 480 325\nwait 10\ntap 480 325\nwait 30\nshow\n"                    // retry asks first
+			+ "tap 480 312\nwait 10\ntap 480 312\nwait 10\nshow\nwait 300\n"         // yes: the battle again, lost again
+			+ "tap 480 388\nwait 10\ntap 480 388\nwait 30\ntap 480 312\nwait 10\ntap 480 312\nwait 200\ntap 480 300\nwait 30\n");
+		string[] screens = output.Split("--- screen");
+		Assert.Contains("オーガ「ここは通さん！」", output);
+		Assert.Contains("ゲームオーバー", screens[2]);
+		Assert.Contains("１００ＧＳＰで全回復して復活する", screens[2]);
+		Assert.Contains("戦闘をやり直す", screens[2]);
+		Assert.Contains("タイトルへ戻る", screens[2]);
+		Assert.Contains("現在の所持ＧＳＰ：0", screens[3]);
+		Assert.Contains("ゲームオーバー", screens[3]);
+		Assert.Contains("この戦闘の始めから再挑戦します。", screens[4]);
+		Assert.DoesNotContain("ゲームオーバー", screens[5]);
+		Assert.Contains("ＮＥＷ　ＧＡＭＥ", screens[6]);
+	}
+}
