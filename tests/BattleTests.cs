@@ -26,11 +26,17 @@ public class BattleTests
 	const string Forest = "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + "key RightArrow 56\n";
 	// One command of the hero: the ring, the skill, its target, and the go.
 	const string Command = "key A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\ntap 840 580\nwait 700\n";
+	// From the forest to the goblin's battle, and the tap that closes the formation chart of the
+	// first turn (the command ring follows).
+	const string Encounter = "key RightArrow 40\nwait 100\ntap 480 320\n";
+	const string Ring = "tap 480 320\nwait 30\n";
+	// The ring turned to retreat and the prompt answered yes.
+	const string Retreat = "key RightArrow\nwait 10\nkey DownArrow\nwait 10\nkey A\nwait 10\nshow\ntap 640 360\nwait 5\nshow\n";
 
 	[Fact]
 	public void AnEncounterInTheForestIsWonWithExperienceMoneyAndALevelUp()
 	{
-		string output = Game.Run(ToForest(), Forest + "key RightArrow 40\nwait 100\ntap 480 320\n"
+		string output = Game.Run(ToForest(), Forest + Encounter
 			+ Command + Command + Command + Command + "show\n");
 		Assert.Contains("獲得ＥＸＰ", output);
 		Assert.Contains("獲得金", output);
@@ -40,7 +46,8 @@ public class BattleTests
 	}
 
 	// The ogre's message starts its battle, which the hero loses.
-	const string Ogre = "wait 150\nkey UpArrow 8\nwait 20\nkey A\nwait 120\nshow\nkey A\nwait 720\n" + Command + Command + "wait 300\nshow\n";
+	const string ToOgre = "wait 150\nkey UpArrow 8\nwait 20\nkey A\nwait 120\nshow\nkey A\nwait 720\n";
+	const string Ogre = ToOgre + Command + Command + "wait 300\nshow\n";
 
 	[Fact]
 	public void TheOgresScriptedBattleIsLostToTheGameOverChoices()
@@ -62,5 +69,51 @@ public class BattleTests
 		Assert.Contains("この戦闘の始めから再挑戦します。", screens[4]);
 		Assert.DoesNotContain("ゲームオーバー", screens[5]);
 		Assert.Contains("ＮＥＷ　ＧＡＭＥ", screens[6]);
+	}
+
+	[Fact]
+	public void TheGoblinLetsTheHeroRunAway()
+	{
+		string output = Game.Run(ToForest(), Forest + Encounter + "wait 300\n" + Ring + Retreat + "wait 200\n");
+		string[] screens = output.Split("--- screen");
+		Assert.Contains("戦闘から離脱しますか？", screens[1]);
+		Assert.Contains("アレンは逃げ出した", screens[2]);
+		Assert.DoesNotContain("獲得ＥＸＰ", output);
+		Assert.Contains("images: set_006", screens[3]);   // the field's pad/tap button
+	}
+
+	[Fact]
+	public void TheOgreRefusesTheRetreat()
+	{
+		string output = Game.Run(ToForest(), Forest + ToOgre + Ring + Retreat);
+		string[] screens = output.Split("--- screen");
+		Assert.Contains("戦闘から離脱しますか？", screens[2]);
+		Assert.Contains("はい", screens[2]);
+		Assert.Contains("まわりこまれた！", screens[3]);
+	}
+
+	// Down twice moves the pad cursor from the ring to the auto button: the hero fights alone.
+	[Fact]
+	public void AutoBattleWinsTheEncounterWithoutCommands()
+	{
+		string output = Game.Run(ToForest(), Forest + Encounter + "wait 300\n" + Ring
+			+ "key DownArrow\nwait 10\nkey DownArrow\nwait 10\nkey A\nwait 300\nshow\n");
+		Assert.Contains("獲得ＥＸＰ", output);
+		Assert.Contains("レベルＵＰ！", output);
+	}
+
+	// Slash from the weapon panel (up switches to its skill) stuns the ogre at this seed; a tap on
+	// the burst button opens the burst, and a tap on the weapon panel picks each of its three hits.
+	[Fact]
+	public void SlashStunsTheOgreAndTheBurstHitsThreeTimes()
+	{
+		string output = Game.Run(ToForest(), Forest + ToOgre + Ring
+			+ "key A\nwait 30\nkey A\nwait 30\nkey UpArrow\nwait 10\nkey A\nwait 7\nkey A\nwait 40\ntap 480 320\nwait 10\nshow\n"
+			+ "tap 700 400\nwait 10\ntap 700 400\nwait 10\ntap 700 400\nwait 70\nshow\n");
+		string[] screens = output.Split("--- screen");
+		Assert.Contains("バースト攻撃", screens[2]);
+		Assert.Contains("敵がひるんだ！", screens[2]);
+		Assert.Contains("556,5 ３", screens[2]);      // three hits left to choose
+		Assert.Contains("５ＨＩＴ", screens[3]);
 	}
 }
