@@ -10,8 +10,14 @@ public partial class gameSystem
 	public static string[] item_setumei_tbl = {
 		"HPを30回復する。", "", "",
 		"HPを80回復する。", "", "",
-		"SPを20回復する。", "", "" };
-	public static string[] skill_one_setumei_tbl;
+		"SPを20回復する。", "", "",
+		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+		"幅の広い両刃の剣。", "", "",
+		"木を削って作った杖。", "", "" };
+	// Three lines for the skill a weapon carries (its parameter 17), by skill number (skill_data_tbl).
+	public static string[] skill_one_setumei_tbl = { "敵1体を斬りつける。", "", "",
+		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+		"炎で敵1体を攻撃する。", "", "" };
 	public string[][] e_menu_sel_ans_str_tbl;
 	// The answers of each yes/no window (menu_sel_str_tbl), first the one that declines.
 	public string[][] menu_sel_ans_str_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 

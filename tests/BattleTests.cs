@@ -8,14 +8,13 @@ using Xunit;
 public class BattleTests
 {
 	// Start-up on a fresh save, a fixed seed, then the game started again up to the east forest
-	// (the player on cell 2, 5).
-	static string ToForest()
+	// (the player on cell 2, 5). A test may give another seed.
+	static string ToForest(uint s = 1)
 	{
 		string save = Game.NewSave();
 		Game.Run(save, Game.ToTitle);
 		string file = Path.Combine(save, "savedata0");
 		byte[] sys = File.ReadAllBytes(file);
-		uint s = 1;
 		uint[] seed = { s, s * 69069 + 1, s * 1103515245 + 12345, s ^ 0x5bd1e995 };
 		for (int i = 0; i < 4; i++)
 			System.BitConverter.GetBytes(seed[i]).CopyTo(sys, 110 + 4 * i);
@@ -115,5 +114,25 @@ public class BattleTests
 		Assert.Contains("敵がひるんだ！", screens[2]);
 		Assert.Contains("556,5 ３", screens[2]);      // three hits left to choose
 		Assert.Contains("５ＨＩＴ", screens[3]);
+	}
+
+	// The wood rod from the chest west of the start is equipped in the hero's second weapon slot
+	// (main menu, Equipment, the hero, the slot right of the first); the weapon choice then has two
+	// panels, and a tap on the rod's, up to its skill and a second tap cast its fire on the ogre.
+	// At seed 16 the ogre misses first.
+	const string Rod = "key LeftArrow 8\nwait 30\nkey A\nwait 120\nshow\nkey A\nwait 30\n"
+		+ "key Menu\nwait 20\nkey DownArrow\nwait 10\nkey A\nwait 20\nkey A\nwait 30\nkey RightArrow\nwait 20\nkey A\nwait 30\nkey A\nwait 30\n"
+		+ "key Menu\nwait 20\nkey Menu\nwait 20\nkey Menu\nwait 30\nkey RightArrow 8\n";
+
+	[Fact]
+	public void TheRodFromAChestIsEquippedAndItsFireUsedInBattle()
+	{
+		string output = Game.Run(ToForest(16), Forest.Replace("key RightArrow 56", Rod + "key RightArrow 56") + ToOgre + Ring
+			+ "key A\nwait 30\nkey A\nwait 30\nshow\ntap 671 330\nwait 10\nkey UpArrow\nwait 10\ntap 671 330\nwait 30\nkey A\nwait 30\nkey A\nwait 10\nshow\n");
+		string[] screens = output.Split("--- screen");
+		Assert.Contains("ウッドロッド", screens[1]);
+		Assert.Contains("スラッシュ", screens[3]);   // the broadsword's panel and the rod's
+		Assert.Contains("ファイア", screens[3]);
+		Assert.Contains("アレンのファイア", screens[4]);
 	}
 }
