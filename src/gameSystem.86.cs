@@ -177,6 +177,19 @@ public partial class gameSystem {
 	 * (btl_efe_draw, skill_effect_draw_end) and 33, btl_chart_draw runs KEY_DIR_24, and the queue
 	 * counts down in que_tbl_move_chk while act_chr_flg is clear.
 	 */
+	// The weapon panel (b_key_tbl[2]) tapped this frame, or k (the number of weapons) when none was.
+	private int btl_wep_key_get(GameLib app, int k)
+	{
+		for(int i = 0; i < k; i++)
+		{
+			if((app.joyTrg & (1L << b_key_tbl[2][i])) != 0)
+			{
+				return i;
+			}
+		}
+		return k;
+	}
+
 	private void btl_main(GameLib app)
 	{
 		int i, j, k;
@@ -532,13 +545,7 @@ public partial class gameSystem {
 				break;
 			}
 			k = get_wep_soubi_max(app);
-			for(i = 0; i < k; i++)
-			{
-				if((app.joyTrg & (1L << b_key_tbl[2][i])) != 0)
-				{
-					break;
-				}
-			}
+			i = btl_wep_key_get(app, k);
 			if(i < k && i != app.selGrp)
 			{
 				snd_req_sub(app, 12);
@@ -577,13 +584,7 @@ public partial class gameSystem {
 				break;
 			}
 			k = get_wep_soubi_max(app);
-			for(i = 0; i < k; i++)
-			{
-				if((app.joyTrg & (1L << b_key_tbl[2][i])) != 0)
-				{
-					break;
-				}
-			}
+			i = btl_wep_key_get(app, k);
 			if(i < k && i != app.selGrp)
 			{
 				snd_req_sub(app, 12);
