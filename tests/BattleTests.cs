@@ -33,11 +33,12 @@ public class BattleTests
 	const string Retreat = "key RightArrow\nwait 10\nkey DownArrow\nwait 10\nkey A\nwait 10\nshow\ntap 640 360\nwait 5\nshow\n";
 
 	[Fact]
-	public void AnEncounterInTheForestIsWonWithExperienceMoneyAndALevelUp()
+	public void AnEncounterInTheForestIsWonWithExperienceMoneyAnItemAndALevelUp()
 	{
 		string output = Game.Run(ToForest(), Forest + Encounter
-			+ Command + Command + Command + Command + "show\n");
+			+ Command + Command + Command + Command + "tap 480 320\nwait 30\nshow\n");
 		Assert.Contains("獲得ＥＸＰ", output);
+		Assert.Contains("448,316 ポーション", output);   // the goblin's drop
 		Assert.Contains("獲得金", output);
 		Assert.Contains("レベルＵＰ！", output);
 		Assert.Contains("427,91 ２", output);      // level 2
