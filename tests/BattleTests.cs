@@ -71,6 +71,23 @@ public class BattleTests
 		Assert.Contains("ＮＥＷ　ＧＡＭＥ", screens[6]);
 	}
 
+	// Points bought before (the store stand-in sells none), written into the point record
+	// (savedata6, LE32 at 0): the revive takes 100 of them, the hero fights on and falls again.
+	[Fact]
+	public void TheHeroRevivesForOneHundredGspAndFightsOn()
+	{
+		string save = ToForest();
+		byte[] points = new byte[40];
+		System.BitConverter.GetBytes(100).CopyTo(points, 0);
+		File.WriteAllBytes(Path.Combine(save, "savedata6"), points);
+		string output = Game.Run(save, Forest + ToOgre + Command + "wait 300\nshow\n"
+			+ "tap 480 264\nwait 10\ntap 480 264\nwait 10\ntap 480 312\nwait 10\ntap 480 312\nwait 5\nshow\nwait 230\nshow\n");
+		string[] screens = output.Split("--- screen");
+		Assert.Contains("現在の所持ＧＳＰ：100", screens[2]);
+		Assert.Contains("全回復で復活！！", screens[3]);
+		Assert.Contains("現在の所持ＧＳＰ：0", screens[4]);
+	}
+
 	[Fact]
 	public void TheGoblinLetsTheHeroRunAway()
 	{
