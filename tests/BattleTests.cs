@@ -138,7 +138,7 @@ public class BattleTests
 	// (main menu, Equipment, the hero, the slot right of the first); the weapon choice then has two
 	// panels, and a tap on the rod's, up to its skill and a second tap cast its fire on the ogre.
 	// At seed 16 the ogre misses first.
-	const string Rod = "key LeftArrow 8\nwait 30\nkey A\nwait 120\nshow\nkey A\nwait 30\n"
+	const string Rod = "key LeftArrow 8\nwait 30\nkey A\nwait 120\nkey A\nwait 60\nshow\nkey A\nwait 30\n"
 		+ "key Menu\nwait 20\nkey DownArrow\nwait 10\nkey A\nwait 20\nkey A\nwait 30\nkey RightArrow\nwait 20\nkey A\nwait 30\nkey A\nwait 30\n"
 		+ "key Menu\nwait 20\nkey Menu\nwait 20\nkey Menu\nwait 30\nkey RightArrow 8\n";
 
@@ -148,7 +148,7 @@ public class BattleTests
 		string output = Game.Run(ToForest(16), Forest.Replace("key RightArrow 56", Rod + "key RightArrow 56") + ToOgre + Ring
 			+ "key A\nwait 30\nkey A\nwait 30\nshow\ntap 671 330\nwait 10\nkey UpArrow\nwait 10\ntap 671 330\nwait 30\nkey A\nwait 30\nkey A\nwait 10\nshow\n");
 		string[] screens = output.Split("--- screen");
-		Assert.Contains("ウッドロッド", screens[1]);
+		Assert.Contains("64,494 ウッドロッドを手に入れた！", screens[1]);
 		Assert.Contains("スラッシュ", screens[3]);   // the broadsword's panel and the rod's
 		Assert.Contains("ファイア", screens[3]);
 		Assert.Contains("アレンのファイア", screens[4]);
