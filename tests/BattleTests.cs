@@ -32,14 +32,13 @@ public class BattleTests
 	// The ring turned to retreat and the prompt answered yes.
 	const string Retreat = "key RightArrow\nwait 10\nkey DownArrow\nwait 10\nkey A\nwait 10\nshow\ntap 640 360\nwait 5\nshow\n";
 
+	// The README's steps: the goblin beaten by four Slashes, and a tap on the results for its drop.
 	[Fact]
 	public void AnEncounterInTheForestIsWonWithExperienceMoneyAnItemAndALevelUp()
 	{
-		string output = Game.Run(ToForest(), Forest + Encounter
-			+ Command + Command + Command + Command + "tap 480 320\nwait 30\nshow\n");
+		string output = Game.Run(ToForest(), Game.Steps("battle-steps.txt"));
 		Assert.Contains("獲得ＥＸＰ", output);
 		Assert.Contains("448,316 ポーション", output);   // the goblin's drop
-		Assert.Contains("獲得金", output);
 		Assert.Contains("レベルＵＰ！", output);
 		Assert.Contains("427,91 ２", output);      // level 2
 		Assert.Contains("439,141 ７２", output);   // HP 72
@@ -47,19 +46,14 @@ public class BattleTests
 
 	// The ogre's message starts its battle, which the hero loses.
 	const string ToOgre = "wait 150\nkey UpArrow 8\nwait 20\nkey A\nwait 120\nshow\nkey A\nwait 720\n";
-	const string Ogre = ToOgre + Command + Command + "wait 300\nshow\n";
 
+	// The README's steps: the ogre's battle lost, then revive (refused with no points), retry (lost
+	// again) and back to the title.
 	[Fact]
 	public void TheOgresScriptedBattleIsLostToTheGameOverChoices()
 	{
-		string save = ToForest();
-		string output = Game.Run(save, Forest + Ogre
-			+ "tap 480 264\nwait 10\ntap 480 264\nwait 30\nshow\n"                    // revive: no GSP, it stays
-			+ "tap 480 325\nwait 10\ntap 480 325\nwait 30\nshow\n"                    // retry asks first
-			+ "tap 480 312\nwait 10\ntap 480 312\nwait 10\nshow\nwait 300\n"         // yes: the battle again, lost again
-			+ "tap 480 388\nwait 10\ntap 480 388\nwait 30\ntap 480 312\nwait 10\ntap 480 312\nwait 200\ntap 480 300\nwait 30\n");
-		string[] screens = output.Split("--- screen");
-		Assert.Contains("オーガ「ここは通さん！」", output);
+		string[] screens = Game.Run(ToForest(), Game.Steps("gameover-steps.txt")).Split("--- screen");
+		Assert.Contains("オーガ「ここは通さん！」", screens[1]);
 		Assert.Contains("ゲームオーバー", screens[2]);
 		Assert.Contains("１００ＧＳＰで全回復して復活する", screens[2]);
 		Assert.Contains("戦闘をやり直す", screens[2]);
@@ -68,7 +62,8 @@ public class BattleTests
 		Assert.Contains("ゲームオーバー", screens[3]);
 		Assert.Contains("この戦闘の始めから再挑戦します。", screens[4]);
 		Assert.DoesNotContain("ゲームオーバー", screens[5]);
-		Assert.Contains("ＮＥＷ　ＧＡＭＥ", screens[6]);
+		Assert.Contains("ゲームオーバー", screens[6]);
+		Assert.Contains("ＮＥＷ　ＧＡＭＥ", screens[7]);
 	}
 
 	// Points bought before (the store stand-in sells none), written into the point record

@@ -12,6 +12,12 @@ static class Game
 	// the first arrival's message closed. The player stands on cell (5, 7).
 	public const string ToField = "tap 480 440\nwait 30\ntap 356 420\nwait 30\nkey A 60\nwait 300\nkey A\nwait 20\n";
 
+	// A steps file of tests/ (copied beside the tests).
+	public static string Steps(string name)
+	{
+		return File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, name));
+	}
+
 	public static string NewSave()
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Path.GetRandomFileName());
