@@ -104,12 +104,12 @@ public class BattleTests
 		Assert.Contains("まわりこまれた！", screens[3]);
 	}
 
-	// Down twice moves the pad cursor from the ring to the auto button: the hero fights alone.
+	// A tap on the auto button above the ring: the hero fights alone.
 	[Fact]
 	public void AutoBattleWinsTheEncounterWithoutCommands()
 	{
 		string output = Game.Run(ToForest(), Forest + Encounter + "wait 300\n" + Ring
-			+ "key DownArrow\nwait 10\nkey DownArrow\nwait 10\nkey A\nwait 300\nshow\n");
+			+ "tap 880 174\nwait 300\nshow\n");
 		Assert.Contains("獲得ＥＸＰ", output);
 		Assert.Contains("レベルＵＰ！", output);
 	}
