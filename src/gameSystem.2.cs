@@ -105,8 +105,20 @@ public partial class gameSystem
 		"ダウンロードします。",
 		"画面をタッチして進んでください。"
 	};
-	public static string[][] e_prologue2_str;
-	public static string[][] prologue2_str;
+	// The ending's lines, scrolled up like the prologue's: {col_tbl index, text}. The scroll reads
+	// both languages' tables for its bounds.
+	public static string[][] e_prologue2_str = {
+		new string[] { "0", "The light that guarded the world" },
+		new string[] { "0", "shines again." },
+		new string[] { "0", "The young man's journey has ended," },
+		new string[] { "0", "and another is about to begin." }
+	};
+	public static string[][] prologue2_str = {
+		new string[] { "0", "世界を守る光は、" },
+		new string[] { "0", "ふたたび輝きをとりもどした。" },
+		new string[] { "0", "若者の旅はここで終わり、" },
+		new string[] { "0", "また新しい旅が始まろうとしている。" }
+	};
 	public string[] e_sftKeyTbl;
 	// Soft key labels by number (sftKeyChg); c_menu_return keeps the number of the label shown.
 	public string[] sftKeyTbl = {
