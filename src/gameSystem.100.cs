@@ -1102,7 +1102,15 @@ public partial class gameSystem{
 		public int[] scr_keep_msg_line = new int[5];
 		public short[] scr_keep_name_idx = new short[50];
 		public int[] scr_msg_draw_flg = new int[5];
-		public sbyte[] sys_save = new sbyte[256];
+		// A first start saves the settings the options' full reset gives (gameSystem.52.cs): the three
+		// volumes 40, 60 and 80 and the other defaults.
+		public sbyte[] sys_save = sys_save_first();
+		static sbyte[] sys_save_first() {
+			sbyte[] s = new sbyte[256];
+			s[2] = 40; s[26] = 60; s[27] = 80;
+			s[3] = 1; s[22] = 1; s[29] = 1; s[44] = 100; s[46] = 1; s[54] = 2; s[55] = 1; s[56] = 1; s[61] = 1; s[65] = 1; s[71] = 1;
+			return s;
+		}
 
 		/// <summary>
 		/// The per-combatant tables in this class have 12 slots, and one index names the same

@@ -1,7 +1,8 @@
 // Jobs 10 and 11: a battle from an encounter in the east forest and one from the ogre's message,
 // their results and the game over. The battle's rolls come from the seed in the system save
 // (savedata0, bytes 110-125), which a first start takes from the clock; each test writes a fixed
-// one after start-up so the same steps give the same battle.
+// one after start-up so the same steps give the same battle, with the voices off (byte 27), whose
+// choice takes rolls too.
 using System.IO;
 using Xunit;
 
@@ -9,7 +10,7 @@ public class BattleTests
 {
 	// Start-up on a fresh save, a fixed seed, then the game started again up to the east forest
 	// (the player on cell 2, 5). A test may give another seed.
-	static string ToForest(uint s = 1)
+	static string ToForest(uint s = 1, bool voices = false)
 	{
 		string save = Game.NewSave();
 		Game.Run(save, Game.ToTitle);
@@ -18,6 +19,8 @@ public class BattleTests
 		uint[] seed = { s, s * 69069 + 1, s * 1103515245 + 12345, s ^ 0x5bd1e995 };
 		for (int i = 0; i < 4; i++)
 			System.BitConverter.GetBytes(seed[i]).CopyTo(sys, 110 + 4 * i);
+		if (!voices)
+			sys[27] = 0;   // voices off: a battle's opening voice is drawn from the same rolls
 		File.WriteAllBytes(file, sys);
 		return save;
 	}
@@ -46,6 +49,18 @@ public class BattleTests
 
 	// The ogre's message starts its battle, which the hero loses.
 	const string ToOgre = "wait 150\nkey UpArrow 8\nwait 20\nkey A\nwait 120\nshow\nkey A\nwait 720\n";
+
+	// Job 31: the title's and the battle's music, the buttons' sound effects and the fighters'
+	// voices reach the sound driver (the player prints them after each screen).
+	[Fact]
+	public void MusicEffectsAndVoicesReachTheSoundDriver()
+	{
+		string output = Game.Run(ToForest(1, true), Game.Steps("battle-steps.txt"));
+		Assert.Contains("bgm 0", output);        // the title
+		Assert.Contains("bgm 1", output);        // the battle
+		Assert.Contains("se 13 ch 1", output);   // a button decided
+		Assert.Contains(", voice ", output);
+	}
 
 	// The README's steps: the ogre's battle lost, then revive (refused with no points), retry (lost
 	// again) and back to the title.

@@ -114,6 +114,9 @@ public static class Player
 	{
 		Console.WriteLine("--- screen");
 		foreach (string line in screen) Console.WriteLine(line);
+		// What the sound driver was asked to play since the last print.
+		if (Slb.SndDrv.log.Count > 0) Console.WriteLine("sounds: " + string.Join(", ", Slb.SndDrv.log));
+		Slb.SndDrv.log.Clear();
 	}
 
 	// The text runs drawn this frame, top to bottom, then the names of the images drawn. The outline and

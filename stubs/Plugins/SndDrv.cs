@@ -45,8 +45,10 @@ namespace Slb
 			log.Add("vol " + bgm_vol + " " + se_vol + " " + voice_vol);
 		}
 
+		// The piece already playing goes on (the game asks for it again each frame on some screens).
 		public static void bgm_req(int no)
 		{
+			if(ch_no[AudioTable.CH_BGM] == no) return;
 			ch_no[AudioTable.CH_BGM] = no;
 			log.Add("bgm " + no);
 		}
