@@ -1,6 +1,8 @@
 public partial class gameSystem
 {
-	public int[] fld_menu_idx_tbl;
+	// Icon patterns (set_006) of the field menu's ten icons, then of the system menu's five: save,
+	// load, records, options, quit.
+	public int[] fld_menu_idx_tbl = { 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 22, 23, 24, 25, 26 };
 	private void menu_skill_ctrl(GameLib app)
 	{
 		int num = 0;
