@@ -4,10 +4,52 @@ public partial class gameSystem
     public short[] help_ptn;
     public string[] e_help_head;
     public string[] e_help_head_setumei;
-    public string[] help_head;
-    public string[] help_head_setumei;
+    // The topics of the help list, drawn two to a row, with three lines of description each.
+    public string[] help_head = { "基本操作", "フィールド", "メニュー", "バトル", "武器", "クエスト", "セーブ", "オプション" };
+    public string[] help_head_setumei = {
+        "画面のタッチとキーでの操作の仕方です。", "ボタンを選んで決める方法と、", "前の画面への戻り方を説明します。",
+        "フィールドでの移動と調べ方です。", "人と話したり、宝箱を開けたりできます。", "",
+        "メニュー画面の使い方です。", "アイテム、スキル、装備、ステータスなどを", "確かめたり使ったりできます。",
+        "バトルの進め方です。", "武器やスキルを選んで敵と戦います。", "",
+        "武器の強化と分解です。", "武器はメニューの「武器強化」で", "強くすることができます。",
+        "クエストの受け方です。", "町の人から依頼を受けて、", "報酬を手に入れましょう。",
+        "セーブとロードの仕方です。", "セーブは３つまで残せます。", "",
+        "オプションで変えられる設定です。", "音量や操作の方法を変えられます。", "",
+    };
     public string[][] e_help;
-    public string[][] help;
+    // The lines of each topic. Plain text starts at x 463, so a line holds 18 characters; the
+    // markup at a line's start is read by menu_help_draw ("@D" colour, "*" centred).
+    public string[][] help = {
+        new string[] {
+            "@0タッチでの操作", "ボタンや項目にタッチ", "して選びます。", "選んだボタンにもう一度", "タッチすると決定です。", "",
+            "@0キーでの操作", "方向キーで項目を選び、", "決定キーで決めます。", "キャンセルキーで一つ前", "の画面に戻ります。", "",
+            "@0長い説明の読み方", "上下に指でなぞるか、", "方向キーの上下で少し、", "左右で７行ずつ", "送ります。", "",
+            "*－　おわり　－",
+        },
+        new string[] {
+            "@0移動", "行きたい場所にタッチ", "すると歩きます。", "右下のボタンで、", "画面のパッドでの移動に", "切り替えられます。", "",
+            "@0調べる", "人や宝箱の前で決定", "すると、話したり", "開けたりします。",
+        },
+        new string[] {
+            "@0メニュー", "フィールドでメニューを", "開くと、アイテム、", "スキル、装備、", "ステータス、戦略、", "システムなどを", "選べます。",
+        },
+        new string[] {
+            "@0バトル", "敵に出会うとバトルに", "なります。武器や", "スキルを選び、", "狙う敵を決めて", "攻撃します。", "",
+            "@0オート", "オートボタンで", "自動で戦います。",
+        },
+        new string[] {
+            "@0武器強化", "武器を強化すると", "攻撃力が上がります。", "いらない武器は", "分解できます。",
+        },
+        new string[] {
+            "@0クエスト", "町の人から依頼を", "受けると、メニューの", "クエストで内容を", "確かめられます。",
+        },
+        new string[] {
+            "@0セーブ", "メニューのシステムから", "セーブできます。", "タイトルの", "ＬＯＡＤ　ＧＡＭＥで", "続きから遊べます。",
+        },
+        new string[] {
+            "@0オプション", "ＢＧＭや効果音の音量、", "操作の方法などを", "変えられます。", "変えた設定は", "すぐに保存されます。",
+        },
+    };
     /// <summary>
     /// Per-frame input for the help screen. sys_menu_pha 0 is the topic list and any other value a
     /// topic page. No input is handled while menu_act_time is nonzero or an exit is pending.
