@@ -3,12 +3,15 @@ using UnityEngine.SceneManagement;
 
 public partial class gameSystem
 {
-	public int[] opt_idx_cnt;
-	public int[] sys_sav_tbl;
-	public sbyte[] opt_dat_idx_clr;
-	public short[] sound_test_num_tbl;
+	// The number of values of each option, and the system save byte holding it (-1: none).
+	public int[] opt_idx_cnt = { 101, 101, 101, 4, 2, 1, 2, 2, 2, 2, 4, 1, 2, 2, 2, 2, 1, 1, 2, 2 };
+	public int[] sys_sav_tbl = { 2, 26, 27, 25, 6, -1, 65, 70, 46, 71, 28, -1, 55, 29, 22, 3, -1, -1, 61, 48 };
+	// The rows once the game is cleared (sys_save[19]): the same options.
+	public sbyte[] opt_dat_idx_clr = { 4, 3, 18, 5, 6, 7, 8, 9, 10, 11, 32, 32, 12, 13, 14, 15, 0, 1, 2, 16, 19, 32, 32, 32, 17 };
+	// The tunes of the sound test, by their BGM numbers.
+	public short[] sound_test_num_tbl = { 0, 1, 2, 3, 4, 5, 6, 7, 8 };
 	public string[] e_sound_test_str_tbl;
-	public string[] sound_test_str_tbl;
+	public string[] sound_test_str_tbl = { "ＢＧＭ　０１", "ＢＧＭ　０２", "ＢＧＭ　０３", "ＢＧＭ　０４", "ＢＧＭ　０５", "ＢＧＭ　０６", "ＢＧＭ　０７", "ＢＧＭ　０８", "ＢＧＭ　０９" };
 	private void menu_option_ctrl(GameLib app)
 	{
 		int analogTouched = 0;
@@ -564,6 +567,12 @@ public partial class gameSystem
 					this.snd_req_sub(app, 13, 1);
 					app.selSubMnu = 0;
 				}
+			}
+			else
+			{
+				app.sysTim--;
+				app.curTim = app.sysTim % 3;
+			}
 				int flickResult = this.menu_flick_ctrl(app, ref app.selOptSta, 4);
 				if (flickResult != 0)
 				{
@@ -580,12 +589,6 @@ public partial class gameSystem
 					}
 					app.genCnt = 0;
 				}
-			}
-			else
-			{
-				app.sysTim--;
-				app.curTim = app.sysTim % 3;
-			}
 		}
 		// Back first sets title_menu_end_flg. A later frame with no menu motion restores the phase
 		// and music, saves, and reports settings.

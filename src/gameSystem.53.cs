@@ -6,10 +6,38 @@ public partial class gameSystem {
 	public const long _KEY_DIR_DOWN_R = 16;
 	public string[] e_opt_idx_str;
 	public string[] e_opt_setumei_tbl;
-	public string[] opt_idx_str;
-	public string[] opt_setumei_tbl;
+	// Each option's name, three lines of description, and the names of its values (opt_idx_cnt).
+	public string[] opt_idx_str = { "ＢＧＭ", "効果音", "ボイス", "難易度", "文字送り", "サウンドテスト", "ミニマップ", "配置図の位置", "タッチエフェクト", "影",
+		"操作タイプ", "パッドの位置", "オートボタン", "カーソルボタン", "バトルエフェクト", "バイブレーション", "音量リセット", "設定リセット", "エンカウント予告", "データ送信" };
+	public string[] opt_setumei_tbl = {
+		"ＢＧＭの音量を変えます。", "", "",
+		"効果音の音量を変えます。", "", "",
+		"ボイスの音量を変えます。", "", "",
+		"ゲームの難易度を変えます。", "難しいほど敵が強くなります。", "",
+		"メッセージの文字が出る速さを変えます。", "", "",
+		"ゲームの曲を聴くことができます。", "", "",
+		"フィールドにミニマップを表示するかを選びます。", "", "",
+		"バトルで味方と敵の配置図を出す場所を選びます。", "", "",
+		"画面にタッチした所にエフェクトを出すかを選びます。", "", "",
+		"キャラクターの影を表示するかを選びます。", "", "",
+		"フィールドでの移動の方法を選びます。", "タッチは行きたい場所へのタッチで、", "パッドは画面のパッドで移動します。",
+		"画面のパッドの位置と透明度を変えます。", "", "",
+		"バトルにオートバトルのボタンを出すかを選びます。", "", "",
+		"バトルにカーソルのボタンを出すかを選びます。", "", "",
+		"バトルで技のエフェクトを表示するかを選びます。", "", "",
+		"バイブレーションを使うかを選びます。", "", "",
+		"音量を初期設定に戻します。", "", "",
+		"全ての設定を初期設定に戻します。", "", "",
+		"敵が近づくと画面の端の色で知らせます。", "", "",
+		"ゲームの利用状況を匿名で送信するかを選びます。", "", "",
+	};
 	public string[][] e_opt_dat_str;
-	public string[][] opt_dat_str;
+	public string[][] opt_dat_str = { null, null, null,
+		new string[] { "ＥＡＳＹ", "ＮＯＲＭＡＬ", "ＨＡＲＤ", "ＨＥＬＬ" }, new string[] { "普通", "速い" }, new string[] { "聴く" },
+		new string[] { "表示しない", "表示する" }, new string[] { "左上", "右下" }, new string[] { "ＯＦＦ", "ＯＮ" }, new string[] { "ＯＦＦ", "ＯＮ" },
+		new string[] { "タッチＡ", "タッチＢ", "パッド", "パッド（大）" }, new string[] { "設定する" },
+		new string[] { "表示しない", "表示する" }, new string[] { "表示しない", "表示する" }, new string[] { "ＯＦＦ", "ＯＮ" }, new string[] { "ＯＦＦ", "ＯＮ" },
+		new string[] { "実行" }, new string[] { "実行" }, new string[] { "ＯＦＦ", "ＯＮ" }, new string[] { "送信しない", "送信する" } };
 
 	private void menu_option_draw(gameSystem.GameLib app){
 
