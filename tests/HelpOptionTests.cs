@@ -1,0 +1,62 @@
+// Jobs 24, 25 and 29: the title's options, help, and the controller button settings.
+using System.IO;
+using Xunit;
+
+public class HelpOptionTests
+{
+	// The title's OPTION button (the first tap moves the cursor to it, the second opens it).
+	const string ToOptions = "tap 480 560\nwait 30\ntap 480 560\nwait 30\n";
+
+	[Fact]
+	public void HelpOpensATopicPagesOnAndGoesBackToTheTitle()
+	{
+		string output = Game.Run(Game.NewSave(), Game.ToTitle + "tap 160 560\nwait 30\ntap 160 560\nwait 30\nshow\ntap 250 240\nwait 20\nshow\n"
+			+ "key RightArrow\nwait 5\nkey RightArrow 10\nwait 5\nshow\nback\nwait 10\nback\nwait 20\n");
+		string[] screens = output.Split("--- screen");
+		Assert.Contains("画面のタッチとキーでの操作の仕方です。", screens[^4]);
+		Assert.Contains("オプション", screens[^4]);
+		Assert.Contains("463,134 タッチでの操作", screens[^3]);
+		Assert.DoesNotContain("おわり", screens[^3]);
+		Assert.Contains("おわり", screens[^2]);
+		Assert.DoesNotContain("463,134 タッチでの操作", screens[^2]);
+		Assert.Contains("ＮＥＷ　ＧＡＭＥ", screens[^1]);
+	}
+
+	[Fact]
+	public void OptionsChangeIsKeptInTheSystemSaveAndTheVolumesReset()
+	{
+		string save = Game.NewSave();
+		// The text speed (first row) is confirmed by a tap; four pages on, the volume reset is
+		// asked and answered yes.
+		string output = Game.Run(save, Game.ToTitle + ToOptions + "tap 654 273\nwait 10\nshow\n"
+			+ "key RightArrow\nwait 20\nkey RightArrow\nwait 20\nkey RightArrow\nwait 20\nkey RightArrow\nwait 20\n"
+			+ "tap 654 573\nwait 10\ntap 654 573\nwait 10\nshow\ntap 628 365\nwait 10\nback\nwait 20\n");
+		string[] screens = output.Split("--- screen");
+		Assert.Contains("630,261 速い", screens[^3]);
+		Assert.Contains("音量を初期設定に戻しますか？", screens[^2]);
+		Assert.Contains("ＮＥＷ　ＧＡＭＥ", screens[^1]);
+		byte[] sys = File.ReadAllBytes(Path.Combine(save, "savedata0"));
+		Assert.Equal(1, sys[6]);
+		Assert.Equal(new byte[] { 40, 60, 80 }, new[] { sys[2], sys[26], sys[27] });
+		Assert.Contains("630,261 速い", Game.Run(save, "wait 150\ntap 480 300\nwait 30\n" + ToOptions));
+	}
+
+	[Fact]
+	public void ControllerSettingsTurnTheICadeOnAndSwapAButton()
+	{
+		string save = Game.NewSave();
+		// Options page 3, the controller row; then ON by the cursor, and the Y button for select.
+		string output = Game.Run(save, Game.ToTitle + ToOptions + "key RightArrow\nwait 20\nkey RightArrow\nwait 20\n"
+			+ "tap 654 473\nwait 10\ntap 654 473\nwait 10\nshow\nkey RightArrow\nwait 10\nkey RightArrow\nwait 10\n"
+			+ "key DownArrow\nwait 10\nkey Y\nwait 10\nshow\nback\nwait 20\n");
+		string[] screens = output.Split("--- screen");
+		Assert.Contains("iCade 設定", screens[^3]);
+		Assert.Contains("610,172 Ｋ", screens[^3]);
+		Assert.Contains("610,172 Ｙ", screens[^2]);
+		Assert.Contains("文字送り", screens[^1]);
+		byte[] sys = File.ReadAllBytes(Path.Combine(save, "savedata0"));
+		Assert.Equal(1, sys[101]);
+		Assert.Equal(4, sys[102]);   // select on Y
+		Assert.Equal(9, sys[104]);   // the menu, which had Y, takes select's K
+	}
+}
