@@ -1132,6 +1132,8 @@ public partial class gameSystem {
 	{
 		app.sync_time = 30; // 2010/01/20
 		snd_stop(app,1);
+		// The field after the battle: menus and equipment checks read field values again.
+		app.battle_flg = false;
 		app.result_start_flg = false;
 		app.snow_btl_map_flg = false;
 

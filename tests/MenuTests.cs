@@ -1,0 +1,52 @@
+// Jobs 12, 13, 15 and 16: the field's main menu (soft key 1, Menu). Its icons draw no text; the
+// arrow keys move over its 5x2 grid (items, skills, upgrade, quests, help / equipment, status,
+// strategy, system, GSP shop) and A opens one.
+using System.IO;
+using Xunit;
+
+public class MenuTests
+{
+	// Start-up on a fresh save with a fixed seed (savedata0, bytes 110-125), then the game started
+	// again up to the start map (the player on cell 5, 7).
+	static string Field(string steps, uint s = 1)
+	{
+		string save = Game.NewSave();
+		Game.Run(save, Game.ToTitle);
+		string file = Path.Combine(save, "savedata0");
+		byte[] sys = File.ReadAllBytes(file);
+		uint[] seed = { s, s * 69069 + 1, s * 1103515245 + 12345, s ^ 0x5bd1e995 };
+		for (int i = 0; i < 4; i++)
+			System.BitConverter.GetBytes(seed[i]).CopyTo(sys, 110 + 4 * i);
+		File.WriteAllBytes(file, sys);
+		return Game.Run(save, "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + steps);
+	}
+
+	// At seed 76 the first goblin of the east forest hurts the hero (38 of 60 HP, no level-up)
+	// and drops a potion; auto battle wins it. The menu's items use the potion on the hero.
+	[Fact]
+	public void APotionFromABattleHealsTheHurtHero()
+	{
+		string[] screens = Field("key RightArrow 56\nkey RightArrow 40\nwait 100\ntap 480 320\nwait 300\ntap 480 320\nwait 30\ntap 880 174\nwait 300\n"
+			+ "tap 480 320\nwait 30\nshow\ntap 480 320\nwait 60\n"
+			+ "key Menu\nwait 20\nkey A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\nshow\nkey A\nwait 60\nshow\n", 76).Split("--- screen");
+		Assert.Contains("448,316 ポーション", screens[1]);
+		Assert.Contains("誰に使用しますか？", screens[2]);
+		Assert.Contains("488,242 ３８/", screens[2]);
+		Assert.Contains("488,242 ６０/", screens[3]);
+		Assert.Contains("ポーションを使い切りました", screens[3]);
+	}
+
+	// The rod from the chest west of the start, marked in the weapons tab, then the discard button
+	// below the list and yes.
+	[Fact]
+	public void TheRodIsDiscardedFromTheWeaponsTab()
+	{
+		string[] screens = Field("key LeftArrow 8\nwait 30\nkey A\nwait 120\nkey A\nwait 60\nkey A\nwait 30\n"
+			+ "key Menu\nwait 20\nkey A\nwait 30\nkey RightArrow\nwait 10\nkey DownArrow\nwait 10\nshow\n"
+			+ "key A\nwait 10\nkey DownArrow\nwait 10\nkey A\nwait 10\nshow\nkey RightArrow\nwait 10\nkey A\nwait 10\nshow\nkey A\nwait 10\n").Split("--- screen");
+		Assert.Contains("108,233 ウッドロッド", screens[1]);
+		Assert.Contains("選択した武器を捨てますか？", screens[2]);
+		Assert.Contains("武器を捨てました。", screens[3]);
+		Assert.DoesNotContain("ウッドロッド", screens[4]);
+	}
+}
