@@ -4,7 +4,8 @@ public partial class gameSystem
 	public Vector3 _cam;
 	public float[,] zukan_mon_cam_tbl;
 	public int[] mon_zukan_atama_tbl;
-	public long[] key_def_tbl;
+	// The key bit of a list's row i (key area 14 + i, as sc_key_tbl), for item_list_ctrl.
+	public long[] key_def_tbl = { 1L << 14, 1L << 15, 1L << 16, 1L << 17, 1L << 18 };
 	public string[] e_zukan_zoku_name_tbl;
 	public string[] zukan_zoku_name_tbl;
 	// ---------------------------------------------------------

@@ -49,4 +49,41 @@ public class MenuTests
 		Assert.Contains("武器を捨てました。", screens[3]);
 		Assert.DoesNotContain("ウッドロッド", screens[4]);
 	}
+
+	// Status (the grid's second row, second icon), the hero, then A for its skills view and
+	// soft key 1 back to the status.
+	[Fact]
+	public void TheStatusShowsTheHeroAndItsSkillsView()
+	{
+		string[] screens = Field("key Menu\nwait 20\nkey DownArrow\nwait 10\nkey RightArrow\nwait 10\nkey A\nwait 30\nkey A\nwait 30\nshow\n"
+			+ "key A\nwait 30\nshow\nkey Menu\nwait 30\nshow\n").Split("--- screen");
+		Assert.Contains("235,124 アレン", screens[1]);
+		Assert.Contains("241,224 ６０", screens[1]);   // HP
+		Assert.Contains("スキル確認", screens[1]);
+		Assert.Contains("108,242 スラッシュ", screens[2]);
+		Assert.Contains("消費ＳＰ", screens[2]);
+		Assert.Contains("スキル確認", screens[3]);
+	}
+
+	// Strategy (the second row's third icon): formation moves the hero to the back row, tactics
+	// gives the hero another one. Walking after the menu closes quick-saves them: the hero's row
+	// (variable 538 + member) and tactic (1013 + member).
+	[Fact]
+	public void TheStrategyMenuChangesTheHerosRowAndTactic()
+	{
+		string save = Game.NewSave();
+		Game.Run(save, Game.ToTitle);
+		const string Strategy = "key Menu\nwait 20\nkey DownArrow\nwait 10\nkey RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey A\nwait 30\n";
+		string[] screens = Game.Run(save, "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + Strategy
+			+ "key A\nwait 30\nkey A\nwait 30\nshow\nkey RightArrow\nwait 10\nkey A\nwait 30\nshow\nkey Menu\nwait 20\n"
+			+ "key RightArrow\nwait 10\nkey A\nwait 30\nkey DownArrow\nwait 10\nshow\nkey A\nwait 30\nkey DownArrow\nwait 10\nkey A\nwait 30\nshow\n"
+			+ "key Menu\nwait 20\nkey Menu\nwait 20\nkey Menu\nwait 30\nkey DownArrow 8\nwait 30\n").Split("--- screen");
+		Assert.Contains("移動させたい場所を選んでください", screens[1]);
+		Assert.Contains("移動させたいキャラを選んでください", screens[2]);
+		Assert.Contains("45,311 殴りに専念しろ！", screens[3]);
+		Assert.Contains("45,311 体力に気をつけろ！", screens[4]);
+		byte[] d = File.ReadAllBytes(Path.Combine(save, "savedata5"));
+		Assert.Equal(1, System.BitConverter.ToInt16(d, 2000 + 538 * 2));
+		Assert.Equal(3, System.BitConverter.ToInt16(d, 2000 + 1013 * 2));
+	}
 }
