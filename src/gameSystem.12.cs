@@ -17,7 +17,7 @@ public partial class gameSystem
 	// Three lines for the skill a weapon carries (its parameter 17), by skill number (skill_data_tbl).
 	public static string[] skill_one_setumei_tbl = { "敵1体を斬りつける。", "", "",
 		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
-		"炎で敵1体を攻撃する。", "", "" };
+		"炎で敵1体を攻撃する。", "", "", "味方1人のHPを回復する。", "", "" };
 	public string[][] e_menu_sel_ans_str_tbl;
 	// The answers of each yes/no window (menu_sel_str_tbl), first the one that declines.
 	public string[][] menu_sel_ans_str_tbl = { null, null, null, null, null, null, null, null, null, null, new string[] { "いいえ", "はい" }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 

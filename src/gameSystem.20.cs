@@ -10,7 +10,7 @@ public partial class gameSystem
     // Three lines describing each skill.
     public static string[] skill_setumei_tbl = {
         "敵ひとりを斬りつける。", "", "", "敵ひとりに体当たりする。", "", "", "敵ひとりのHPを吸い取る。", "", "",
-        "", "", "", "", "", "", "", "", "", "敵ひとりを炎で焼く。", "", "" };
+        "", "", "", "", "", "", "", "", "", "敵ひとりを炎で焼く。", "", "", "味方ひとりのHPを回復する。", "", "" };
     /// <summary>
     /// Runs once per frame over KEY_DIR_16 message slots. In each row, [0] is x (9999 marks a free
     /// slot), [1] is y, [2] is the text index, [3] is the colour index, [4] holds the alignment

@@ -50,6 +50,26 @@ public class MenuTests
 		Assert.DoesNotContain("ウッドロッド", screens[4]);
 	}
 
+	// At seed 13 the rod from the chest west of the start carries Heal; equipped in the hero's
+	// second slot (Equipment), it adds Heal to the hero's skills. The goblin of the east forest
+	// hurts the hero (39 of 60 HP); the skills menu casts Heal on the hero for 4 SP.
+	[Fact]
+	public void TheRodsHealIsCastOnTheHurtHeroFromTheSkillsMenu()
+	{
+		string[] screens = Field("key LeftArrow 8\nwait 30\nkey A\nwait 120\nkey A\nwait 60\nkey A\nwait 30\n"
+			+ "key Menu\nwait 20\nkey DownArrow\nwait 10\nkey A\nwait 20\nkey A\nwait 30\nkey RightArrow\nwait 20\nkey A\nwait 30\nkey A\nwait 30\n"
+			+ "key Menu\nwait 20\nkey Menu\nwait 20\nkey Menu\nwait 30\nkey RightArrow 8\nkey RightArrow 56\nkey RightArrow 40\nwait 100\n"
+			+ "tap 480 320\nwait 300\ntap 480 320\nwait 30\ntap 880 174\nwait 300\ntap 480 320\nwait 60\n"
+			+ "key Menu\nwait 20\nkey RightArrow\nwait 10\nkey A\nwait 30\nkey A\nwait 30\nshow\nkey RightArrow\nwait 10\nkey A\nwait 30\nshow\nkey A\nwait 60\nshow\n", 13).Split("--- screen");
+		Assert.Contains("108,242 スラッシュ", screens[1]);
+		Assert.Contains("534,242 ヒール", screens[1]);
+		Assert.Contains("誰に使用しますか？", screens[2]);
+		Assert.Contains("488,242 ３９/", screens[2]);
+		Assert.Contains("488,280 １２/", screens[2]);   // SP
+		Assert.Contains("488,242 ６０/", screens[3]);
+		Assert.Contains("504,280 ８/", screens[3]);
+	}
+
 	// Status (the grid's second row, second icon), the hero, then A for its skills view and
 	// soft key 1 back to the status.
 	[Fact]
