@@ -4,12 +4,15 @@ using UnityEngine;
 public partial class gameSystem
 {
 	public int[] dam_dankai_tbl;
-	public int[] heel_item_tbl;
-	public int[] hp_heel_item_tbl;
-	public int[] hp_heel_item_tbl_num;
-	public int[] ijyou_tbl;
-	public int[] sp_heel_item_tbl;
-	public int[] zen_hp_heel_item_tbl;
+	// What the party's thinking (auto battle) reaches for, weakest first: the ailments (status bits)
+	// and the items curing each (none in the content yet), the items healing HP (herb, potion) and
+	// SP (magic water), and the skills healing one member (Heal) or the whole party (none).
+	public int[] heel_item_tbl = { };
+	public int[] hp_heel_item_tbl = { 0, 1 };
+	public int[] hp_heel_item_tbl_num = { 7 };
+	public int[] ijyou_tbl = { };
+	public int[] sp_heel_item_tbl = { 2 };
+	public int[] zen_hp_heel_item_tbl = { };
 	#region ＣＯＭ動作時各思考情報（AI）
 
 	/// <summary>
