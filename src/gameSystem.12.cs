@@ -20,7 +20,8 @@ public partial class gameSystem
 		"炎で敵1体を攻撃する。", "", "" };
 	public string[][] e_menu_sel_ans_str_tbl;
 	// The answers of each yes/no window (menu_sel_str_tbl), first the one that declines.
-	public string[][] menu_sel_ans_str_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 
+	public string[][] menu_sel_ans_str_tbl = { null, null, null, null,
+		new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 
 		new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" } };
 	/// <summary>
 	/// Draws one frame of interface parts chosen by the bits of flg and returns the bits of the
@@ -647,7 +648,7 @@ public partial class gameSystem
 			}
 			if (app.shop_sel_flg != 0)
 			{
-				if (app.shop_sel_flg < 7)
+				if (app.shop_sel_flg < KEY_DIR_7)
 				{
 					if (app.shop_mode == 1 && app.shop_sell_type == 0)
 					{
@@ -741,7 +742,7 @@ public partial class gameSystem
 							this.draw_kazu_str_sub(app, app.shop_all_price, 1, 888, 240, 1, 8, 5);
 						}
 						this.setFont(0, 10);
-						if (app.shop_sel_flg < 7)
+						if (app.shop_sel_flg < KEY_DIR_7)
 						{
 							// itemIdx2 is the step size: 1, or the pack size in mode 8. num23 is
 							// the owned cap, pack + limit - 1. For example, a pack of 5 with a
@@ -1057,28 +1058,28 @@ public partial class gameSystem
 					this.__setColor(app, 16777215);
 					if (gameSystem.japan)
 					{
-						if (app.shop_sel_flg == 7 || app.shop_sel_flg == 14)
+						if (app.shop_sel_flg == KEY_DIR_7 || app.shop_sel_flg == KEY_DIR_14)
 						{
 							this.drawString_sub(app, "購入しました。", 480, 345, 9);
 						}
-						else if (app.shop_sel_flg == 10)
+						else if (app.shop_sel_flg == KEY_DIR_10)
 						{
 							this.drawString_sub(app, "交換しました。", 480, 345, 9);
 						}
-						else if (app.shop_sel_flg == 8)
+						else if (app.shop_sel_flg == KEY_DIR_8)
 						{
 							this.drawString_sub(app, "売却しました。", 480, 345, 9);
 						}
 					}
-					else if (app.shop_sel_flg == 7 || app.shop_sel_flg == 14)
+					else if (app.shop_sel_flg == KEY_DIR_7 || app.shop_sel_flg == KEY_DIR_14)
 					{
 						this.drawString_sub(app, "Purchased.", 480, 345, 9);
 					}
-					else if (app.shop_sel_flg == 10)
+					else if (app.shop_sel_flg == KEY_DIR_10)
 					{
 						this.drawString_sub(app, "Exchanged.", 480, 345, 9);
 					}
-					else if (app.shop_sel_flg == 8)
+					else if (app.shop_sel_flg == KEY_DIR_8)
 					{
 						this.drawString_sub(app, "Sold.", 480, 345, 9);
 					}
