@@ -44,12 +44,12 @@ public partial class gameSystem
                     }
                     app.not_flip_cnt = 1;
                 }
-                else if (app.sys_save[KEY_DIR_ASTER] == 0)
+                else if (app.sys_save[38] == 0)
                 {
                     if ((app.joyTrg & 0x4400L) != 0L)
                     {
                         this.snd_req_sub(app, KEY_DIR_SC_DN, 1);
-                        app.sys_save[KEY_DIR_ASTER] = 1;
+                        app.sys_save[38] = 1;
                         this.data_idx_save(app, app.sys_save, 0, 0, SYS_KEY_BUTTON_ON);
                     }
                 }
