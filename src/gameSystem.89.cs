@@ -21,7 +21,9 @@ public partial class gameSystem
     public int[] analytics_item_req_val = new int[101];
     public int[] e_pos = new int[2];
     public int[] num_keta_tbl;
-    public int[][] analytics_item_send_idx_tbl;
+    // The GSP shop's purchases tallied for analytics (analytics_item_req): {item number, items in a set
+    // (the divisor), the item number tallied}, ended by -1; the rows of kakin_item_para.
+    public int[][] analytics_item_send_idx_tbl = { new int[] { 310, 1, 310 }, new int[] { 1, 10, 1 }, new int[] { -1 } };
     public string nums;
     public string web_view_url;
     public string[] e_texture_tbl;

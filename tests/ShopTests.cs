@@ -19,7 +19,7 @@ public class ShopTests
 		Assert.Contains("108,233 やくそう", screens[1]);   // the list: herb 40, potion 200
 		Assert.Contains("401,263 ４０", screens[1]);
 		Assert.Contains("808,263 ２００", screens[1]);
-		Assert.Contains("購入しますか？", screens[2]);
+		Assert.Contains("よろしいですか？", screens[2]);
 		Assert.Contains("購入しました。", screens[3]);
 		Assert.Contains("898,16 ２６０", screens[3]);      // 300 gold less 40
 		Assert.Contains("438,287 １", screens[4]);         // one held
@@ -27,5 +27,41 @@ public class ShopTests
 		Assert.Contains("420,263 ２", screens[6]);         // the herb sells for 2
 		Assert.Contains("売却しました。", screens[7]);
 		Assert.Contains("898,16 ２６２", screens[7]);
+	}
+
+	// Start-up on a fresh save with points bought before (the store stand-in sells none) written
+	// into the point record (savedata6, LE32 at 0), then the game started again up to the field.
+	static string WithPoints(int points)
+	{
+		string save = Game.NewSave();
+		Game.Run(save, Game.ToTitle);
+		byte[] record = new byte[40];
+		System.BitConverter.GetBytes(points).CopyTo(record, 0);
+		File.WriteAllBytes(Path.Combine(save, "savedata6"), record);
+		return save;
+	}
+
+	// The fairy at (4, 2), then her shop's first notice closed (OK), and an entry of the shop's top
+	// list tapped twice (0 items, 1 the lottery, 2 points, 3 restoring them).
+	const string ToGsp = "wait 150\ntap 480 300\nwait 30\n" + Game.ToField
+		+ "key UpArrow 16\nwait 10\nkey LeftArrow 4\nwait 10\nkey UpArrow 1\nwait 10\nkey A\nwait 120\nkey A\nwait 60\ntap 480 460\nwait 30\n";
+	static string Entry(int i) => "tap 480 " + (170 + 116 * i) + "\nwait 10\ntap 480 " + (170 + 116 * i) + "\nwait 30\n";
+
+	// A fairy egg for 100 of 300 points: past the notice that a save follows shopping (the key after
+	// the taps is taken by the cursor), the egg's row, one, yes; the shop then ends with the egg held.
+	[Fact]
+	public void AFairyEggIsBoughtForGsp()
+	{
+		string output = Game.Run(WithPoints(300), ToGsp + Entry(0) + "show\nkey A\nwait 30\nkey A\nwait 30\nshow\n"
+			+ "key A\nwait 30\nkey A\nwait 30\nkey LeftArrow\nwait 10\nkey A\nwait 30\nshow\nkey A\nwait 30\nback\nwait 30\nshow\n");
+		string[] screens = output.Split("--- screen");
+		Assert.Contains("データのセーブが必要となります", screens[1]);
+		Assert.Contains("108,233 妖精の卵", screens[2]);   // egg 100, ten potions 50
+		Assert.Contains("382,263 １００", screens[2]);
+		Assert.Contains("10個セット", screens[2]);
+		Assert.Contains("購入しました。", screens[3]);
+		Assert.Contains("買い物終了", screens[4]);
+		Assert.Contains("770,571 １個", screens[4]);       // one egg
+		Assert.Contains("762,603 ２００ＧＳＰ", screens[4]);
 	}
 }
