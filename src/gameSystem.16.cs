@@ -6,7 +6,10 @@ public partial class gameSystem
 {
     public const long _KEY_DIR_SC_DN = 1L << 13;
     public const long _KEY_DIR_SC_UP = 1L << 12;
-    public static short[] quest_narabi_tbl;
+    // The quests in list order: story quests in 0-67, sub-quests from 110. None has a flag yet.
+    public static short[] quest_narabi_tbl = {
+        0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25, 26, 27, 28, 29, 30, 31, 32, 33,
+        34, 35, 36, 37, 38, 39, 40, 41, 42, 43, 44, 45, 46, 47, 48, 49, 50, 51, 52, 53, 54, 55, 56, 57, 58, 59, 60, 61, 62, 63, 64, 65, 66, 67 };
     /// <summary>
     /// Uses list_mode 0, so owned counts are updated.
     /// </summary>

@@ -1,5 +1,6 @@
 public partial class gameSystem{
-	public sbyte[] opt_dat_idx_nor;
+	// The option shown in each row of the options (opt_dat_str): row 1 is the difficulty.
+	public sbyte[] opt_dat_idx_nor = { 0, 1 };
 	// Each party member at a new game: {level (from 0), skill set 872-874 (3), weapon, armour, accessory
 	// (-1 none), skills 7-13 (-1 none)}; a weapon is 0x1000 | its item number. The hero starts with the
 	// broadsword and its slash.

@@ -9,7 +9,8 @@ public partial class gameSystem {
 	public string[] opt_idx_str;
 	public string[] opt_setumei_tbl;
 	public string[][] e_opt_dat_str;
-	public string[][] opt_dat_str;
+	// The value names of each option: 1 the difficulty (sys_save[25]).
+	public string[][] opt_dat_str = { null, new string[] { "ＥＡＳＹ", "ＮＯＲＭＡＬ", "ＨＡＲＤ", "ＨＥＬＬ" } };
 
 	private void menu_option_draw(gameSystem.GameLib app){
 

@@ -64,4 +64,26 @@ public class ShopTests
 		Assert.Contains("770,571 １個", screens[4]);       // one egg
 		Assert.Contains("762,603 ２００ＧＳＰ", screens[4]);
 	}
+
+	// Points bought (entry 2) and restored (entry 3): each asks first (yes), saves to the first slot
+	// (the key after the taps is taken by the cursor; then the slot, yes), and asks the store, which
+	// answers unpaid: the balance stays as it was.
+	static string YesAndSave(int y) => "tap 480 " + y + "\nwait 10\ntap 480 " + y + "\nwait 60\nshow\n"
+		+ "key A\nwait 60\nkey A\nwait 60\nkey A\nwait 60\nshow\ntap 480 320\nwait 180\nshow\n";
+
+	[Fact]
+	public void PointsBoughtAndRestoredFromTheStoreStayUnpaid()
+	{
+		string save = WithPoints(300);
+		string output = Game.Run(save, ToGsp + Entry(2) + "show\n" + YesAndSave(420) + Entry(3) + "show\n" + YesAndSave(360));
+		string[] screens = output.Split("--- screen");
+		Assert.Contains("セーブ完了後に通信を行います。", screens[1]);
+		Assert.Contains("セーブをする", screens[2]);
+		Assert.Contains("データ．１にセーブしました", screens[3]);
+		Assert.Contains("762,603 ３００ＧＳＰ", screens[4]);
+		Assert.Contains("ポイント情報の確認をするには", screens[5]);
+		Assert.Contains("データ．１にセーブしました", screens[7]);
+		Assert.Contains("762,603 ３００ＧＳＰ", screens[8]);
+		Assert.Equal(300, System.BitConverter.ToInt32(File.ReadAllBytes(Path.Combine(save, "savedata6")), 0));
+	}
 }
