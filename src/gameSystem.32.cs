@@ -4,7 +4,9 @@ using UnityEngine;
 public partial class gameSystem
 {
     public const long _KEY_DIR_SOFT1 = 256;
-    public short[][][][] gatya_item_tbl;
+    // The lottery's prizes by rank (0 the draw for an egg), weapon kind (0 for the egg) and rarity
+    // (gatya_rare_tbl[0]): the weapons' item numbers. Only the egg's draw is filled.
+    public short[][][][] gatya_item_tbl = { new short[][][] { new short[][] { new short[] { 115 }, new short[] { 115, 116 }, new short[] { 116 } } } };
     /// <summary>
     /// This is the per-frame input handler for the premium shop. selSys 0 is the top list, where
     /// selGrp picks an entry, and selSys 1 is inside that entry. selItm is the step within an

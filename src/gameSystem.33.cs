@@ -4,9 +4,11 @@ public partial class gameSystem
 {
 	public int[] gatya_10_price_tbl;
 	public int[] gatya_price_tbl;
-	public short[][] gatya_atk_tbl;
+	// The upgrade level a lottery weapon comes with, by rank and rarity.
+	public short[][] gatya_atk_tbl = { new short[] { 1, 3, 5 } };
 	public short[][] gatya_op_lv_tbl;
-	public short[][][] gatya_op_tbl;
+	// The traits a lottery weapon may draw, by rank and group (gatya_rare_tbl[1]): the egg's none.
+	public short[][][] gatya_op_tbl = { new short[][] { new short[] { }, new short[] { }, new short[] { } } };
 	// Choice labels, shown in reverse order: "yes" is entry 1.
 	public static string[] ask_str = { "いいえ", "はい" };
 	public static string[] e_ask_str;
@@ -16,16 +18,21 @@ public partial class gameSystem
 	public string[] e_gatya_type_tbl;
 	public string[] gatya_help;
 	public string[] gatya_rare_str_tbl;
-	public string[] gatya_str_tbl;
+	// The lottery's four choices (selAsk): the draw for a fairy egg, the draw for GSP, how it works,
+	// the prizes.
+	public string[] gatya_str_tbl = { "妖精の卵で挑戦する", "ＧＳＰで挑戦する", "妖精の夜会とは", "当たり一覧" };
 	public string[] gatya_type_tbl;
 	public string[][] e_menu_sel_str_tbl;
 	// The question of each yes/no window, by number: 4 and 5 a plain "is this all right?" (the shop's
 	// buying and selling, which show the total beneath), 6 the shop's exchange; 31 keep the entered name,
-	// 32 stop entering it; the battle's 52 the weapon to use, 53 the burst attack, 54 the weapon list.
+	// 32 stop entering it; the lottery's 26 draw again and 36 draw for an egg (its screen writes the
+	// question over the blank lines); the battle's 52 the weapon to use, 53 the burst attack, 54 the
+	// weapon list.
 	public string[][] menu_sel_str_tbl = { null, null, null, null,
-		new string[] { "よろしいですか？" }, new string[] { "よろしいですか？" }, new string[] { "交換しますか？" }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 
+		new string[] { "よろしいですか？" }, new string[] { "よろしいですか？" }, new string[] { "交換しますか？" }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, new string[] { "", "" }, null, null, null, null, 
 		new string[] { "この名前でよろしいですか？" }, new string[] { "名前の入力をやめますか？" },
-		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+		null, null, null, new string[] { "", "" },
+		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
 		new string[] { "使う武器を選んでください。" }, new string[] { "バースト攻撃" }, new string[] { "武器" } };
 	/// <summary>
 	/// Draws one frame of the shop. selSys picks the top menu (0) or a sub page (1), selGrp the

@@ -23,7 +23,12 @@ public partial class gameSystem{
 	// Pi in the 4096-per-unit fixed point of _atan and _atan2 (their fix_pi).
 	public int search_fixpi = 12867;
 	public int[][] anime_link_tbl2;
-	public int[][] anime_link_tbl;
+	// Chains of effects (efe/efNNN) by number, pairs of effect and delay ended by -1, played from 910 on
+	// by draw_2d_req: 80-82 the lottery's reveal of a common, a good and a rare weapon (990 + rarity).
+	public int[][] anime_link_tbl = {
+		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+		new int[] { 90, 0, -1 }, new int[] { 91, 0, -1 }, new int[] { 92, 0, -1 } };
 	public int[][] mov_efe_tbl;
 	public sbyte[] efe_buff_data_act_mode = new sbyte[100];
 	public sbyte[] efe_buff_data_mode = new sbyte[100];

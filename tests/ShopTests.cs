@@ -30,11 +30,18 @@ public class ShopTests
 	}
 
 	// Start-up on a fresh save with points bought before (the store stand-in sells none) written
-	// into the point record (savedata6, LE32 at 0), then the game started again up to the field.
+	// into the point record (savedata6, LE32 at 0), and a fixed seed in the system save (bytes
+	// 110-125, as the battle tests write it) so the lottery draws the same weapon.
 	static string WithPoints(int points)
 	{
 		string save = Game.NewSave();
 		Game.Run(save, Game.ToTitle);
+		string file = Path.Combine(save, "savedata0");
+		byte[] sys = File.ReadAllBytes(file);
+		uint[] seed = { 1, 69070, 1103527590, 1 ^ 0x5bd1e995 };
+		for (int i = 0; i < 4; i++)
+			System.BitConverter.GetBytes(seed[i]).CopyTo(sys, 110 + 4 * i);
+		File.WriteAllBytes(file, sys);
 		byte[] record = new byte[40];
 		System.BitConverter.GetBytes(points).CopyTo(record, 0);
 		File.WriteAllBytes(Path.Combine(save, "savedata6"), record);
@@ -85,5 +92,29 @@ public class ShopTests
 		Assert.Contains("データ．１にセーブしました", screens[7]);
 		Assert.Contains("762,603 ３００ＧＳＰ", screens[8]);
 		Assert.Equal(300, System.BitConverter.ToInt32(File.ReadAllBytes(Path.Combine(save, "savedata6")), 0));
+	}
+
+	// The lottery from the field menu's GSP shop (the last icon): an egg bought for 100 points and
+	// kept (yes to the save, the first slot), then the lottery's draw for an egg, which saves first
+	// too, and the draw itself (the key after the taps is taken by the cursor): a weapon for the egg.
+	[Fact]
+	public void TheLotteryTakesAnEggForAWeapon()
+	{
+		const string Menu = "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + "key Menu\nwait 20\nkey DownArrow\nwait 10\n"
+			+ "key RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey A\nwait 30\ntap 480 460\nwait 30\n";
+		const string SaveToSlot1 = "key A\nwait 60\nkey A\nwait 60\nshow\ntap 480 320\nwait 120\n";
+		string egg = Entry(0) + "key A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\nkey LeftArrow\nwait 10\nkey A\nwait 30\nkey A\nwait 30\n"
+			+ "back\nwait 30\nkey A\nwait 30\nkey UpArrow\nwait 10\nkey A\nwait 60\n" + SaveToSlot1 + "show\n";
+		string output = Game.Run(WithPoints(300), Menu + egg + Entry(1) + "show\nkey A\nwait 30\nkey A\nwait 60\n" + SaveToSlot1
+			+ "key A\nwait 30\nkey A\nwait 30\nshow\nkey A\nwait 60\nshow\n");
+		string[] screens = output.Split("--- screen");
+		Assert.Contains("データ．１にセーブしました", screens[1]);
+		Assert.Contains("770,571 １個", screens[2]);   // the egg
+		Assert.Contains("妖精の卵で挑戦する", screens[3]);
+		Assert.Contains("データ．１にセーブしました", screens[4]);
+		Assert.Contains("妖精の卵を消費して挑戦しますか？", screens[5]);
+		Assert.Contains("妖精の夜会中", screens[6]);
+		Assert.Contains("ブロードソード＋１を手に入れました！", screens[6]);
+		Assert.Contains("770,571 ０個", screens[6]);
 	}
 }
