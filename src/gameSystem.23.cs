@@ -14,7 +14,11 @@ public partial class gameSystem
     public int[][] rnd_sel_tbl;
     public int[][][] rand_item_data_tbl;
     public string[] e_tougijyou_emy_grp_name;
-    public string[] tougijyou_emy_grp_name;
+    // The arena's opponents by cup * 12 + difficulty * 4 + round (the bronze cup's three difficulties).
+    public string[] tougijyou_emy_grp_name = {
+        "ゴブリン", "ゴブリン", "ゴブリン", "ゴブリン",
+        "ゴブリン", "ゴブリン", "オーガ", "オーガ",
+        "オーガ", "オーガ", "オーガ", "オーガ" };
     /// <summary>
     /// Runs the script for one call. With a message active or a wait pending, it types text and
     /// handles keys and returns 1. Otherwise it runs script commands until one starts a message or

@@ -2,10 +2,14 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	public int[,] tougijyou_info_tbl;
-	public int[] tougijyou_syouhin_icon_tbl;
+	// The arena by cup * 3 + difficulty: {the level it suits, the fee in gold}. Only the bronze cup is
+	// open (the others need flag 122 + (cup - 1) * 3).
+	public int[,] tougijyou_info_tbl = { { 1, 50 }, { 5, 200 }, { 10, 500 } };
+	// The prize's icon pattern by cup * 3 + difficulty; -1 none.
+	public int[] tougijyou_syouhin_icon_tbl = { -1, -1, -1 };
 	public string[,] e_tougijyou_syouhin_list;
-	public string[,] tougijyou_syouhin_list;
+	// The prize by cup * 3 + difficulty.
+	public string[,] tougijyou_syouhin_list = { { "ポーション" }, { "まほうのみず" }, { "妖精の卵" } };
 	public string[] e_name_input_str_tbl;
 	public string[] e_tougijyou_cup_tbl;
 	public string[] e_tougijyou_jyouken_list;
@@ -15,9 +19,12 @@ public partial class gameSystem
 	public string[] name_input_str2_tbl = { "かな", "カナ", "記号", "決定" };
 	public string[] name_input_str3_tbl = { "前へ", "次へ", "戻る", "削除" };
 	public string[] name_input_str_tbl = { "ＡＢＣ", "ａｂｃ", "１２３", "ret" };
-	public string[] tougijyou_cup_tbl;
-	public string[] tougijyou_jyouken_list;
-	public string[] tougijyou_level_tbl;
+	// The cups' names in the arena's heading (the bronze cup the only one open).
+	public string[] tougijyou_cup_tbl = { "ブロンズ" };
+	// The special rule by cup * 3 + difficulty.
+	public string[] tougijyou_jyouken_list = { "なし", "なし", "なし" };
+	// The difficulties' names.
+	public string[] tougijyou_level_tbl = { "ノーマル", "ハード", "エキスパート" };
 	// The label of each name input button, by mode (name_input_btn_tbl).
 	public string[][] name_input_btn_str_tbl = {
 		new string[] { "ABC", "DEF", "GHI", "JKL", "MNO", "PQR", "STU", "VWX", "YZ" },

@@ -1,4 +1,4 @@
-// Jobs 20 and 22: the start village's shop and the GSP shop, through their keepers' messages.
+// Jobs 20, 21 and 22: the start village's shop, arena and GSP shop, through their keepers' messages.
 using System.IO;
 using Xunit;
 
@@ -34,6 +34,15 @@ public class ShopTests
 	// 110-125, as the battle tests write it) so the lottery draws the same weapon.
 	static string WithPoints(int points)
 	{
+		string save = Seeded();
+		byte[] record = new byte[40];
+		System.BitConverter.GetBytes(points).CopyTo(record, 0);
+		File.WriteAllBytes(Path.Combine(save, "savedata6"), record);
+		return save;
+	}
+
+	static string Seeded()
+	{
 		string save = Game.NewSave();
 		Game.Run(save, Game.ToTitle);
 		string file = Path.Combine(save, "savedata0");
@@ -42,9 +51,6 @@ public class ShopTests
 		for (int i = 0; i < 4; i++)
 			System.BitConverter.GetBytes(seed[i]).CopyTo(sys, 110 + 4 * i);
 		File.WriteAllBytes(file, sys);
-		byte[] record = new byte[40];
-		System.BitConverter.GetBytes(points).CopyTo(record, 0);
-		File.WriteAllBytes(Path.Combine(save, "savedata6"), record);
 		return save;
 	}
 
@@ -116,5 +122,31 @@ public class ShopTests
 		Assert.Contains("妖精の夜会中", screens[6]);
 		Assert.Contains("ブロードソード＋１を手に入れました！", screens[6]);
 		Assert.Contains("770,571 ０個", screens[6]);
+	}
+
+	// The arena's clerk at (6, 2): left at the cup list (the message goes on to the farewell), then
+	// the bronze cup's normal rank for 50 gold and its four goblins fought by auto battle (the chart
+	// closed, the auto button, the results closed: at this seed the second and third drop an item,
+	// which takes one more tap), and the winner's potion.
+	[Fact]
+	public void TheArenasBronzeCupIsWonForAPotion()
+	{
+		const string Clerk = "key UpArrow 1\nwait 10\nkey A\nwait 120\nkey A\nwait 60\n";
+		static string Round(int taps) => "key A\nwait 150\ntap 480 320\nwait 30\ntap 880 174\nwait 400\n"
+			+ string.Concat(System.Linq.Enumerable.Repeat("tap 480 320\nwait 60\n", taps)) + "show\n";
+		string output = Game.Run(Seeded(), "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + "key UpArrow 16\nwait 10\nkey RightArrow 4\nwait 10\n"
+			+ Clerk + "show\nback\nwait 90\nshow\nkey A\nwait 30\n" + Clerk + "key A\nwait 30\nshow\nkey A\nwait 30\nkey LeftArrow\nwait 10\nkey A\nwait 60\nshow\n"
+			+ Round(1) + Round(2) + Round(2) + Round(1) + "key A\nwait 60\nshow\n");
+		string[] screens = output.Split("--- screen");
+		Assert.Contains("ランクを選んでね！", screens[1]);
+		Assert.Contains("921,0 ３００", screens[1]);          // 300 gold
+		Assert.Contains("受付「またいつでもどうぞ。」", screens[2]);
+		Assert.Contains("－ ブロンズ ＣＵＰ －", screens[3]);
+		Assert.Contains("207,516 ５０Ｇ", screens[3]);         // the normal rank's fee
+		Assert.Contains("受付「では１回戦、始め！」", screens[4]);
+		Assert.Contains("受付「２回戦、始め！」", screens[5]);
+		Assert.Contains("受付「最終戦、始め！」", screens[7]);
+		Assert.Contains("受付「優勝おめでとう！」", screens[8]);
+		Assert.Contains("景品のポーションを手に入れた！", screens[9]);
 	}
 }
