@@ -24,12 +24,11 @@ public partial class gameSystem
 	public string[] gatya_type_tbl;
 	public string[][] e_menu_sel_str_tbl;
 	// The question of each yes/no window, by number: 4 and 5 a plain "is this all right?" (the shop's
-	// buying and selling, which show the total beneath), 6 the shop's exchange; 31 keep the entered name,
-	// 32 stop entering it; the lottery's 26 draw again and 36 draw for an egg (its screen writes the
-	// question over the blank lines); the battle's 52 the weapon to use, 53 the burst attack, 54 the
-	// weapon list.
+	// buying and selling, which show the total beneath); 31 keep the entered name, 32 stop entering it;
+	// the lottery's 26 draw again and 36 draw for an egg (its screen writes the question over the blank
+	// lines); the battle's 52 the weapon to use, 53 the burst attack, 54 the weapon list.
 	public string[][] menu_sel_str_tbl = { null, null, null, null,
-		new string[] { "よろしいですか？" }, new string[] { "よろしいですか？" }, new string[] { "交換しますか？" }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, new string[] { "", "" }, null, null, null, null, 
+		new string[] { "よろしいですか？" }, new string[] { "よろしいですか？" }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, new string[] { "", "" }, null, null, null, null, 
 		new string[] { "この名前でよろしいですか？" }, new string[] { "名前の入力をやめますか？" },
 		null, null, null, new string[] { "", "" },
 		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
