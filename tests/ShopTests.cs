@@ -29,9 +29,8 @@ public class ShopTests
 		Assert.Contains("898,16 ２６２", screens[7]);
 	}
 
-	// Start-up on a fresh save with points bought before (the store stand-in sells none) written
-	// into the point record (savedata6, LE32 at 0), and a fixed seed in the system save (bytes
-	// 110-125, as the battle tests write it) so the lottery draws the same weapon.
+	// Points bought before (the store stand-in sells none) written into the point record
+	// (savedata6, LE32 at 0) of a seeded save.
 	static string WithPoints(int points)
 	{
 		string save = Seeded();
@@ -41,6 +40,8 @@ public class ShopTests
 		return save;
 	}
 
+	// Start-up on a fresh save, then a fixed seed in the system save (bytes 110-125, as the battle
+	// tests write it), so the lottery and the arena's battles go the same way each time.
 	static string Seeded()
 	{
 		string save = Game.NewSave();
