@@ -3,26 +3,32 @@ using UnityEngine;
 public partial class gameSystem
 {
 	public static int[] wep_fast_skill_tbl;
-	public static short[,] kakin_item_para;
+	// The GSP shop's items (shop_menu_make 9), a row each: {price in GSP, (not read), item number, items
+	// in a set, the most that may be held}: the fairy egg the lottery takes, ten potions.
+	public static short[,] kakin_item_para = { { 100, 0, 310, 1, 99 }, { 50, 0, 1, 10, 99 } };
 	public static string[] e_item_setumei_tbl;
 	public static string[] e_skill_one_setumei_tbl;
-	// Three lines describing each item.
+	// Three lines describing each item (item_dat_tbl).
 	public static string[] item_setumei_tbl = {
 		"HPを30回復する。", "", "",
 		"HPを80回復する。", "", "",
 		"SPを20回復する。", "", "",
 		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
 		"幅の広い両刃の剣。", "", "",
-		"木を削って作った杖。", "", "" };
+		"木を削って作った杖。", "", "",
+		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+		"妖精の夜会に一度参加できる卵。", "", "" };
 	// Three lines for the skill a weapon carries (its parameter 17), by skill number (skill_data_tbl).
 	public static string[] skill_one_setumei_tbl = { "敵1体を斬りつける。", "", "",
 		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
 		"炎で敵1体を攻撃する。", "", "", "味方1人のHPを回復する。", "", "" };
 	public string[][] e_menu_sel_ans_str_tbl;
 	// The answers of each yes/no window (menu_sel_str_tbl), first the one that declines.
-	public string[][] menu_sel_ans_str_tbl = { null, null, null, null, new string[] { "いいえ", "はい" }, null, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" },
-		new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 
-		new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" } };
+	public string[][] menu_sel_ans_str_tbl = { null, null, null, null, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" },
+		new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, null, null, null, null, null,
+		null, null, null, null, null, null, null, null,
+		null, null, new string[] { "やめる", "挑戦する" }, null, null, null, null, new string[] { "いいえ", "はい" },
+		new string[] { "いいえ", "はい" }, null, null, null, new string[] { "やめる", "挑戦する" } };
 	/// <summary>
 	/// Draws one frame of interface parts chosen by the bits of flg and returns the bits of the
 	/// parts it drew. Some parts clear other parts' bits from flg, and parts drawn later sit on
@@ -648,7 +654,7 @@ public partial class gameSystem
 			}
 			if (app.shop_sel_flg != 0)
 			{
-				if (app.shop_sel_flg < 7)
+				if (app.shop_sel_flg < KEY_DIR_7)
 				{
 					if (app.shop_mode == 1 && app.shop_sell_type == 0)
 					{
@@ -742,7 +748,7 @@ public partial class gameSystem
 							this.draw_kazu_str_sub(app, app.shop_all_price, 1, 888, 240, 1, 8, 5);
 						}
 						this.setFont(0, 10);
-						if (app.shop_sel_flg < 7)
+						if (app.shop_sel_flg < KEY_DIR_7)
 						{
 							// itemIdx2 is the step size: 1, or the pack size in mode 8. num23 is
 							// the owned cap, pack + limit - 1. For example, a pack of 5 with a
@@ -1058,28 +1064,28 @@ public partial class gameSystem
 					this.__setColor(app, 16777215);
 					if (gameSystem.japan)
 					{
-						if (app.shop_sel_flg == 7 || app.shop_sel_flg == 14)
+						if (app.shop_sel_flg == KEY_DIR_7 || app.shop_sel_flg == KEY_DIR_14)
 						{
 							this.drawString_sub(app, "購入しました。", 480, 345, 9);
 						}
-						else if (app.shop_sel_flg == 10)
+						else if (app.shop_sel_flg == KEY_DIR_10)
 						{
 							this.drawString_sub(app, "交換しました。", 480, 345, 9);
 						}
-						else if (app.shop_sel_flg == 8)
+						else if (app.shop_sel_flg == KEY_DIR_8)
 						{
 							this.drawString_sub(app, "売却しました。", 480, 345, 9);
 						}
 					}
-					else if (app.shop_sel_flg == 7 || app.shop_sel_flg == 14)
+					else if (app.shop_sel_flg == KEY_DIR_7 || app.shop_sel_flg == KEY_DIR_14)
 					{
 						this.drawString_sub(app, "Purchased.", 480, 345, 9);
 					}
-					else if (app.shop_sel_flg == 10)
+					else if (app.shop_sel_flg == KEY_DIR_10)
 					{
 						this.drawString_sub(app, "Exchanged.", 480, 345, 9);
 					}
-					else if (app.shop_sel_flg == 8)
+					else if (app.shop_sel_flg == KEY_DIR_8)
 					{
 						this.drawString_sub(app, "Sold.", 480, 345, 9);
 					}
