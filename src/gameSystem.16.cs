@@ -6,10 +6,13 @@ public partial class gameSystem
 {
     public const long _KEY_DIR_SC_DN = 1L << 13;
     public const long _KEY_DIR_SC_UP = 1L << 12;
-    // The quests in list order: story quests in 0-67, sub-quests from 110. None has a flag yet.
+    // The quests in list order: story quests in 0-67, sub-quests from 110 (110 the east forest's
+    // hunter's goblins, its flag scr_flg[510]).
     public static short[] quest_narabi_tbl = {
         0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25, 26, 27, 28, 29, 30, 31, 32, 33,
-        34, 35, 36, 37, 38, 39, 40, 41, 42, 43, 44, 45, 46, 47, 48, 49, 50, 51, 52, 53, 54, 55, 56, 57, 58, 59, 60, 61, 62, 63, 64, 65, 66, 67 };
+        34, 35, 36, 37, 38, 39, 40, 41, 42, 43, 44, 45, 46, 47, 48, 49, 50, 51, 52, 53, 54, 55, 56, 57, 58, 59, 60, 61, 62, 63, 64, 65, 66, 67,
+        68, 69, 70, 71, 72, 73, 74, 75, 76, 77, 78, 79, 80, 81, 82, 83, 84, 85, 86, 87, 88, 89, 90, 91, 92, 93, 94, 95, 96, 97, 98, 99,
+        100, 101, 102, 103, 104, 105, 106, 107, 108, 109, 110 };
     /// <summary>
     /// Uses list_mode 0, so owned counts are updated.
     /// </summary>

@@ -1,11 +1,17 @@
 public partial class gameSystem{
-	public int[,] sub_quest_mon_cnt;
+	// Sub-quests that count defeated monsters: quest, flag showing the count, target, flag counting. None yet.
+	public int[,] sub_quest_mon_cnt = new int[0, 4];
 	// Per map and place, the number of fixed chests (their opened bits at 319 + map * 2).
 	public int[][] map_item_max_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 2 }, new int[] { 0 } };
 	public string[] e_rireki_str_tbl;
 	public string[] rireki_str_tbl;
 	public string[][] e_quest_setumei_tbl;
-	public string[][] quest_setumei_tbl;
+	// Quest texts by quest number. A sub-quest's: requester, place, three lines of the request, two
+	// lines of the reward and an eighth entry, which the list needs without reading it.
+	public string[][] quest_setumei_tbl = {
+		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+		new string[] { "狩人", "東の森", "森で暴れているゴブリンを", "退治してほしい。", "", "ポーション×１", "", "" } };
 
 	void menu_quest_ctrl( GameLib app ){
 	int len;

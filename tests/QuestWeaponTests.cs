@@ -1,0 +1,46 @@
+// Jobs 17, 18 and 19 in the east forest: the hunter's sub-quest, the weapon upgrade and
+// dismantling of the main menu with the weapon fairy, and the weapon check-in and identification.
+using System.IO;
+using Xunit;
+
+public class QuestWeaponTests
+{
+	// Start-up on a fresh save, a fixed seed and the voices off, then the game started again up to
+	// the start map (the player on cell 5, 7), the steps, and the screens they show.
+	static string[] Run(string steps, uint s = 1)
+	{
+		string save = Game.NewSave();
+		Game.Run(save, Game.ToTitle);
+		string file = Path.Combine(save, "savedata0");
+		byte[] sys = File.ReadAllBytes(file);
+		uint[] seed = { s, s * 69069 + 1, s * 1103515245 + 12345, s ^ 0x5bd1e995 };
+		for (int i = 0; i < 4; i++)
+			System.BitConverter.GetBytes(seed[i]).CopyTo(sys, 110 + 4 * i);
+		sys[27] = 0;   // voices off: a battle's opening voice is drawn from the same rolls
+		File.WriteAllBytes(file, sys);
+		return Game.Run(save, "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + steps).Split("--- screen");
+	}
+
+	// From the start to the forest's arrival (2, 5), then two cells up.
+	const string Forest = "key RightArrow 56\nwait 150\nkey UpArrow 8\nwait 20\n";
+	// The main menu's quests (the fourth icon) and their sub-quest list (the second button).
+	const string SubQuests = "key Menu\nwait 20\nkey RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey A\nwait 30\n"
+		+ "key RightArrow\nwait 10\nkey A\nwait 30\nshow\n";
+
+	// The hunter west of (2, 3) hands out the goblin sub-quest; the list shows it taken. Spoken to
+	// again he calls the goblin, whose battle auto battle wins, and the list shows the quest done.
+	[Fact]
+	public void TheHuntersGoblinQuestIsTakenAndDone()
+	{
+		string[] screens = Run(Forest + "key LeftArrow 4\nwait 20\nkey A\nwait 60\nkey A\nwait 60\nkey A\nwait 60\nkey A\nwait 60\nkey A\nwait 30\n"
+			+ SubQuests + "key Menu\nwait 20\nkey Menu\nwait 20\nkey Menu\nwait 30\n"
+			+ "key A\nwait 60\nkey A\nwait 60\nkey A\nwait 100\ntap 480 320\nwait 300\ntap 480 320\nwait 30\ntap 880 174\nwait 300\n"
+			+ "tap 480 320\nwait 30\ntap 480 320\nwait 60\nkey A\nwait 30\nshow\nkey A\nwait 30\n" + SubQuests);
+		Assert.Contains("384,148 サブクエスト０１", screens[1]);
+		Assert.Contains("408,193 ゴブリン退治", screens[1]);
+		Assert.Contains("■依頼主：狩人", screens[1]);
+		Assert.DoesNotContain("解決済み", screens[1]);
+		Assert.Contains("狩人「見事だ！", screens[2]);
+		Assert.Contains("112,143 解決済み", screens[3]);
+	}
+}
