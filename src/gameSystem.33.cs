@@ -25,7 +25,7 @@ public partial class gameSystem
 	public string[][] menu_sel_str_tbl = { null, null, null, null, new string[] { "タイトルに戻りますか？" }, null, null, null,
 		new string[] { "音量を初期設定に戻しますか？" }, new string[] { "全ての設定を初期設定に戻しますか？" }, new string[] { "選択した武器を捨てますか？" }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 
 		new string[] { "この名前でよろしいですか？" }, new string[] { "名前の入力をやめますか？" },
-		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+		new string[] { "武器を持つキャラを選んでください。" }, null, new string[] { "強化しますか？" }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
 		new string[] { "使う武器を選んでください。" }, new string[] { "バースト攻撃" }, new string[] { "武器" } };
 	/// <summary>
 	/// Draws one frame of the shop. selSys picks the top menu (0) or a sub page (1), selGrp the

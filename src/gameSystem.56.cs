@@ -1,7 +1,8 @@
 using System;
 public partial class gameSystem {
 	public const int KEY_DIR_ASTER = 47;
-	public int[] kyoka_price_tbl;
+	// The weapon fairy's fee for each upgrade material used, by material (item - KEY_DIR_MENU): 46 the stone.
+	public int[] kyoka_price_tbl = { 10 };
 	public string[] add_para_name;
 	public string[] e_add_para_name;
 	/// <summary>

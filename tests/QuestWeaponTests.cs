@@ -43,4 +43,27 @@ public class QuestWeaponTests
 		Assert.Contains("狩人「見事だ！", screens[2]);
 		Assert.Contains("112,143 解決済み", screens[3]);
 	}
+
+	// The rod from the chest west of the start; the fairy east of (2, 3) gives three upgrade stones
+	// and opens her workshop: dismantling (the third icon), the hero, the rod and yes. Then the main
+	// menu's upgrade (the third icon): the hero, the sword, its ATK row, one stone and yes.
+	[Fact]
+	public void TheFairyDismantlesTheRodAndAStoneUpgradesTheSword()
+	{
+		string[] screens = Run("key LeftArrow 8\nwait 30\nkey A\nwait 120\nkey A\nwait 60\nkey A\nwait 30\nkey RightArrow 8\n" + Forest
+			+ "key RightArrow 4\nwait 20\nkey A\nwait 60\nkey A\nwait 60\nkey RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey A\nwait 30\n"
+			+ "key A\nwait 30\nkey RightArrow\nwait 10\nkey A\nwait 30\nshow\nkey A\nwait 30\nshow\nkey A\nwait 30\n"
+			+ "key Menu\nwait 20\nkey Menu\nwait 20\nkey Menu\nwait 30\nkey Menu\nwait 20\nkey RightArrow\nwait 10\nkey RightArrow\nwait 10\n"
+			+ "key A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\nshow\nkey A\nwait 30\nshow\n");
+		Assert.Contains("139,12 武器分解", screens[1]);
+		Assert.Contains("408,227 ウッドロッド", screens[1]);
+		Assert.Contains("を分解しますか？", screens[1]);
+		Assert.Contains("分解しました。", screens[2]);
+		Assert.DoesNotContain("ウッドロッド", screens[2]);
+		Assert.Contains("強化しますか？", screens[3]);
+		Assert.Contains("220,550 ＡＴＫ８", screens[3]);
+		Assert.Contains("強化しました。", screens[4]);
+		Assert.Contains("220,550 ＡＴＫ８＋２", screens[4]);
+		Assert.Contains("438,287 ２", screens[4]);   // stones left
+	}
 }
