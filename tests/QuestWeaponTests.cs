@@ -66,4 +66,20 @@ public class QuestWeaponTests
 		Assert.Contains("220,550 ＡＴＫ８＋２", screens[4]);
 		Assert.Contains("438,287 ２", screens[4]);   // stones left
 	}
+
+	// The weapon keeper west of (2, 7): his first choice opens the check-in, his third the
+	// identification with the gold; soft key 1 leaves each. The lists are empty: only weapons found
+	// on maps from 34 on may be checked in, and unidentified ones come from elsewhere.
+	[Fact]
+	public void TheKeeperOpensTheCheckInAndTheIdentification()
+	{
+		const string Talk = "key A\nwait 60\nkey A\nwait 60\nkey A\nwait 60\n";
+		string[] screens = Run("key RightArrow 56\nwait 150\nkey DownArrow 8\nwait 20\nkey LeftArrow 4\nwait 20\n" + Talk + "key A\nwait 60\nshow\n"
+			+ "key Menu\nwait 30\nshow\n" + Talk + "key DownArrow\nwait 10\nkey DownArrow\nwait 10\nkey A\nwait 60\nshow\nkey Menu\nwait 30\nshow\n");
+		Assert.Contains("124,12 武器預かり", screens[1]);
+		Assert.DoesNotContain("武器預かり", screens[2]);
+		Assert.Contains("154,12 鑑定所", screens[3]);
+		Assert.Contains("870,15 ３００", screens[3]);   // gold
+		Assert.DoesNotContain("鑑定所", screens[4]);
+	}
 }
