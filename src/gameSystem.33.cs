@@ -32,7 +32,7 @@ public partial class gameSystem
 		new string[] { "音量を初期設定に戻しますか？" }, new string[] { "全ての設定を初期設定に戻しますか？" }, new string[] { "選択した武器を捨てますか？" }, null, null, null, null, null,
 		null, null, null, null, null, null, null, null,
 		null, null, new string[] { "", "" }, null, null, null, null, new string[] { "この名前でよろしいですか？" },
-		new string[] { "名前の入力をやめますか？" }, null, null, null, new string[] { "", "" }, null, null, null,
+		new string[] { "名前の入力をやめますか？" }, new string[] { "武器を持つキャラを選んでください。" }, null, new string[] { "強化しますか？" }, new string[] { "", "" }, null, null, null,
 		null, null, null, null, null, null, null, null,
 		null, null, null, null, new string[] { "使う武器を選んでください。" }, new string[] { "バースト攻撃" }, new string[] { "武器" } };
 	/// <summary>
