@@ -1,9 +1,16 @@
 public partial class gameSystem{
 	public int[,] sub_quest_mon_cnt;
-	// Per map and place, the number of fixed chests (their opened bits at 319 + map * 2).
-	public int[][] map_item_max_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 2 }, new int[] { 0 } };
-	public string[] e_rireki_str_tbl;
-	public string[] rireki_str_tbl;
+	// Per map and place (map_pla_cnt_tbl places), the number of fixed chests (their opened bits at 319 + map * 2).
+	public int[][] map_item_max_tbl = { new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[] { 2 }, new int[] { 0 } };
+	// The records' row names, in the order of menu_rireki_draw's dat rows (what each counter keeps).
+	public string[] e_rireki_str_tbl = {
+		"Steps walked", "Times fallen", "Skills used", "Items used", "Highest damage dealt", "Highest damage taken",
+		"Highest combo", "Highest mile", "Gold spent", "Highest weapon level", "Deepest floor",
+	};
+	public string[] rireki_str_tbl = {
+		"歩いた歩数", "倒れた回数", "スキルを使った回数", "アイテムを使った回数", "与えた最大ダメージ", "受けた最大ダメージ",
+		"最大コンボ数", "最高マイル", "使ったゴールド", "武器の最高レベル", "最深到達階",
+	};
 	public string[][] e_quest_setumei_tbl;
 	public string[][] quest_setumei_tbl;
 

@@ -42,8 +42,10 @@ public partial class gameSystem
 	public sbyte[] game_center_save_back_trans = new sbyte[8];
 	public sbyte[][] analytics_option_mem = new sbyte[opt_chg_chk_tbl.Length][];
 	public static int[][] opt_chg_chk_tbl = { new int[] { -1, -1, -1, -1 } };
-	public static int[][] trophy_tbl;
-	public static string[] achievement_id_tbl;
+	// {mode, number} of each achievement the play reaches (tropy_data_achivement_exec's tiers 22, 23: the
+	// skills used, scr_hensu[1085]), ending at -1; achievement_id_tbl and the notify tables by row.
+	public static int[][] trophy_tbl = { new int[] { 0, 22 }, new int[] { 0, 23 }, new int[] { -1, -1 } };
+	public static string[] achievement_id_tbl = { "ACH_BOSS_ENEMIES_DROWNED1", "ACH_BOSS_ENEMIES_DROWNED2" };
 	// {category, action, label (a format for the _label_num sends)} of each analytics event 0-100.
 	public static string[][] analytics_send_str = {
 		new string[] { "event", "0", "{0}" }, new string[] { "event", "1", "{0}" }, new string[] { "event", "2", "{0}" }, new string[] { "event", "3", "{0}" },
@@ -73,8 +75,13 @@ public partial class gameSystem
 		new string[] { "event", "96", "{0}" }, new string[] { "event", "97", "{0}" }, new string[] { "event", "98", "{0}" }, new string[] { "event", "99", "{0}" },
 		new string[] { "event", "100", "{0}" },
 	};
-	public static string[][] e_notify_achievement_tbl;
-	public static string[][] notify_achievement_tbl;
+	// {title, message} of the banner shown when an achievement of trophy_tbl's row is reached.
+	public static string[][] e_notify_achievement_tbl = {
+		new string[] { "Skill User", "Used skills 100 times" }, new string[] { "Skill Master", "Used skills 2000 times" },
+	};
+	public static string[][] notify_achievement_tbl = {
+		new string[] { "スキルの使い手", "スキルを１００回使いました" }, new string[] { "スキルの達人", "スキルを２０００回使いました" },
+	};
 	public string notify_draw_mes;
 	public string notify_draw_tit;
 	public string ns_msg_null;

@@ -1,0 +1,29 @@
+// Jobs 26, 27 and 30: the records with sign-in and achievements, sharing and links, the monster book.
+using System.IO;
+using Xunit;
+
+public class RecordsLinksTests
+{
+	// The field menu's System icon (8: down, three right), then its third icon, the records.
+	const string Records = "key Menu\nwait 30\nkey DownArrow\nwait 10\nkey RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey A\nwait 30\n"
+		+ "key RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey A\nwait 30\n";
+
+	// An achievement reached in earlier play (gc_save: bit 22, the first skills-used tier) is
+	// reported once the records' sign-in button signs in and the achievements button is tapped.
+	[Fact]
+	public void RecordsSignInAndReportTheAchievementsReached()
+	{
+		string save = Game.NewSave();
+		Game.Run(save, Game.ToTitle);
+		byte[] gc = new byte[16];
+		gc[2] = 0x40;
+		File.WriteAllBytes(Path.Combine(save, "gc_save"), gc);
+		string[] screens = Game.Run(save, "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + Records + "show\ntap 828 47\nwait 20\nshow\ntap 480 62\nwait 30\n").Split("--- screen");
+		Assert.Contains("156,140 歩いた歩数", screens[1]);
+		Assert.Contains("156,520 最深到達階", screens[1]);
+		Assert.DoesNotContain("ログアウト", screens[1]);
+		Assert.Contains("754,35 ログアウト", screens[2]);
+		Assert.Contains("achievement: ACH_BOSS_ENEMIES_DROWNED1 100", screens[2]);
+		Assert.Equal(1, File.ReadAllBytes(Path.Combine(save, "savedata0"))[50]);
+	}
+}
