@@ -2,7 +2,7 @@ public partial class gameSystem{
 	// The option at each row of the options screen, four rows a page (32: no row). The volumes are
 	// options 0-2 at rows 16-18; row 1 (difficulty), 3 (sound test), 7 (shadows), 8 (control type),
 	// 9 (pad position), 10 (controller), 15 (vibration), 19 and 24 (resets) are the rows menu_option_ctrl acts on.
-	public sbyte[] opt_dat_idx_nor = { 4, 3, 18, 5, 6, 7, 8, 9, 10, 11, 20, 32, 12, 13, 14, 15, 0, 1, 2, 16, 19, 32, 32, 32, 17 };
+	public sbyte[] opt_dat_idx_nor = { 4, 3, 18, 5, 6, 7, 8, 9, 10, 11, 20, 21, 12, 13, 14, 15, 0, 1, 2, 16, 19, 32, 32, 32, 17 };
 	// Each party member at a new game: {level (from 0), skill set 872-874 (3), weapon, armour, accessory
 	// (-1 none), skills 7-13 (-1 none)}; a weapon is 0x1000 | its item number. The hero starts with the
 	// broadsword and its slash.

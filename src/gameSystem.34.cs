@@ -15,7 +15,8 @@ public partial class gameSystem
     public int[][][] gatya_rare_tbl;
     // The character image (chr_ptn_idx_tbl row) of each party character.
     public short[] ply_chr_narabi_tbl = { 1 };
-    public string pack_name;
+    // The app's package name, which names its store page (review_jump_set).
+    public string pack_name = "example.maker.rpg";
     private void review_jump_set(GameLib app)
     {
         // Opens the Play Store page for this package.

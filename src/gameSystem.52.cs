@@ -4,10 +4,10 @@ using UnityEngine.SceneManagement;
 public partial class gameSystem
 {
 	// The number of values of each option, and the system save byte holding it (-1: none).
-	public int[] opt_idx_cnt = { 101, 101, 101, 4, 2, 1, 2, 2, 2, 2, 4, 1, 2, 2, 2, 2, 1, 1, 2, 2, 1 };
-	public int[] sys_sav_tbl = { 2, 26, 27, 25, 6, -1, 65, 70, 46, 71, 28, -1, 55, 29, 22, 3, -1, -1, 61, 48, -1 };
+	public int[] opt_idx_cnt = { 101, 101, 101, 4, 2, 1, 2, 2, 2, 2, 4, 1, 2, 2, 2, 2, 1, 1, 2, 2, 1, 2 };
+	public int[] sys_sav_tbl = { 2, 26, 27, 25, 6, -1, 65, 70, 46, 71, 28, -1, 55, 29, 22, 3, -1, -1, 61, 48, -1, 74 };
 	// The rows once the game is cleared (sys_save[19]): the same options.
-	public sbyte[] opt_dat_idx_clr = { 4, 3, 18, 5, 6, 7, 8, 9, 10, 11, 20, 32, 12, 13, 14, 15, 0, 1, 2, 16, 19, 32, 32, 32, 17 };
+	public sbyte[] opt_dat_idx_clr = { 4, 3, 18, 5, 6, 7, 8, 9, 10, 11, 20, 21, 12, 13, 14, 15, 0, 1, 2, 16, 19, 32, 32, 32, 17 };
 	// The tunes of the sound test, by their BGM numbers.
 	public short[] sound_test_num_tbl = { 0, 1, 2, 3, 4, 5, 6, 7, 8 };
 	public string[] e_sound_test_str_tbl;

@@ -8,7 +8,7 @@ public partial class gameSystem {
 	public string[] e_opt_setumei_tbl;
 	// Each option's name, three lines of description, and the names of its values (opt_idx_cnt).
 	public string[] opt_idx_str = { "ＢＧＭ", "効果音", "ボイス", "難易度", "文字送り", "サウンドテスト", "ミニマップ", "配置図の位置", "タッチエフェクト", "影",
-		"操作タイプ", "パッドの位置", "オートボタン", "カーソルボタン", "バトルエフェクト", "バイブレーション", "音量リセット", "設定リセット", "エンカウント予告", "データ送信", "コントローラー" };
+		"操作タイプ", "パッドの位置", "オートボタン", "カーソルボタン", "バトルエフェクト", "バイブレーション", "音量リセット", "設定リセット", "エンカウント予告", "データ送信", "コントローラー", "ツイッター連携" };
 	public string[] opt_setumei_tbl = {
 		"ＢＧＭの音量を変えます。", "", "",
 		"効果音の音量を変えます。", "", "",
@@ -31,6 +31,7 @@ public partial class gameSystem {
 		"敵が近づくと画面の端の色で知らせます。", "", "",
 		"ゲームの利用状況を匿名で送信するかを選びます。", "", "",
 		"iCadeコントローラーのボタンを設定します。", "タイトル画面のオプションから設定できます。", "",
+		"メニューからツイートできるようにするかを選びます。", "", "",
 	};
 	public string[][] e_opt_dat_str;
 	public string[][] opt_dat_str = { null, null, null,
@@ -38,7 +39,7 @@ public partial class gameSystem {
 		new string[] { "表示しない", "表示する" }, new string[] { "左上", "右下" }, new string[] { "ＯＦＦ", "ＯＮ" }, new string[] { "ＯＦＦ", "ＯＮ" },
 		new string[] { "タッチＡ", "タッチＢ", "パッド", "パッド（大）" }, new string[] { "設定する" },
 		new string[] { "表示しない", "表示する" }, new string[] { "表示しない", "表示する" }, new string[] { "ＯＦＦ", "ＯＮ" }, new string[] { "ＯＦＦ", "ＯＮ" },
-		new string[] { "実行" }, new string[] { "実行" }, new string[] { "ＯＦＦ", "ＯＮ" }, new string[] { "送信しない", "送信する" }, new string[] { "設定する" } };
+		new string[] { "実行" }, new string[] { "実行" }, new string[] { "ＯＦＦ", "ＯＮ" }, new string[] { "送信しない", "送信する" }, new string[] { "設定する" }, new string[] { "ＯＦＦ", "ＯＮ" } };
 
 	private void menu_option_draw(gameSystem.GameLib app){
 

@@ -26,4 +26,25 @@ public class RecordsLinksTests
 		Assert.Contains("achievement: ACH_BOSS_ENEMIES_DROWNED1 100", screens[2]);
 		Assert.Equal(1, File.ReadAllBytes(Path.Combine(save, "savedata0"))[50]);
 	}
+
+	// The title's REVIEW (the first tap moves the cursor) and its write button open the store page;
+	// the contact button at the top right and the page link at the top left open theirs. With the
+	// link option on (the options' 12th row), the menu's share button (up from the icons) tweets
+	// where the hero is, for the day's 10 GSP.
+	[Fact]
+	public void TitleLinksOpenTheirPagesAndTheMenuTweets()
+	{
+		string save = Game.NewSave();
+		string output = Game.Run(save, Game.ToTitle + "tap 800 560\nwait 30\ntap 800 560\nwait 30\nshow\ntap 480 360\nwait 30\ntap 840 25\nwait 30\ntap 94 27\nwait 60\n");
+		Assert.Contains("レビューを書く", output);
+		Assert.Contains("open url: market://details?id=example.maker.rpg\nopen url: YOUR_APP_ID\nopen url: http://www.facebook.com/", output);
+		output = Game.Run(save, "wait 150\ntap 480 300\nwait 30\ntap 480 560\nwait 30\ntap 480 560\nwait 30\nkey RightArrow\nwait 20\nkey RightArrow\nwait 20\n"
+			+ "tap 654 573\nwait 10\ntap 654 573\nwait 10\nshow\nback\nwait 30\n" + Game.ToField + "key Menu\nwait 30\nkey UpArrow\nwait 10\nkey A\nwait 30\nshow\nkey RightArrow\nwait 10\nkey A\nwait 30\n");
+		string[] screens = output.Split("--- screen");
+		Assert.Contains("630,561 ＯＮ\n108,563 ツイッター連携", screens[1]);
+		Assert.Contains("589,450 つぶやく", screens[2]);
+		Assert.Contains("open url: https://twitter.com/intent/tweet?&text=", screens[2]);
+		Assert.Contains(System.Uri.EscapeDataString("はじまりの村"), screens[2]);
+		Assert.Equal(10, System.BitConverter.ToInt16(File.ReadAllBytes(Path.Combine(save, "savedata6")), 0));
+	}
 }
