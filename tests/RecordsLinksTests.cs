@@ -1,4 +1,5 @@
-// Jobs 26, 27 and 30: the records with sign-in and achievements, sharing and links, the monster book.
+// Jobs 26 and 27: the records with sign-in and achievements, and sharing and links. (Job 30, the
+// monster book menu_zukan_init, has no caller in the game's menus, so it has no test.)
 using System.IO;
 using Xunit;
 
