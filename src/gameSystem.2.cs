@@ -18,13 +18,18 @@ public partial class gameSystem
 		0xffe060, 0xffffff, 0x80c0ff, 0x80ff80, 0xffc080, 0xffd0ff };
 	// Loading steps of get_res_mode 1 (start-up: fonts) and 2 (map load: wait for the loader); 4 ends.
 	public int[][] get_res_mode_tbl = { new int[] { 1, 2, 3, 7, 9, 4 }, new int[] { 1, 2, 8, 7, 9, 4 } };
-	public int[][] map_bit_tbl;
-	public int[][] mini_map_town_point;
+	// Per town: the two bits (from 0) of scr_hensu[312] that a visit sets (-1 none); 16 the start village,
+	// whose bit 16 (the warp's bit 17) its gate on the world map sets.
+	public int[][] map_bit_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+		new int[] { 16, -1 } };
+	// Per world, the towns of its town jump list: world 0 the start village.
+	public int[][] mini_map_town_point = { new int[] { 16 } };
 	// The images of each scroll (0 the prologue): {set1 image, start, length, x, y, 0 full screen / 1 own size};
 	// the prologue shows none.
 	public static int[][][] prologue_img_tbl = { new int[][] { } };
 	// Per map name: {map, x, y, map name} an escape leads to, 9999 for the ex table, or -1 where escape is barred.
-	public static short[][] map_escape_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, new short[] { -1 }, new short[] { -1 } };
+	public static short[][] map_escape_tbl = { new short[] { -1 }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+		new short[] { -1 }, new short[] { 17, 17, 7, -1 } };
 	public static bool icade_active;
 	public static float movie_loop_cnt;
 	public static int back_enable_flg;
@@ -48,7 +53,9 @@ public partial class gameSystem
 	// The external data set: parts of each file "dataNN" (1 = not split), and each file's extension.
 	public static int[] sub_download_file_tbl = { 1 };
 	public static int[][] air_ship_jump_pos_tbl;
-	public static int[][] map_jump_pos_tbl;
+	// Per town, the world map cell a town jump lands on: 16 the start village, below its gate.
+	public static int[][] map_jump_pos_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+		new int[] { 11, 12 } };
 	public static int[][] ship_jump_pos_tbl;
 	// Per move direction, the spots probed when a move off the world map is blocked ({x, y, direction}
 	// rows; {-1, -1} ends): only the next step ahead, so a blocked move never slides aside.
@@ -61,7 +68,16 @@ public partial class gameSystem
 		new int[][] { new int[] { -15, -15, 5 }, new int[] { -15, -15, 5 }, new int[] { -15, -15, 5 }, new int[] { -1, -1, 0 } },
 		new int[][] { new int[] { -15, 15, 6 }, new int[] { -15, 15, 6 }, new int[] { -15, 15, 6 }, new int[] { -1, -1, 0 } },
 		new int[][] { new int[] { 15, 15, 7 }, new int[] { 15, 15, 7 }, new int[] { 15, 15, 7 }, new int[] { -1, -1, 0 } } };
-	public static int[][][] nuru_chk_tbl_world;
+	// The same on the world maps, where a step is 10 pixels (cel_move_cnt 6).
+	public static int[][][] nuru_chk_tbl_world = {
+		new int[][] { new int[] { 10, 0, 0 }, new int[] { 10, 0, 0 }, new int[] { 10, 0, 0 }, new int[] { -1, -1, 0 } },
+		new int[][] { new int[] { 0, -10, 1 }, new int[] { 0, -10, 1 }, new int[] { 0, -10, 1 }, new int[] { -1, -1, 0 } },
+		new int[][] { new int[] { -10, 0, 2 }, new int[] { -10, 0, 2 }, new int[] { -10, 0, 2 }, new int[] { -1, -1, 0 } },
+		new int[][] { new int[] { 0, 10, 3 }, new int[] { 0, 10, 3 }, new int[] { 0, 10, 3 }, new int[] { -1, -1, 0 } },
+		new int[][] { new int[] { 10, -10, 4 }, new int[] { 10, -10, 4 }, new int[] { 10, -10, 4 }, new int[] { -1, -1, 0 } },
+		new int[][] { new int[] { -10, -10, 5 }, new int[] { -10, -10, 5 }, new int[] { -10, -10, 5 }, new int[] { -1, -1, 0 } },
+		new int[][] { new int[] { -10, 10, 6 }, new int[] { -10, 10, 6 }, new int[] { -10, 10, 6 }, new int[] { -1, -1, 0 } },
+		new int[][] { new int[] { 10, 10, 7 }, new int[] { 10, 10, 7 }, new int[] { 10, 10, 7 }, new int[] { -1, -1, 0 } } };
 	public static long game_q_save_data;
 	public static short[,] data_download_sub_tbl = new short[100, 100];
 	public static short[] data_download_tbl = new short[100];

@@ -4,7 +4,10 @@ public partial class gameSystem
 {
     public bool clip_enable_flg;
     public int[,,] kumo2_ctrl_tbl;
-    public int[,] top_obj_make_tbl;
+    // The clouds over a world map (type 0), one row drawn at random every 600 frames: {x across the
+    // screen, first of its three patterns (kumo01_ptn from 338), x and y speeds in 1/65535 pixels}.
+    public int[,] top_obj_make_tbl = { { 60, 338, 0, 65535 }, { 180, 338, 0, 65535 }, { 300, 338, 0, 65535 }, { 420, 338, 0, 65535 },
+        { 540, 338, 0, 65535 }, { 660, 338, 0, 65535 }, { 780, 338, 0, 65535 }, { 900, 338, 0, 65535 } };
     public int[,] world_snow_area_tbl;
     public int[] gatya_op_num_tbl;
     public int[] kumo2_col_tbl;

@@ -1,7 +1,7 @@
 public partial class gameSystem{
 	public int[,] sub_quest_mon_cnt;
 	// Per map and place, the number of fixed chests (their opened bits at 319 + map * 2).
-	public int[][] map_item_max_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 2 }, new int[] { 0 } };
+	public int[][] map_item_max_tbl = { new int[] { 2 }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 2 }, new int[] { 0 } };
 	public string[] e_rireki_str_tbl;
 	public string[] rireki_str_tbl;
 	public string[][] e_quest_setumei_tbl;

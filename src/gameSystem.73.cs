@@ -8,9 +8,10 @@ public partial class gameSystem {
     public const int SYS_KEY_BUTTON_ON = 256;
     // Items by number: {kind bits (1 weapon, 2/4/256 armour/accessory, 16/32/128 held kinds: 16 used
     // as the heal of type [2]), effect (a weapon's type), type or amount, who may equip (a bit a
-    // character)}. 0 a herb, 1 a potion, 2 magic water; 115 a sword, 116 a rod.
+    // character)}. 0 a herb, 1 a potion, 2 magic water, 20 the escape wing (type 41: out of a dungeon), 21 the
+    // town wing (type 43: to a town of the world map); 115 a sword, 116 a rod.
     private int[][] item_dat_tbl = { new int[] { 16, 0, 1, 0 }, new int[] { 16, 0, 2, 0 }, new int[] { 16, 0, 9, 0 },
-        null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+        null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 16, 0, 41, 0 }, new int[] { 16, 0, 43, 0 }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
         new int[] { 1, 0, 0, 255 }, new int[] { 1, 1, 0, 255 } };
 
     private void btl_que_chr_pos_set(GameLib app, int idx, int set_idx) {

@@ -2,7 +2,9 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	public int[,] world_ptn_enc_tbl;
+	// World map tiles that change the encounter rate: {first tile, last tile, added divisor}; none of the
+	// world map's tiles do.
+	public int[,] world_ptn_enc_tbl = new int[0, 3];
 	// Per map, (image, put value, palette) triples ending at -1: none on maps 0-18.
 	public short[][] map_mon_png_tbl = {
 		new short[] { -1 }, new short[] { -1 }, new short[] { -1 }, new short[] { -1 }, new short[] { -1 }, new short[] { -1 }, new short[] { -1 },

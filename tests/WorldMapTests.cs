@@ -1,0 +1,38 @@
+// Job 9: the world map (map 0). The east forest's south-west corner leads to it; on it the start village's gate
+// is the north-west corner of the land and the forest's the east edge, and two chests beside the arrival
+// hold the escape wing and the town wing. The field draws no text, so a map is told by its music (the
+// village 2, the forest 3, the world map 0).
+using Xunit;
+
+public class WorldMapTests
+{
+	static string Field(string steps)
+	{
+		string save = Game.NewSave();
+		Game.Run(save, Game.ToTitle);
+		return Game.Run(save, "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + steps);
+	}
+
+	// From the start to the forest and on to the world map (the player on cell 23, 14 facing west).
+	const string ToWorld = "key RightArrow 56\nwait 60\nkey RightArrow 6\nwait 10\nkey DownArrow 30\nwait 10\nkey LeftArrow 30\nwait 200\n";
+	// The chest to the west (the escape wing), then the one to the north (the town wing).
+	const string Chests = "key A\nwait 60\nkey A\nwait 60\nkey A\nwait 30\nkey UpArrow 8\nwait 30\nkey A\nwait 60\nkey A\nwait 60\nkey A\nwait 30\n";
+	// Along the land's south and west shores to the village's gate, then the village's east edge back to
+	// the forest and the forest's corner back to the world map.
+	const string ByTheVillage = "key DownArrow 100\nwait 10\nkey LeftArrow 200\nwait 10\nkey UpArrow 100\nwait 200\n"
+		+ "key RightArrow 60\nwait 10\nkey UpArrow 40\nwait 200\n" + "key RightArrow 6\nwait 10\nkey DownArrow 30\nwait 10\nkey LeftArrow 30\nwait 200\n";
+
+	// The village's gate puts it on the town wing's list (Items, the second item): yes lands below the gate,
+	// one step from the village.
+	[Fact]
+	public void TheTownWingJumpsToTheVisitedVillage()
+	{
+		string[] screens = Field(ToWorld + Chests + ByTheVillage + "key Menu\nwait 20\nkey A\nwait 30\nkey RightArrow\nwait 10\nkey A\nwait 30\nshow\n"
+			+ "key A\nwait 30\nshow\nkey A\nwait 160\nshow\nkey UpArrow 30\nwait 200\nshow\n").Split("--- screen");
+		Assert.Contains("行きたい場所を選択してください。", screens[1]);
+		Assert.Contains("320,190 はじまりの村", screens[1]);
+		Assert.Contains("はじまりの村へ移動しますか？", screens[2]);
+		Assert.DoesNotContain("bgm 2", screens[3]);
+		Assert.Contains("bgm 2", screens[4]);   // the village
+	}
+}
