@@ -22,6 +22,19 @@ public class WorldMapTests
 	const string ByTheVillage = "key DownArrow 100\nwait 10\nkey LeftArrow 200\nwait 10\nkey UpArrow 100\nwait 200\n"
 		+ "key RightArrow 60\nwait 10\nkey UpArrow 40\nwait 200\n" + "key RightArrow 6\nwait 10\nkey DownArrow 30\nwait 10\nkey LeftArrow 30\nwait 200\n";
 
+	// The escape wing (Items, the first item, on the hero) in the east forest: a message's \G(G=3) hands over to
+	// the world map phase, whose escape leads back to the village's east edge (map_escape_tbl).
+	[Fact]
+	public void TheEscapeWingLeadsOutOfTheForestToTheVillage()
+	{
+		string[] screens = Field(ToWorld + Chests + "key RightArrow 20\nwait 200\nshow\nkey Menu\nwait 20\nkey A\nwait 30\nkey A\nwait 30\nshow\n"
+			+ "key A\nwait 300\nshow\n").Split("--- screen");
+		Assert.EndsWith("bgm 3", screens[1].Trim());   // back in the forest
+		Assert.Contains("誰に使用しますか？", screens[2]);
+		Assert.Contains("だっしゅつのつばさ", screens[2]);
+		Assert.Contains("bgm 2", screens[3]);   // the village
+	}
+
 	// The village's gate puts it on the town wing's list (Items, the second item): yes lands below the gate,
 	// one step from the village.
 	[Fact]
