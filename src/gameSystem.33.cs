@@ -20,8 +20,8 @@ public partial class gameSystem
 	public string[] gatya_type_tbl;
 	public string[][] e_menu_sel_str_tbl;
 	// The question of each yes/no window, by number: 4 the system menu's quit to the title; 8 and 9 the
-	// options' resets; 10 discard the marked weapons; 16 the town
-	// jump ({0} the town); 31 keep the entered name, 32 stop entering it;
+	// options' resets; 10 discard the marked weapons; 16 the town jump ({0} the town); 31 keep the entered
+	// name, 32 stop entering it;
 	// the battle's 52 the weapon to use, 53 the burst attack, 54 the weapon list.
 	public string[][] menu_sel_str_tbl = { null, null, null, null, new string[] { "タイトルに戻りますか？" }, null, null, null,
 		new string[] { "音量を初期設定に戻しますか？" }, new string[] { "全ての設定を初期設定に戻しますか？" }, new string[] { "選択した武器を捨てますか？" }, null, null, null, null, null, new string[] { "{0}へ移動しますか？", "" }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 

@@ -43,7 +43,7 @@ public class WorldMapTests
 		string[] screens = Field(ToWorld + Chests + ByTheVillage + "key Menu\nwait 20\nkey A\nwait 30\nkey RightArrow\nwait 10\nkey A\nwait 30\nshow\n"
 			+ "key A\nwait 30\nshow\nkey A\nwait 160\nshow\nkey UpArrow 30\nwait 200\nshow\n").Split("--- screen");
 		Assert.Contains("行きたい場所を選択してください。", screens[1]);
-		Assert.Contains("320,190 はじまりの村", screens[1]);
+		Assert.Contains("281,151 はじまりの村", screens[1]);   // its label beside its point
 		Assert.Contains("はじまりの村へ移動しますか？", screens[2]);
 		Assert.DoesNotContain("bgm 2", screens[3]);
 		Assert.Contains("bgm 2", screens[4]);   // the village
