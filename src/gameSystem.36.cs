@@ -8,9 +8,9 @@ public partial class gameSystem {
 	public int[,] rand_map_start_end_pos;
 	public int[] rand_map_nanido_max;
 	// Per map from 3: the stop areas lit by the spotlight (9999 all), or -1 for none.
-	public int[][] map_circle_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { -1 }, new int[] { -1 } };
+	public int[][] map_circle_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { -1 }, new int[] { -1 }, null, null, null, null, null, null, null, null, null, null, new int[] { -1 } };
 	// Per map name from 3: the floor of each stop area, or 0 for a map without floors.
-	public int[][] map_floor_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 0 }, new int[] { 0 } };
+	public int[][] map_floor_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 0 }, new int[] { 0 }, null, null, null, null, null, null, null, null, null, null, new int[] { 0 } };
 	public short[][] rand_get_item_tbl;
 	public string[] rand_dun_str;
 	private void randam_dun_start_set(GameLib app, int init_flg) {

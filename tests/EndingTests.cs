@@ -17,4 +17,20 @@ public class EndingTests
 		Assert.Contains("若者の旅はここで終わり、", screens[1]);
 		Assert.Contains("クリアデータを作成すると", screens[2]);
 	}
+
+	// After the notice a tap opens the save list: the clear save (marked ◆) keeps the party on the hill
+	// (map 29) the ending leads to. Loaded from the title, the hill's west warp leads to the village.
+	[Fact]
+	public void TheClearSaveIsLoadedOnTheHillWhoseWarpLeadsToTheVillage()
+	{
+		string save = Game.NewSave();
+		Game.Run(save, Game.ToTitle);
+		string[] screens = Game.Run(save, ToEnding + "tap 480 320\nwait 60\nkey A\nwait 30\nkey A\nwait 30\nkey A\nwait 60\nshow\n").Split("--- screen");
+		Assert.Contains("380,170 ◆", screens[3]);
+		Assert.Contains("420,203 旅立ちの丘", screens[3]);
+		Assert.Contains("データ．１にセーブしました", screens[3]);
+		string output = Game.Run(save, "wait 150\ntap 480 300\nwait 30\ntap 800 440\nwait 10\ntap 800 440\nwait 30\nkey A\nwait 20\nkey A\nwait 30\nkey A\nwait 300\n"
+			+ "key UpArrow 28\nwait 20\nkey LeftArrow 70\nwait 30\nshow\n");
+		Assert.Contains("はじまりの村", output);
+	}
 }

@@ -74,7 +74,7 @@ def assemble(name):
 
 if __name__ == '__main__':
     put('map_none', [0])
-    for m in ('map0', 'map17', 'map18'):
+    for m in ('map0', 'map17', 'map18', 'map29'):
         make_map(m)
     make_atr('atr_field')
     for s in sorted(glob.glob(os.path.join(SRC, 'mstr_*.scr'))):
