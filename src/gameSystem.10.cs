@@ -1,7 +1,10 @@
 public partial class gameSystem {
 	public int game_q_save_wait;
 	public int mini_map_wait;
-	public int[][] map_hit_tbl;
+	// Per world map tile set, {the first cell class past the land}: the shore a party may step onto
+	// from its ship (and an airship land on). World 0's classes (atr_world): land 0, shallows 1, sea 2,
+	// mountains 3.
+	public int[][] map_hit_tbl = { new int[] { 1 } };
 	public long game_q_save_flg;
 
 	/// <summary>

@@ -56,7 +56,10 @@ public partial class gameSystem
 	// Per town, the world map cell a town jump lands on: 16 the start village, below its gate.
 	public static int[][] map_jump_pos_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
 		new int[] { 11, 12 } };
-	public static int[][] ship_jump_pos_tbl;
+	// Per town, the world map cell a town jump moves a parked ship to: 16 the start village, the sea's west
+	// end below its gate.
+	public static int[][] ship_jump_pos_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+		new int[] { 12, 15 } };
 	// Per move direction, the spots probed when a move off the world map is blocked ({x, y, direction}
 	// rows; {-1, -1} ends): only the next step ahead, so a blocked move never slides aside.
 	public static int[][][] nuru_chk_tbl_base = {

@@ -1,7 +1,8 @@
 // Job 9: the world map (map 0). The east forest's south-west corner leads to it; on it the start village's gate
 // is the north-west corner of the land and the forest's the east edge, and two chests beside the arrival
-// hold the escape wing and the town wing. The field draws no text, so a map is told by its music (the
-// village 2, the forest 3, the world map 0).
+// hold the escape wing and the town wing. A strip of sea crosses the land's south, the ship at its east end
+// below the chest of the escape wing. The field draws no text, so a map is told by its music (the village 2,
+// the forest 3, the world map 0).
 using Xunit;
 
 public class WorldMapTests
@@ -47,5 +48,18 @@ public class WorldMapTests
 		Assert.Contains("はじまりの村へ移動しますか？", screens[2]);
 		Assert.DoesNotContain("bgm 2", screens[3]);
 		Assert.Contains("bgm 2", screens[4]);   // the village
+	}
+
+	// The ship (character 1), spoken to from the shore east of it, takes the party aboard; it sails west
+	// over the sea only, and A facing the west shore puts the party ashore (B_OFF parks the ship), a few
+	// steps below the village's gate.
+	[Fact]
+	public void TheShipSailsAcrossTheSeaToTheVillage()
+	{
+		string[] screens = Field(ToWorld + "key DownArrow 12\nwait 20\nkey LeftArrow 4\nwait 20\nkey A\nwait 120\n"
+			+ "key LeftArrow 100\nwait 30\nkey A\nwait 60\nshow\nkey A\nwait 100\nkey UpArrow 50\nwait 200\nshow\n").Split("--- screen");
+		Assert.Contains("船をおりた。", screens[1]);
+		Assert.DoesNotContain("bgm 2", screens[1]);
+		Assert.Contains("bgm 2", screens[2]);   // the village
 	}
 }

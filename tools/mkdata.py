@@ -11,12 +11,12 @@ def put(name, data):
     with open(os.path.join(OUT, name + '.bytes'), 'wb') as f:
         f.write(bytes(data))
 
-# A map is drawn in its .map text, one character a cell: '#' wall (tile 1), anything else floor (tile 0);
-# ',' is a floor where monsters of encounter group 0 (map_monster_group_tbl) appear.
+# A map is drawn in its .map text, one character a cell: '#' wall (tile 1), '~' sea (tile 2), anything else
+# floor (tile 0); ',' is a floor where monsters of encounter group 0 (map_monster_group_tbl) appear.
 def make_map(name):
     rows = [l.rstrip('\n') for l in open(os.path.join(SRC, name + '.map'), encoding='utf-8') if l.strip()]
     w, h = len(rows[0]), len(rows)
-    cell = lambda x, y: 1 if rows[y][x] == '#' else 0
+    cell = lambda x, y: {'#': 1, '~': 2}.get(rows[y][x], 0)
     # tiles: LE16 width, LE16 height, then LE16 tile numbers row by row
     put(name + '_t', struct.pack('<HH', w, h) + b''.join(struct.pack('<H', cell(x, y)) for y in range(h) for x in range(w)))
     # overlays: LE16 width, LE16 height, a byte a cell, 255 none
@@ -27,9 +27,11 @@ def make_map(name):
     if any(',' in r for r in rows):
         put(name + '_e', struct.pack('<HH', w, h) + bytes(0 if rows[y][x] == ',' else 255 for y in range(h) for x in range(w)))
 
-# An attribute file has a byte a tile number from offset 123: tile 0 floor (attribute 0), tile 1 wall (1).
-def make_atr(name):
-    put(name, bytes(123) + bytes([0, 1]))
+# An attribute file has a byte a tile number from offset 123: on the field tile 0 floor (attribute 0), tile 1
+# wall (1). On the world map tile 0 land (0), 1 mountains (4), 2 sea (3) and 3 shallows (21, on no map):
+# the player walks below the shallows' class and a ship sails from it to the sea's (map_hit_get).
+def make_atr(name, atrs):
+    put(name, bytes(123) + bytes(atrs))
 
 # Script source, one statement a line ('#' starts a comment):
 #   :N              label N (bytes FF FC N)
@@ -38,7 +40,7 @@ def make_atr(name):
 #   text "..."      Shift-JIS text; \n is the line end (byte 0), any other backslash is itself
 #   an opcode name with its operands, each 2 bytes (LE16, or a reference)
 OPS = {'stop': 0, 'jmp': 1, 'msg': 2, 'chars': 6, 'talk': 8, 'flag': 23, 'set': 24, 'ifflag': 25,
-       'ifvar': 26, 'call': 29, 'ret': 31, 'addr': 32, 'warp': 33, 'chest': 39, 'effect': 42}
+       'ifvar': 26, 'call': 29, 'ret': 31, 'addr': 32, 'warp': 33, 'move': 34, 'chest': 39, 'effect': 42}
 CMP = {'!=': 246, '==': 247, '<': 248, '>': 249, '<=': 250, '>=': 251}
 chars = set()
 
@@ -76,7 +78,8 @@ if __name__ == '__main__':
     put('map_none', [0])
     for m in ('map0', 'map17', 'map18'):
         make_map(m)
-    make_atr('atr_field')
+    make_atr('atr_field', [0, 1])
+    make_atr('atr_world', [0, 4, 3, 21])
     for s in sorted(glob.glob(os.path.join(SRC, 'mstr_*.scr'))):
         assemble(os.path.basename(s)[:-4])
     with open(os.path.join(OUT, 'sjis.txt'), 'w') as f:
