@@ -19,9 +19,9 @@ public partial class gameSystem
 	// Loading steps of get_res_mode 1 (start-up: fonts) and 2 (map load: wait for the loader); 4 ends.
 	public int[][] get_res_mode_tbl = { new int[] { 1, 2, 3, 7, 9, 4 }, new int[] { 1, 2, 8, 7, 9, 4 } };
 	// Per town: the two bits (from 0) of scr_hensu[312] that a visit sets (-1 none); 16 the start village,
-	// whose bit 16 (the warp's bit 17) its gate on the world map sets.
+	// whose bit 12 (the bit 13 a new game sets, game_data_init; its gate's warp sets it too) lists it.
 	public int[][] map_bit_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
-		new int[] { 16, -1 } };
+		new int[] { 12, -1 } };
 	// Per world, the towns of its town jump list: world 0 the start village.
 	public int[][] mini_map_town_point = { new int[] { 16 } };
 	// The images of each scroll (0 the prologue): {set1 image, start, length, x, y, 0 full screen / 1 own size};

@@ -18,11 +18,6 @@ public class WorldMapTests
 	const string ToWorld = "key RightArrow 56\nwait 60\nkey RightArrow 6\nwait 10\nkey DownArrow 30\nwait 10\nkey LeftArrow 30\nwait 200\n";
 	// The chest to the west (the escape wing), then the one to the north (the town wing).
 	const string Chests = "key A\nwait 60\nkey A\nwait 60\nkey A\nwait 30\nkey UpArrow 8\nwait 30\nkey A\nwait 60\nkey A\nwait 60\nkey A\nwait 30\n";
-	// Along the land's south and west shores to the village's gate, then the village's east edge back to
-	// the forest and the forest's corner back to the world map.
-	const string ByTheVillage = "key DownArrow 100\nwait 10\nkey LeftArrow 200\nwait 10\nkey UpArrow 100\nwait 200\n"
-		+ "key RightArrow 60\nwait 10\nkey UpArrow 40\nwait 200\n" + "key RightArrow 6\nwait 10\nkey DownArrow 30\nwait 10\nkey LeftArrow 30\nwait 200\n";
-
 	// The escape wing (Items, the first item, on the hero) in the east forest: a message's \G(G=3) hands over to
 	// the world map phase, whose escape leads back to the village's east edge (map_escape_tbl).
 	[Fact]
@@ -36,12 +31,12 @@ public class WorldMapTests
 		Assert.Contains("bgm 2", screens[3]);   // the village
 	}
 
-	// The village's gate puts it on the town wing's list (Items, the second item): yes lands below the gate,
-	// one step from the village.
+	// The start village is on the town wing's list (Items, the second item) from a new game on (its visited
+	// bit, which game_data_init sets): yes lands below its gate, one step from the village.
 	[Fact]
-	public void TheTownWingJumpsToTheVisitedVillage()
+	public void TheTownWingJumpsToTheStartVillage()
 	{
-		string[] screens = Field(ToWorld + Chests + ByTheVillage + "key Menu\nwait 20\nkey A\nwait 30\nkey RightArrow\nwait 10\nkey A\nwait 30\nshow\n"
+		string[] screens = Field(ToWorld + Chests + "key Menu\nwait 20\nkey A\nwait 30\nkey RightArrow\nwait 10\nkey A\nwait 30\nshow\n"
 			+ "key A\nwait 30\nshow\nkey A\nwait 160\nshow\nkey UpArrow 30\nwait 200\nshow\n").Split("--- screen");
 		Assert.Contains("行きたい場所を選択してください。", screens[1]);
 		Assert.Contains("281,151 はじまりの村", screens[1]);   // its label beside its point
