@@ -8,23 +8,6 @@ using Xunit;
 
 public class BattleTests
 {
-	// Start-up on a fresh save, a fixed seed, then the game started again up to the east forest
-	// (the player on cell 2, 5). A test may give another seed.
-	static string ToForest(uint s = 1, bool voices = false)
-	{
-		string save = Game.NewSave();
-		Game.Run(save, Game.ToTitle);
-		string file = Path.Combine(save, "savedata0");
-		byte[] sys = File.ReadAllBytes(file);
-		uint[] seed = { s, s * 69069 + 1, s * 1103515245 + 12345, s ^ 0x5bd1e995 };
-		for (int i = 0; i < 4; i++)
-			System.BitConverter.GetBytes(seed[i]).CopyTo(sys, 110 + 4 * i);
-		if (!voices)
-			sys[27] = 0;   // voices off: a battle's opening voice is drawn from the same rolls
-		File.WriteAllBytes(file, sys);
-		return save;
-	}
-
 	const string Forest = "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + "key RightArrow 56\n";
 	// One command of the hero: the ring, the skill, its target, and the go.
 	const string Command = "key A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\ntap 840 580\nwait 700\n";
@@ -39,7 +22,7 @@ public class BattleTests
 	[Fact]
 	public void AnEncounterInTheForestIsWonWithExperienceMoneyAnItemAndALevelUp()
 	{
-		string output = Game.Run(ToForest(), Game.Steps("battle-steps.txt"));
+		string output = Game.Run(Game.Seeded(), Game.Steps("battle-steps.txt"));
 		Assert.Contains("獲得ＥＸＰ", output);
 		Assert.Contains("448,316 ポーション", output);   // the goblin's drop
 		Assert.Contains("レベルＵＰ！", output);
@@ -55,7 +38,7 @@ public class BattleTests
 	[Fact]
 	public void MusicEffectsAndVoicesReachTheSoundDriver()
 	{
-		string output = Game.Run(ToForest(1, true), Game.Steps("battle-steps.txt"));
+		string output = Game.Run(Game.Seeded(1, true), Game.Steps("battle-steps.txt"));
 		Assert.Contains("bgm 0", output);        // the title
 		Assert.Contains("bgm 1", output);        // the battle
 		Assert.Contains("se 13 ch 1", output);   // a button decided
@@ -67,7 +50,7 @@ public class BattleTests
 	[Fact]
 	public void TheOgresScriptedBattleIsLostToTheGameOverChoices()
 	{
-		string[] screens = Game.Run(ToForest(), Game.Steps("gameover-steps.txt")).Split("--- screen");
+		string[] screens = Game.Run(Game.Seeded(), Game.Steps("gameover-steps.txt")).Split("--- screen");
 		Assert.Contains("オーガ「ここは通さん！」", screens[1]);
 		Assert.Contains("ゲームオーバー", screens[2]);
 		Assert.Contains("１００ＧＳＰで全回復して復活する", screens[2]);
@@ -86,11 +69,7 @@ public class BattleTests
 	[Fact]
 	public void TheHeroRevivesForOneHundredGspAndFightsOn()
 	{
-		string save = ToForest();
-		byte[] points = new byte[40];
-		System.BitConverter.GetBytes(100).CopyTo(points, 0);
-		File.WriteAllBytes(Path.Combine(save, "savedata6"), points);
-		string output = Game.Run(save, Forest + ToOgre + Command + "wait 300\nshow\n"
+		string output = Game.Run(Game.WithPoints(100), Forest + ToOgre + Command + "wait 300\nshow\n"
 			+ "tap 480 264\nwait 10\ntap 480 264\nwait 10\ntap 480 312\nwait 10\ntap 480 312\nwait 5\nshow\nwait 230\nshow\n");
 		string[] screens = output.Split("--- screen");
 		Assert.Contains("現在の所持ＧＳＰ：100", screens[2]);
@@ -101,7 +80,7 @@ public class BattleTests
 	[Fact]
 	public void TheGoblinLetsTheHeroRunAway()
 	{
-		string output = Game.Run(ToForest(), Forest + Encounter + "wait 300\n" + Ring + Retreat + "wait 200\n");
+		string output = Game.Run(Game.Seeded(), Forest + Encounter + "wait 300\n" + Ring + Retreat + "wait 200\n");
 		string[] screens = output.Split("--- screen");
 		Assert.Contains("戦闘から離脱しますか？", screens[1]);
 		Assert.Contains("アレンは逃げ出した", screens[2]);
@@ -112,7 +91,7 @@ public class BattleTests
 	[Fact]
 	public void TheOgreRefusesTheRetreat()
 	{
-		string output = Game.Run(ToForest(), Forest + ToOgre + Ring + Retreat);
+		string output = Game.Run(Game.Seeded(), Forest + ToOgre + Ring + Retreat);
 		string[] screens = output.Split("--- screen");
 		Assert.Contains("戦闘から離脱しますか？", screens[2]);
 		Assert.Contains("はい", screens[2]);
@@ -123,7 +102,7 @@ public class BattleTests
 	[Fact]
 	public void AutoBattleWinsTheEncounterWithoutCommands()
 	{
-		string output = Game.Run(ToForest(), Forest + Encounter + "wait 300\n" + Ring
+		string output = Game.Run(Game.Seeded(), Forest + Encounter + "wait 300\n" + Ring
 			+ "tap 880 174\nwait 300\nshow\n");
 		Assert.Contains("獲得ＥＸＰ", output);
 		Assert.Contains("レベルＵＰ！", output);
@@ -134,7 +113,7 @@ public class BattleTests
 	[Fact]
 	public void SlashStunsTheOgreAndTheBurstHitsThreeTimes()
 	{
-		string output = Game.Run(ToForest(), Forest + ToOgre + Ring
+		string output = Game.Run(Game.Seeded(), Forest + ToOgre + Ring
 			+ "key A\nwait 30\nkey A\nwait 30\nkey UpArrow\nwait 10\nkey A\nwait 7\nkey A\nwait 40\ntap 480 320\nwait 10\nshow\n"
 			+ "tap 700 400\nwait 10\ntap 700 400\nwait 10\ntap 700 400\nwait 70\nshow\n");
 		string[] screens = output.Split("--- screen");
@@ -155,7 +134,7 @@ public class BattleTests
 	[Fact]
 	public void TheRodFromAChestIsEquippedAndItsFireUsedInBattle()
 	{
-		string output = Game.Run(ToForest(16), Forest.Replace("key RightArrow 56", Rod + "key RightArrow 56") + ToOgre + Ring
+		string output = Game.Run(Game.Seeded(16), Forest.Replace("key RightArrow 56", Rod + "key RightArrow 56") + ToOgre + Ring
 			+ "key A\nwait 30\nkey A\nwait 30\nshow\ntap 671 330\nwait 10\nkey UpArrow\nwait 10\ntap 671 330\nwait 30\nkey A\nwait 30\nkey A\nwait 10\nshow\n");
 		string[] screens = output.Split("--- screen");
 		Assert.Contains("64,494 ウッドロッドを手に入れた！", screens[1]);

@@ -18,6 +18,35 @@ static class Game
 		return File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, name));
 	}
 
+	// Start-up on a fresh save, then a fixed seed in the system save (savedata0, bytes 110-125), which a
+	// first start takes from the clock, so a battle's rolls go the same way each time; the voices off
+	// (byte 27) unless asked for, as a battle's opening voice is drawn from the same rolls.
+	public static string Seeded(uint s = 1, bool voices = false)
+	{
+		string save = NewSave();
+		Run(save, ToTitle);
+		string file = Path.Combine(save, "savedata0");
+		byte[] sys = File.ReadAllBytes(file);
+		uint[] seed = { s, s * 69069 + 1, s * 1103515245 + 12345, s ^ 0x5bd1e995 };
+		for (int i = 0; i < 4; i++)
+			System.BitConverter.GetBytes(seed[i]).CopyTo(sys, 110 + 4 * i);
+		if (!voices)
+			sys[27] = 0;
+		File.WriteAllBytes(file, sys);
+		return save;
+	}
+
+	// A seeded save holding points bought before (the store stand-in sells none), written into the point
+	// record (savedata6, LE32 at 0).
+	public static string WithPoints(int points)
+	{
+		string save = Seeded();
+		byte[] record = new byte[40];
+		System.BitConverter.GetBytes(points).CopyTo(record, 0);
+		File.WriteAllBytes(Path.Combine(save, "savedata6"), record);
+		return save;
+	}
+
 	public static string NewSave()
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Path.GetRandomFileName());

@@ -10,16 +10,7 @@ public class MenuTests
 	// again up to the start map (the player on cell 5, 7).
 	static string Field(string steps, uint s = 1)
 	{
-		string save = Game.NewSave();
-		Game.Run(save, Game.ToTitle);
-		string file = Path.Combine(save, "savedata0");
-		byte[] sys = File.ReadAllBytes(file);
-		uint[] seed = { s, s * 69069 + 1, s * 1103515245 + 12345, s ^ 0x5bd1e995 };
-		for (int i = 0; i < 4; i++)
-			System.BitConverter.GetBytes(seed[i]).CopyTo(sys, 110 + 4 * i);
-		sys[27] = 0;   // voices off: a battle's opening voice is drawn from the same rolls
-		File.WriteAllBytes(file, sys);
-		return Game.Run(save, "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + steps);
+		return Game.Run(Game.Seeded(s), "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + steps);
 	}
 
 	// At seed 76 the first goblin of the east forest hurts the hero (38 of 60 HP, no level-up)

@@ -9,16 +9,7 @@ public class QuestWeaponTests
 	// the start map (the player on cell 5, 7), the steps, and the screens they show.
 	static string[] Run(string steps, uint s = 1)
 	{
-		string save = Game.NewSave();
-		Game.Run(save, Game.ToTitle);
-		string file = Path.Combine(save, "savedata0");
-		byte[] sys = File.ReadAllBytes(file);
-		uint[] seed = { s, s * 69069 + 1, s * 1103515245 + 12345, s ^ 0x5bd1e995 };
-		for (int i = 0; i < 4; i++)
-			System.BitConverter.GetBytes(seed[i]).CopyTo(sys, 110 + 4 * i);
-		sys[27] = 0;   // voices off: a battle's opening voice is drawn from the same rolls
-		File.WriteAllBytes(file, sys);
-		return Game.Run(save, "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + steps).Split("--- screen");
+		return Game.Run(Game.Seeded(s), "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + steps).Split("--- screen");
 	}
 
 	// From the start to the forest's arrival (2, 5), then two cells up.

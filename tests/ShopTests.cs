@@ -29,33 +29,6 @@ public class ShopTests
 		Assert.Contains("898,16 ２６２", screens[7]);
 	}
 
-	// Points bought before (the store stand-in sells none) written into the point record
-	// (savedata6, LE32 at 0) of a seeded save.
-	static string WithPoints(int points)
-	{
-		string save = Seeded();
-		byte[] record = new byte[40];
-		System.BitConverter.GetBytes(points).CopyTo(record, 0);
-		File.WriteAllBytes(Path.Combine(save, "savedata6"), record);
-		return save;
-	}
-
-	// Start-up on a fresh save, then a fixed seed in the system save (bytes 110-125, as the battle
-	// tests write it, with the voices off), so the lottery and the arena's battles go the same way each time.
-	static string Seeded()
-	{
-		string save = Game.NewSave();
-		Game.Run(save, Game.ToTitle);
-		string file = Path.Combine(save, "savedata0");
-		byte[] sys = File.ReadAllBytes(file);
-		uint[] seed = { 1, 69070, 1103527590, 1 ^ 0x5bd1e995 };
-		for (int i = 0; i < 4; i++)
-			System.BitConverter.GetBytes(seed[i]).CopyTo(sys, 110 + 4 * i);
-		sys[27] = 0;   // voices off: a battle's opening voice is drawn from the same rolls
-		File.WriteAllBytes(file, sys);
-		return save;
-	}
-
 	// The fairy at (4, 2), then her shop's first notice closed (OK), and an entry of the shop's top
 	// list tapped twice (0 items, 1 the lottery, 2 points, 3 restoring them).
 	const string ToGsp = "wait 150\ntap 480 300\nwait 30\n" + Game.ToField
@@ -67,7 +40,7 @@ public class ShopTests
 	[Fact]
 	public void AFairyEggIsBoughtForGsp()
 	{
-		string output = Game.Run(WithPoints(300), ToGsp + Entry(0) + "show\nkey A\nwait 30\nkey A\nwait 30\nshow\n"
+		string output = Game.Run(Game.WithPoints(300), ToGsp + Entry(0) + "show\nkey A\nwait 30\nkey A\nwait 30\nshow\n"
 			+ "key A\nwait 30\nkey A\nwait 30\nkey LeftArrow\nwait 10\nkey A\nwait 30\nshow\nkey A\nwait 30\nback\nwait 30\nshow\n");
 		string[] screens = output.Split("--- screen");
 		Assert.Contains("データのセーブが必要となります", screens[1]);
@@ -89,7 +62,7 @@ public class ShopTests
 	[Fact]
 	public void PointsBoughtAndRestoredFromTheStoreStayUnpaid()
 	{
-		string save = WithPoints(300);
+		string save = Game.WithPoints(300);
 		string output = Game.Run(save, ToGsp + Entry(2) + "show\n" + YesAndSave(420) + Entry(3) + "show\n" + YesAndSave(360));
 		string[] screens = output.Split("--- screen");
 		Assert.Contains("セーブ完了後に通信を行います。", screens[1]);
@@ -113,7 +86,7 @@ public class ShopTests
 		const string SaveToSlot1 = "key A\nwait 60\nkey A\nwait 60\nshow\ntap 480 320\nwait 120\n";
 		string egg = Entry(0) + "key A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\nkey LeftArrow\nwait 10\nkey A\nwait 30\nkey A\nwait 30\n"
 			+ "back\nwait 30\nkey A\nwait 30\nkey UpArrow\nwait 10\nkey A\nwait 60\n" + SaveToSlot1 + "show\n";
-		string output = Game.Run(WithPoints(300), Menu + egg + Entry(1) + "show\nkey A\nwait 30\nkey A\nwait 60\n" + SaveToSlot1
+		string output = Game.Run(Game.WithPoints(300), Menu + egg + Entry(1) + "show\nkey A\nwait 30\nkey A\nwait 60\n" + SaveToSlot1
 			+ "key A\nwait 30\nkey A\nwait 30\nshow\nkey A\nwait 60\nshow\n");
 		string[] screens = output.Split("--- screen");
 		Assert.Contains("データ．１にセーブしました", screens[1]);
@@ -136,7 +109,7 @@ public class ShopTests
 		const string Clerk = "key UpArrow 1\nwait 10\nkey A\nwait 120\nkey A\nwait 60\n";
 		static string Round(int taps) => "key A\nwait 150\ntap 480 320\nwait 30\ntap 880 174\nwait 400\n"
 			+ string.Concat(System.Linq.Enumerable.Repeat("tap 480 320\nwait 60\n", taps)) + "show\n";
-		string output = Game.Run(Seeded(), "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + "key UpArrow 16\nwait 10\nkey RightArrow 4\nwait 10\n"
+		string output = Game.Run(Game.Seeded(), "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + "key UpArrow 16\nwait 10\nkey RightArrow 4\nwait 10\n"
 			+ Clerk + "show\nback\nwait 90\nshow\nkey A\nwait 30\n" + Clerk + "key A\nwait 30\nshow\nkey A\nwait 30\nkey LeftArrow\nwait 10\nkey A\nwait 60\nshow\n"
 			+ Round(1) + Round(2) + Round(2) + Round(1) + "key A\nwait 60\nshow\n");
 		string[] screens = output.Split("--- screen");
