@@ -420,29 +420,6 @@ public partial class gameSystem
 							// Two 16-bit values are stored low byte first, at 200/201 and 202/203.
 							// For example, 0x34 at 200 and 0x12 at 201 give 0x1234.
 							this.key_pos_chg((int)(app.sys_save[201] & 255) << 8 | (int)(app.sys_save[200] & 255),(int)(app.sys_save[203] & 255) << 8 | (int)(app.sys_save[202] & 255));
-							// Four 32-bit random seeds live at offsets 110, 114, 118 and 122. The
-							// mask keeps each one unsigned inside a long.
-							long seed_x = this.bdat_get(app,app.sys_save,110,4) & 4294967295L;
-							long seed_y = this.bdat_get(app,app.sys_save,114,4) & 4294967295L;
-							long seed_z = this.bdat_get(app,app.sys_save,118,4) & 4294967295L;
-							long seed_w = this.bdat_get(app,app.sys_save,122,4) & 4294967295L;
-							// All four at zero means no seed has been stored. The seed then comes
-							// from the current millisecond plus 1, a value from 1 to 1000 and
-							// never 0. The generator state is written back and saved, so later
-							// starts take the stored branch.
-							if(seed_x == 0L && seed_y == 0L && seed_z == 0L && seed_w == 0L){
-								this.set_seed(app,1,global::System.DateTime.Now.Millisecond + 1);
-								this.bdat_set(app,app.sys_save,110,(int)(app.srnd_x[1] & 4294967295L),4);
-								this.bdat_set(app,app.sys_save,114,(int)(app.srnd_y[1] & 4294967295L),4);
-								this.bdat_set(app,app.sys_save,118,(int)(app.srnd_z[1] & 4294967295L),4);
-								this.bdat_set(app,app.sys_save,122,(int)(app.srnd_w[1] & 4294967295L),4);
-								this.data_idx_save(app,app.sys_save,0,0,SYS_KEY_BUTTON_ON);
-							}else{
-								this.set_seed(app,1,seed_x,seed_y,seed_z,seed_w);
-							}
-							// srnd's stream 0 (battles, encounters, every roll) starts where the stored stream 1
-							// stands.
-							this.set_seed(app,0,app.srnd_x[1],app.srnd_y[1],app.srnd_z[1],app.srnd_w[1]);
 							// sys_save[0] at 0 means the first system save has not been written
 							// yet; mode 1 writes it.
 							if(app.sys_save[0] == 0){
@@ -451,6 +428,29 @@ public partial class gameSystem
 								app.gamMod = 2;
 							}
 						}
+						// Four 32-bit random seeds live at offsets 110, 114, 118 and 122. The
+						// mask keeps each one unsigned inside a long.
+						long seed_x = this.bdat_get(app,app.sys_save,110,4) & 4294967295L;
+						long seed_y = this.bdat_get(app,app.sys_save,114,4) & 4294967295L;
+						long seed_z = this.bdat_get(app,app.sys_save,118,4) & 4294967295L;
+						long seed_w = this.bdat_get(app,app.sys_save,122,4) & 4294967295L;
+						// All four at zero means no seed has been stored, as on a first start.
+						// The seed then comes from the current millisecond plus 1, a value from
+						// 1 to 1000 and never 0. The generator state is written back and saved,
+						// so later starts take the stored branch.
+						if(seed_x == 0L && seed_y == 0L && seed_z == 0L && seed_w == 0L){
+							this.set_seed(app,1,global::System.DateTime.Now.Millisecond + 1);
+							this.bdat_set(app,app.sys_save,110,(int)(app.srnd_x[1] & 4294967295L),4);
+							this.bdat_set(app,app.sys_save,114,(int)(app.srnd_y[1] & 4294967295L),4);
+							this.bdat_set(app,app.sys_save,118,(int)(app.srnd_z[1] & 4294967295L),4);
+							this.bdat_set(app,app.sys_save,122,(int)(app.srnd_w[1] & 4294967295L),4);
+							this.data_idx_save(app,app.sys_save,0,0,SYS_KEY_BUTTON_ON);
+						}else{
+							this.set_seed(app,1,seed_x,seed_y,seed_z,seed_w);
+						}
+						// srnd's stream 0 (battles, encounters, every roll) starts where the stored stream 1
+						// stands.
+						this.set_seed(app,0,app.srnd_x[1],app.srnd_y[1],app.srnd_z[1],app.srnd_w[1]);
 						// Shadows need both the saved option at sys_save[71] and shadow_taiou_flg.
 						// When shadows are off, the directional light casts none.
 						if(app.sys_save[71] == 0 || !app.shadow_taiou_flg){

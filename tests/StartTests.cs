@@ -26,6 +26,19 @@ public class StartTests
 		Assert.Contains("アプリに必要なデータをダウンロードします。", second);
 	}
 
+	// The random seed (savedata0, bytes 110-125) is taken from the clock on the first start and kept by
+	// the next.
+	[Fact]
+	public void TheFirstStartStoresAClockSeedThatTheNextStartKeeps()
+	{
+		string save = Game.NewSave();
+		Game.Run(save, Game.ToTitle);
+		byte[] seed = File.ReadAllBytes(Path.Combine(save, "savedata0"))[110..126];
+		Assert.Contains(seed, b => b != 0);
+		Game.Run(save, "wait 150\n");
+		Assert.Equal(seed, File.ReadAllBytes(Path.Combine(save, "savedata0"))[110..126]);
+	}
+
 	[Fact]
 	public void DownloadedDataIsCheckedAndACorruptFileIsFetchedAgain()
 	{
