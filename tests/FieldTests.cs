@@ -33,6 +33,7 @@ public class FieldTests
 		Assert.Contains("難易度を選択してください。", output);
 		Assert.Contains("遠い昔、世界は光に守られていた。", output);
 		Assert.Contains("――はじまりの村。", Last(output));
+		Assert.Contains("bgm 2", Last(output));   // the village's music, asked for by its first arrival
 		Assert.Equal(1, File.ReadAllBytes(Path.Combine(save, "savedata0"))[25]);   // NORMAL
 	}
 

@@ -51,10 +51,10 @@ public class WorldMapTests
 	[Fact]
 	public void TheShipSailsAcrossTheSeaToTheVillage()
 	{
-		string[] screens = Field(ToWorld + "key DownArrow 12\nwait 20\nkey LeftArrow 4\nwait 20\nkey A\nwait 120\n"
+		string[] screens = Field("show\n" + ToWorld + "key DownArrow 12\nwait 20\nkey LeftArrow 4\nwait 20\nkey A\nwait 120\n"
 			+ "key LeftArrow 100\nwait 30\nkey A\nwait 60\nshow\nkey A\nwait 100\nkey UpArrow 50\nwait 200\nshow\n").Split("--- screen");
-		Assert.Contains("船をおりた。", screens[1]);
-		Assert.DoesNotContain("bgm 2", screens[1]);
-		Assert.Contains("bgm 2", screens[2]);   // the village
+		Assert.Contains("船をおりた。", screens[2]);
+		Assert.DoesNotContain("bgm 2", screens[2]);
+		Assert.Contains("bgm 2", screens[3]);   // the village
 	}
 }
