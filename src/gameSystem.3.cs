@@ -19,9 +19,10 @@ public partial class gameSystem{
 	public string[] chr_name_tbl = { "アレン", "ミア", "カイ", "ルナ" };
 	public string[] e_chr_name_tbl;
 	public string[] e_quest_name_tbl;
-	// Quest names by quest number (quest_narabi_tbl); 110 the hunter's sub-quest.
+	// Quest names by quest number (quest_narabi_tbl); 0 the first story quest, which the start map's first
+	// arrival gives, 110 the hunter's sub-quest.
 	public string[] quest_name_tbl = {
-		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+		"旅立ち", null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
 		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
 		"ゴブリン退治" };
 

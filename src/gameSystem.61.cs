@@ -14,10 +14,10 @@ public partial class gameSystem{
 		"最大コンボ数", "最高マイル", "使ったゴールド", "武器の最高レベル", "最深到達階",
 	};
 	public string[][] e_quest_setumei_tbl;
-	// Quest texts by quest number. A sub-quest's: requester, place, three lines of the request, two
-	// lines of the reward and an eighth entry, which the list needs without reading it.
+	// Quest texts by quest number. A story quest's: its lines. A sub-quest's: requester, place, three lines
+	// of the request, two lines of the reward and an eighth entry, which the list needs without reading it.
 	public string[][] quest_setumei_tbl = {
-		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+		new string[] { "はじまりの村から旅立ち、", "東の森へ向かおう。" }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
 		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
 		new string[] { "狩人", "東の森", "森で暴れているゴブリンを", "退治してほしい。", "", "ポーション×１", "", "" } };
 

@@ -1,4 +1,4 @@
-// Jobs 24, 25 and 29: the title's options, help, and the controller button settings.
+// Jobs 24, 25 and 29: the title's and the field's options, help, and the controller button settings.
 using System.IO;
 using Xunit;
 
@@ -39,6 +39,25 @@ public class HelpOptionTests
 		Assert.Equal(1, sys[6]);
 		Assert.Equal(new byte[] { 40, 60, 80 }, new[] { sys[2], sys[26], sys[27] });
 		Assert.Contains("630,261 速い", Game.Run(save, "wait 150\ntap 480 300\nwait 30\n" + ToOptions));
+	}
+
+	// The field's options (the main menu's system, its fourth entry), where the difficulty can be changed:
+	// HARD, and the options left (the level change is reported with the story quest's place); the main
+	// menu's quests then list on their story page the first story quest, which the first arrival gives.
+	[Fact]
+	public void TheDifficultyIsChangedFromTheFieldAndTheStoryQuestIsListed()
+	{
+		string save = Game.NewSave();
+		string output = Game.Run(save, Game.ToTitle + Game.ToField + "key Menu\nwait 30\nkey DownArrow\nwait 10\n"
+			+ "key RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey A\nwait 30\n"
+			+ "key RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey A\nwait 30\nkey DownArrow\nwait 10\nkey A\nwait 10\nshow\n"
+			+ "key Menu\nwait 30\nkey Menu\nwait 30\nkey UpArrow\nwait 10\nkey A\nwait 30\nkey A\nwait 30\n");
+		string[] screens = output.Split("--- screen");
+		Assert.Contains("606,361 ＨＡＲＤ", screens[^2]);
+		Assert.DoesNotContain("error:", output);
+		Assert.Contains("348,148 ストーリークエスト０１", screens[^1]);
+		Assert.Contains("444,193 旅立ち", screens[^1]);
+		Assert.Equal(2, File.ReadAllBytes(Path.Combine(save, "savedata0"))[25]);
 	}
 
 	[Fact]
