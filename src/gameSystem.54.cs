@@ -194,10 +194,10 @@ public partial class gameSystem
                                 }
                             }
                         }
-                        // After a drag or glide, keep the position within 0..(Length-15)*30. Base,
-                        // speed and drag start are reset together so the next frame carries on
-                        // from the clamped value. The draw code relies on this upper bound when it
-                        // indexes lines.
+                        // After a drag or glide, keep the position within 0..(Length-15)*30, at 0 in
+                        // a topic shorter than a page. Base, speed and drag start are reset together
+                        // so the next frame carries on from the clamped value. The draw code relies
+                        // on this upper bound when it indexes lines.
                         if (app.help_idx_sta < 0)
                         {
                             app.help_idx_sta = 0;
@@ -214,6 +214,10 @@ public partial class gameSystem
                             else
                             {
                                 app.help_idx_sta = (short) ((e_help[app.help_sub_idx].Length - 15) * 30);
+                            }
+                            if (app.help_idx_sta < 0)
+                            {
+                                app.help_idx_sta = 0;
                             }
                             app.help_idx_sta_bk = app.help_idx_sta;
                             app.help_idx_ana_spd = 0;
@@ -304,6 +308,10 @@ public partial class gameSystem
                                 {
                                     app.help_idx_sta = (short) ((e_help[app.help_sub_idx].Length * 30) - 450);
                                 }
+                                if (app.help_idx_sta < 0)
+                                {
+                                    app.help_idx_sta = 0;
+                                }
                             }
                         }
                         else if (((app.joyCnt & 0x80L) != 0L) || (num3 == 1))
@@ -352,6 +360,10 @@ public partial class gameSystem
                                 else if ((app.help_idx_sta + 450) > (e_help[app.help_sub_idx].Length * 30))
                                 {
                                     app.help_idx_sta = (short) ((e_help[app.help_sub_idx].Length * 30) - 450);
+                                }
+                                if (app.help_idx_sta < 0)
+                                {
+                                    app.help_idx_sta = 0;
                                 }
                             }
                         }

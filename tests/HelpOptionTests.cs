@@ -22,6 +22,20 @@ public class HelpOptionTests
 		Assert.Contains("ＮＥＷ　ＧＡＭＥ", screens[^1]);
 	}
 
+	// A topic shorter than a page (the field's) stays at its top on a page-on, a line down and a touch on its
+	// text; back on the title, its contact button is where it was.
+	[Fact]
+	public void AHelpTopicShorterThanAPageStaysAtItsTop()
+	{
+		string output = Game.Run(Game.NewSave(), Game.ToTitle + "tap 160 560\nwait 30\ntap 160 560\nwait 30\ntap 710 240\nwait 10\ntap 710 240\nwait 20\n"
+			+ "key RightArrow\nwait 10\nkey DownArrow 10\nwait 10\ntap 600 300\nwait 10\nshow\nback\nwait 10\nback\nwait 20\n");
+		string[] screens = output.Split("--- screen");
+		Assert.Contains("463,134 移動", screens[^2]);
+		Assert.Contains("463,434 開けたりします。", screens[^2]);
+		Assert.DoesNotContain("error:", output);
+		Assert.Contains("750,13 攻略／お問い合わせ", screens[^1]);
+	}
+
 	[Fact]
 	public void OptionsChangeIsKeptInTheSystemSaveAndTheVolumesReset()
 	{
