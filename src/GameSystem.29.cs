@@ -426,6 +426,10 @@ public partial class gameSystem{
 												(name_input_btn_tbl[app.name_input_mode][idx4][
 													app.name_input_cnt] >= 67 && len+1 >=10)){
 												bbb = 1;
+											}else{
+												// The pending code is committed: the new one goes
+												// after it.
+												app.name_input_idx = len;
 											}
 										}
 									}

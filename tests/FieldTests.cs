@@ -43,8 +43,8 @@ public class FieldTests
 		string output = Game.Run(Game.NewSave(), Game.ToTitle + Game.ToField
 			+ "key RightArrow 24\nwait 10\nkey UpArrow 12\nwait 10\nkey RightArrow 2\nwait 10\nkey A\nwait 120\nkey A\nwait 60\nshow\n"
 			+ "tap 93 467\nwait 5\ntap 93 467\nwait 5\ntap 93 467\nwait 5\ntap 93 467\nwait 5\n"      // delete アレン
-			+ "tap 480 357\nwait 5\ntap 480 357\nwait 5\ntap 480 357\nwait 30\n"                      // や, ゆ
-			+ "tap 317 137\nwait 5\ntap 317 137\nwait 5\ntap 317 137\nwait 5\ntap 317 137\nwait 30\n"  // あ, い, う
+			+ "tap 480 357\nwait 5\ntap 480 357\nwait 5\ntap 480 357\nwait 5\n"                       // や, ゆ, and at once
+			+ "tap 317 137\nwait 5\ntap 317 137\nwait 5\ntap 317 137\nwait 5\ntap 317 137\nwait 30\n"  // あ (ゆ kept), い, う
 			+ "tap 838 467\nwait 5\ntap 838 467\nwait 10\nshow\ntap 598 360\nwait 120\n");
 		Assert.Contains("名前を決めてください", output);
 		Assert.Contains("420,46 アレン", output);
