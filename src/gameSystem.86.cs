@@ -702,6 +702,14 @@ public partial class gameSystem {
 			app.btl_com_dat = 1;
 			app.selGrp = app.btl_chr_now_wep_idx[act];
 			app.selUse = 0;
+			if(japan)
+			{
+				app.menu_title = "攻撃";
+			}
+			else
+			{
+				app.menu_title = "Attack";
+			}
 			app.btl_pha = KEY_DIR_20;
 		}
 		else if(com == 1)
