@@ -19,6 +19,7 @@ public class ShopTests
 		Assert.Contains("108,233 やくそう", screens[1]);   // the list: herb 40, potion 200
 		Assert.Contains("401,263 ４０", screens[1]);
 		Assert.Contains("808,263 ２００", screens[1]);
+		Assert.Contains("898,16 ３００", screens[1]);      // the gold, its digits drawn 2 px apart
 		Assert.Contains("よろしいですか？", screens[2]);
 		Assert.Contains("購入しました。", screens[3]);
 		Assert.Contains("898,16 ２６０", screens[3]);      // 300 gold less 40

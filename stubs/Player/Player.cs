@@ -123,7 +123,7 @@ public static class Player
 	// shadow passes redraw a run a few pixels off; those copies are left out.
 	static List<string> Capture()
 	{
-		var glyphs = new List<(float x, float y, float r, char c)>();
+		var glyphs = new List<(float x, float y, float r, char c, Color col)>();
 		var images = new List<string>();
 		foreach (GameObject go in GameObject.all) {
 			MeshFilter filter = go.GetComponent<MeshFilter>();
@@ -140,15 +140,28 @@ public static class Player
 				}
 				for (int i = 0; i + 5 < tris.Length; i += 6) {
 					Vector3 a = mesh.vertices[tris[i]], b = mesh.vertices[tris[i] + 1];
-					if (b.x > a.x) glyphs.Add((a.x, a.y, b.x, Font.CharFromUV(mesh.uv[tris[i]])));
+					if (b.x > a.x) glyphs.Add((a.x, a.y, b.x, Font.CharFromUV(mesh.uv[tris[i]]), mesh.colors[tris[i]]));
 				}
 			}
 		}
-		// The main pass comes last, so walking back keeps it and drops the copies around it.
-		var kept = new List<(float x, float y, float r, char c)>();
+		// The outline pass draws four copies 2 px around the main glyph, the shadow pass one at +1,+1, each in
+		// its own colour, and the bold pass one 1 px left in the same colour; the main pass comes last, so
+		// walking back keeps it and drops the copies around it, and a run drawn twice in one place. A glyph
+		// 2 px off in the main glyph's colour, with no outline around that glyph, is one of its own, as the
+		// digits of a number drawn close.
+		bool At(float x, float y, char c) => glyphs.Any(h => h.c == c && Math.Abs(h.x - x) < 0.5 && Math.Abs(h.y - y) < 0.5);
+		bool Copy((float x, float y, float r, char c, Color col) g, (float x, float y, float r, char c, Color col) k)
+		{
+			int dx = (int)Math.Round(g.x - k.x), dy = (int)Math.Round(g.y - k.y);
+			if (g.c != k.c || Math.Abs(dx) > 3 || Math.Abs(dy) > 3) return false;
+			if (!g.col.Equals(k.col) || (dx == 1 && dy == 1) || (dx <= 0 && dx >= -1 && dy == 0)) return true;
+			return Math.Abs(dx) + Math.Abs(dy) == 2 && dx * dy == 0
+				&& At(k.x - 2, k.y, k.c) && At(k.x + 2, k.y, k.c) && At(k.x, k.y - 2, k.c) && At(k.x, k.y + 2, k.c);
+		}
+		var kept = new List<(float x, float y, float r, char c, Color col)>();
 		for (int i = glyphs.Count - 1; i >= 0; i--) {
 			var g = glyphs[i];
-			if (!kept.Any(k => k.c == g.c && Math.Abs(k.x - g.x) <= 3 && Math.Abs(k.y - g.y) <= 3)) kept.Add(g);
+			if (!kept.Any(k => Copy(g, k))) kept.Add(g);
 		}
 		var runs = new List<(float x, float y, float r, string s)>();
 		foreach (var g in kept.OrderBy(g => Math.Round(g.y)).ThenBy(g => g.x)) {
