@@ -41,17 +41,20 @@ public class HelpOptionTests
 	{
 		string save = Game.NewSave();
 		// The text speed (first row) is confirmed by a tap; four pages on, the volume reset is
-		// asked and answered yes.
+		// asked and answered yes; a page on, the data sending that the analytics question names is
+		// turned on.
 		string output = Game.Run(save, Game.ToTitle + ToOptions + "tap 654 273\nwait 10\nshow\n"
 			+ "key RightArrow\nwait 20\nkey RightArrow\nwait 20\nkey RightArrow\nwait 20\nkey RightArrow\nwait 20\n"
-			+ "tap 654 573\nwait 10\ntap 654 573\nwait 10\nshow\ntap 628 365\nwait 10\nback\nwait 20\n");
+			+ "tap 654 573\nwait 10\ntap 654 573\nwait 10\nshow\ntap 628 365\nwait 10\nkey RightArrow\nwait 20\nkey A\nwait 10\nshow\nback\nwait 20\n");
 		string[] screens = output.Split("--- screen");
-		Assert.Contains("630,261 速い", screens[^3]);
-		Assert.Contains("音量を初期設定に戻しますか？", screens[^2]);
+		Assert.Contains("630,261 速い", screens[^4]);
+		Assert.Contains("音量を初期設定に戻しますか？", screens[^3]);
+		Assert.Contains("108,263 データ送信", screens[^2]);
 		Assert.Contains("ＮＥＷ　ＧＡＭＥ", screens[^1]);
 		byte[] sys = File.ReadAllBytes(Path.Combine(save, "savedata0"));
 		Assert.Equal(1, sys[6]);
 		Assert.Equal(new byte[] { 40, 60, 80 }, new[] { sys[2], sys[26], sys[27] });
+		Assert.Equal(1, sys[48]);   // the analytics answer (no) changed
 		Assert.Contains("630,261 速い", Game.Run(save, "wait 150\ntap 480 300\nwait 30\n" + ToOptions));
 	}
 
