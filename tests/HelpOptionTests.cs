@@ -6,11 +6,13 @@ public class HelpOptionTests
 {
 	// The title's OPTION button (the first tap moves the cursor to it, the second opens it).
 	const string ToOptions = "tap 480 560\nwait 30\ntap 480 560\nwait 30\n";
+	// The title's HELP button, the same way.
+	const string ToHelp = "tap 160 560\nwait 30\ntap 160 560\nwait 30\n";
 
 	[Fact]
 	public void HelpOpensATopicPagesOnAndGoesBackToTheTitle()
 	{
-		string output = Game.Run(Game.NewSave(), Game.ToTitle + "tap 160 560\nwait 30\ntap 160 560\nwait 30\nshow\ntap 250 240\nwait 20\nshow\n"
+		string output = Game.Run(Game.NewSave(), Game.ToTitle + ToHelp + "show\ntap 250 240\nwait 20\nshow\n"
 			+ "key RightArrow\nwait 5\nkey RightArrow 10\nwait 5\nshow\nback\nwait 10\nback\nwait 20\n");
 		string[] screens = output.Split("--- screen");
 		Assert.Contains("画面のタッチとキーでの操作の仕方です。", screens[^4]);
@@ -27,7 +29,7 @@ public class HelpOptionTests
 	[Fact]
 	public void AHelpTopicShorterThanAPageStaysAtItsTop()
 	{
-		string output = Game.Run(Game.NewSave(), Game.ToTitle + "tap 160 560\nwait 30\ntap 160 560\nwait 30\ntap 710 240\nwait 10\ntap 710 240\nwait 20\n"
+		string output = Game.Run(Game.NewSave(), Game.ToTitle + ToHelp + "tap 710 240\nwait 10\ntap 710 240\nwait 20\n"
 			+ "key RightArrow\nwait 10\nkey DownArrow 10\nwait 10\ntap 600 300\nwait 10\nshow\nback\nwait 10\nback\nwait 20\n");
 		string[] screens = output.Split("--- screen");
 		Assert.Contains("463,134 移動", screens[^2]);
