@@ -1,4 +1,4 @@
-// Jobs 24, 25 and 29: the title's options, help, and the controller button settings.
+// Jobs 24, 25 and 29: the title's and the field's options, help, and the controller button settings.
 using System.IO;
 using Xunit;
 
@@ -6,11 +6,13 @@ public class HelpOptionTests
 {
 	// The title's OPTION button (the first tap moves the cursor to it, the second opens it).
 	const string ToOptions = "tap 480 560\nwait 30\ntap 480 560\nwait 30\n";
+	// The title's HELP button, the same way.
+	const string ToHelp = "tap 160 560\nwait 30\ntap 160 560\nwait 30\n";
 
 	[Fact]
 	public void HelpOpensATopicPagesOnAndGoesBackToTheTitle()
 	{
-		string output = Game.Run(Game.NewSave(), Game.ToTitle + "tap 160 560\nwait 30\ntap 160 560\nwait 30\nshow\ntap 250 240\nwait 20\nshow\n"
+		string output = Game.Run(Game.NewSave(), Game.ToTitle + ToHelp + "show\ntap 250 240\nwait 20\nshow\n"
 			+ "key RightArrow\nwait 5\nkey RightArrow 10\nwait 5\nshow\nback\nwait 10\nback\nwait 20\n");
 		string[] screens = output.Split("--- screen");
 		Assert.Contains("画面のタッチとキーでの操作の仕方です。", screens[^4]);
@@ -22,23 +24,59 @@ public class HelpOptionTests
 		Assert.Contains("ＮＥＷ　ＧＡＭＥ", screens[^1]);
 	}
 
+	// A topic shorter than a page (the field's) stays at its top on a page-on, a line down and a touch on its
+	// text; back on the title, its contact button is where it was.
+	[Fact]
+	public void AHelpTopicShorterThanAPageStaysAtItsTop()
+	{
+		string output = Game.Run(Game.NewSave(), Game.ToTitle + ToHelp + "tap 710 240\nwait 10\ntap 710 240\nwait 20\n"
+			+ "key RightArrow\nwait 10\nkey DownArrow 10\nwait 10\ntap 600 300\nwait 10\nshow\nback\nwait 10\nback\nwait 20\n");
+		string[] screens = output.Split("--- screen");
+		Assert.Contains("463,134 移動", screens[^2]);
+		Assert.Contains("463,434 開けたりします。", screens[^2]);
+		Assert.DoesNotContain("error:", output);
+		Assert.Contains("750,13 攻略／お問い合わせ", screens[^1]);
+	}
+
 	[Fact]
 	public void OptionsChangeIsKeptInTheSystemSaveAndTheVolumesReset()
 	{
 		string save = Game.NewSave();
 		// The text speed (first row) is confirmed by a tap; four pages on, the volume reset is
-		// asked and answered yes.
+		// asked and answered yes; a page on, the data sending that the analytics question names is
+		// turned on.
 		string output = Game.Run(save, Game.ToTitle + ToOptions + "tap 654 273\nwait 10\nshow\n"
 			+ "key RightArrow\nwait 20\nkey RightArrow\nwait 20\nkey RightArrow\nwait 20\nkey RightArrow\nwait 20\n"
-			+ "tap 654 573\nwait 10\ntap 654 573\nwait 10\nshow\ntap 628 365\nwait 10\nback\nwait 20\n");
+			+ "tap 654 573\nwait 10\ntap 654 573\nwait 10\nshow\ntap 628 365\nwait 10\nkey RightArrow\nwait 20\nkey A\nwait 10\nshow\nback\nwait 20\n");
 		string[] screens = output.Split("--- screen");
-		Assert.Contains("630,261 速い", screens[^3]);
-		Assert.Contains("音量を初期設定に戻しますか？", screens[^2]);
+		Assert.Contains("630,261 速い", screens[^4]);
+		Assert.Contains("音量を初期設定に戻しますか？", screens[^3]);
+		Assert.Contains("108,263 データ送信", screens[^2]);
 		Assert.Contains("ＮＥＷ　ＧＡＭＥ", screens[^1]);
 		byte[] sys = File.ReadAllBytes(Path.Combine(save, "savedata0"));
 		Assert.Equal(1, sys[6]);
 		Assert.Equal(new byte[] { 40, 60, 80 }, new[] { sys[2], sys[26], sys[27] });
+		Assert.Equal(1, sys[48]);   // the analytics answer (no) changed
 		Assert.Contains("630,261 速い", Game.Run(save, "wait 150\ntap 480 300\nwait 30\n" + ToOptions));
+	}
+
+	// The field's options (the main menu's system, its fourth entry), where the difficulty can be changed:
+	// HARD, and the options left (the level change is reported with the story quest's place); the main
+	// menu's quests then list on their story page the first story quest, which the first arrival gives.
+	[Fact]
+	public void TheDifficultyIsChangedFromTheFieldAndTheStoryQuestIsListed()
+	{
+		string save = Game.NewSave();
+		string output = Game.Run(save, Game.ToTitle + Game.ToField + "key Menu\nwait 30\nkey DownArrow\nwait 10\n"
+			+ "key RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey A\nwait 30\n"
+			+ "key RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey A\nwait 30\nkey DownArrow\nwait 10\nkey A\nwait 10\nshow\n"
+			+ "key Menu\nwait 30\nkey Menu\nwait 30\nkey UpArrow\nwait 10\nkey A\nwait 30\nkey A\nwait 30\n");
+		string[] screens = output.Split("--- screen");
+		Assert.Contains("606,361 ＨＡＲＤ", screens[^2]);
+		Assert.DoesNotContain("error:", output);
+		Assert.Contains("348,148 ストーリークエスト０１", screens[^1]);
+		Assert.Contains("444,193 旅立ち", screens[^1]);
+		Assert.Equal(2, File.ReadAllBytes(Path.Combine(save, "savedata0"))[25]);
 	}
 
 	[Fact]
