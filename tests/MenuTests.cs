@@ -13,6 +13,23 @@ public class MenuTests
 		return Game.Run(Game.Seeded(s), "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + steps);
 	}
 
+	// Equipment (the second row's first icon), the hero. The member's button at the upper right
+	// asks to equip automatically: no leaves the rod from the chest west of the start in the bag,
+	// yes puts it in the hero's second slot.
+	[Fact]
+	public void TheAutoEquipQuestionLeavesTheRodOnNoAndEquipsItOnYes()
+	{
+		string[] screens = Field("key LeftArrow 8\nwait 30\nkey A\nwait 120\nkey A\nwait 60\nkey A\nwait 30\n"
+			+ "key Menu\nwait 20\nkey DownArrow\nwait 10\nkey A\nwait 30\nkey A\nwait 30\ntap 826 58\nwait 30\nshow\n"
+			+ "tap 330 360\nwait 30\nshow\ntap 826 58\nwait 30\ntap 640 360\nwait 10\ntap 640 360\nwait 30\nshow\n").Split("--- screen");
+		Assert.Contains("336,245 自動で装備を行いますか？", screens[1]);
+		Assert.Contains("598,352 はい", screens[1]);
+		Assert.DoesNotContain("自動で装備を行いますか？", screens[2]);
+		Assert.Contains("534,257 未装備", screens[2]);
+		Assert.Contains("自動で装備を行いました。", screens[3]);
+		Assert.Contains("534,233 ウッドロッド", screens[3]);
+	}
+
 	// At seed 76 the first goblin of the east forest hurts the hero (38 of 60 HP, no level-up)
 	// and drops a potion; auto battle wins it. The menu's items use the potion on the hero.
 	[Fact]
