@@ -168,14 +168,16 @@ public partial class gameSystem
 			this.kakin_menu_draw(app, flg);
 			num |= 67108864;
 		}
-		if ((flg & 256) != 0 && app.kakin_shop_flg == 0)
+		if ((flg & 32) != 0 && app.kakin_shop_flg == 0)
 		{
 			this.menu_main_draw(app, 0, flg);
-			// When bit 2 is also set, the battle branch below reports bit 2 and menu 256 is not
-			// reported on its own.
+			// The sub-menu's bit 16, which menu_main_draw tests, is reported with the menu, so it
+			// does not outlast the sub-menu. When bit 2 is also set, the battle branch below
+			// reports bit 2 and menu 32 is not reported on its own.
+			num |= flg & 16;
 			if ((flg & 2) == 0)
 			{
-				num |= 256;
+				num |= 32;
 			}
 		}
 		// menu_exec runs after menu_main_draw in the same frame.
@@ -1222,7 +1224,7 @@ public partial class gameSystem
 			}
 			num |= 32768;
 		}
-		if ((flg & 256) != 0 && app.kakin_shop_flg == 0)
+		if ((flg & 32) != 0 && app.kakin_shop_flg == 0)
 		{
 			if ((app.mnuFlg & 1048576) == 0)
 			{

@@ -28,8 +28,9 @@ public partial class gameSystem
 	// resets; 10 discard the marked weapons; 16 the town jump ({0} the town); 31 keep the entered name, 32 stop entering it; the lottery's
 	// 26 draw again and 36 draw for an egg (its screen writes the question over the blank lines); the
 	// battle's 52 the weapon to use, 53 the burst attack, 54 the weapon list.
-	// 13 and 14 ask to auto-equip the member shown or everyone.
-	public string[][] menu_sel_str_tbl = { null, null, null, null, new string[] { "よろしいですか？" }, new string[] { "よろしいですか？" }, null, null,
+	// 0, 1, 3 and 33 head the main menu's member choice (equipment, status, skills, upgrade); 13 and 14 ask to
+	// auto-equip the member shown or everyone.
+	public string[][] menu_sel_str_tbl = { new string[] { "装備を変えるキャラを選んでください。" }, new string[] { "ステータスを見るキャラを選んでください。" }, null, new string[] { "キャラを選んでください。" }, new string[] { "よろしいですか？" }, new string[] { "よろしいですか？" }, null, null,
 		new string[] { "音量を初期設定に戻しますか？" }, new string[] { "全ての設定を初期設定に戻しますか？" }, new string[] { "選択した武器を捨てますか？" }, null, null, new string[] { "自動で装備を行いますか？" }, new string[] { "全員の装備を自動で行いますか？" }, null,
 		new string[] { "{0}へ移動しますか？", "" }, null, null, null, null, null, null, null,
 		null, null, new string[] { "", "" }, null, null, null, null, new string[] { "この名前でよろしいですか？" },

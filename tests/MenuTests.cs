@@ -1,6 +1,6 @@
-// Jobs 12, 13, 15 and 16: the field's main menu (soft key 1, Menu). Its icons draw no text; the
-// arrow keys move over its 5x2 grid (items, skills, upgrade, quests, help / equipment, status,
-// strategy, system, GSP shop) and A opens one.
+// Jobs 12-16: the field's main menu (soft key 1, Menu, or its button). Its icons are blank art; a
+// tap opens one, and the arrow keys move over its 5x2 grid (items, skills, upgrade, quests, help /
+// equipment, status, strategy, system, GSP shop) and A opens one.
 using System.IO;
 using Xunit;
 
@@ -13,21 +13,39 @@ public class MenuTests
 		return Game.Run(Game.Seeded(s), "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + steps);
 	}
 
-	// Equipment (the second row's first icon), the hero. The member's button at the upper right
-	// asks to equip automatically: no leaves the rod from the chest west of the start in the bag,
-	// yes puts it in the hero's second slot.
+	// A tap on the field's menu button (at the right edge) opens the menu: the money and time box
+	// (GSP, play time, gold) and the party panel below the grid. A tap on the first icon opens the
+	// items, which hide the box; soft key 1 closes them and the box is back, also when the menu is
+	// closed and opened again.
+	[Fact]
+	public void TheMenuButtonOpensTheMenuWhoseBoxesStayAfterASubMenu()
+	{
+		string[] screens = Field("tap 900 350\nwait 20\nshow\ntap 140 170\nwait 30\nshow\nkey Menu\nwait 20\nshow\n"
+			+ "key Menu\nwait 30\nkey Menu\nwait 20\nshow\n").Split("--- screen");
+		foreach (int i in new[] { 1, 3, 4 }) {
+			Assert.Contains("145,496 ３００", screens[i]);
+			Assert.Contains("444,543 アレン", screens[i]);
+		}
+		Assert.DoesNotContain("３００", screens[2]);
+		Assert.Contains("444,543 アレン", screens[2]);
+	}
+
+	// Equipment (the second row's first icon) asks for the member first, then opens for the hero. The
+	// member's button at the upper right asks to equip automatically: no leaves the rod from the chest
+	// west of the start in the bag, yes puts it in the hero's second slot.
 	[Fact]
 	public void TheAutoEquipQuestionLeavesTheRodOnNoAndEquipsItOnYes()
 	{
 		string[] screens = Field("key LeftArrow 8\nwait 30\nkey A\nwait 120\nkey A\nwait 60\nkey A\nwait 30\n"
-			+ "key Menu\nwait 20\nkey DownArrow\nwait 10\nkey A\nwait 30\nkey A\nwait 30\ntap 826 58\nwait 30\nshow\n"
+			+ "key Menu\nwait 20\nkey DownArrow\nwait 10\nkey A\nwait 30\nshow\nkey A\nwait 30\ntap 826 58\nwait 30\nshow\n"
 			+ "tap 330 360\nwait 30\nshow\ntap 826 58\nwait 30\ntap 640 360\nwait 10\ntap 640 360\nwait 30\nshow\n").Split("--- screen");
-		Assert.Contains("336,245 自動で装備を行いますか？", screens[1]);
-		Assert.Contains("598,352 はい", screens[1]);
-		Assert.DoesNotContain("自動で装備を行いますか？", screens[2]);
-		Assert.Contains("534,257 未装備", screens[2]);
-		Assert.Contains("自動で装備を行いました。", screens[3]);
-		Assert.Contains("534,233 ウッドロッド", screens[3]);
+		Assert.Contains("210,106 装備を変えるキャラを選んでください。", screens[1]);
+		Assert.Contains("336,245 自動で装備を行いますか？", screens[2]);
+		Assert.Contains("598,352 はい", screens[2]);
+		Assert.DoesNotContain("自動で装備を行いますか？", screens[3]);
+		Assert.Contains("534,257 未装備", screens[3]);
+		Assert.Contains("自動で装備を行いました。", screens[4]);
+		Assert.Contains("534,233 ウッドロッド", screens[4]);
 	}
 
 	// At seed 76 the first goblin of the east forest hurts the hero (38 of 60 HP, no level-up)
@@ -79,19 +97,21 @@ public class MenuTests
 		Assert.Contains("504,280 ８/", screens[3]);
 	}
 
-	// Status (the grid's second row, second icon), the hero, then A for its skills view and
-	// soft key 1 back to the status.
+	// Status (the grid's second row, second icon): the member choice, the hero, then A for its
+	// skills view and soft key 1 back to the status.
 	[Fact]
 	public void TheStatusShowsTheHeroAndItsSkillsView()
 	{
-		string[] screens = Field("key Menu\nwait 20\nkey DownArrow\nwait 10\nkey RightArrow\nwait 10\nkey A\nwait 30\nkey A\nwait 30\nshow\n"
+		string[] screens = Field("key Menu\nwait 20\nkey DownArrow\nwait 10\nkey RightArrow\nwait 10\nkey A\nwait 30\nshow\nkey A\nwait 30\nshow\n"
 			+ "key A\nwait 30\nshow\nkey Menu\nwait 30\nshow\n").Split("--- screen");
-		Assert.Contains("235,124 アレン", screens[1]);
-		Assert.Contains("241,224 ６０", screens[1]);   // HP
-		Assert.Contains("スキル確認", screens[1]);
-		Assert.Contains("108,242 スラッシュ", screens[2]);
-		Assert.Contains("消費ＳＰ", screens[2]);
-		Assert.Contains("スキル確認", screens[3]);
+		Assert.Contains("180,106 ステータスを見るキャラを選んでください。", screens[1]);
+		Assert.Contains("125,239 アレン", screens[1]);
+		Assert.Contains("235,124 アレン", screens[2]);
+		Assert.Contains("241,224 ６０", screens[2]);   // HP
+		Assert.Contains("スキル確認", screens[2]);
+		Assert.Contains("108,242 スラッシュ", screens[3]);
+		Assert.Contains("消費ＳＰ", screens[3]);
+		Assert.Contains("スキル確認", screens[4]);
 	}
 
 	// Strategy (the second row's third icon): formation moves the hero to the back row, tactics
