@@ -32,7 +32,7 @@ public partial class gameSystem
 		"炎で敵1体を攻撃する。", "", "", "味方1人のHPを回復する。", "", "" };
 	public string[][] e_menu_sel_ans_str_tbl;
 	// The answers of each yes/no window (menu_sel_str_tbl), first the one that declines.
-	public string[][] menu_sel_ans_str_tbl = { null, null, null, null, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, null, null, null, null, null, new string[] { "いいえ", "はい" }, null, null, null, null, null, null, null, null, null, new string[] { "やめる", "挑戦する" }, null, null, null, null, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, null, null, new string[] { "いいえ", "はい" }, new string[] { "やめる", "挑戦する" } };
+	public string[][] menu_sel_ans_str_tbl = { null, null, null, null, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, null, null, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, null, new string[] { "いいえ", "はい" }, null, null, null, null, null, null, null, null, null, new string[] { "やめる", "挑戦する" }, null, null, null, null, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, null, null, new string[] { "いいえ", "はい" }, new string[] { "やめる", "挑戦する" } };
 	/// <summary>
 	/// Draws one frame of interface parts chosen by the bits of flg and returns the bits of the
 	/// parts it drew. Some parts clear other parts' bits from flg, and parts drawn later sit on
@@ -168,14 +168,16 @@ public partial class gameSystem
 			this.kakin_menu_draw(app, flg);
 			num |= 67108864;
 		}
-		if ((flg & 256) != 0 && app.kakin_shop_flg == 0)
+		if ((flg & 32) != 0 && app.kakin_shop_flg == 0)
 		{
 			this.menu_main_draw(app, 0, flg);
-			// When bit 2 is also set, the battle branch below reports bit 2 and menu 256 is not
-			// reported on its own.
+			// The sub-menu's bit 16, which menu_main_draw tests, is reported with the menu, so it
+			// does not outlast the sub-menu. When bit 2 is also set, the battle branch below
+			// reports bit 2 and menu 32 is not reported on its own.
+			num |= flg & 16;
 			if ((flg & 2) == 0)
 			{
-				num |= 256;
+				num |= 32;
 			}
 		}
 		// menu_exec runs after menu_main_draw in the same frame.
@@ -1222,7 +1224,7 @@ public partial class gameSystem
 			}
 			num |= 32768;
 		}
-		if ((flg & 256) != 0 && app.kakin_shop_flg == 0)
+		if ((flg & 32) != 0 && app.kakin_shop_flg == 0)
 		{
 			if ((app.mnuFlg & 1048576) == 0)
 			{
