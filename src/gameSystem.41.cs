@@ -409,6 +409,11 @@ public partial class gameSystem
 					app.gchr_object_y[num] = posY;
 					this.chr_height_set(app, num);
 					this.gctrl_gchr_move_add(app, num, addFlg, -1);
+					// As in gchr_move, the player's step that ends on its cell checks for an encounter.
+					if (num == app.plyIdx && app.gchr_x[num] == app.gchr_object_x[num] && app.gchr_y[num] == app.gchr_object_y[num] && this.mov_yuka_chk(app, num) == 0)
+					{
+						this.encounter_chk(app);
+					}
 					if (app.gchr_move_type[num] == 5)
 					{
 						this.mov_flor_think(app, num, posX, posY);

@@ -18,7 +18,14 @@ public class BattleTests
 	// The ring turned to retreat and the prompt answered yes.
 	const string Retreat = "key RightArrow\nwait 10\nkey DownArrow\nwait 10\nkey A\nwait 10\nshow\ntap 640 360\nwait 5\nshow\n";
 
-	// The README's steps: the goblin beaten by four Slashes, and a tap on the results for its drop.
+	// Walking by the arrow keys onto the forest's monster cells meets the goblin: the battle's music.
+	[Fact]
+	public void KeyWalkingInTheForestMeetsAMonster()
+	{
+		Assert.Contains("se 15 ch 1, bgm 1", Game.Run(Game.Seeded(), Forest + "key RightArrow 40\nwait 100\nshow\n"));
+	}
+
+	// The README's steps: the goblin beaten by three Slashes, and a tap on the results for its drop.
 	[Fact]
 	public void AnEncounterInTheForestIsWonWithExperienceMoneyAnItemAndALevelUp()
 	{

@@ -18,7 +18,7 @@ public class MenuTests
 	[Fact]
 	public void APotionFromABattleHealsTheHurtHero()
 	{
-		string[] screens = Field("key RightArrow 56\nkey RightArrow 40\nwait 100\ntap 480 320\nwait 300\ntap 480 320\nwait 30\ntap 880 174\nwait 300\n"
+		string[] screens = Field("key RightArrow 56\nkey RightArrow 40\nwait 296\ntap 480 320\nwait 30\ntap 880 174\nwait 300\n"
 			+ "tap 480 320\nwait 30\nshow\ntap 480 320\nwait 60\n"
 			+ "key Menu\nwait 20\nkey A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\nshow\nkey A\nwait 60\nshow\n", 76).Split("--- screen");
 		Assert.Contains("448,316 ポーション", screens[1]);
@@ -50,8 +50,8 @@ public class MenuTests
 	{
 		string[] screens = Field("key LeftArrow 8\nwait 30\nkey A\nwait 120\nkey A\nwait 60\nkey A\nwait 30\n"
 			+ "key Menu\nwait 20\nkey DownArrow\nwait 10\nkey A\nwait 20\nkey A\nwait 30\nkey RightArrow\nwait 20\nkey A\nwait 30\nkey A\nwait 30\n"
-			+ "key Menu\nwait 20\nkey Menu\nwait 20\nkey Menu\nwait 30\nkey RightArrow 8\nkey RightArrow 56\nkey RightArrow 40\nwait 100\n"
-			+ "tap 480 320\nwait 300\ntap 480 320\nwait 30\ntap 880 174\nwait 300\ntap 480 320\nwait 60\n"
+			+ "key Menu\nwait 20\nkey Menu\nwait 20\nkey Menu\nwait 30\nkey RightArrow 8\nkey RightArrow 56\nkey RightArrow 40\nwait 296\n"
+			+ "tap 480 320\nwait 30\ntap 880 174\nwait 300\ntap 480 320\nwait 60\n"
 			+ "key Menu\nwait 20\nkey RightArrow\nwait 10\nkey A\nwait 30\nkey A\nwait 30\nshow\nkey RightArrow\nwait 10\nkey A\nwait 30\nshow\nkey A\nwait 60\nshow\n", 13).Split("--- screen");
 		Assert.Contains("108,242 スラッシュ", screens[1]);
 		Assert.Contains("534,242 ヒール", screens[1]);
