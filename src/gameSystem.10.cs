@@ -729,6 +729,11 @@ public partial class gameSystem {
 								int mjoy = 0;
 								touch_pos_chg_key(app, ref mjoy, f);
 								e = key_vect_get(mjoy);
+								// A step toward the tap asks for the quick save as a key press does.
+								if (e != -1) {
+									game_q_save_flg++;
+									game_q_save_wait = 1;
+								}
 							}
 							app.mov_joy_old = (int)app.joy;
 							app.mov_vec = e;

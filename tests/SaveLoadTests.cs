@@ -55,6 +55,16 @@ public class SaveLoadTests
 		Assert.Contains("東の森", Last(output));
 	}
 
+	// A step by keys, then a tap walk up to the villager: Continue resumes below him, where he talks.
+	[Fact]
+	public void ContinueResumesWhereATapWalkLeftTheHero()
+	{
+		string save = Game.NewSave();
+		Game.Run(save, Game.ToTitle + Game.ToField + "key LeftArrow 4\nwait 30\ntap 500 140\nwait 90\n");
+		string output = Game.Run(save, Restart + "tap 160 440\nwait 60\nkey UpArrow 1\nwait 10\nkey A\nwait 60\nshow\n");
+		Assert.Contains("村人「やあ、旅の人。", output);
+	}
+
 	[Fact]
 	public void ASlotLoadsFromTheMenuBackToWhereItWasSaved()
 	{
