@@ -104,4 +104,17 @@ public class FieldTests
 		Assert.Equal("はじまりの村", Banner(Last(output)));
 		Assert.Equal(400, Var(save, 308));   // 300 gold at the start
 	}
+
+	// The wood rod's chest west of the start, the start map's third, opens once: A again finds it
+	// opened, also after the warp to the forest and back.
+	[Fact]
+	public void TheRodsChestOpensOnce()
+	{
+		string[] screens = Game.Run(Game.NewSave(), Game.ToTitle + Game.ToField
+			+ "key LeftArrow 8\nwait 30\nkey A\nwait 120\nshow\nkey A\nwait 60\nkey A\nwait 30\nkey A\nwait 120\nshow\n"
+			+ "key RightArrow 60\nwait 150\nkey LeftArrow 10\nwait 150\nkey LeftArrow 60\nwait 30\nkey A\nwait 120\nshow\n").Split("--- screen");
+		Assert.Contains("宝箱を開けた。", screens[1]);
+		Assert.DoesNotContain("宝箱を開けた。", screens[2]);
+		Assert.DoesNotContain("宝箱を開けた。", screens[3]);
+	}
 }
