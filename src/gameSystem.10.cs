@@ -2,9 +2,9 @@ public partial class gameSystem {
 	public int game_q_save_wait;
 	public int mini_map_wait;
 	// Per world map tile set, {the first cell class past the land}: the shore a party may step onto
-	// from its ship (and an airship land on). World 0's classes (atr_world): land 0, shallows 1, sea 2,
-	// mountains 3.
-	public int[][] map_hit_tbl = { new int[] { 1 } };
+	// from its ship (and an airship land on, from class 12). World 0's classes (atr_world): land 12,
+	// shallows 13, sea 14, mountains 15.
+	public int[][] map_hit_tbl = { new int[] { 13 } };
 	public long game_q_save_flg;
 
 	/// <summary>
@@ -613,11 +613,11 @@ public partial class gameSystem {
 								else { 
 								if (app.scr_hensu[299] <= 2) {
 									if (app.scr_flg[KEY_DIR_23] == 0) {
-										m = talk_chk(app, app.plyIdx, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], 3);
+										m = talk_chk(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], 3);
 										// A second try is made one cell to the left, only when
 										// that keeps x non-negative.
 										if (m < 0 && app.gchr_x[app.plyIdx] >= 60) {
-											m = talk_chk(app, app.plyIdx, (short)(app.gchr_x[app.plyIdx] - 60), app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], 3);
+											m = talk_chk(app, (short)(app.gchr_x[app.plyIdx] - 60), app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx], 3);
 										}
 										if (m == 2 && app.scr_flg[58] != 0) {
 											app.scr_hensu[3] = KEY_DIR_14;

@@ -52,7 +52,10 @@ public partial class gameSystem
 	public static int[] map_escape_ex_idx_tbl;
 	// The external data set: parts of each file "dataNN" (1 = not split), and each file's extension.
 	public static int[] sub_download_file_tbl = { 1 };
-	public static int[][] air_ship_jump_pos_tbl;
+	// Per town, the world map cell a town jump moves the airship to: 16 the start village, the land east of
+	// its gate.
+	public static int[][] air_ship_jump_pos_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+		new int[] { 12, 11 } };
 	// Per town, the world map cell a town jump lands on: 16 the start village, below its gate.
 	public static int[][] map_jump_pos_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
 		new int[] { 11, 12 } };

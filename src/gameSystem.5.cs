@@ -1,5 +1,6 @@
 public partial class gameSystem {
-    public int[][] map_png_tbl;
+    // Per map, {its tile set}: the world map's (0) picks its row of map_hit_tbl.
+    public int[][] map_png_tbl = { new int[] { 0 } };
     public int[][] map_sea_ofs_tbl;
     public int[][] shake_pos_tbl;
     /// <summary>

@@ -1,8 +1,8 @@
 // Job 9: the world map (map 0). The east forest's south-west corner leads to it; on it the start village's gate
 // is the north-west corner of the land and the forest's the east edge, and two chests beside the arrival
 // hold the escape wing and the town wing. A strip of sea crosses the land's south, the ship at its east end
-// below the chest of the escape wing. The field draws no text, so a map is told by its music (the village 2,
-// the forest 3, the world map 0).
+// below the chest of the escape wing, the airship on the land south of it. The field draws no text, so a
+// map is told by its music (the village 2, the forest 3, the world map 0).
 using Xunit;
 
 public class WorldMapTests
@@ -56,5 +56,22 @@ public class WorldMapTests
 		Assert.Contains("船をおりた。", screens[1]);
 		Assert.DoesNotContain("bgm 2", screens[1]);
 		Assert.Contains("bgm 2", screens[2]);   // the village
+	}
+
+	// The airship (character 2) waits on the land south of the sea: A on its cell boards it. Over the
+	// mountains south of it A finds no ground to come down on and it rises again; across the sea it lands
+	// north of it (B_OFF parks it). Boarded again, the town wing takes the party to the village's gate and
+	// the airship beside it (air_ship_jump_pos_tbl), where it is boarded and lands once more.
+	[Fact]
+	public void TheAirshipFliesOverSeaAndMountainsLandsOnLandAndTakesTheTownWing()
+	{
+		string[] screens = Field(ToWorld + Chests + "key DownArrow 48\nwait 20\nkey LeftArrow 48\nwait 20\nkey A\nwait 60\n"
+			+ "key DownArrow 3\nwait 20\nkey A\nwait 60\nshow\nkey UpArrow 15\nwait 20\nkey A\nwait 60\nshow\nkey A\nwait 30\nkey A\nwait 60\n"
+			+ "key Menu\nwait 20\nkey A\nwait 30\nkey RightArrow\nwait 10\nkey A\nwait 30\nkey A\nwait 30\nshow\nkey A\nwait 160\n"
+			+ "key RightArrow 12\nwait 10\nkey UpArrow 12\nwait 10\nkey A\nwait 60\nkey A\nwait 60\nshow\n").Split("--- screen");
+		Assert.DoesNotContain("飛空艇をおりた。", screens[1]);
+		Assert.Contains("飛空艇をおりた。", screens[2]);
+		Assert.Contains("はじまりの村へ移動しますか？", screens[3]);
+		Assert.Contains("飛空艇をおりた。", screens[4]);
 	}
 }

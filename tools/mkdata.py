@@ -29,7 +29,8 @@ def make_map(name):
 
 # An attribute file has a byte a tile number from offset 123: on the field tile 0 floor (attribute 0), tile 1
 # wall (1). On the world map tile 0 land (0), 1 mountains (4), 2 sea (3) and 3 shallows (21, on no map):
-# the player walks below the shallows' class and a ship sails from it to the sea's (map_hit_get).
+# the player walks below the shallows' class and a ship sails from it to the sea's (map_hit_get). Tiles 4-15
+# (attribute 23, on no map) take the first twelve classes, so land is class 12, the first an airship lands on.
 def make_atr(name, atrs):
     put(name, bytes(123) + bytes(atrs))
 
@@ -79,7 +80,7 @@ if __name__ == '__main__':
     for m in ('map0', 'map17', 'map18', 'map29'):
         make_map(m)
     make_atr('atr_field', [0, 1])
-    make_atr('atr_world', [0, 4, 3, 21])
+    make_atr('atr_world', [0, 4, 3, 21] + [23] * 12)
     for s in sorted(glob.glob(os.path.join(SRC, 'mstr_*.scr'))):
         assemble(os.path.basename(s)[:-4])
     with open(os.path.join(OUT, 'sjis.txt'), 'w') as f:
