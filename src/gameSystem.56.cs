@@ -1,8 +1,9 @@
 using System;
 public partial class gameSystem {
 	public const int KEY_DIR_ASTER = 47;
-	// The weapon fairy's fee for each upgrade material used, by material (item - KEY_DIR_MENU): 46 the stone.
-	public int[] kyoka_price_tbl = { 10 };
+	// The weapon fairy's fee for each upgrade material used, by material (item - KEY_DIR_MENU): the
+	// stones 46-55, each the experience it gives.
+	public int[] kyoka_price_tbl = { 10, 20, 50, 100, 200, 500, 1000, 2000, 5000, 10000 };
 	public string[] add_para_name;
 	public string[] e_add_para_name;
 	/// <summary>

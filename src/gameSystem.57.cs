@@ -3,7 +3,9 @@ using UnityEngine;
 
 public partial class gameSystem {
 	public const int KEY_DIR_MENU = 46;
-	public int[] bunkai_rand__base_tbl;
+	// Dismantling's chances in percent (custom_bunkai_end): [0] that the weapon's points come back as
+	// upgrade stones, [1]-[4] that a trait of rarity 1-4 comes back as its item, [5] that a stack doubles.
+	public int[] bunkai_rand__base_tbl = { 100, 50, 30, 20, 10, 10 };
 
 	void menu_custom_sub_ret(GameLib app)
 	{

@@ -58,6 +58,25 @@ public class QuestWeaponTests
 		Assert.Contains("438,287 ２", screens[4]);   // stones left
 	}
 
+	// The fairy east of (2, 3) gives three upgrade stones; the main menu's upgrade spends all three
+	// (right to the most) on the sword, +5. Spoken to again with none left she gives three more,
+	// and her workshop dismantles the upgraded sword for stones worth its points.
+	[Fact]
+	public void TheFairyDismantlesTheUpgradedSwordForStones()
+	{
+		const string Talk = "key A\nwait 60\nkey A\nwait 60\n";
+		string[] screens = Run(Forest + "key RightArrow 4\nwait 20\n" + Talk + "key Menu\nwait 20\nkey Menu\nwait 20\n"
+			+ "key RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\n"
+			+ "key RightArrow\nwait 10\nkey A\nwait 30\nkey A\nwait 30\nshow\nkey A\nwait 30\n"
+			+ "key Menu\nwait 20\nkey Menu\nwait 20\nkey Menu\nwait 20\nkey Menu\nwait 20\n" + Talk
+			+ "key RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\nshow\nkey A\nwait 30\nshow\n");
+		Assert.Contains("220,550 ＡＴＫ８＋５", screens[1]);
+		Assert.Contains("396,227 ブロードソード", screens[2]);
+		Assert.Contains("を分解しますか？", screens[2]);
+		Assert.Contains("分解しました。", screens[3]);
+		Assert.Contains("強化石４×１　強化石２×１　強化石×２", screens[3]);
+	}
+
 	// The weapon keeper west of (2, 7): his first choice opens the check-in, his third the
 	// identification with the gold; soft key 1 leaves each. The lists are empty: only weapons found
 	// on maps from 34 on may be checked in, and unidentified ones come from elsewhere.
