@@ -16,8 +16,11 @@ public partial class gameSystem
 		public int[][] chr_up_rank = {
 				new int[] {0, 0, 0, 0, 0, 0}, new int[] {0, 0, 0, 0, 0, 0}, new int[] {0, 0, 0, 0, 0, 0}, new int[] {0, 0, 0, 0, 0, 0},
 				new int[] {0, 0, 0, 0, 0, 0}, new int[] {0, 0, 0, 0, 0, 0}, new int[] {0, 0, 0, 0, 0, 0}, new int[] {0, 0, 0, 0, 0, 0} };
-		// Per weapon from item 115, what it adds to eight stats: nothing.
-		public int[][] equ_up_stat_tbl = { new int[8], new int[8] };
+		// Per weapon from item 115 and per armour from 195 (row 80), what it adds to eight stats: nothing.
+		public int[][] equ_up_stat_tbl = { new int[8], new int[8], null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+				null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+				null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+				null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[8], new int[8] };
 		// The six base stats by level (from 0): HP, MP, and stats 2-5.
 		public int[][] stat_tbl = { new int[] {60, 12, 10, 8, 8, 8}, new int[] {72, 15, 13, 10, 10, 10}, new int[] {84, 18, 16, 12, 12, 12},
 				new int[] {96, 21, 19, 14, 14, 14}, new int[] {108, 24, 22, 16, 16, 16}, new int[] {120, 27, 25, 18, 18, 18} };
