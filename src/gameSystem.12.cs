@@ -32,7 +32,7 @@ public partial class gameSystem
 		"炎で敵1体を攻撃する。", "", "", "味方1人のHPを回復する。", "", "" };
 	public string[][] e_menu_sel_ans_str_tbl;
 	// The answers of each yes/no window (menu_sel_str_tbl), first the one that declines.
-	public string[][] menu_sel_ans_str_tbl = { null, null, null, null, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, null, null, null, null, null, new string[] { "いいえ", "はい" }, null, null, null, null, null, null, null, null, null, new string[] { "やめる", "挑戦する" }, null, null, null, null, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, null, null, new string[] { "いいえ", "はい" }, new string[] { "やめる", "挑戦する" } };
+	public string[][] menu_sel_ans_str_tbl = { null, null, null, null, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, null, null, null, null, null, new string[] { "いいえ", "はい" }, null, null, null, null, null, null, null, null, null, new string[] { "やめる", "挑戦する" }, null, null, null, null, new string[] { "いいえ", "はい" }, new string[] { "いいえ", "はい" }, null, null, new string[] { "いいえ", "はい" }, new string[] { "やめる", "挑戦する" }, null, null, null, null, null, null, null, null, null, new string[] { "いいえ", "はい" } };
 	/// <summary>
 	/// Draws one frame of interface parts chosen by the bits of flg and returns the bits of the
 	/// parts it drew. Some parts clear other parts' bits from flg, and parts drawn later sit on

@@ -29,7 +29,7 @@ public partial class gameSystem
 	public static int[][][] prologue_img_tbl = { new int[][] { } };
 	// Per map name: {map, x, y, map name} an escape leads to, 9999 for the ex table, or -1 where escape is barred.
 	public static short[][] map_escape_tbl = { new short[] { -1 }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
-		new short[] { -1 }, new short[] { 17, 17, 7, 17 }, null, null, null, null, null, null, null, null, null, null, new short[] { -1 } };
+		new short[] { -1 }, new short[] { 17, 17, 7, 17 }, null, null, null, null, null, null, null, null, null, null, new short[] { -1 }, null, null, null, null, new short[] { -1 } };
 	public static bool icade_active;
 	public static float movie_loop_cnt;
 	public static int back_enable_flg;

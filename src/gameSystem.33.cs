@@ -27,13 +27,13 @@ public partial class gameSystem
 	// quit to the title, the shop's buying and selling, which show the total beneath); 8 and 9 the options'
 	// resets; 10 discard the marked weapons; 16 the town jump ({0} the town); 31 keep the entered name, 32 stop entering it; the lottery's
 	// 26 draw again and 36 draw for an egg (its screen writes the question over the blank lines); the
-	// battle's 52 the weapon to use, 53 the burst attack, 54 the weapon list.
+	// battle's 52 the weapon to use, 53 the burst attack, 54 the weapon list; 46 the weapon keeper's check-in.
 	public string[][] menu_sel_str_tbl = { null, null, null, null, new string[] { "よろしいですか？" }, new string[] { "よろしいですか？" }, null, null,
 		new string[] { "音量を初期設定に戻しますか？" }, new string[] { "全ての設定を初期設定に戻しますか？" }, new string[] { "選択した武器を捨てますか？" }, null, null, null, null, null,
 		new string[] { "{0}へ移動しますか？", "" }, null, null, null, null, null, null, null,
 		null, null, new string[] { "", "" }, null, null, null, null, new string[] { "この名前でよろしいですか？" },
 		new string[] { "名前の入力をやめますか？" }, new string[] { "武器を持つキャラを選んでください。" }, null, new string[] { "強化しますか？" }, new string[] { "", "" }, null, null, null,
-		null, null, null, null, null, null, null, null,
+		null, null, null, null, null, null, new string[] { "選択した武器を預けますか？" }, null,
 		null, null, null, null, new string[] { "使う武器を選んでください。" }, new string[] { "バースト攻撃" }, new string[] { "武器" } };
 	/// <summary>
 	/// Draws one frame of the shop. selSys picks the top menu (0) or a sub page (1), selGrp the

@@ -15,7 +15,7 @@ public partial class gameSystem
     // Darkened map areas (see top_half_draw); none.
     public int[][] top_half_area_tbl = { };
     // Per map from 3: {top object type, the stop areas that show it}; maps 17 and 18 show none.
-    public int[][] top_obj_make_area_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 0 }, new int[] { 0 }, null, null, null, null, null, null, null, null, null, null, new int[] { 0 } };
+    public int[][] top_obj_make_area_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 0 }, new int[] { 0 }, null, null, null, null, null, null, null, null, null, null, new int[] { 0 }, null, null, null, null, new int[] { 0 } };
     // The lottery's weights (out of 100) by rank: [0] the rarity of the weapon, then (with traits) [1]
     // a trait's group and [2] its level. The egg's draw: common 70, good 25, rare 5.
     public int[][][] gatya_rare_tbl = { new int[][] { new int[] { 70, 25, 5 } } };

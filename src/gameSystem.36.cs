@@ -5,13 +5,22 @@ public partial class gameSystem {
 	public int twitter_req_stat;
 	public int twitter_req_time;
 	public int twitter_sel_idx;
-	public int[,] rand_map_start_end_pos;
+	// Per random dungeon layout (scr_hensu[2883], ten), seven (x, y) cells a floor starts or ends on: the
+	// north cave (map 34) has one, its arrival beside the way out.
+	public int[,] rand_map_start_end_pos = {
+		{ 2, 4, 2, 4, 2, 4, 2, 4, 2, 4, 2, 4, 2, 4 }, { 2, 4, 2, 4, 2, 4, 2, 4, 2, 4, 2, 4, 2, 4 }, { 2, 4, 2, 4, 2, 4, 2, 4, 2, 4, 2, 4, 2, 4 },
+		{ 2, 4, 2, 4, 2, 4, 2, 4, 2, 4, 2, 4, 2, 4 }, { 2, 4, 2, 4, 2, 4, 2, 4, 2, 4, 2, 4, 2, 4 }, { 2, 4, 2, 4, 2, 4, 2, 4, 2, 4, 2, 4, 2, 4 },
+		{ 2, 4, 2, 4, 2, 4, 2, 4, 2, 4, 2, 4, 2, 4 }, { 2, 4, 2, 4, 2, 4, 2, 4, 2, 4, 2, 4, 2, 4 }, { 2, 4, 2, 4, 2, 4, 2, 4, 2, 4, 2, 4, 2, 4 },
+		{ 2, 4, 2, 4, 2, 4, 2, 4, 2, 4, 2, 4, 2, 4 } };
 	public int[] rand_map_nanido_max;
 	// Per map from 3: the stop areas lit by the spotlight (9999 all), or -1 for none.
-	public int[][] map_circle_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { -1 }, new int[] { -1 }, null, null, null, null, null, null, null, null, null, null, new int[] { -1 } };
+	public int[][] map_circle_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { -1 }, new int[] { -1 }, null, null, null, null, null, null, null, null, null, null, new int[] { -1 }, null, null, null, null, new int[] { -1 } };
 	// Per map name from 3: the floor of each stop area, or 0 for a map without floors.
-	public int[][] map_floor_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 0 }, new int[] { 0 }, null, null, null, null, null, null, null, null, null, null, new int[] { 0 } };
-	public short[][] rand_get_item_tbl;
+	public int[][] map_floor_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 0 }, new int[] { 0 }, null, null, null, null, null, null, null, null, null, null, new int[] { 0 }, null, null, null, null, new int[] { 0 } };
+	// Per map from 3, then from 31 per random dungeon (scr_hensu[97]), the weapons its random chests may
+	// hold, or -1 for none: the north cave has no random finds.
+	public short[][] rand_get_item_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+		null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, new short[] { -1 } };
 	public string[] rand_dun_str;
 	private void randam_dun_start_set(GameLib app, int init_flg) {
 		int i, j;

@@ -4,7 +4,7 @@ public partial class gameSystem
     public int[][] flo_thk_tbl;
     // Per map and place, the number of movable floors.
     public int[][] map_flo_max_tbl = { new int[] { 0 }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 0 }, new int[] { 0 },
-        null, null, null, null, null, null, null, null, null, null, new int[] { 0 } };
+        null, null, null, null, null, null, null, null, null, null, new int[] { 0 }, null, null, null, null, new int[] { 0 } };
     public sbyte[][] mst_think_tbl;
     public short[] sikake_pos;
     private int sp_chr_save_chk(GameLib app)

@@ -3,7 +3,7 @@ public partial class gameSystem{
 	public int[,] sub_quest_mon_cnt = new int[0, 4];
 	// Per map and place (map_pla_cnt_tbl places; 0 the world map), the number of fixed chests (their opened bits at 319 + map * 2).
 	public int[][] map_item_max_tbl = { new int[] { 2 }, new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[] { 2 }, new int[] { 0 },
-		new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[] { 0 } };
+		new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[0], new int[] { 0 }, new int[0], new int[0], new int[0], new int[0], new int[] { 1 } };
 	// The records' row names, in the order of menu_rireki_draw's dat rows (what each counter keeps).
 	public string[] e_rireki_str_tbl = {
 		"Steps walked", "Times fallen", "Skills used", "Items used", "Highest damage dealt", "Highest damage taken",

@@ -16,7 +16,7 @@ public partial class gameSystem
 	// The name of each map name index, shown on arrival; 29 the hill of a clear save; 39 (KEY_DIR_25)
 	// names an empty save slot.
 	public static string[] map_str = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, "はじまりの村", "東の森",
-		null, null, null, null, null, null, null, null, null, null, "旅立ちの丘", null, null, null, null, null, null, null, null, null, "データなし" };
+		null, null, null, null, null, null, null, null, null, null, "旅立ちの丘", null, null, null, null, "北の洞窟", null, null, null, null, "データなし" };
 	private void encounter_chk(GameLib app)
 	{
 		int i;

@@ -1,5 +1,6 @@
 // Jobs 17, 18 and 19 in the east forest: the hunter's sub-quest, the weapon upgrade and
-// dismantling of the main menu with the weapon fairy, and the weapon check-in and identification.
+// dismantling of the main menu with the weapon fairy, and the weapon check-in (in the north cave)
+// and identification.
 using System.IO;
 using Xunit;
 
@@ -77,9 +78,28 @@ public class QuestWeaponTests
 		Assert.Contains("強化石４×１　強化石２×１　強化石×２", screens[3]);
 	}
 
+	// The rod from the north cave's chest (6, 2), a weapon found on a map from 34 on, is listed by the
+	// keeper beside it (6, 4) and checked in (yes); out of the cave, the east forest's keeper west of
+	// (2, 7) gives it back (his second choice), and the items' weapons tab holds it again.
+	[Fact]
+	public void TheRodFoundInTheCaveIsCheckedInAndTakenBack()
+	{
+		string[] screens = Run(Game.ToCave + "key UpArrow 8\nwait 10\nkey RightArrow 12\nwait 10\nkey A\nwait 60\nkey A\nwait 60\nkey A\nwait 30\n"
+			+ "key DownArrow 8\nwait 10\nkey RightArrow 4\nwait 10\nkey A\nwait 60\nkey A\nwait 60\nkey A\nwait 30\nshow\nkey A\nwait 30\nshow\nkey A\nwait 30\nshow\nkey A\nwait 30\n"
+			+ "key LeftArrow 30\nwait 200\nkey RightArrow 40\nwait 10\nkey DownArrow 40\nwait 200\nkey DownArrow 8\nwait 20\nkey LeftArrow 4\nwait 20\n"
+			+ "key A\nwait 60\nkey A\nwait 60\nkey A\nwait 60\nkey DownArrow\nwait 10\nkey A\nwait 120\nshow\nkey A\nwait 60\n"
+			+ "key Menu\nwait 20\nkey A\nwait 30\nkey RightArrow\nwait 10\nkey DownArrow\nwait 10\nshow\n");
+		Assert.Contains("124,12 武器預かり", screens[1]);
+		Assert.Contains("108,233 ウッドロッド", screens[1]);
+		Assert.Contains("選択した武器を預けますか？", screens[2]);
+		Assert.Contains("選択した武器を預けました。", screens[3]);
+		Assert.Contains("預かった武器を返すよ。", screens[4]);
+		Assert.Contains("108,233 ウッドロッド", screens[5]);
+	}
+
 	// The weapon keeper west of (2, 7): his first choice opens the check-in, his third the
 	// identification with the gold; soft key 1 leaves each. The lists are empty: only weapons found
-	// on maps from 34 on may be checked in, and unidentified ones come from elsewhere.
+	// on maps from 34 on may be checked in (there), and nothing marks a weapon unidentified.
 	[Fact]
 	public void TheKeeperOpensTheCheckInAndTheIdentification()
 	{

@@ -76,7 +76,7 @@ def assemble(name):
 
 if __name__ == '__main__':
     put('map_none', [0])
-    for m in ('map0', 'map17', 'map18', 'map29'):
+    for m in ('map0', 'map17', 'map18', 'map29', 'map34'):
         make_map(m)
     make_atr('atr_field', [0, 1])
     make_atr('atr_world', [0, 4, 3, 21])
