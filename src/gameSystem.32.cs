@@ -4,9 +4,12 @@ using UnityEngine;
 public partial class gameSystem
 {
     public const long _KEY_DIR_SOFT1 = 256;
-    // The lottery's prizes by rank (0 the draw for an egg), weapon kind (0 for the egg) and rarity
-    // (gatya_rare_tbl[0]): the weapons' item numbers. Only the egg's draw is filled.
-    public short[][][][] gatya_item_tbl = { new short[][][] { new short[][] { new short[] { 115 }, new short[] { 115, 116 }, new short[] { 116 } } } };
+    // The lottery's prizes by rank (0 the draw for an egg, 1 for GSP), weapon kind (0 for the egg; for GSP
+    // the sword, spear, axe and staff, whose numbers lie in the prize list's ranges 115, 135, 155 and 175)
+    // and rarity (gatya_rare_tbl[0]): the weapons' item numbers.
+    public short[][][][] gatya_item_tbl = { new short[][][] { new short[][] { new short[] { 115 }, new short[] { 115, 116 }, new short[] { 116 } } },
+        new short[][][] { new short[][] { new short[] { 115 }, new short[] { 115 }, new short[] { 115 } }, new short[][] { new short[] { 135 }, new short[] { 135 }, new short[] { 135 } },
+            new short[][] { new short[] { 155 }, new short[] { 155 }, new short[] { 155 } }, new short[][] { new short[] { 175 }, new short[] { 175 }, new short[] { 175 } } } };
     /// <summary>
     /// This is the per-frame input handler for the premium shop. selSys 0 is the top list, where
     /// selGrp picks an entry, and selSys 1 is inside that entry. selItm is the step within an

@@ -2,13 +2,17 @@ using UnityEngine;
 using System;
 public partial class gameSystem 
 {
-	public int[] gatya_10_price_tbl;
-	public int[] gatya_price_tbl;
+	// The eleven draws at once: the eggs they would take, and their GSP.
+	public int[] gatya_10_price_tbl = { 10, 2000 };
+	// The GSP of one draw, by rank less one (scr_hensu[81] picks the rank: 1 in a new game).
+	public int[] gatya_price_tbl = { 200 };
 	// The upgrade level a lottery weapon comes with, by rank and rarity.
-	public short[][] gatya_atk_tbl = { new short[] { 1, 3, 5 } };
-	public short[][] gatya_op_lv_tbl;
-	// The traits a lottery weapon may draw, by rank and group (gatya_rare_tbl[1]): the egg's none.
-	public short[][][] gatya_op_tbl = { new short[][] { new short[] { }, new short[] { }, new short[] { } } };
+	public short[][] gatya_atk_tbl = { new short[] { 1, 3, 5 }, new short[] { 2, 4, 6 } };
+	// A trait's level by rank and gatya_rare_tbl[2]: none, as no rank draws traits.
+	public short[][] gatya_op_lv_tbl = { new short[] { }, new short[] { } };
+	// The traits a lottery weapon may draw, by rank and group (gatya_rare_tbl[1]): none.
+	public short[][][] gatya_op_tbl = { new short[][] { new short[] { }, new short[] { }, new short[] { } },
+		new short[][] { new short[] { }, new short[] { }, new short[] { } } };
 	// Choice labels, shown in reverse order: "yes" is entry 1.
 	public static string[] ask_str = { "いいえ", "はい" };
 	public static string[] e_ask_str;
@@ -16,20 +20,25 @@ public partial class gameSystem
 	public string[] e_gatya_rare_str_tbl;
 	public string[] e_gatya_str_tbl;
 	public string[] e_gatya_type_tbl;
-	public string[] gatya_help;
-	public string[] gatya_rare_str_tbl;
+	// The lottery's help page, three lines a topic (the first its heading).
+	public string[] gatya_help = { "妖精の卵で挑戦", "妖精の卵１つで１回挑戦できます。", "妖精の卵はＧＳＰショップでも購入できます。",
+		"ＧＳＰで挑戦", "剣・槍・斧・杖から選んで挑戦できます。", "１１回まとめて挑戦することもできます。" };
+	// The names of the rarities (gatya_rare_tbl[0]).
+	public string[] gatya_rare_str_tbl = { "ノーマル", "レア", "スーパーレア" };
 	// The lottery's four choices (selAsk): the draw for a fairy egg, the draw for GSP, how it works,
 	// the prizes.
 	public string[] gatya_str_tbl = { "妖精の卵で挑戦する", "ＧＳＰで挑戦する", "妖精の夜会とは", "当たり一覧" };
-	public string[] gatya_type_tbl;
+	// The prize list's tabs: the draw for an egg, then the draw for GSP's four kinds (gatya_item_tbl).
+	public string[] gatya_type_tbl = { "妖精の卵", "剣", "槍", "斧", "杖" };
 	public string[][] e_menu_sel_str_tbl;
 	// The question of each yes/no window, by number: 4 and 5 a plain "is this all right?" (the system menu's
-	// quit to the title, the shop's buying and selling, which show the total beneath); 8 and 9 the options'
-	// resets; 10 discard the marked weapons; 16 the town jump ({0} the town); 31 keep the entered name, 32 stop entering it; the lottery's
+	// quit to the title, the shop's buying and selling, which show the total beneath); 8 and 9
+	// the options' resets, 9 also the lottery's draw for GSP (its question goes below the two lines the draw
+	// writes, and the options show the reset's description above); 10 discard the marked weapons; 16 the town jump ({0} the town); 31 keep the entered name, 32 stop entering it; the lottery's
 	// 26 draw again and 36 draw for an egg (its screen writes the question over the blank lines); the
 	// battle's 52 the weapon to use, 53 the burst attack, 54 the weapon list.
 	public string[][] menu_sel_str_tbl = { null, null, null, null, new string[] { "よろしいですか？" }, new string[] { "よろしいですか？" }, null, null,
-		new string[] { "音量を初期設定に戻しますか？" }, new string[] { "全ての設定を初期設定に戻しますか？" }, new string[] { "選択した武器を捨てますか？" }, null, null, null, null, null,
+		new string[] { "音量を初期設定に戻しますか？" }, new string[] { "", "", "よろしいですか？" }, new string[] { "選択した武器を捨てますか？" }, null, null, null, null, null,
 		new string[] { "{0}へ移動しますか？", "" }, null, null, null, null, null, null, null,
 		null, null, new string[] { "", "" }, null, null, null, null, new string[] { "この名前でよろしいですか？" },
 		new string[] { "名前の入力をやめますか？" }, new string[] { "武器を持つキャラを選んでください。" }, null, new string[] { "強化しますか？" }, new string[] { "", "" }, null, null, null,
@@ -966,13 +975,14 @@ public partial class gameSystem
 							// Tier whose weapons are listed: the page number on the overview,
 							// otherwise selOdr - 1. shop_price_list holds four band counts per
 							// tier at tier*4 + band. Weapon ids are read from have_item_list
-							// starting at tier*6, consecutively across bands.
+							// starting at tier*KEY_DIR_6, where kakin_chk_ctrl lists each tier's,
+							// consecutively across bands.
 							func_system = scr_add_jump;
-							win_id = start_idx;
+							win_id = func_system * KEY_DIR_6;
 							if (app.selOdr != 0)
 							{
 								func_system = app.selOdr - 1;
-								win_id = func_system * 6;
+								win_id = func_system * KEY_DIR_6;
 							}
 
 							num_jump_idx = 0;

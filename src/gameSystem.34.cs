@@ -9,16 +9,18 @@ public partial class gameSystem
     public int[,] top_obj_make_tbl = { { 60, 338, 0, 65535 }, { 180, 338, 0, 65535 }, { 300, 338, 0, 65535 }, { 420, 338, 0, 65535 },
         { 540, 338, 0, 65535 }, { 660, 338, 0, 65535 }, { 780, 338, 0, 65535 }, { 900, 338, 0, 65535 } };
     public int[,] world_snow_area_tbl;
-    // The lottery's traits drawn for a weapon, by rank: the egg's weapons come with none.
-    public int[] gatya_op_num_tbl = { 0 };
+    // The lottery's traits drawn for a weapon, by rank: its weapons come with none.
+    public int[] gatya_op_num_tbl = { 0, 0 };
     public int[] kumo2_col_tbl;
     // Darkened map areas (see top_half_draw); none.
     public int[][] top_half_area_tbl = { };
     // Per map from 3: {top object type, the stop areas that show it}; maps 17 and 18 show none.
     public int[][] top_obj_make_area_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 0 }, new int[] { 0 }, null, null, null, null, null, null, null, null, null, null, new int[] { 0 } };
     // The lottery's weights (out of 100) by rank: [0] the rarity of the weapon, then (with traits) [1]
-    // a trait's group and [2] its level. The egg's draw: common 70, good 25, rare 5.
-    public int[][][] gatya_rare_tbl = { new int[][] { new int[] { 70, 25, 5 } } };
+    // a trait's group and [2] its level. The egg's draw: common 70, good 25, rare 5; the draw for GSP 50,
+    // 35, 15. No rank draws traits.
+    public int[][][] gatya_rare_tbl = { new int[][] { new int[] { 70, 25, 5 }, new int[] { 50, 35, 15 } },
+        new int[][] { new int[] { 0, 0, 0 }, new int[] { 0, 0, 0 } }, new int[][] { new int[] { }, new int[] { } } };
     // The character image (chr_ptn_idx_tbl row) of each party character.
     public short[] ply_chr_narabi_tbl = { 1 };
     // The app's package name, which names its store page (review_jump_set).

@@ -10,12 +10,13 @@ public partial class gameSystem {
     // as the heal of type [2]), effect (a weapon's type), type or amount, who may equip (a bit a
     // character)}. 0 a herb, 1 a potion, 2 magic water, 20 the escape wing (type 41: out of a dungeon), 21 the
     // town wing (type 43: to a town of the world map); 46 an upgrade stone (kind 32, a weapon's
-    // upgrade material: [2] the experience it gives); 115 a sword, 116 a rod; 310 the fairy egg.
+    // upgrade material: [2] the experience it gives); 115 a sword, 116 a rod, 135 a spear, 155 an axe, 175 a staff
+    // (the lottery's four kinds, 20 numbers each from 115); 310 the fairy egg.
     private int[][] item_dat_tbl = { new int[] { 16, 0, 1, 0 }, new int[] { 16, 0, 2, 0 }, new int[] { 16, 0, 9, 0 }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 16, 0, 41, 0 }, new int[] { 16, 0, 43, 0 }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
         null, null, null, null, null, null, new int[] { 32, 0, 10, 0 }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
         null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 1, 0, 0, 255 }, new int[] { 1, 1, 0, 255 }, null, null, null,
-        null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
-        null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+        null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 1, 0, 0, 255 }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 1, 0, 0, 255 }, null, null, null, null,
+        null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 1, 1, 0, 255 }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
         null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
         null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
         null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 128, 0, 0, 0 } };

@@ -24,8 +24,8 @@ public partial class gameSystem {
 	// The burst effects' thresholds on a roll of 0 to 199: a weapon takes the last one below it.
 	public int[] fever_kouka_rnd_tbl = { -1, 20, 40, 60, 80, 100, 120, 140, 160, 175, 190 };
 	// Each weapon from 115: its chances in 1000 of the six skills of its type (-1 first: only the
-	// first, the type's own). The rod carries fire or, less often, heal.
-	public int[][] wep_set_skill_rnd_tbk = { new int[] { -1, 0, 0, 0, 0, 0 }, new int[] { 600, 400, 0, 0, 0, 0 } };
+	// first, the type's own). The rod and the staff (175) carry fire or, less often, heal.
+	public int[][] wep_set_skill_rnd_tbk = { new int[] { -1, 0, 0, 0, 0, 0 }, new int[] { 600, 400, 0, 0, 0, 0 }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { -1, 0, 0, 0, 0, 0 }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { -1, 0, 0, 0, 0, 0 }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 600, 400, 0, 0, 0, 0 } };
 
 	private void pha_btl(GameLib app)
 	{
