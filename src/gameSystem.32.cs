@@ -420,6 +420,20 @@ public partial class gameSystem
                                 }
                                 else
                                 {
+                                    // From a message's GSP shop (kakin_shop_flg 0) the save screen
+                                    // runs as the menu's open submenu, and the saves keep the place
+                                    // and leave the message's state out, as for points
+                                    // (kakin_menu_save_init).
+                                    if (app.kakin_shop_flg == 0)
+                                    {
+                                        app.mnuFlg = KEY_DIR_2;
+                                        app.scr_hensu[294] = app.gchr_object_x[app.plyIdx];
+                                        app.scr_hensu[295] = app.gchr_object_y[app.plyIdx];
+                                        app.scr_hensu[1110] = app.gchr_muki[app.plyIdx];
+                                        app.keep_msg_game[0] = app.scr_hensu[276];
+                                        app.keep_msg_game[1] = app.scr_hensu[277];
+                                        app.keep_msg_game[2] = app.scr_hensu[7];
+                                    }
                                     this.menu_save_init(app);
                                 }
                             }

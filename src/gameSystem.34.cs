@@ -399,6 +399,14 @@ public partial class gameSystem
                 // 汎用セーブ　プレイ時間
                 start_play_time = now_get_game_time(app);
                 app.startGameTime = currentTimeMillis();
+                // From a message's GSP shop the saves leave the message's state out, as the save
+                // screen does (menu_save_ctrl).
+                if (app.kakin_shop_flg == 0)
+                {
+                    app.scr_hensu[7] = 1;
+                    app.scr_hensu[276] = 0;
+                    app.scr_hensu[277] = 0;
+                }
                 // Slots 0..2 are used as they are and 3 or more shift up by one, so this save
                 // never writes slot 3, which the next call always writes. Example: sys_save[4] = 3
                 // saves to slot 4.
@@ -411,6 +419,12 @@ public partial class gameSystem
                     game_save(app, start_play_time, app.sys_save[4] + 1);
                 }
                 game_save(app, start_play_time, 3);
+                if (app.kakin_shop_flg == 0)
+                {
+                    app.scr_hensu[276] = app.keep_msg_game[0];
+                    app.scr_hensu[277] = app.keep_msg_game[1];
+                    app.scr_hensu[7] = app.keep_msg_game[2];
+                }
 
                 // 金貨のデータを自動で保存
                 data_idx_save_short(app, app.kakin_hensu, 6, 0, app.kakin_hensu.Length);
@@ -454,6 +468,14 @@ public partial class gameSystem
                 // 汎用セーブ　プレイ時間
                 start_play_time = now_get_game_time(app);
                 app.startGameTime = currentTimeMillis();
+                // From a message's GSP shop the saves leave the message's state out, as the save
+                // screen does (menu_save_ctrl).
+                if (app.kakin_shop_flg == 0)
+                {
+                    app.scr_hensu[7] = 1;
+                    app.scr_hensu[276] = 0;
+                    app.scr_hensu[277] = 0;
+                }
                 if (app.sys_save[4] < 3)
                 {
                     game_save(app, start_play_time, app.sys_save[4]);
@@ -463,6 +485,12 @@ public partial class gameSystem
                     game_save(app, start_play_time, app.sys_save[4] + 1);
                 }
                 game_save(app, start_play_time, 3);
+                if (app.kakin_shop_flg == 0)
+                {
+                    app.scr_hensu[276] = app.keep_msg_game[0];
+                    app.scr_hensu[277] = app.keep_msg_game[1];
+                    app.scr_hensu[7] = app.keep_msg_game[2];
+                }
 
                 // 金貨のデータを自動で保存
                 data_idx_save_short(app, app.kakin_hensu, 6, 0, app.kakin_hensu.Length);

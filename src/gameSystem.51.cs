@@ -765,7 +765,7 @@ public partial class gameSystem {
 					}
 					// selAsk 0 is the confirming choice.
 					if (app.selAsk == 0)	{
-						if (app.kakin_jump_flg != 0 || app.review_flg != 0) {
+						if (app.kakin_jump_flg != 0 || app.review_flg != 0 || (app.kakin_gatya_flg > 0 && app.kakin_shop_flg == 0)) {
 							// The saved data gets scr_hensu 7, 276 and 277 as 1, 0 and 0;
 							// keep_msg_game restores them right after saving.
 							if(app.kakin_shop_flg == 0) {
@@ -793,7 +793,7 @@ public partial class gameSystem {
 							app.sys_menu_pha = KEY_DIR_14;
 						}
 						menu_ret_cancel_flg = 1;
-						if (app.kakin_jump_flg != 0 || app.review_flg != 0) {
+						if (app.kakin_jump_flg != 0 || app.review_flg != 0 || (app.kakin_gatya_flg > 0 && app.kakin_shop_flg == 0)) {
 							if(app.kakin_shop_flg == 0) {
 								app.scr_hensu[276] = app.keep_msg_game[0];
 								app.scr_hensu[277] = app.keep_msg_game[1];
@@ -886,6 +886,9 @@ public partial class gameSystem {
 					if(app.kakin_gatya_flg > 0) {
 						app.selItm = 7;
 						menu_save_ret(app);
+						if (app.kakin_shop_flg == 0) {
+							app.mnuFlg = 0;
+						}
 						app.selOpt = 0;
 						app.sftKeyChg = 3;
 						app.sftKeyChg2 = 0;

@@ -99,6 +99,33 @@ public class ShopTests
 		Assert.Contains("770,571 ０個", screens[6]);
 	}
 
+	// The lottery from the village fairy's shop (a message's GSP shop): its help page and the prize list's
+	// spear tab, then the draw for GSP, which saves first too (the key after the taps is taken by the
+	// cursor): one spear for 200 points, the next draw left, and eleven for 2000.
+	[Fact]
+	public void TheVillageFairysLotteryDrawsForGsp()
+	{
+		static string Twice(int x, int y) => "tap " + x + " " + y + "\nwait 10\ntap " + x + " " + y + "\nwait 30\n";
+		const string SaveToSlot1 = "key A\nwait 60\nkey A\nwait 60\nkey A\nwait 60\nshow\ntap 480 320\nwait 120\n";
+		string save = Game.WithPoints(3000);
+		string output = Game.Run(save, ToGsp + Entry(1) + Twice(480, 420) + "show\nback\nwait 30\n" + Twice(480, 510) + Twice(84, 347) + "show\nback\nwait 30\n"
+			+ Twice(480, 330) + SaveToSlot1 + Twice(480, 300) + "key A\nwait 30\nkey A\nwait 30\nshow\nkey A\nwait 60\nshow\nkey A\nwait 30\nback\nwait 30\n"
+			+ Twice(480, 300) + "key RightArrow\nwait 10\nkey A\nwait 30\nshow\n" + string.Concat(System.Linq.Enumerable.Repeat("key A\nwait 30\n", 11)) + "show\n");
+		string[] screens = output.Split("--- screen");
+		Assert.Contains("ＧＳＰで挑戦", screens[1]);
+		Assert.Contains("剣・槍・斧・杖から選んで挑戦できます。", screens[1]);
+		Assert.Contains("出現する武器", screens[2]);
+		Assert.Contains("アイアンスピア", screens[2]);
+		Assert.Contains("データ．１にセーブしました", screens[3]);
+		Assert.Contains("２００ＧＳＰを消費して１回挑戦しますか？", screens[4]);
+		Assert.Contains("アイアンスピア＋", screens[5]);
+		Assert.Contains("758,603 ２８００ＧＳＰ", screens[5]);
+		Assert.Contains("２０００ＧＳＰを消費して１１回挑戦しますか？", screens[6]);
+		Assert.Contains("アイアンスピア＋", screens[7]);
+		Assert.Contains("762,603 ８００ＧＳＰ", screens[7]);
+		Assert.Equal(800, System.BitConverter.ToInt32(File.ReadAllBytes(Path.Combine(save, "savedata6")), 0));
+	}
+
 	// The arena's clerk at (6, 2): left at the cup list (the message goes on to the farewell), then
 	// the bronze cup's normal rank for 50 gold and its four goblins fought by auto battle (the chart
 	// closed, the auto button, the results closed: at this seed the second and third drop an item,
