@@ -32,12 +32,12 @@ public partial class gameSystem
 	public string[] gatya_type_tbl = { "妖精の卵", "剣", "槍", "斧", "杖" };
 	public string[][] e_menu_sel_str_tbl;
 	// The question of each yes/no window, by number: 4 and 5 a plain "is this all right?" (the system menu's
-	// quit to the title, the shop's buying and selling, which show the total beneath); 8 and 9
+	// quit to the title, the shop's buying and selling, which show the total beneath), 6 the exchange's; 8 and 9
 	// the options' resets, 9 also the lottery's draw for GSP (its question goes below the two lines the draw
 	// writes, and the options show the reset's description above); 10 discard the marked weapons; 16 the town jump ({0} the town); 31 keep the entered name, 32 stop entering it; the lottery's
 	// 26 draw again and 36 draw for an egg (its screen writes the question over the blank lines); the
 	// battle's 52 the weapon to use, 53 the burst attack, 54 the weapon list.
-	public string[][] menu_sel_str_tbl = { null, null, null, null, new string[] { "よろしいですか？" }, new string[] { "よろしいですか？" }, null, null,
+	public string[][] menu_sel_str_tbl = { null, null, null, null, new string[] { "よろしいですか？" }, new string[] { "よろしいですか？" }, new string[] { "交換しますか？" }, null,
 		new string[] { "音量を初期設定に戻しますか？" }, new string[] { "", "", "よろしいですか？" }, new string[] { "選択した武器を捨てますか？" }, null, null, null, null, null,
 		new string[] { "{0}へ移動しますか？", "" }, null, null, null, null, null, null, null,
 		null, null, new string[] { "", "" }, null, null, null, null, new string[] { "この名前でよろしいですか？" },

@@ -1,4 +1,4 @@
-// Jobs 20, 21 and 22: the start village's shop, arena and GSP shop, through their keepers' messages.
+// Jobs 20, 21 and 22: the start village's shop (with its exchange), arena and GSP shop, through their keepers' messages.
 using System.IO;
 using Xunit;
 
@@ -124,6 +124,32 @@ public class ShopTests
 		Assert.Contains("アイアンスピア＋", screens[7]);
 		Assert.Contains("762,603 ８００ＧＳＰ", screens[7]);
 		Assert.Equal(800, System.BitConverter.ToInt32(File.ReadAllBytes(Path.Combine(save, "savedata6")), 0));
+	}
+
+	// The boy at (8, 2) gives 50 coins; the shopkeeper's third choice opens the exchange: a herb (10 coins)
+	// and a potion (30) taken (the row, one, yes), the escape wing (30) refused for the 10 left, and the
+	// shop left.
+	[Fact]
+	public void CoinsFromTheBoyAreExchangedForPrizes()
+	{
+		const string Boy = "key UpArrow 16\nwait 10\nkey RightArrow 12\nwait 10\nkey UpArrow 1\nwait 10\nkey A\nwait 120\nkey A\nwait 60\nshow\nkey A 1\nwait 30\n";
+		const string Take = "key A\nwait 30\nkey A\nwait 30\nkey LeftArrow\nwait 10\nkey A\nwait 30\n";
+		string output = Game.Run(Game.NewSave(), Game.ToTitle + Game.ToField + Boy + "key LeftArrow 24\nwait 10\nkey UpArrow 1\nwait 10\n" + Talk
+			+ "key DownArrow\nwait 10\nkey DownArrow\nwait 10\nkey A\nwait 60\nshow\n" + Take + "key A\nwait 30\nkey RightArrow\nwait 10\n" + Take
+			+ "show\nkey A\nwait 30\nkey DownArrow\nwait 10\nkey A\nwait 30\nshow\nback\nwait 60\nshow\n");
+		string[] screens = output.Split("--- screen");
+		Assert.Contains("コインを５０枚もらった！", screens[1]);
+		Assert.Contains("108,233 やくそう", screens[2]);   // herb 10, potion 30, … the fairy egg 100
+		Assert.Contains("401,263 １０", screens[2]);
+		Assert.Contains("784,577 ５０枚", screens[2]);
+		Assert.Contains("交換しました。", screens[3]);
+		Assert.Contains("438,287 １", screens[3]);         // a herb held
+		Assert.Contains("864,287 １", screens[3]);         // and a potion
+		Assert.Contains("784,577 １０枚", screens[3]);
+		Assert.Contains("ダンジョンから脱出する。", screens[4]);
+		Assert.DoesNotContain("交換しますか？", screens[4]);
+		Assert.Contains("784,577 １０枚", screens[4]);
+		Assert.Contains("道具屋「まいどあり！」", screens[5]);
 	}
 
 	// The arena's clerk at (6, 2): left at the cup list (the message goes on to the farewell), then
