@@ -4,9 +4,12 @@ using UnityEngine;
 public partial class gameSystem
 {
     public const long _KEY_DIR_SOFT1 = 256;
-    // The lottery's prizes by rank (0 the draw for an egg), weapon kind (0 for the egg) and rarity
-    // (gatya_rare_tbl[0]): the weapons' item numbers. Only the egg's draw is filled.
-    public short[][][][] gatya_item_tbl = { new short[][][] { new short[][] { new short[] { 115 }, new short[] { 115, 116 }, new short[] { 116 } } } };
+    // The lottery's prizes by rank (0 the draw for an egg, 1 for GSP), weapon kind (0 for the egg; for GSP
+    // the sword, spear, axe and staff, whose numbers lie in the prize list's ranges 115, 135, 155 and 175)
+    // and rarity (gatya_rare_tbl[0]): the weapons' item numbers.
+    public short[][][][] gatya_item_tbl = { new short[][][] { new short[][] { new short[] { 115 }, new short[] { 115, 116 }, new short[] { 116 } } },
+        new short[][][] { new short[][] { new short[] { 115 }, new short[] { 115 }, new short[] { 115 } }, new short[][] { new short[] { 135 }, new short[] { 135 }, new short[] { 135 } },
+            new short[][] { new short[] { 155 }, new short[] { 155 }, new short[] { 155 } }, new short[][] { new short[] { 175 }, new short[] { 175 }, new short[] { 175 } } } };
     /// <summary>
     /// This is the per-frame input handler for the premium shop. selSys 0 is the top list, where
     /// selGrp picks an entry, and selSys 1 is inside that entry. selItm is the step within an
@@ -417,6 +420,20 @@ public partial class gameSystem
                                 }
                                 else
                                 {
+                                    // From a message's GSP shop (kakin_shop_flg 0) the save screen
+                                    // runs as the menu's open submenu, and the saves keep the place
+                                    // and leave the message's state out, as for points
+                                    // (kakin_menu_save_init).
+                                    if (app.kakin_shop_flg == 0)
+                                    {
+                                        app.mnuFlg = KEY_DIR_2;
+                                        app.scr_hensu[294] = app.gchr_object_x[app.plyIdx];
+                                        app.scr_hensu[295] = app.gchr_object_y[app.plyIdx];
+                                        app.scr_hensu[1110] = app.gchr_muki[app.plyIdx];
+                                        app.keep_msg_game[0] = app.scr_hensu[276];
+                                        app.keep_msg_game[1] = app.scr_hensu[277];
+                                        app.keep_msg_game[2] = app.scr_hensu[7];
+                                    }
                                     this.menu_save_init(app);
                                 }
                             }

@@ -9,16 +9,18 @@ public partial class gameSystem
     public int[,] top_obj_make_tbl = { { 60, 338, 0, 65535 }, { 180, 338, 0, 65535 }, { 300, 338, 0, 65535 }, { 420, 338, 0, 65535 },
         { 540, 338, 0, 65535 }, { 660, 338, 0, 65535 }, { 780, 338, 0, 65535 }, { 900, 338, 0, 65535 } };
     public int[,] world_snow_area_tbl;
-    // The lottery's traits drawn for a weapon, by rank: the egg's weapons come with none.
-    public int[] gatya_op_num_tbl = { 0 };
+    // The lottery's traits drawn for a weapon, by rank: its weapons come with none.
+    public int[] gatya_op_num_tbl = { 0, 0 };
     public int[] kumo2_col_tbl;
     // Darkened map areas (see top_half_draw); none.
     public int[][] top_half_area_tbl = { };
     // Per map from 3: {top object type, the stop areas that show it}; maps 17 and 18 show none.
     public int[][] top_obj_make_area_tbl = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, new int[] { 0 }, new int[] { 0 }, null, null, null, null, null, null, null, null, null, null, new int[] { 0 }, null, null, null, null, new int[] { 0 } };
     // The lottery's weights (out of 100) by rank: [0] the rarity of the weapon, then (with traits) [1]
-    // a trait's group and [2] its level. The egg's draw: common 70, good 25, rare 5.
-    public int[][][] gatya_rare_tbl = { new int[][] { new int[] { 70, 25, 5 } } };
+    // a trait's group and [2] its level. The egg's draw: common 70, good 25, rare 5; the draw for GSP 50,
+    // 35, 15. No rank draws traits.
+    public int[][][] gatya_rare_tbl = { new int[][] { new int[] { 70, 25, 5 }, new int[] { 50, 35, 15 } },
+        new int[][] { new int[] { 0, 0, 0 }, new int[] { 0, 0, 0 } }, new int[][] { new int[] { }, new int[] { } } };
     // The character image (chr_ptn_idx_tbl row) of each party character.
     public short[] ply_chr_narabi_tbl = { 1 };
     // The app's package name, which names its store page (review_jump_set).
@@ -397,6 +399,14 @@ public partial class gameSystem
                 // 汎用セーブ　プレイ時間
                 start_play_time = now_get_game_time(app);
                 app.startGameTime = currentTimeMillis();
+                // From a message's GSP shop the saves leave the message's state out, as the save
+                // screen does (menu_save_ctrl).
+                if (app.kakin_shop_flg == 0)
+                {
+                    app.scr_hensu[7] = 1;
+                    app.scr_hensu[276] = 0;
+                    app.scr_hensu[277] = 0;
+                }
                 // Slots 0..2 are used as they are and 3 or more shift up by one, so this save
                 // never writes slot 3, which the next call always writes. Example: sys_save[4] = 3
                 // saves to slot 4.
@@ -409,6 +419,12 @@ public partial class gameSystem
                     game_save(app, start_play_time, app.sys_save[4] + 1);
                 }
                 game_save(app, start_play_time, 3);
+                if (app.kakin_shop_flg == 0)
+                {
+                    app.scr_hensu[276] = app.keep_msg_game[0];
+                    app.scr_hensu[277] = app.keep_msg_game[1];
+                    app.scr_hensu[7] = app.keep_msg_game[2];
+                }
 
                 // 金貨のデータを自動で保存
                 data_idx_save_short(app, app.kakin_hensu, 6, 0, app.kakin_hensu.Length);
@@ -452,6 +468,14 @@ public partial class gameSystem
                 // 汎用セーブ　プレイ時間
                 start_play_time = now_get_game_time(app);
                 app.startGameTime = currentTimeMillis();
+                // From a message's GSP shop the saves leave the message's state out, as the save
+                // screen does (menu_save_ctrl).
+                if (app.kakin_shop_flg == 0)
+                {
+                    app.scr_hensu[7] = 1;
+                    app.scr_hensu[276] = 0;
+                    app.scr_hensu[277] = 0;
+                }
                 if (app.sys_save[4] < 3)
                 {
                     game_save(app, start_play_time, app.sys_save[4]);
@@ -461,6 +485,12 @@ public partial class gameSystem
                     game_save(app, start_play_time, app.sys_save[4] + 1);
                 }
                 game_save(app, start_play_time, 3);
+                if (app.kakin_shop_flg == 0)
+                {
+                    app.scr_hensu[276] = app.keep_msg_game[0];
+                    app.scr_hensu[277] = app.keep_msg_game[1];
+                    app.scr_hensu[7] = app.keep_msg_game[2];
+                }
 
                 // 金貨のデータを自動で保存
                 data_idx_save_short(app, app.kakin_hensu, 6, 0, app.kakin_hensu.Length);
