@@ -769,7 +769,9 @@ public partial class gameSystem {
 									}
 									p = 60;
 								}
-								gctrl_gchr_move(app, app.plyIdx, (sbyte)e, (short)p, 0, f, 1);
+								// The step's goal is p on, a whole cell as gchr_move set it (a tap walk's half, touch_mov_cel_chk),
+								// and gchr_think walks it out at f a frame: flg 4 keeps gctrl_gchr_move from cutting it down to f.
+								gctrl_gchr_move(app, app.plyIdx, (sbyte)e, (short)p, 4, f, 1);
 								app.scr_hensu[92] = app.gchr_muki[app.plyIdx];
 							}
 							else {

@@ -77,7 +77,7 @@ public class FieldTests
 
 	// With the pad shown (control type 2), the pad/tap button at the lower right switches to tapping:
 	// a tap above the party, which the pad ignores, then walks it up from y 420 to 300, and a touch of
-	// the up key, which quick-saves the spot, takes it on to 285.
+	// the up key, one frame, which quick-saves the spot, takes it a whole cell on, to 240.
 	[Fact]
 	public void ThePadTapButtonSwitchesThePadToTapping()
 	{
@@ -88,7 +88,7 @@ public class FieldTests
 		File.WriteAllBytes(Path.Combine(save, "savedata0"), sys);
 		Game.Run(save, "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + "tap 210 440\nwait 20\ntap 910 620\nwait 30\n"
 			+ "tap 300 200\nwait 120\nkey UpArrow 1\nwait 20\n");
-		Assert.Equal(285, Var(save, 295));
+		Assert.Equal(240, Var(save, 295));
 	}
 
 	[Fact]

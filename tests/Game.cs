@@ -15,8 +15,8 @@ static class Game
 	// From the start map through the east forest to the world map (cell 23, 14), around the sea by its south
 	// shore and west end, east below the chests to cell 21, 13, and up through the north cave's gate
 	// (21, 11) to its arrival (2, 4), facing east.
-	public const string ToCave = "key RightArrow 56\nwait 60\nkey RightArrow 6\nwait 10\nkey DownArrow 30\nwait 10\nkey LeftArrow 30\nwait 200\n"
-		+ "key DownArrow 60\nwait 10\nkey LeftArrow 150\nwait 10\nkey UpArrow 50\nwait 10\nkey RightArrow 150\nwait 10\nkey UpArrow 40\nwait 200\n";
+	public const string ToCave = "key RightArrow 56\nwait 60\nkey RightArrow 4\nwait 10\nkey DownArrow 30\nwait 10\nkey LeftArrow 30\nwait 200\n"
+		+ "key DownArrow 60\nwait 10\nkey LeftArrow 150\nwait 10\nkey UpArrow 50\nwait 10\nkey RightArrow 95\nwait 10\nkey UpArrow 40\nwait 200\n";
 
 	// A steps file of tests/ (copied beside the tests).
 	public static string Steps(string name)

@@ -85,7 +85,7 @@ public class MenuTests
 	{
 		string[] screens = Field("key LeftArrow 8\nwait 30\nkey A\nwait 120\nkey A\nwait 60\nkey A\nwait 30\n"
 			+ "key Menu\nwait 20\nkey DownArrow\nwait 10\nkey A\nwait 20\nkey A\nwait 30\nkey RightArrow\nwait 20\nkey A\nwait 30\nkey A\nwait 30\n"
-			+ "key Menu\nwait 20\nkey Menu\nwait 20\nkey Menu\nwait 30\nkey RightArrow 8\nkey RightArrow 56\nkey RightArrow 40\nwait 296\n"
+			+ "key Menu\nwait 20\nkey Menu\nwait 20\nkey Menu\nwait 30\nkey RightArrow 8\nkey RightArrow 56\nkey RightArrow 48\nwait 296\n"
 			+ "tap 480 320\nwait 30\ntap 880 174\nwait 300\ntap 480 320\nwait 60\n"
 			+ "key Menu\nwait 20\nkey RightArrow\nwait 10\nkey A\nwait 30\nkey A\nwait 30\nshow\nkey RightArrow\nwait 10\nkey A\nwait 30\nshow\nkey A\nwait 60\nshow\n", 13).Split("--- screen");
 		Assert.Contains("108,242 スラッシュ", screens[1]);
