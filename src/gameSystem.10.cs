@@ -568,6 +568,7 @@ public partial class gameSystem {
 						if (app.movKey == 0 && (app.joyTrg & _KEY_DIR_SOFT1) != 0) {
 							snd_req_sub(app, KEY_DIR_SC_DN, 1);
 							app.mnuFlg = KEY_DIR_18;
+							shared_data.key_spr_not_draw = 1;
 							app.sftKeyChg = 3;
 							app.sftKeyChg2 = 0;
 							app.scr_hensu[7] = 1;
