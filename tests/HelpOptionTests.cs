@@ -10,13 +10,17 @@ public class HelpOptionTests
 	const string ToHelp = "tap 160 560\nwait 30\ntap 160 560\nwait 30\n";
 
 	[Fact]
-	public void HelpOpensATopicPagesOnAndGoesBackToTheTitle()
+	public void HelpOpensATopicDraggedAndPagedOnAndGoesBackToTheTitle()
 	{
-		string output = Game.Run(Game.NewSave(), Game.ToTitle + ToHelp + "show\ntap 250 240\nwait 20\nshow\n"
+		string output = Game.Run(Game.NewSave(), Game.ToTitle + ToHelp + "show\ntap 250 240\nwait 20\n"
+			+ "drag 600 500 600 150 20\nwait 30\nshow\ndrag 600 150 600 500 20\nwait 30\nshow\n"
 			+ "key RightArrow\nwait 5\nkey RightArrow 10\nwait 5\nshow\nback\nwait 10\nback\nwait 20\n");
 		string[] screens = output.Split("--- screen");
-		Assert.Contains("画面のタッチとキーでの操作の仕方です。", screens[^4]);
-		Assert.Contains("オプション", screens[^4]);
+		Assert.Contains("画面のタッチとキーでの操作の仕方です。", screens[^5]);
+		Assert.Contains("オプション", screens[^5]);
+		// The topic dragged up to its end, then down back to its top.
+		Assert.Contains("463,134 タッチすると決定です。", screens[^4]);
+		Assert.Contains("おわり", screens[^4]);
 		Assert.Contains("463,134 タッチでの操作", screens[^3]);
 		Assert.DoesNotContain("おわり", screens[^3]);
 		Assert.Contains("おわり", screens[^2]);

@@ -60,9 +60,16 @@ public static class Player
 			Input.SetKey(key, false);
 			return on && Frames(1);
 		case "tap":
-			Vector2 pos = new Vector2(float.Parse(w[1]), Camera.screenHeight - float.Parse(w[2]));
-			foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Stationary, TouchPhase.Ended }) {
-				Input.SetTouches(new[] { new Touch { fingerId = 0, phase = phase, position = pos } });
+		case "drag":
+			// A tap holds the finger still for a frame; a drag moves it to X2,Y2 over N frames.
+			float x = float.Parse(w[1]), y = float.Parse(w[2]);
+			var touches = new List<Touch> { Finger(TouchPhase.Began, x, y) };
+			if (w[0] == "tap") touches.Add(Finger(TouchPhase.Stationary, x, y));
+			else for (int i = 1, n = int.Parse(w[5]); i <= n; i++)
+				touches.Add(Finger(TouchPhase.Moved, x + (float.Parse(w[3]) - x) * i / n, y + (float.Parse(w[4]) - y) * i / n));
+			touches.Add(touches[^1] with { phase = TouchPhase.Ended });
+			foreach (Touch t in touches) {
+				Input.SetTouches(new[] { t });
 				if (!Frames(1)) return false;
 			}
 			Input.SetTouches(null);
@@ -72,6 +79,12 @@ public static class Player
 			return true;
 		}
 		throw new ArgumentException("unknown step: " + string.Join(" ", w));
+	}
+
+	// One finger at X,Y of the game's screen (Unity's touch origin is the bottom left).
+	static Touch Finger(TouchPhase phase, float x, float y)
+	{
+		return new Touch { fingerId = 0, phase = phase, position = new Vector2(x, Camera.screenHeight - y) };
 	}
 
 	static bool Frames(int n)
