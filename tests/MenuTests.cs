@@ -135,4 +135,26 @@ public class MenuTests
 		Assert.Equal(1, System.BitConverter.ToInt16(d, 2000 + 538 * 2));
 		Assert.Equal(3, System.BitConverter.ToInt16(d, 2000 + 1013 * 2));
 	}
+
+	// While the menu is open the field's auto-battle and cursor buttons are hidden and take no touch keys, so
+	// the menu's screens take taps there. Opened by the Menu key: the equipment's 全員 asks its question, and
+	// the options take taps on their first two rows (the text speed set fast, the difficulty picked). Opened by
+	// its button: the help's メニュー and バトル topics open, and so does the GSP shop lottery's help row.
+	[Fact]
+	public void TheMenusScreensTakeTapsWhereTheFieldsButtonsSit()
+	{
+		static string Twice(int x, int y) => "tap " + x + " " + y + "\nwait 10\ntap " + x + " " + y + "\nwait 30\n";
+		static string Right(int n) => string.Concat(System.Linq.Enumerable.Repeat("key RightArrow\nwait 10\n", n));
+		string[] screens = Field("key Menu\nwait 20\nkey DownArrow\nwait 10\nkey A\nwait 30\nkey A\nwait 30\ntap 920 58\nwait 30\nshow\n"
+			+ "tap 330 360\nwait 30\nkey Menu\nwait 30\nkey Menu\nwait 30\n" + Right(3) + "key A\nwait 30\n" + Right(3) + "key A\nwait 30\n"
+			+ "tap 654 273\nwait 10\ntap 654 373\nwait 10\nshow\nkey Menu\nwait 30\nkey Menu\nwait 30\nkey Menu\nwait 30\n"
+			+ "tap 900 350\nwait 20\n" + Right(4) + "key A\nwait 30\n" + Twice(250, 350) + "show\nback\nwait 20\n" + Twice(710, 350) + "show\n"
+			+ "back\nwait 20\nback\nwait 20\nkey DownArrow\nwait 10\nkey A\nwait 30\ntap 480 460\nwait 30\n" + Twice(480, 286) + Twice(480, 420)).Split("--- screen");
+		Assert.Contains("全員の装備を自動で行いますか？", screens[1]);
+		Assert.Contains("630,261 速い", screens[2]);
+		Assert.Contains("ゲームの難易度を変えます。", screens[2]);
+		Assert.Contains("590,12 メニュー", screens[3]);
+		Assert.Contains("605,12 バトル", screens[4]);
+		Assert.Contains("妖精の卵で挑戦", screens[5]);
+	}
 }
