@@ -436,6 +436,8 @@ public partial class gameSystem {
 			{
 				snd_req_sub(app, 14);
 				app.sftKeyChg = 0;
+				app.selBtlBk = app.btl_com_roll_idx = 0;
+				sel_ctrl_sub_init(app, 0, app.selBtlBk, 3, 1, 1);
 				app.btl_pha = 2;
 			}
 			else if(app.btl_pha == 8)

@@ -115,13 +115,13 @@ public class BattleTests
 		Assert.Contains("レベルＵＰ！", output);
 	}
 
-	// The ring turned down opens the item list, titled アイテム; back, and up to the attack: the weapon
+	// The ring turned down opens the item list, titled アイテム; back, and A on the attack: the weapon
 	// choice takes the command's title.
 	[Fact]
 	public void TheWeaponChoiceIsTitledWithTheAttackAfterTheItemList()
 	{
 		string[] screens = Game.Run(Game.Seeded(), Forest + ToOgre + Ring
-			+ "key DownArrow\nwait 10\nkey A\nwait 30\nshow\nkey Menu\nwait 30\nkey UpArrow\nwait 10\nkey A\nwait 30\nshow\n").Split("--- screen");
+			+ "key DownArrow\nwait 10\nkey A\nwait 30\nshow\nkey Menu\nwait 30\nkey A\nwait 30\nshow\n").Split("--- screen");
 		Assert.Contains("139,12 アイテム", screens[2]);
 		Assert.Contains("169,12 攻撃", screens[3]);
 		Assert.Contains("112,64 ブロードソード", screens[3]);
