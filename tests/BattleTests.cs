@@ -127,6 +127,18 @@ public class BattleTests
 		Assert.Contains("112,64 ブロードソード", screens[3]);
 	}
 
+	// The item list closed (Menu) leaves the ring as at the turn's start: right then A opens the
+	// skills; the skill list closed, down then A the items.
+	[Fact]
+	public void TheRingsKeysPickTheSameCommandsAfterAListCloses()
+	{
+		string[] screens = Game.Run(Game.Seeded(), Forest + Encounter + "wait 300\n" + Ring
+			+ "key DownArrow\nwait 10\nkey A\nwait 30\nkey Menu\nwait 30\nkey RightArrow\nwait 10\nkey A\nwait 30\nshow\n"
+			+ "key Menu\nwait 30\nkey DownArrow\nwait 10\nkey A\nwait 30\nshow\n").Split("--- screen");
+		Assert.Contains("154,12 スキル", screens[1]);
+		Assert.Contains("139,12 アイテム", screens[2]);
+	}
+
 	// Slash from the weapon panel (up switches to its skill) stuns the ogre at this seed; a tap on
 	// the burst button opens the burst, and a tap on the weapon panel picks each of its three hits.
 	[Fact]
