@@ -12,10 +12,12 @@ static class Game
 	// the first arrival's message closed. The player stands on cell (5, 7).
 	public const string ToField = "tap 480 440\nwait 30\ntap 356 420\nwait 30\nkey A 60\nwait 300\nkey A\nwait 20\n";
 
-	// From the start map through the east forest to the world map (cell 23, 14), around the sea by its south
-	// shore and west end, east below the chests to cell 21, 13, and up through the north cave's gate
-	// (21, 11) to its arrival (2, 4), facing east.
-	public const string ToCave = "key RightArrow 56\nwait 60\nkey RightArrow 4\nwait 10\nkey DownArrow 30\nwait 10\nkey LeftArrow 30\nwait 200\n"
+	// From the start to the forest and on to the world map (the player on cell 23, 14 facing west).
+	public const string ToWorld = "key RightArrow 56\nwait 60\nkey RightArrow 4\nwait 10\nkey DownArrow 30\nwait 10\nkey LeftArrow 30\nwait 200\n";
+
+	// From the world map around the sea by its south shore and west end, east below the chests to cell 21, 13,
+	// and up through the north cave's gate (21, 11) to its arrival (2, 4), facing east.
+	public const string ToCave = ToWorld
 		+ "key DownArrow 60\nwait 10\nkey LeftArrow 150\nwait 10\nkey UpArrow 50\nwait 10\nkey RightArrow 95\nwait 10\nkey UpArrow 40\nwait 200\n";
 
 	// A steps file of tests/ (copied beside the tests).

@@ -14,8 +14,6 @@ public class WorldMapTests
 		return Game.Run(save, "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + steps);
 	}
 
-	// From the start to the forest and on to the world map (the player on cell 23, 14 facing west).
-	const string ToWorld = "key RightArrow 56\nwait 60\nkey RightArrow 4\nwait 10\nkey DownArrow 30\nwait 10\nkey LeftArrow 30\nwait 200\n";
 	// The chest to the west (the escape wing), then the one to the north (the town wing).
 	const string Chests = "key A\nwait 60\nkey A\nwait 60\nkey A\nwait 30\nkey UpArrow 8\nwait 30\nkey A\nwait 60\nkey A\nwait 60\nkey A\nwait 30\n";
 	// The escape wing (Items, the first item, on the hero) in the east forest: a message's \G(G=3) hands over to
@@ -23,7 +21,7 @@ public class WorldMapTests
 	[Fact]
 	public void TheEscapeWingLeadsOutOfTheForestToTheVillage()
 	{
-		string[] screens = Field(ToWorld + Chests + "key RightArrow 20\nwait 200\nshow\nkey Menu\nwait 20\nkey A\nwait 30\nkey A\nwait 30\nshow\n"
+		string[] screens = Field(Game.ToWorld + Chests + "key RightArrow 20\nwait 200\nshow\nkey Menu\nwait 20\nkey A\nwait 30\nkey A\nwait 30\nshow\n"
 			+ "key A\nwait 300\nshow\n").Split("--- screen");
 		Assert.EndsWith("bgm 3", screens[1].Trim());   // back in the forest
 		Assert.Contains("誰に使用しますか？", screens[2]);
@@ -36,7 +34,7 @@ public class WorldMapTests
 	[Fact]
 	public void TheTownWingJumpsToTheStartVillage()
 	{
-		string[] screens = Field(ToWorld + Chests + "key Menu\nwait 20\nkey A\nwait 30\nkey RightArrow\nwait 10\nkey A\nwait 30\nshow\n"
+		string[] screens = Field(Game.ToWorld + Chests + "key Menu\nwait 20\nkey A\nwait 30\nkey RightArrow\nwait 10\nkey A\nwait 30\nshow\n"
 			+ "key A\nwait 30\nshow\nkey A\nwait 160\nshow\nkey UpArrow 30\nwait 200\nshow\n").Split("--- screen");
 		Assert.Contains("行きたい場所を選択してください。", screens[1]);
 		Assert.Contains("281,151 はじまりの村", screens[1]);   // its label beside its point
@@ -51,7 +49,7 @@ public class WorldMapTests
 	[Fact]
 	public void TheShipSailsAcrossTheSeaToTheVillage()
 	{
-		string[] screens = Field("show\n" + ToWorld + "key DownArrow 6\nwait 20\nkey LeftArrow 4\nwait 20\nkey A\nwait 120\n"
+		string[] screens = Field("show\n" + Game.ToWorld + "key DownArrow 6\nwait 20\nkey LeftArrow 4\nwait 20\nkey A\nwait 120\n"
 			+ "key LeftArrow 100\nwait 30\nkey A\nwait 60\nshow\nkey A\nwait 100\nkey UpArrow 50\nwait 200\nshow\n").Split("--- screen");
 		Assert.Contains("船をおりた。", screens[2]);
 		Assert.DoesNotContain("bgm 2", screens[2]);
@@ -65,7 +63,7 @@ public class WorldMapTests
 	[Fact]
 	public void TheAirshipFliesOverSeaAndMountainsLandsOnLandAndTakesTheTownWing()
 	{
-		string[] screens = Field(ToWorld + Chests + "key DownArrow 48\nwait 20\nkey LeftArrow 40\nwait 20\nkey A\nwait 60\n"
+		string[] screens = Field(Game.ToWorld + Chests + "key DownArrow 48\nwait 20\nkey LeftArrow 40\nwait 20\nkey A\nwait 60\n"
 			+ "key DownArrow 3\nwait 20\nkey A\nwait 60\nshow\nkey UpArrow 15\nwait 20\nkey A\nwait 60\nshow\nkey A\nwait 30\nkey A\nwait 60\n"
 			+ "key Menu\nwait 20\nkey A\nwait 30\nkey RightArrow\nwait 10\nkey A\nwait 30\nkey A\nwait 30\nshow\nkey A\nwait 160\n"
 			+ "key RightArrow 12\nwait 10\nkey UpArrow 12\nwait 10\nkey A\nwait 60\nkey A\nwait 60\nshow\n").Split("--- screen");
