@@ -770,8 +770,8 @@ public partial class gameSystem {
 									}
 									p = 60;
 								}
-								// The step's goal is p on, a whole cell as gchr_move set it (a tap walk's half, touch_mov_cel_chk),
-								// and gchr_think walks it out at f a frame: flg 4 keeps gctrl_gchr_move from cutting it down to f.
+								// The goal is p on, a whole cell as gchr_move set it (half a cell on a tap walk, touch_mov_cel_chk);
+								// gchr_think walks it out at f a frame, and flg 4 keeps gctrl_gchr_move from cutting it down to f.
 								gctrl_gchr_move(app, app.plyIdx, (sbyte)e, (short)p, 4, f, 1);
 								app.scr_hensu[92] = app.gchr_muki[app.plyIdx];
 							}
