@@ -1165,6 +1165,7 @@ public partial class gameSystem
             alpha = 50;
             __setColor(app, 9737364);
         }
+        sys_key_req_num_tag(idx, 1);
         draw_win_cur_area(app, x, y, w, h, win_flg, 0, alpha, key);
         drawString_sub(app, str, x + w / 2, y + (h - font_size) / 2, 5);
         __setColor(app, col);

@@ -79,4 +79,15 @@ public class StartTests
 		string quit = Game.Run(save, "wait 150\ntap 480 300\nwait 30\nback\nwait 10\ntap 640 360\nwait 5\ntap 640 360\nwait 10\n");
 		Assert.Contains("quit", quit);
 	}
+
+	// Keys only after the logo: the first key only switches to key control, A opens NEW GAME (the cursor's
+	// start), Right moves from NORMAL to HARD and A takes it; the prologue is hurried on to the start map.
+	[Fact]
+	public void ANewGameStartsByKeysAlone()
+	{
+		string save = Game.NewSave();
+		string output = Game.Run(save, Game.ToTitle + "key A\nwait 10\nkey A\nwait 30\nkey RightArrow\nwait 10\nkey A\nwait 30\nkey A 60\nwait 300\n");
+		Assert.Contains("――はじまりの村。", output);
+		Assert.Equal(2, File.ReadAllBytes(Path.Combine(save, "savedata0"))[25]);   // HARD
+	}
 }
