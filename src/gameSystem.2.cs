@@ -29,7 +29,7 @@ public partial class gameSystem
 	public static int[][][] prologue_img_tbl = { new int[][] { } };
 	// Per map name: {map, x, y, map name} an escape leads to, 9999 for the ex table, or -1 where escape is barred.
 	public static short[][] map_escape_tbl = { new short[] { -1 }, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
-		new short[] { -1 }, new short[] { 17, 17, 7, 17 }, null, null, null, null, null, null, null, null, null, null, new short[] { -1 }, null, null, null, null, new short[] { -1 } };
+		new short[] { -1 }, new short[] { 17, 17, 7, 17 }, null, null, null, null, null, null, null, null, null, null, new short[] { -1 }, null, null, null, null, new short[] { 0, 21, 12, 0 } };
 	public static bool icade_active;
 	public static float movie_loop_cnt;
 	public static int back_enable_flg;
@@ -3302,6 +3302,7 @@ public partial class gameSystem
 										app.worpPosY = dest_y;
 										app.worpMuki = (sbyte)muki;
 										app.worpMap = dest_map;
+										app.worpFlg = 2;
 										app.scr_hensu[6] = 6;
 										// The new map opens with the iris, as after a warp.
 										app.efe_wait_pha = 2;

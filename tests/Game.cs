@@ -17,8 +17,8 @@ static class Game
 
 	// From the world map around the sea by its south shore and west end, east below the chests to cell 21, 13,
 	// and up through the north cave's gate (21, 11) to its arrival (2, 4), facing east.
-	public const string ToCave = ToWorld
-		+ "key DownArrow 60\nwait 10\nkey LeftArrow 150\nwait 10\nkey UpArrow 50\nwait 10\nkey RightArrow 95\nwait 10\nkey UpArrow 40\nwait 200\n";
+	public const string WorldToCave = "key DownArrow 60\nwait 10\nkey LeftArrow 150\nwait 10\nkey UpArrow 50\nwait 10\nkey RightArrow 95\nwait 10\nkey UpArrow 40\nwait 200\n";
+	public const string ToCave = ToWorld + WorldToCave;
 
 	// A steps file of tests/ (copied beside the tests).
 	public static string Steps(string name)

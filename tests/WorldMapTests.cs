@@ -29,6 +29,19 @@ public class WorldMapTests
 		Assert.Contains("bgm 2", screens[3]);   // the village
 	}
 
+	// The escape wing in the north cave leads out below the cave's gate (map_escape_tbl): the wing is used up,
+	// and a step up is back in the cave.
+	[Fact]
+	public void TheEscapeWingLeadsOutOfTheCaveBelowItsGate()
+	{
+		string[] screens = Field(Game.ToWorld + Chests + Game.WorldToCave + "key Menu\nwait 20\nkey A\nwait 30\nkey A\nwait 30\nshow\nkey A\nwait 300\n"
+			+ "key Menu\nwait 20\nkey A\nwait 30\nshow\nkey Menu\nwait 20\nkey Menu\nwait 20\nkey UpArrow 10\nwait 200\nshow\n").Split("--- screen");
+		Assert.Contains("誰に使用しますか？", screens[1]);
+		Assert.Contains("bgm 0", screens[2]);   // the world map
+		Assert.DoesNotContain("だっしゅつのつばさ", screens[2]);
+		Assert.Contains("bgm 3", screens[3]);   // the cave
+	}
+
 	// The start village is on the town wing's list (Items, the second item) from a new game on (its visited
 	// bit, which game_data_init sets): yes lands below its gate, one step from the village.
 	[Fact]
