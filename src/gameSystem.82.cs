@@ -16,10 +16,11 @@ public partial class gameSystem
 		new short[] { 0, 0, 125, 1, 0, -1 }, new short[] { 1, 0, 100, 1, 0, -1 }, new short[] { 256, 0, 150, 5, 0, -1 } };
 	// Each monster group: four monsters picked 40/26/24/10 percent of the time, the least and most of
 	// them, a monster limited to the count after it (-1 none). 0 the east forest's one goblin or bat, 1 the ogre
-	// a script sets on.
+	// a script sets on, 2 the hunter's one goblin.
 	public short[][] monster_group_tbl = {
 		new short[] { 30, 30, 31, 31, 1, 1, -1, -1 },
-		new short[] { 32, 32, 32, 32, 1, 1, -1, -1 } };
+		new short[] { 32, 32, 32, 32, 1, 1, -1, -1 },
+		new short[] { 30, 30, 30, 30, 1, 1, -1, -1 } };
 	public string[] hako_name_tbl;
 	/// <summary>
 	/// Fills up to six enemy slots for group row tbl_idx. Rows below 60 are rolled randomly. Other

@@ -20,20 +20,23 @@ public class QuestWeaponTests
 		+ "key RightArrow\nwait 10\nkey A\nwait 30\nshow\n";
 
 	// The hunter west of (2, 3) hands out the goblin sub-quest; the list shows it taken. Spoken to
-	// again he calls the goblin, whose battle auto battle wins, and the list shows the quest done.
+	// again he calls the goblin (his own group: at this seed the forest's gave a bat), shown as the
+	// attack's target (the first key after touch only switches to keys); back to the chart, auto
+	// battle wins, and the list shows the quest done.
 	[Fact]
 	public void TheHuntersGoblinQuestIsTakenAndDone()
 	{
 		string[] screens = Run(Forest + "key LeftArrow 4\nwait 20\nkey A\nwait 60\nkey A\nwait 60\nkey A\nwait 60\nkey A\nwait 60\nkey A\nwait 30\n"
 			+ SubQuests + "key Menu\nwait 20\nkey Menu\nwait 20\nkey Menu\nwait 30\n"
-			+ "key A\nwait 60\nkey A\nwait 60\nkey A\nwait 100\ntap 480 320\nwait 300\ntap 480 320\nwait 30\ntap 880 174\nwait 300\n"
-			+ "tap 480 320\nwait 30\ntap 480 320\nwait 60\nkey A\nwait 30\nshow\nkey A\nwait 30\n" + SubQuests);
+			+ "key A\nwait 60\nkey A\nwait 60\nkey A\nwait 100\ntap 480 320\nwait 300\ntap 480 320\nwait 30\nkey A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\nshow\n"
+			+ "back\nwait 30\nback\nwait 30\ntap 880 174\nwait 300\ntap 480 320\nwait 90\nshow\nkey A\nwait 30\n" + SubQuests);
 		Assert.Contains("384,148 サブクエスト０１", screens[1]);
 		Assert.Contains("408,193 ゴブリン退治", screens[1]);
 		Assert.Contains("■依頼主：狩人", screens[1]);
 		Assert.DoesNotContain("解決済み", screens[1]);
-		Assert.Contains("狩人「見事だ！", screens[2]);
-		Assert.Contains("112,143 解決済み", screens[3]);
+		Assert.Contains("689,537 ゴブリン", screens[2]);
+		Assert.Contains("狩人「見事だ！", screens[3]);
+		Assert.Contains("112,143 解決済み", screens[4]);
 	}
 
 	// The rod from the chest west of the start; the fairy east of (2, 3) gives three upgrade stones

@@ -154,7 +154,7 @@ public class ShopTests
 	}
 
 	// The arena's clerk at (6, 2): left at the cup list (the message goes on to the farewell), then
-	// the bronze cup's normal rank for 50 gold and its four goblins fought by auto battle (the chart
+	// the bronze cup's normal rank for 50 gold and its four battles fought by auto battle (the chart
 	// closed, the auto button, the results closed: at this seed the second and third drop an item,
 	// which takes one more tap), and the winner's potion.
 	[Fact]
