@@ -417,6 +417,7 @@ public partial class gameSystem {
 		int m = -1;
 		int n;
 		int p;
+		int q = 4;
 		int r = 0;
 
 		app.map_rewrite_flg = 1;
@@ -725,13 +726,19 @@ public partial class gameSystem {
 								}
 							}
 							// With tap control (sys_save[KEY_DIR_14] 0 or 1) and no direction held,
-							// the step toward the tapped cell comes from touch_pos_chg_key.
+							// the step toward the tapped cell comes from touch_pos_chg_key; a touch on a
+							// registered button (touch_posi_key_chk: the menu's, the pad/tap button) is no
+							// walk target and is dropped, as pad_chg_wait drops it.
 							if (e == -1 && app.sys_save[KEY_DIR_14] <= 1) {
 								int mjoy = 0;
+								if (touch_pos_x[0] != -1 && touch_posi_key_chk(touch_pos_x[0], touch_pos_y[0]) != -1) {
+									touch_pos_clr();
+								}
 								touch_pos_chg_key(app, ref mjoy, f);
 								e = key_vect_get(mjoy);
 								// A step toward the tap asks for the quick save as a key press does.
 								if (e != -1) {
+									q = 0;
 									game_q_save_flg++;
 									game_q_save_wait = 1;
 								}
@@ -770,9 +777,11 @@ public partial class gameSystem {
 									}
 									p = 60;
 								}
-								// The goal is p on, a whole cell as gchr_move set it (half a cell on a tap walk, touch_mov_cel_chk);
-								// gchr_think walks it out at f a frame, and flg 4 keeps gctrl_gchr_move from cutting it down to f.
-								gctrl_gchr_move(app, app.plyIdx, (sbyte)e, (short)p, 4, f, 1);
+								// A key step's goal is p on, a whole cell as gchr_move set it; gchr_think walks it out at f a
+								// frame, and flg 4 (q) keeps gctrl_gchr_move from cutting it down to f. A tap step (q 0) is
+								// half a cell under タッチＡ (touch_mov_cel_chk) and f under タッチＢ, whose goal
+								// touch_pos_chg_key2 reaches within f: whole cells from half a cell off never reach it.
+								gctrl_gchr_move(app, app.plyIdx, (sbyte)e, (short)p, q, f, 1);
 								app.scr_hensu[92] = app.gchr_muki[app.plyIdx];
 							}
 							else {

@@ -8,26 +8,52 @@ public class MenuTests
 {
 	// Start-up on a fresh save with a fixed seed (savedata0, bytes 110-125) and the voices off, then the game started
 	// again up to the start map (the player on cell 5, 7).
-	static string Field(string steps, uint s = 1)
+	static string Field(string steps, uint s = 1, string save = null)
 	{
-		return Game.Run(Game.Seeded(s), "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + steps);
+		return Game.Run(save ?? Game.Seeded(s), "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + steps);
+	}
+
+	// The position (294, 295) in a save file: the quick save 5, or a slot.
+	static int[] Place(string save, int file)
+	{
+		byte[] d = File.ReadAllBytes(Path.Combine(save, "savedata" + file));
+		return new int[] { System.BitConverter.ToInt16(d, 2000 + 294 * 2), System.BitConverter.ToInt16(d, 2000 + 295 * 2) };
 	}
 
 	// A tap on the field's menu button (at the right edge) opens the menu: the money and time box
 	// (GSP, play time, gold) and the party panel below the grid. A tap on the first icon opens the
 	// items, which hide the box; soft key 1 closes them and the box is back, also when the menu is
-	// closed and opened again.
+	// closed and opened again. The button's tap walks the party nowhere: the quick save holds its cell.
 	[Fact]
 	public void TheMenuButtonOpensTheMenuWhoseBoxesStayAfterASubMenu()
 	{
+		string save = Game.Seeded();
 		string[] screens = Field("tap 900 350\nwait 20\nshow\ntap 140 170\nwait 30\nshow\nkey Menu\nwait 20\nshow\n"
-			+ "key Menu\nwait 30\nkey Menu\nwait 20\nshow\n").Split("--- screen");
+			+ "key Menu\nwait 30\nkey Menu\nwait 20\nshow\n", save: save).Split("--- screen");
 		foreach (int i in new[] { 1, 3, 4 }) {
 			Assert.Contains("145,496 ３００", screens[i]);
 			Assert.Contains("444,543 アレン", screens[i]);
 		}
 		Assert.DoesNotContain("３００", screens[2]);
 		Assert.Contains("444,543 アレン", screens[2]);
+		Assert.Equal(new[] { 300, 420 }, Place(save, 5));
+	}
+
+	// Under タッチＢ (the options' second control type, savedata0 byte 28 = 1) the button's tap opens the menu
+	// too, the party left on its cell: a slot saved from the menu (System, save, slot 1) and the quick save hold it.
+	[Fact]
+	public void TheMenuButtonOpensTheMenuUnderTouchBAndLeavesThePartyOnItsCell()
+	{
+		string save = Game.Seeded();
+		byte[] sys = File.ReadAllBytes(Path.Combine(save, "savedata0"));
+		sys[28] = 1;
+		File.WriteAllBytes(Path.Combine(save, "savedata0"), sys);
+		string[] screens = Field("tap 900 350\nwait 20\nshow\nkey DownArrow\nwait 10\nkey RightArrow\nwait 10\nkey RightArrow\nwait 10\n"
+			+ "key RightArrow\nwait 10\nkey A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\nshow\n", save: save).Split("--- screen");
+		Assert.Contains("145,496 ３００", screens[1]);
+		Assert.Contains("データ．１にセーブしました", screens[2]);
+		Assert.Equal(new[] { 300, 420 }, Place(save, 2));
+		Assert.Equal(new[] { 300, 420 }, Place(save, 5));
 	}
 
 	// Equipment (the second row's first icon) asks for the member first, then opens for the hero. The
