@@ -13,9 +13,9 @@ public partial class gameSystem
 	// The monster groups (monster_group_tbl) each encounter grid value draws from: 0 the east forest's.
 	public short[][] map_monster_group_tbl = { new short[] { 0 } };
 	public static string[] e_map_str;
-	// The name of each map name index, shown on arrival; 29 the hill of a clear save; 39 (KEY_DIR_25)
-	// names an empty save slot.
-	public static string[] map_str = { null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, "はじまりの村", "東の森",
+	// The name of each map name index, shown on arrival and on a save slot (0 the world map); 29 the hill
+	// of a clear save; 39 (KEY_DIR_25) names an empty save slot.
+	public static string[] map_str = { "ワールドマップ", null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, "はじまりの村", "東の森",
 		null, null, null, null, null, null, null, null, null, null, "旅立ちの丘", null, null, null, null, "北の洞窟", null, null, null, null, "データなし" };
 	private void encounter_chk(GameLib app)
 	{
