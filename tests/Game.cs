@@ -55,6 +55,22 @@ static class Game
 		return save;
 	}
 
+	// The control type the options store in the system save (savedata0, byte 28): 0 タッチＡ, 1 タッチＢ, 2 the pad.
+	public static void ControlType(string save, byte type)
+	{
+		string file = Path.Combine(save, "savedata0");
+		byte[] sys = File.ReadAllBytes(file);
+		sys[28] = type;
+		File.WriteAllBytes(file, sys);
+	}
+
+	// The map (299) and the position (294, 295) in a save file: a slot, or the quick save 5.
+	public static int[] Place(string save, int file)
+	{
+		byte[] d = File.ReadAllBytes(Path.Combine(save, "savedata" + file));
+		return new int[] { System.BitConverter.ToInt16(d, 2000 + 299 * 2), System.BitConverter.ToInt16(d, 2000 + 294 * 2), System.BitConverter.ToInt16(d, 2000 + 295 * 2) };
+	}
+
 	public static string NewSave()
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Path.GetRandomFileName());

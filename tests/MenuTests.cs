@@ -13,13 +13,6 @@ public class MenuTests
 		return Game.Run(save ?? Game.Seeded(s), "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + steps);
 	}
 
-	// The position (294, 295) in a save file: the quick save 5, or a slot.
-	static int[] Place(string save, int file)
-	{
-		byte[] d = File.ReadAllBytes(Path.Combine(save, "savedata" + file));
-		return new int[] { System.BitConverter.ToInt16(d, 2000 + 294 * 2), System.BitConverter.ToInt16(d, 2000 + 295 * 2) };
-	}
-
 	// A tap on the field's menu button (at the right edge) opens the menu: the money and time box
 	// (GSP, play time, gold) and the party panel below the grid. A tap on the first icon opens the
 	// items, which hide the box; soft key 1 closes them and the box is back, also when the menu is
@@ -36,7 +29,7 @@ public class MenuTests
 		}
 		Assert.DoesNotContain("３００", screens[2]);
 		Assert.Contains("444,543 アレン", screens[2]);
-		Assert.Equal(new[] { 300, 420 }, Place(save, 5));
+		Assert.Equal(new[] { 17, 300, 420 }, Game.Place(save, 5));
 	}
 
 	// Under タッチＢ (the options' second control type, savedata0 byte 28 = 1) the button's tap opens the menu
@@ -45,15 +38,13 @@ public class MenuTests
 	public void TheMenuButtonOpensTheMenuUnderTouchBAndLeavesThePartyOnItsCell()
 	{
 		string save = Game.Seeded();
-		byte[] sys = File.ReadAllBytes(Path.Combine(save, "savedata0"));
-		sys[28] = 1;
-		File.WriteAllBytes(Path.Combine(save, "savedata0"), sys);
+		Game.ControlType(save, 1);
 		string[] screens = Field("tap 900 350\nwait 20\nshow\nkey DownArrow\nwait 10\nkey RightArrow\nwait 10\nkey RightArrow\nwait 10\n"
 			+ "key RightArrow\nwait 10\nkey A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\nshow\n", save: save).Split("--- screen");
 		Assert.Contains("145,496 ３００", screens[1]);
 		Assert.Contains("データ．１にセーブしました", screens[2]);
-		Assert.Equal(new[] { 300, 420 }, Place(save, 2));
-		Assert.Equal(new[] { 300, 420 }, Place(save, 5));
+		Assert.Equal(new[] { 17, 300, 420 }, Game.Place(save, 2));
+		Assert.Equal(new[] { 17, 300, 420 }, Game.Place(save, 5));
 	}
 
 	// Equipment (the second row's first icon) asks for the member first, then opens for the hero. The

@@ -1,6 +1,5 @@
 // Job 23: saving to a slot from the field menu, loading it from the title and from the menu, and
 // Continue from the quick save that walking writes.
-using System;
 using System.IO;
 using Xunit;
 
@@ -20,20 +19,13 @@ public class SaveLoadTests
 		return output.Substring(output.LastIndexOf("--- screen"));
 	}
 
-	// The map (299) and the position (294, 295) in a save file.
-	static int[] Place(string save, int file)
-	{
-		byte[] d = File.ReadAllBytes(Path.Combine(save, "savedata" + file));
-		return new int[] { BitConverter.ToInt16(d, 2000 + 299 * 2), BitConverter.ToInt16(d, 2000 + 294 * 2), BitConverter.ToInt16(d, 2000 + 295 * 2) };
-	}
-
 	[Fact]
 	public void ASlotSavedFromTheMenuLoadsFromTheTitlesLoadGame()
 	{
 		string save = Game.NewSave();
 		string output = Game.Run(save, Game.ToTitle + Game.ToField + ToForest + SaveSlot1);
 		Assert.Contains("データ．１にセーブしました", output);
-		Assert.Equal(new[] { 18, 120, 300 }, Place(save, 2));
+		Assert.Equal(new[] { 18, 120, 300 }, Game.Place(save, 2));
 
 		// Without the quick save the title's cursor starts on LOAD GAME; the loaded game writes a
 		// new quick save where it puts the hero.
@@ -41,7 +33,7 @@ public class SaveLoadTests
 		output = Game.Run(save, Restart + "tap 800 440\nwait 60\nkey A\nwait 10\nkey A\nwait 30\nshow\nkey A\nwait 60\n");
 		Assert.Contains("データ．１をロードしますか？", output);
 		Assert.Contains("東の森", Last(output));
-		Assert.Equal(new[] { 18, 120, 300 }, Place(save, 5));
+		Assert.Equal(new[] { 18, 120, 300 }, Game.Place(save, 5));
 	}
 
 	[Fact]
@@ -49,7 +41,7 @@ public class SaveLoadTests
 	{
 		string save = Game.NewSave();
 		Game.Run(save, Game.ToTitle + Game.ToField + ToForest);
-		Assert.Equal(new[] { 18, 120, 300 }, Place(save, 5));
+		Assert.Equal(new[] { 18, 120, 300 }, Game.Place(save, 5));
 		string output = Game.Run(save, Restart + "show\ntap 160 440\nwait 60\n");
 		Assert.Contains("ＣＯＮＴＩＮＵＥ", output);
 		Assert.Contains("東の森", Last(output));
