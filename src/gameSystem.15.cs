@@ -86,7 +86,7 @@ public partial class gameSystem
                         }
                     }
 
-                    if(app.scr_hensu[299] >= 0x22)
+                    if(app.scr_hensu[299] >= 0x22 && key >= 0)
                     {
                         set_wep_param(
                             app,
@@ -398,7 +398,7 @@ public partial class gameSystem
                 app.efe_para_fix[3] = (960 - spd << 12) / time;
             }
         }
-        else if(flg == 7)
+        else if(flg == 21)
         {
             // Zoom target is spd / 100; next_bg holds the per-tick step in 16.16 fixed point and
             // para_fix[0] the starting zoom.
@@ -971,7 +971,7 @@ public partial class gameSystem
                     app.scr_flg[59] = 3;
                 }
             }
-            else if(app.efe_draw_flg == 7)
+            else if(app.efe_draw_flg == 21)
             {
                 // Snaps to the exact target so stepping rounding does not remain.
                 layer_zoom[1] = (float)app.efe_draw_spd / 100;
@@ -1013,7 +1013,7 @@ public partial class gameSystem
                     app.efe_draw_flg = 0;
                 }
 
-                if(app.efe_end_next_pha != 0)
+                if(app.efe_end_next_pha != 0 && app.efe_end_next_pha != -1)
                 {
                     app.gamPha       = app.efe_end_next_pha;
                     app.efe_end_next_pha = -1;
