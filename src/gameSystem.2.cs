@@ -1102,7 +1102,7 @@ public partial class gameSystem
 										if(global::System.IO.File.Exists(file)){
 											gameSystem.data_download_sub_tbl[k,(int)(gameSystem.data_download_sub_max[k] ++)] = 0;
 										}else{
-											if(this.sub_download_file_make(path,(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]) != 0){
+											if(this.sub_download_file_make(path,k) != 0){
 												app.gamMod = 30;
 												gameSystem.data_download_end_flg = 3;
 												return;
