@@ -896,6 +896,7 @@ public partial class gameSystem
 		do {
 			start = chk_scr_dat (app, start, 92);
 			if (start >= 0) {
+				num.Length = 0;
 				i = 1;
 				ii = 0;
 				do {
