@@ -273,7 +273,7 @@ public partial class gameSystem {
                                 // 480.
                                 j = app.uin_cnt_max - 2;
                                 if (j >= 0) {
-                                    x = 0 + sel_btn_pos_tbl[j, 0] + (app.uin_cnt / 2) * sel_btn_pos_tbl[j, 2] + sel_btn_pos_tbl[j, 1] / 2 - app.cur_msg_len / 2 - app.cur_msg_len / 2;
+                                    x = 0 + sel_btn_pos_tbl[j, 0] + (app.uin_cnt / 2) * sel_btn_pos_tbl[j, 2] + sel_btn_pos_tbl[j, 1] / 2 - app.cur_msg_len / 2;
                                 }
                             }
                             app.cur_msg_len = 0;
@@ -390,6 +390,7 @@ public partial class gameSystem {
                                 } else {
                                     j2 = i;
                                     if (j2 > 3) {
+                                        j2 -= 4;
                                         j2 %= 3;
                                     }
                                     app.face_type[j2] = 0;
