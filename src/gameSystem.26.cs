@@ -29,7 +29,7 @@ public partial class gameSystem {
             }
             // When rmax is 1 the roll can only be 0, so excluding 0 would loop forever. The
             // exclusion is dropped instead.
-            if (rmax == 1 && rnot == 0) {
+            if (rmax == 1 && (rnot == 0 || rnot == -2)) {
                 rnot = -1;
             }
             // -2 means "exclude the current value". Masking reads the stored value as unsigned, so
@@ -130,7 +130,7 @@ public partial class gameSystem {
             uint endLen = (uint)end.Length;
             for (j = 0; j < endLen; j++) {
                 if (now_str == end[j]) {
-                    string tmpString = str.Substring(top_idx, 2);
+                    string tmpString = (top_idx + 2 <= len) ? str.Substring(top_idx, 2) : string.Empty;
                     if (tmpString.CompareTo("0x") == 0) {
                         num = 0;
                         // The digit loop starts at the '0' and the 'x' of the prefix. Each counts
