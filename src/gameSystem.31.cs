@@ -58,7 +58,7 @@ public partial class gameSystem
 			// 名称・メッセージ表示
 			for (i = 0; i < addnum; i++) {
 				// With fewer stored lines than rows, drawing stops at the last one.
-				if (i >= app.scr_keep_msg_idx) {
+				if (i + itemNum >= app.scr_keep_msg_idx) {
 					break;
 				}
 				__setColor(app, 0xffffff);
