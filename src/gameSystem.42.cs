@@ -81,7 +81,7 @@ public partial class gameSystem {
             else {
                 i = h * 65536;
             }
-            if (app.chg_key_flg != 0 || (app.ply_efe_num >= 3 || app.ply_efe_num <= 5) && app.ply_efe_cnt >= 0) {
+            if (app.chg_key_flg != 0 || (app.ply_efe_num >= 3 && app.ply_efe_num <= 5) && app.ply_efe_cnt >= 0) {
             }
             else {
                 if (v != 0 && w != 0) {
