@@ -120,7 +120,7 @@ public partial class gameSystem
 
                     if ((app.gchr_spd_y[num] / 32) == 0)
                     {
-                        app.gchr_y[num] =  (short)(app.ply_act_mov_pos[jmpNo + 1] - (app.gchr_atr_size_y[num] / 2));
+                        app.gchr_y[num] =  (short)(app.ply_act_mov_pos[jmpNo + 1] - (app.gchr_atr_size_y[num] - 1));
                     }
 
                     if (num < 2)
