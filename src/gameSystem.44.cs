@@ -410,7 +410,7 @@ partial class gameSystem {
             } else {
                 if (mode != 99) {
                     app.worp_ret = -1;
-                    if (mode == 0 || (app.map_data[mapx][mapy] & 4095 & 0x2000) != 0) {
+                    if (mode == 0 || (app.map_data[mapx][mapy] & 0x2000) != 0) {
                         attr = gctrl_chr_idx_search(app, num, (short)wx, (short)wy, 0x80 | hit_item | mode);
                         if (attr != -1) {
                             // Types 2, 9, 11 and KEY_DIR_SC_UP match only in mode 0; every other
