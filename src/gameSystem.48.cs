@@ -1025,6 +1025,7 @@ public partial class gameSystem
 			__attr = item_dat_tbl[item][0];
 			if ((__attr & 16) != 0)
 			{
+				item_chk(app, item, 1);
 				item = item_dat_tbl[item][2];
 				app.selUse = 0;
 			}
