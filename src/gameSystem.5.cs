@@ -316,7 +316,7 @@ public partial class gameSystem {
                 num15 = app.scr_put_dot_size_x - (num10 - app.scr_ofs_x);
             }
             for (int j = num2; j < num9; j++) {
-                if (((int)app.map_ex_data[i][j] & 63) != 255) {
+                if (((int)app.map_ex_data[i][j] & 255) != 255) {
                     // Overlay patterns start at 1116, and each pattern takes 4 all_ptn entries:
                     // source x, source y, width and height. These are masked to read as unsigned
                     // 16-bit values.
@@ -776,7 +776,7 @@ public partial class gameSystem {
             drawTex3D_img_sub(app, (int)app.all_idx[ptn], ptn, x, y, 0, 0, 100, cx, cy, cwh, cht);
             return;
         }
-        IdrawImageNumCut((int)app.all_idx[ptn], cx, cy, (int)app.all_ptn[num], (int)app.all_ptn[num + 1], cwh, cht);
+        IdrawImageNumCut((int)app.all_idx[ptn], cx, cy, (int)app.all_ptn[num] + (cx - x), (int)app.all_ptn[num + 1] + (cy - y), cwh, cht);
     }
 
     private void draw_ptn_center(gameSystem.GameLib app, int ptn, int x, int y, int scalex, int scaley, int alpha, int rgb_alpha) {
