@@ -68,7 +68,7 @@ public partial class gameSystem {
 		}
 	}
 	/// <summary>
-	/// Lists 9999 when item 112 is held, then equipped entries (96 + chr), then owned indices 0..95
+	/// Lists 9999 when item 112 is held, then equipped entries (96 + chr * 4 + slot), then owned indices 0..95
 	/// the character can equip. Only the owned part is sorted, since max_num counts the entries
 	/// before it. With mode &gt;= 0 only weapons passing chk_wep_slot_lv are listed.
 	/// </summary>
@@ -88,9 +88,9 @@ public partial class gameSystem {
 			for(j = 0;j < 4;j++) {
 				item_no = get_chr_wep_item_no(app, chr, j);
 				if(item_no < 115 || item_no >= 195) { continue; }
-				if(mode >= 0 && !chk_wep_slot_lv(app, 96 + chr, mode, KEY_DIR_ANA_ALL, sel_list_idx)) { continue; }
+				if(mode >= 0 && !chk_wep_slot_lv(app, 96 + chr * 4 + j, mode, KEY_DIR_ANA_ALL, sel_list_idx)) { continue; }
 				app.shop_price_list[app.mnuMax] = 0;
-				app.shop_item_list[app.mnuMax++] = (short)(96 + chr);
+				app.shop_item_list[app.mnuMax++] = (short)(96 + chr * 4 + j);
 				max_num = app.mnuMax;
 			}
 		}
