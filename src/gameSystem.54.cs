@@ -588,6 +588,7 @@ public partial class gameSystem
                                 break;
                             }
                         }
+                        int num14 = num13 + 1;
                         if (japan)
                         {
                             num13 = int.Parse(help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex + 1, num13 - 1));
@@ -597,7 +598,7 @@ public partial class gameSystem
                             num13 = int.Parse(e_help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex + 1, num13 - 1));
                         }
                         num += num13;
-                        startIndex += num13 + 1;
+                        startIndex += num14;
                     }
                     if ((japan && (help[app.help_sub_idx][(num12 + num6) + index][startIndex] == '@')) || (!japan && (e_help[app.help_sub_idx][(num12 + num6) + index][startIndex] == '@')))
                     {
