@@ -158,7 +158,7 @@ public partial class gameSystem
 		{
 			this.drawString_sub(app, "DEF", x + 406 + 30 + 280 + 20 + 10 - 5, y + 12 + 56, 9, 24);
 		}
-		num4 = app.scr_hensu[490 + chr] + app.scr_hensu[570 + chr] + app.scr_hensu[944 + chr];
+		num4 = app.scr_hensu[490 + chr] + app.scr_hensu[570 + chr] + app.scr_hensu[944 + chr] + app.scr_hensu[976 + chr];
 		// A value of 195 or more in this slot adds amr_def_tbl[value - 195] to DEF. Below 195
 		// nothing is added.
 		if (app.scr_hensu[522 + chr] >= 195)
