@@ -50,7 +50,7 @@ public partial class gameSystem
 		bcnt = 4;
 		jj = -1;
 		
-		skl_max_num = -1;
+		skl_max_num = 0;
 		
 		use_zoku_set(app, koukou_v_num, 0);
 		for(k = 0; k < app.use_zoku_max; k++)
