@@ -658,7 +658,7 @@ public partial class gameSystem {
                         damage = 0;
                     }
                     if (damage < 0) {
-                        if ((app.btl_chr_flg3[idx] & KEY_DIR_18) != 0) {
+                        if ((app.btl_chr_flg3[idx] & KEY_DIR_18) != 0 && flg != KEY_DIR_10) {
                             // Also sends twice the amount, capped, back to d as a separate entry.
                             a = damage_counter_stop(app, damage * -2, 0) * -1;
                             dam_draw_req(app, d, a, KEY_DIR_10, time, wait);
