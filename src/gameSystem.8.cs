@@ -198,6 +198,7 @@ public partial class gameSystem {
 				// trans_mode lives on app and is shared, so it is reset before the next character
 				// draws.
 				app.trans_mode = 0;
+				chr_draw_scale_half_flg = 0;
 			}
 
 			if( app.gchr_blend_add_cnt[num] != 0 ){
