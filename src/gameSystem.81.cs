@@ -673,8 +673,8 @@ public partial class gameSystem
 
         count = 0;
         if (chr_idx < 0) {
-            st2 = 0;
-            chr_idx = ((GameLib) app).btl_ply_max;
+            st2 = ((GameLib) app).btl_ply_max;
+            chr_idx = ((GameLib) app).btl_chr_max;
         } else {
             st2 = chr_idx;
             chr_idx = st2 + 1;
