@@ -544,11 +544,11 @@ public partial class gameSystem {
             srnd(app);
             if (chrno < app.btl_ply_max && app.scr_hensu[269 + chrno] != -1) {
                 int oofs = 0;
-                // oofs is set before the weapon loop, so a weapon with no match keeps the previous
-                // weapon's aura level.
+                // oofs is reset for each weapon, so a weapon with no match gets aura level 0.
                 int arr_max = aura_dam_up_tbl.Length;
                 int weps = get_wep_soubi_max(app);
                 for (int wepno = 0; wepno < weps; wepno++) {
+                    oofs = 0;
                     int wep_atr = get_wep_param_chk(app, get_chr_wep_param_no(app, app.scr_hensu[269 + chrno], wepno), 58);
                     if (wep_atr != 0) {
                         for (int lvl = 0; lvl < arr_max; lvl++) {
