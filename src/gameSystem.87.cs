@@ -532,8 +532,8 @@ public partial class gameSystem{
 								epos[2] = (int)( btl_mon_pos_dat[area, 2] * 100 );
 							} else {
 								epos[0] = (int)( gameLibWork.btl_chr_pos_dat[tag,0] * 100 );
-								epos[1] = (int)( gameLibWork.btl_chr_pos_dat[tag,0] * 100 );
-								epos[2] = (int)( gameLibWork.btl_chr_pos_dat[tag,0] * 100 );
+								epos[1] = (int)( gameLibWork.btl_chr_pos_dat[tag,1] * 100 );
+								epos[2] = (int)( gameLibWork.btl_chr_pos_dat[tag,2] * 100 );
 							}
 						} else if( mov_efe_tbl[l][1] == 2 ) {				// 奥壁
 							epos[0] = 0;
