@@ -836,7 +836,10 @@ public partial class gameSystem
 		if( i >= 5 ){
 			return -1;
 		}
-		// The file must hold at least 16 bytes; the copies below throw on a shorter one.
+		// A file shorter than 16 bytes counts as a failed load.
+		if( array.Length < 16 ){
+			return -1;
+		}
 		if( num > array.Length ){
 			num = array.Length;
 		}
