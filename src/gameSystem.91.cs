@@ -1282,6 +1282,8 @@ public partial class gameSystem
   private void deleteMaterial()
   {
     // Only the references are cleared here.
+    mtl_dict.Clear();
+    mtl_idx = 0;
     for (int i = 0; i < 300; i++)
     {
       if (mtl_tbl[i] != null)
