@@ -187,9 +187,9 @@ public partial class gameSystem{
 						if(gameLibWork.sys_save[KEY_DIR_MENU] != 0)
 						Glb.Wk.touch_particle.make_particle(tx,ty);
 
-						set_touch_pos(key_newidx[i], key_newx[i], key_newy[i]);
+						if(key_newidx[i] != -1) set_touch_pos(key_newidx[i], key_newx[i], key_newy[i]);
 
-						if(t.phase == UnityEngine.TouchPhase.Began) {
+						if(t.phase == UnityEngine.TouchPhase.Began && key_newidx[i] != -1) {
 							set_first_touch_pos(key_newidx[i], key_newx[i], key_newy[i]);
 						}
 					}
@@ -231,7 +231,7 @@ public partial class gameSystem{
 								{
 									if(old_mv_x[key_newidx[i2]] != -1)
 									{
-										onTouchEventSub(key_newidx[i2], old_mv_x[i2], old_mv_y[i2], 1);
+										onTouchEventSub(key_newidx[i2], old_mv_x[key_newidx[i2]], old_mv_y[key_newidx[i2]], 1);
 										touch_cnt--;
 									}
 								}
@@ -244,13 +244,13 @@ public partial class gameSystem{
 						{
 							if(old_mv_x[aidx] != -1)
 							{
-								onTouchEventSub(aidx, old_mv_x[an], old_mv_y[an], 1);
+								onTouchEventSub(aidx, old_mv_x[aidx], old_mv_y[aidx], 1);
 							}
 
 						}
 					}
 
-					set_last_touch_pos(key_newidx[i], key_newx[i], key_newy[i]);
+					if(key_newidx[i] != -1) set_last_touch_pos(key_newidx[i], key_newx[i], key_newy[i]);
 
 					// Records how many presses remain after the releases. The next Ended compares
 					// against this value.
