@@ -87,6 +87,7 @@ public partial class gameSystem {
 				pz *= 100;
 				if( pz >= 20 )
 				if( (l2r2_flg & (1<<no)) == 0 ){
+					l2r2_flg |= (1 << (no & 31));
 					return	true;
 				}
 			}
