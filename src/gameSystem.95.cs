@@ -56,6 +56,7 @@ public partial class gameSystem {
 		
 		_katamuki_key_work._katamuki_key = (long) 0;
 		
+		_katamuki_key_work._key_asobix = asobix;
 		_katamuki_key_work._key_asobiy = asobiy;
 		
 		_katamuki_key_work._katamuki_key_pos.x = _katamuki_key_work._katamuki_key_pos.y = _katamuki_key_work._katamuki_key_pos.z = (float) 9999;
@@ -104,7 +105,7 @@ public partial class gameSystem {
 			azw = 1;
 		}
 		
-		degxyz[0] = (short) ((line_rad_get (0, 0, ax, (int) (ayw * Mathf.Sqrt (ax * ax + az * az)) * 180)) / PI);
+		degxyz[0] = (short) ((line_rad_get (0, 0, ax, (int) (ayw * Mathf.Sqrt (ax * ax + az * az))) * 180) / PI);
 		degxyz[0] += 180;
 		
 		for ( ;degxyz[0] < 0; ) {
