@@ -118,7 +118,7 @@ public partial class gameSystem {
 					// per call.
 					if (wkx2 < 0 && drag_btn_idx[drag_id] < (ln - g))	{
 						drag_btn_idx[drag_id] += (wkx2 * -1) / w;
-						if (drag_btn_idx[drag_id] > (ln - g))	{
+						if (drag_btn_idx[drag_id] >= (ln - g))	{
 							drag_btn_idx[drag_id] = (ln - g);
 						}
 						else	{
@@ -823,6 +823,10 @@ public partial class gameSystem {
 						else	{
 							double_touch_stat[tid] = 0;
 							double_touch_chk_time[tid] = 0;
+							if (ti.phase == TouchPhase.Began)	{
+								double_touch_stat[tid] = 1;
+								double_touch_chk_time[tid] = Time.realtimeSinceStartup;
+							}
 						}
 					}
 					else	{
