@@ -517,6 +517,9 @@ chk_real_ana_key_old = real_ana_key_old;
 				while(check_dim_key_csr_x<0){
 					check_dim_key_csr_x += 10;
 				}
+				while(check_dim_key_csr_x>=10){
+					check_dim_key_csr_x = 0;
+				}
 
 				chgx = chgy = 0;
 
@@ -544,6 +547,9 @@ chk_real_ana_key_old = real_ana_key_old;
 						// 移動方向に対して縦方向へ対応をするか
 						if(icade_cur_loop_typ==1){
 							if(addy>0){
+								if(check_dim_key_csr_y==0 && addx==0){
+									check_dim_key_csr_x--;
+								}
 								check_dim_key_csr_y = 0;
 								chgy = 1;
 							}else if(addy<0){
@@ -867,7 +873,7 @@ int cskw = icade_cur_snd_ok;
 					}
 					if(bDecide && icade_not_flip_flg==0){
 						long code_btn;
-						code_btn = 1<<((int)sys_button_key[i,11]);
+						code_btn = 1L<<((int)sys_button_key[i,11]);
 						if(icade_btn_on_cnt>0){
 							gl.joy |= code_btn;
 							gl.joyAdd |= code_btn;
