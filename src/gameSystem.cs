@@ -589,7 +589,7 @@ public partial class gameSystem
 		int group = this.monster_group_get(app, cellX, cellY);		
 		// At sea (flag 37) the group can still be chosen when the map cell has none. In that case
 		// a sea group replaces the map value.
-		if (group >= 0 || (int)app.scr_flg [37] == 1) {
+		if (group >= 0 || ((int)app.scr_flg [37] == 1 && (int)app.scr_hensu [299] <= 2)) {
 			if ((int)app.scr_flg [37] == 1 && (int)app.scr_hensu [299] <= 2) {
 				group = this.sea_monster_group_get(app, cellX, cellY);
 			}
@@ -856,7 +856,7 @@ public partial class gameSystem
 						step = 1;
 				}
 				int offset = 0;
-				while (y1 < endY - step) {
+				while (y1 <= endY - step) {
 						// Each band's colour is interpolated over sy - 1 rows. For example, with
 						// sy 100 and 10 bands, the band at offset 50 uses r1 + (r2 - r1) * 50 /
 						// 99.
