@@ -899,15 +899,15 @@ public partial class gameSystem
 
 	private void have_item_list_reset(GameLib app)
 	{
-		short[] work = new short[270];
+		short[] work = new short[app.scr_hensu[1157]];
 		int max = 0;
 		int i = 0;
 		while (i < app.scr_hensu[1157])
 		{
 			int ff;
-			// Entries below 115 read their count from 660 upward. All others are read as +295
+			// Entries below 295 read their count from 660 upward. All others are read as +295
 			// entries from 600. Order is kept while unowned entries are dropped.
-			if (app.scr_hensu[1158 + i] < 115)
+			if (app.scr_hensu[1158 + i] < 295)
 			{
 				ff = app.scr_flg[660 + app.scr_hensu[1158 + i]];
 			}
