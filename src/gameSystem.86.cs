@@ -508,7 +508,7 @@ public partial class gameSystem {
 		case KEY_DIR_18:
 			// The action is drawn; once dam_draw shows no number btl_act_end applies them (5, or 4
 			// for a counter). A player's skill or combo may stun: the burst button is offered.
-			// btl_char_disp counts the damage wait past 0 (to -1) when it ends it early.
+			// btl_char_disp counts the damage wait down to 0 when it ends it early.
 			if(app.draw_dam_num_chk || app.dam_ani_time > 0)
 			{
 				break;

@@ -1007,7 +1007,7 @@ partial class gameSystem {
 
 						if( scr < app.btl_ply_max )
 						{
-							app.dam_ani_time = 0;
+							app.dam_ani_time = 1;
 						}
 					}
 				}
