@@ -624,11 +624,6 @@ public partial class gameSystem
 			50,
 			51
 		};
-		// Nothing here is drawn while a use-target selection (bit 128) is open.
-		if ((app.mnuFlg & 128) != 0)
-		{
-			return;
-		}
 		int txDir6;
 		int txDir7;
 		int col;
@@ -953,7 +948,7 @@ public partial class gameSystem
 		app.mnuMax = 0;
 		// Each town is listed once, on the first of its two map bits that is set. shop_item_list
 		// and menu_one_page_data are reused here for town ids and names.
-		for (int i = 0; i < this.mini_map_town_point.Length; i++)
+		for (int i = 0; i < this.mini_map_town_point[0].Length; i++)
 		{
 			for (int j = 0; j < 2; j++)
 			{
