@@ -1366,9 +1366,14 @@ public partial class gameSystem
     {
         int i;
 
+        if (tbox_pla_no == -1)
+        {
+            tbox_pla_no = app.scr_hensu[260];
+        }
+
         for (i = 0; i < 4; i++)
         {
-            if (app.map_item_max_keep_tbl[i][0] == 0 || app.map_item_max_keep_tbl[i][0] == tbox_pla_no || tbox_pla_no == -1)
+            if (app.map_item_max_keep_tbl[i][0] == 0 || app.map_item_max_keep_tbl[i][0] == tbox_pla_no)
             {
                 if (tbox_pla_no == -1)
                 {
