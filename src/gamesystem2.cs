@@ -204,11 +204,14 @@ void menu_ckpt_item_draw(GameLib app,int menu_item,int x,int y,int menu_item_typ
 	}
 	else if(menu_item==9 ||menu_item==8)
 	{
-		draw_ptn_sub2(app,menu_item_work[menu_item][0],x+item_x,y+item_y,ptn_scale,ptn_scale,0,dat_g_a,100,0,0,0,0,0,0);
+		if(menu_item_work[menu_item][0]>=0)
+		{
+			draw_ptn_sub2(app,menu_item_work[menu_item][0],x+item_x,y+item_y,ptn_scale,ptn_scale,0,dat_g_a,100,0,0,0,0,0,0);
+		}
 		if(key_req!=0)
 		{
-			int wh=get_ptn_width(app,menu_item_work[menu_item][0]);
-			int ht=get_ptn_height(app,menu_item_work[menu_item][0]);
+			int wh=menu_item_work[menu_item][0]>=0?get_ptn_width(app,menu_item_work[menu_item][0]):0;
+			int ht=menu_item_work[menu_item][0]>=0?get_ptn_height(app,menu_item_work[menu_item][0]):0;
 			sys_key_req(key_req,x,y,wh,ht,1,2);
 		}
 	}
