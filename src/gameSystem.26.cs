@@ -210,7 +210,7 @@ public partial class gameSystem {
             now_str = retString[idx];
             for (j = 0; j < end_len; j++) {
                 if (now_str == end[j] || now_str == '.') {
-                    tmpString = str.Substring(top_idx, 2);
+                    tmpString = (top_idx + 2 <= scr_len) ? str.Substring(top_idx, 2) : string.Empty;
                     if (tmpString.CompareTo("0x") == 0 || app.str_num_car == KEY_DIR_2) {
                         app.str_num_car = KEY_DIR_2;
                         val = 0;
