@@ -28,6 +28,19 @@ public class RecordsLinksTests
 		Assert.Equal(1, File.ReadAllBytes(Path.Combine(save, "savedata0"))[50]);
 	}
 
+	// An achievements file left empty (a write that failed after creating it) counts as none reached: the game
+	// still starts to its title.
+	[Fact]
+	public void AnEmptyAchievementsFileStillStartsTheGame()
+	{
+		string save = Game.NewSave();
+		Game.Run(save, Game.ToTitle);
+		File.WriteAllBytes(Path.Combine(save, "gc_save"), new byte[0]);
+		string output = Game.Run(save, "wait 150\ntap 480 300\nwait 30\nshow\n");
+		Assert.DoesNotContain("error:", output);
+		Assert.Contains("384,431 ＮＥＷ　ＧＡＭＥ", output);
+	}
+
 	// The title's REVIEW (the first tap moves the cursor) and its write button open the store page;
 	// the contact button at the top right and the page link at the top left open theirs. With the
 	// link option on (the options' 12th row), the menu's share button (up from the icons) tweets
