@@ -1110,7 +1110,7 @@ int cskw = icade_cur_snd_ok;
 			if(i!=-1){
 				num = (int)sys_button_key[i,11];
 				if(num!=0){
-					osc = 1 << num;
+					osc = 1L << num;
 					ret |= osc;
 				}
 			}
