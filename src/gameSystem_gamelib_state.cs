@@ -1102,7 +1102,7 @@ public partial class gameSystem{
 		public int[] scr_keep_msg_line = new int[5];
 		public short[] scr_keep_name_idx = new short[50];
 		public int[] scr_msg_draw_flg = new int[5];
-		// A first start saves the settings the options' full reset gives (gameSystem.52.cs): the three
+		// A first start saves the settings the options' full reset gives (gameSystem_menu_option_ctrl.cs): the three
 		// volumes 40, 60 and 80 and the other defaults.
 		public sbyte[] sys_save = sys_save_first();
 		static sbyte[] sys_save_first() {
