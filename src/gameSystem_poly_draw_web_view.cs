@@ -307,7 +307,7 @@ public partial class gameSystem
         // ptn and ptn2 are computed but not passed on; img_idx goes to draw_ptn_sub2 as the
         // pattern.
         int ptn = img_idx * 4;
-        int ptn2 = ((GameLib)_p_app).all_idx[img_idx];
+        int ptn2 = _p_app.all_idx[img_idx];
 
         int calpha = 100;
         int flg = 0;
