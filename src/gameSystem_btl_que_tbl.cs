@@ -189,9 +189,7 @@ public partial class gameSystem
         app.btl_act_que_tbl[0]];
         // The negative check comes first so skill_data_tbl is not indexed with a negative value in
         // this test.
-        if (app.skillIdxSta < 0 || skill_data_tbl[((GameLib)
-                app).skillIdxSta][2] == 11 || skill_data_tbl[((GameLib)
-                app).skillIdxSta][2] == 10) {
+        if (app.skillIdxSta < 0 || skill_data_tbl[app.skillIdxSta][2] == 11 || skill_data_tbl[app.skillIdxSta][2] == 10) {
             // Motion 6 is used when any status bit in 40704 is set or HP is below a fifth of max.
             // Example: max 250 gives a threshold of 50.
             if ((app.btl_chr_stat[app.btl_act_que_tbl[0]] & 40704) != 0 ||

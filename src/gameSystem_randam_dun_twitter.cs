@@ -129,7 +129,7 @@ public partial class gameSystem {
 				if (app.scr_hensu[97] == 3) {
 					// The counter receives the one-based floor, matching the text shown to the
 					// player.
-					Update_Counter((GameLib)app, 1087, (int)(app.scr_hensu[89] + 1));
+					Update_Counter(app, 1087, app.scr_hensu[89] + 1);
 				}
 			}
 		}
