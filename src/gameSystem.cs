@@ -43,12 +43,12 @@ public partial class gameSystem
 						// Levels are stored zero-based (the party-level checks add 1). Below 99
 						// the base is a table row scaled by the character's growth-rank
 						// percentage, plus a fixed per-character correction.
-						value = this.stat_tbl [lv] [get_stat] * this.lvup_par_tbl [(int)this.chr_up_rank [idx] [get_stat]] / 100 + (int)this.chr_stat_hosei [idx] [get_stat];
+						value = this.stat_tbl [lv] [get_stat] * this.lvup_par_tbl [this.chr_up_rank [idx] [get_stat]] / 100 + this.chr_stat_hosei [idx] [get_stat];
 				} else {
 						// From 99 on, row 98 is frozen and growth becomes linear: stat 0 gains 50
 						// per level, stat 1 gains 7, every other stat 2. For example, stat 0 at
 						// level 100 adds (100 + 1 - 99) * 50 = 100.
-						value = this.stat_tbl [98] [get_stat] * this.lvup_par_tbl [(int)this.chr_up_rank [idx] [get_stat]] / 100 + (int)this.chr_stat_hosei [idx] [get_stat];
+						value = this.stat_tbl [98] [get_stat] * this.lvup_par_tbl [this.chr_up_rank [idx] [get_stat]] / 100 + this.chr_stat_hosei [idx] [get_stat];
 						if (get_stat == 0) {
 								value += (lv + 1 - 99) * 50;
 						} else {
@@ -64,41 +64,41 @@ public partial class gameSystem
 
 		private void lvup_dat_set(gameSystem.GameLib app, int idx, int exp_flg)
 		{
-				sint_set2(app, app.scr_hensu, 402 + idx, 1123 + idx, this.lv_base_data_get(app, 0, idx, (int)app.scr_hensu [738 + idx]));
+				sint_set2(app, app.scr_hensu, 402 + idx, 1123 + idx, this.lv_base_data_get(app, 0, idx, app.scr_hensu [738 + idx]));
 				// Each base is set before its stat_add_set call, because that call clamps against
 				// the fresh base and rebuilds the bonuses.
 				this.stat_add_set(app, idx, 0, 0, 1);
-				app.scr_hensu [418 + idx] = (short)(this.lv_base_data_get(app, 1, idx, (int)app.scr_hensu [738 + idx]));
+				app.scr_hensu [418 + idx] = (short)this.lv_base_data_get(app, 1, idx, app.scr_hensu [738 + idx]);
 				this.stat_add_set(app, idx, 1, 0, 1);
-				app.scr_hensu [474 + idx] = (short)(this.lv_base_data_get(app, 2, idx, (int)app.scr_hensu [738 + idx]));
+				app.scr_hensu [474 + idx] = (short)this.lv_base_data_get(app, 2, idx, app.scr_hensu [738 + idx]);
 				this.stat_add_set(app, idx, 2, 0, 1);
-				app.scr_hensu [490 + idx] = (short)(this.lv_base_data_get(app, 3, idx, (int)app.scr_hensu [738 + idx]));
+				app.scr_hensu [490 + idx] = (short)this.lv_base_data_get(app, 3, idx, app.scr_hensu [738 + idx]);
 				this.stat_add_set(app, idx, 3, 0, 1);
-				app.scr_hensu [498 + idx] = (short)(this.lv_base_data_get(app, 4, idx, (int)app.scr_hensu [738 + idx]));
+				app.scr_hensu [498 + idx] = (short)this.lv_base_data_get(app, 4, idx, app.scr_hensu [738 + idx]);
 				this.stat_add_set(app, idx, 4, 0, 1);
-				app.scr_hensu [506 + idx] = (short)(this.lv_base_data_get(app, 5, idx, (int)app.scr_hensu [738 + idx]));
+				app.scr_hensu [506 + idx] = (short)this.lv_base_data_get(app, 5, idx, app.scr_hensu [738 + idx]);
 				this.stat_add_set(app, idx, 5, 0, 1);
 				// After the stats are recomputed, the value at 394 is set to chr_para_get(8) and
 				// the value at 410 to the full stat-1 total.
 				sint_set2(app, app.scr_hensu, 394 + idx, 1115 + idx, this.chr_para_get(app, idx, 8));
-				app.scr_hensu [410 + idx] = (short)((int)app.scr_hensu [418 + idx] + (int)app.scr_hensu [554 + idx] + (int)app.scr_hensu [730 + idx]);
-				if ((int)app.scr_hensu [738 + idx] < 98) {
+				app.scr_hensu [410 + idx] = (short)(app.scr_hensu [418 + idx] + app.scr_hensu [554 + idx] + app.scr_hensu [730 + idx]);
+				if (app.scr_hensu [738 + idx] < 98) {
 						// exp_flg 0 adds the next-level step to the stored experience and 2
 						// overwrites it. Any other value leaves it unchanged.
 						if (exp_flg == 0) {
-								sint_add(app, app.scr_hensu, 746 + idx * 2, this.ply_next_lv [(int)app.scr_hensu [738 + idx]]);
+								sint_add(app, app.scr_hensu, 746 + idx * 2, this.ply_next_lv [app.scr_hensu [738 + idx]]);
 						} else {
 								if (exp_flg == 2) {
-										sint_set(app, app.scr_hensu, 746 + idx * 2, this.ply_next_lv [(int)app.scr_hensu [738 + idx]]);
+										sint_set(app, app.scr_hensu, 746 + idx * 2, this.ply_next_lv [app.scr_hensu [738 + idx]]);
 								}
 						}
 				} else {
-						if ((int)app.scr_hensu [738 + idx] < 998) {
+						if (app.scr_hensu [738 + idx] < 998) {
 								// Past level 98 the step cost comes from ply_next_lv2, one entry
 								// per 100 levels: level 250 gives (250 - 99) / 100 = 1. Integer
 								// division truncates toward zero, so level 98 gives -1 / 100 = 0.
 								// Levels past the table's end reuse its last entry.
-								int tableIdx = ((int)app.scr_hensu [738 + idx] - 99) / 100;
+								int tableIdx = (app.scr_hensu [738 + idx] - 99) / 100;
 								if (tableIdx < 0) {
 										tableIdx = 0;
 								} else {
@@ -120,8 +120,8 @@ public partial class gameSystem
 				}
 				// This is ((level + 1) / 2 + 1) * 10, capped at 999. Level 9 gives 60, and level
 				// 197 would give 1000, so it caps at 999.
-				app.scr_hensu [792 + idx] = (short)((((int)app.scr_hensu [738 + idx] + 1) / 2 + 1) * 10);
-				if ((int)app.scr_hensu [792 + idx] > 999) {
+				app.scr_hensu [792 + idx] = (short)(((app.scr_hensu [738 + idx] + 1) / 2 + 1) * 10);
+				if (app.scr_hensu [792 + idx] > 999) {
 						app.scr_hensu [792 + idx] = 999;
 				}
 				app.scr_hensu [800 + idx] = app.scr_hensu [792 + idx];
@@ -171,7 +171,7 @@ public partial class gameSystem
 										// with the type at 10+k and the amount at 2+k.
 										if (itemNo >= 115 && itemNo < 195) {
 												for (int k = 0; k < 8; k++) {
-														perTbl [k] += (int)this.equ_up_stat_tbl [itemNo - 115] [k];
+														perTbl [k] += this.equ_up_stat_tbl [itemNo - 115] [k];
 												}
 												int paramNo = this.get_chr_wep_param_no(app, chr, j);
 												for (int k = 0; k < 2; k++) {
@@ -209,9 +209,9 @@ public partial class gameSystem
 						} else {
 								// Non-weapon slots accept a wider item range, 115..294, in the
 								// same table.
-								if ((int)app.scr_hensu [this.soubi_idx_tbl [i] + chr] >= 115 && (int)app.scr_hensu [this.soubi_idx_tbl [i] + chr] < 295) {
+								if (app.scr_hensu [this.soubi_idx_tbl [i] + chr] >= 115 && app.scr_hensu [this.soubi_idx_tbl [i] + chr] < 295) {
 										for (int k = 0; k < 8; k++) {
-												perTbl [k] += (int)this.equ_up_stat_tbl [app.scr_hensu [this.soubi_idx_tbl [i] + chr] - 115] [k];
+												perTbl [k] += this.equ_up_stat_tbl [app.scr_hensu [this.soubi_idx_tbl [i] + chr] - 115] [k];
 										}
 								}
 						}
@@ -235,7 +235,7 @@ public partial class gameSystem
 										// 50.
 										sint_set2(app, app.scr_hensu, bonusIdxTbl [i] + chr, 1139 + chr, value * perTbl [i] / 100);
 								} else {
-										value = (int)app.scr_hensu [baseIdxTbl [i] + chr] + (int)app.scr_hensu [plusIdxTbl [i] + chr];
+										value = app.scr_hensu [baseIdxTbl [i] + chr] + app.scr_hensu [plusIdxTbl [i] + chr];
 										app.scr_hensu [bonusIdxTbl [i] + chr] = (short)(value * perTbl [i] / 100);
 								}
 								if (i == 0) {
@@ -253,19 +253,19 @@ public partial class gameSystem
 										}
 								} else {
 										if (i == 1) {
-												value = (int)app.scr_hensu [baseIdxTbl [i] + chr] + (int)app.scr_hensu [plusIdxTbl [i] + chr] + (int)app.scr_hensu [bonusIdxTbl [i] + chr];
+												value = app.scr_hensu [baseIdxTbl [i] + chr] + app.scr_hensu [plusIdxTbl [i] + chr] + app.scr_hensu [bonusIdxTbl [i] + chr];
 												if (value > 9999) {
-														app.scr_hensu [bonusIdxTbl [i] + chr] = (short)(9999 - ((int)app.scr_hensu [baseIdxTbl [i] + chr] + (int)app.scr_hensu [plusIdxTbl [i] + chr]));
+														app.scr_hensu [bonusIdxTbl [i] + chr] = (short)(9999 - (app.scr_hensu [baseIdxTbl [i] + chr] + app.scr_hensu [plusIdxTbl [i] + chr]));
 												}
 												// The stored value at 410 may not exceed the new
 												// stat-1 total, so it is pulled down to match.
-												if (hp_mode == 0 && (int)app.scr_hensu [baseIdxTbl [i] + chr] + (int)app.scr_hensu [plusIdxTbl [i] + chr] + (int)app.scr_hensu [bonusIdxTbl [i] + chr] < (int)app.scr_hensu [410 + chr]) {
-														app.scr_hensu [410 + chr] = (short)((int)app.scr_hensu [baseIdxTbl [i] + chr] + (int)app.scr_hensu [plusIdxTbl [i] + chr] + (int)app.scr_hensu [bonusIdxTbl [i] + chr]);
+												if (hp_mode == 0 && app.scr_hensu [baseIdxTbl [i] + chr] + app.scr_hensu [plusIdxTbl [i] + chr] + app.scr_hensu [bonusIdxTbl [i] + chr] < app.scr_hensu [410 + chr]) {
+														app.scr_hensu [410 + chr] = (short)(app.scr_hensu [baseIdxTbl [i] + chr] + app.scr_hensu [plusIdxTbl [i] + chr] + app.scr_hensu [bonusIdxTbl [i] + chr]);
 												}
 										} else {
-												value = (int)app.scr_hensu [baseIdxTbl [i] + chr] + (int)app.scr_hensu [plusIdxTbl [i] + chr] + (int)app.scr_hensu [bonusIdxTbl [i] + chr];
+												value = app.scr_hensu [baseIdxTbl [i] + chr] + app.scr_hensu [plusIdxTbl [i] + chr] + app.scr_hensu [bonusIdxTbl [i] + chr];
 												if (value > 9999) {
-														app.scr_hensu [bonusIdxTbl [i] + chr] = (short)(9999 - ((int)app.scr_hensu [baseIdxTbl [i] + chr] + (int)app.scr_hensu [plusIdxTbl [i] + chr]));
+														app.scr_hensu [bonusIdxTbl [i] + chr] = (short)(9999 - (app.scr_hensu [baseIdxTbl [i] + chr] + app.scr_hensu [plusIdxTbl [i] + chr]));
 												}
 										}
 								}
@@ -326,15 +326,15 @@ public partial class gameSystem
 										}
 								} else {
 										app.scr_hensu [plusIdxTbl [idx] + chr] += (short)num;
-										total = (int)app.scr_hensu [baseIdxTbl [idx] + chr] + (int)app.scr_hensu [plusIdxTbl [idx] + chr];
+										total = app.scr_hensu [baseIdxTbl [idx] + chr] + app.scr_hensu [plusIdxTbl [idx] + chr];
 										if (total > 9999) {
-												app.scr_hensu [baseIdxTbl [idx] + chr] = (short)(9999 - (int)app.scr_hensu [plusIdxTbl [idx] + chr]);
+												app.scr_hensu [baseIdxTbl [idx] + chr] = (short)(9999 - app.scr_hensu [plusIdxTbl [idx] + chr]);
 										}
 								}
 								this.all_stat_add(app, chr, 0);
 						} else {
 								if (idx > 1) {
-										app.scr_hensu [baseIdxTbl [idx] + chr] = (short)this.lv_base_data_get(app, idx, chr, (int)app.scr_hensu [738 + chr]);
+										app.scr_hensu [baseIdxTbl [idx] + chr] = (short)this.lv_base_data_get(app, idx, chr, app.scr_hensu [738 + chr]);
 								}
 						}
 				}
@@ -350,17 +350,17 @@ public partial class gameSystem
 						}
 				} else {
 						if (idx == 1) {
-								total = (int)app.scr_hensu [baseIdxTbl [idx] + chr] + (int)app.scr_hensu [plusIdxTbl [idx] + chr] + (int)app.scr_hensu [bonusIdxTbl [idx] + chr];
+								total = app.scr_hensu [baseIdxTbl [idx] + chr] + app.scr_hensu [plusIdxTbl [idx] + chr] + app.scr_hensu [bonusIdxTbl [idx] + chr];
 								if (total > 9999) {
-										app.scr_hensu [baseIdxTbl [idx] + chr] = (short)(9999 - ((int)app.scr_hensu [plusIdxTbl [idx] + chr] + (int)app.scr_hensu [bonusIdxTbl [idx] + chr]));
+										app.scr_hensu [baseIdxTbl [idx] + chr] = (short)(9999 - (app.scr_hensu [plusIdxTbl [idx] + chr] + app.scr_hensu [bonusIdxTbl [idx] + chr]));
 								}
-								if ((int)app.scr_hensu [baseIdxTbl [idx] + chr] + (int)app.scr_hensu [plusIdxTbl [idx] + chr] + (int)app.scr_hensu [bonusIdxTbl [idx] + chr] < (int)app.scr_hensu [410 + chr]) {
-										app.scr_hensu [410 + chr] = (short)((int)app.scr_hensu [baseIdxTbl [idx] + chr] + (int)app.scr_hensu [plusIdxTbl [idx] + chr] + (int)app.scr_hensu [bonusIdxTbl [idx] + chr]);
+								if (app.scr_hensu [baseIdxTbl [idx] + chr] + app.scr_hensu [plusIdxTbl [idx] + chr] + app.scr_hensu [bonusIdxTbl [idx] + chr] < app.scr_hensu [410 + chr]) {
+										app.scr_hensu [410 + chr] = (short)(app.scr_hensu [baseIdxTbl [idx] + chr] + app.scr_hensu [plusIdxTbl [idx] + chr] + app.scr_hensu [bonusIdxTbl [idx] + chr]);
 								}
 						} else {
-								total = (int)app.scr_hensu [baseIdxTbl [idx] + chr] + (int)app.scr_hensu [plusIdxTbl [idx] + chr] + (int)app.scr_hensu [bonusIdxTbl [idx] + chr];
+								total = app.scr_hensu [baseIdxTbl [idx] + chr] + app.scr_hensu [plusIdxTbl [idx] + chr] + app.scr_hensu [bonusIdxTbl [idx] + chr];
 								if (total > 9999) {
-										app.scr_hensu [baseIdxTbl [idx] + chr] = (short)(9999 - ((int)app.scr_hensu [plusIdxTbl [idx] + chr] + (int)app.scr_hensu [bonusIdxTbl [idx] + chr]));
+										app.scr_hensu [baseIdxTbl [idx] + chr] = (short)(9999 - (app.scr_hensu [plusIdxTbl [idx] + chr] + app.scr_hensu [bonusIdxTbl [idx] + chr]));
 								}
 						}
 				}
@@ -396,7 +396,7 @@ public partial class gameSystem
 						if (idx == 0) {
 								return sint_get2(app, app.scr_hensu, baseIdxTbl [idx] + chr, 1123 + chr) + sint_get2(app, app.scr_hensu, plusIdxTbl [idx] + chr, 1131 + chr) + sint_get2(app, app.scr_hensu, bonusIdxTbl [idx] + chr, 1139 + chr);
 						}
-						return (int)app.scr_hensu [baseIdxTbl [idx] + chr] + (int)app.scr_hensu [plusIdxTbl [idx] + chr] + (int)app.scr_hensu [bonusIdxTbl [idx] + chr];
+						return app.scr_hensu [baseIdxTbl [idx] + chr] + app.scr_hensu [plusIdxTbl [idx] + chr] + app.scr_hensu [bonusIdxTbl [idx] + chr];
 				} else {
 						if (mode == 2) {
 								int[] equipTbl = new int[4];
@@ -410,21 +410,21 @@ public partial class gameSystem
 								// re-equips from the saved copies. The save has to happen before
 								// the replace, or the restore would reuse 9999.
 								for (slot = 0; slot < 4; slot++) {
-										equipTbl [slot] = (int)app.scr_hensu [(int)this.soubi_idx_tbl [slot] + chr];
+										equipTbl [slot] = app.scr_hensu [this.soubi_idx_tbl [slot] + chr];
 										if (slot == 0) {
-												firstParam = (int)app.scr_hensu [1694 + chr];
+												firstParam = app.scr_hensu [1694 + chr];
 										}
 										this.item_soubi_sub(app, slot, 9999, chr, -1, 1, 1);
 								}
 								for (slot = 1; slot < 4; slot++) {
-										wepItemTbl [slot] = (int)app.scr_hensu [(int)gameSystem.chr_wep_hen_idx_tbl [chr, slot]];
-										wepParamTbl [slot] = (int)app.scr_hensu [(int)gameSystem.chr_wep_param_hen_idx_tbl [chr, slot]];
-										this.item_soubi_sub(app, (int)this.soubi_idx [slot], 9999, chr, -1, 1, 1);
+										wepItemTbl [slot] = app.scr_hensu [gameSystem.chr_wep_hen_idx_tbl [chr, slot]];
+										wepParamTbl [slot] = app.scr_hensu [gameSystem.chr_wep_param_hen_idx_tbl [chr, slot]];
+										this.item_soubi_sub(app, this.soubi_idx [slot], 9999, chr, -1, 1, 1);
 								}
 								if (idx == 0) {
 										result = sint_get2(app, app.scr_hensu, baseIdxTbl [idx] + chr, 1123 + chr) + sint_get2(app, app.scr_hensu, plusIdxTbl [idx] + chr, 1131 + chr) + sint_get2(app, app.scr_hensu, bonusIdxTbl [idx] + chr, 1139 + chr);
 								} else {
-										result = (int)app.scr_hensu [baseIdxTbl [idx] + chr] + (int)app.scr_hensu [plusIdxTbl [idx] + chr] + (int)app.scr_hensu [bonusIdxTbl [idx] + chr];
+										result = app.scr_hensu [baseIdxTbl [idx] + chr] + app.scr_hensu [plusIdxTbl [idx] + chr] + app.scr_hensu [bonusIdxTbl [idx] + chr];
 								}
 								for (slot = 0; slot < 4; slot++) {
 										// A negative saved entry marks an empty slot and is not
@@ -446,7 +446,7 @@ public partial class gameSystem
 												if (wepParamTbl [slot] > 0) {
 														wepItemTbl [slot] = (wepParamTbl [slot] & 255) << 16 | (wepItemTbl [slot] & 65535);
 												}
-												this.item_soubi_sub(app, (int)this.soubi_idx [slot], wepItemTbl [slot], chr, -1, 1, 1);
+												this.item_soubi_sub(app, this.soubi_idx [slot], wepItemTbl [slot], chr, -1, 1, 1);
 										}
 								}
 								return result;
@@ -454,9 +454,9 @@ public partial class gameSystem
 								// Any other mode returns the level base plus the plus value,
 								// without the bonus.
 								if (idx == 0) {
-										return this.lv_base_data_get(app, idx, chr, (int)app.scr_hensu [738 + chr]) + sint_get2(app, app.scr_hensu, plusIdxTbl [idx] + chr, 1131 + chr);
+										return this.lv_base_data_get(app, idx, chr, app.scr_hensu [738 + chr]) + sint_get2(app, app.scr_hensu, plusIdxTbl [idx] + chr, 1131 + chr);
 								}
-								return this.lv_base_data_get(app, idx, chr, (int)app.scr_hensu [738 + chr]) + (int)app.scr_hensu [plusIdxTbl [idx] + chr];
+								return this.lv_base_data_get(app, idx, chr, app.scr_hensu [738 + chr]) + app.scr_hensu [plusIdxTbl [idx] + chr];
 						}
 				}
 		}
@@ -589,16 +589,16 @@ public partial class gameSystem
 		int group = this.monster_group_get(app, cellX, cellY);		
 		// At sea (flag 37) the group can still be chosen when the map cell has none. In that case
 		// a sea group replaces the map value.
-		if (group >= 0 || ((int)app.scr_flg [37] == 1 && (int)app.scr_hensu [299] <= 2)) {
-			if ((int)app.scr_flg [37] == 1 && (int)app.scr_hensu [299] <= 2) {
+		if (group >= 0 || (app.scr_flg [37] == 1 && app.scr_hensu [299] <= 2)) {
+			if (app.scr_flg [37] == 1 && app.scr_hensu [299] <= 2) {
 				group = this.sea_monster_group_get(app, cellX, cellY);
 			}
 			// boxTbl holds two entries per monster group: the maximum box count, then the value
 			// for emy_takara_num. A maximum of -1 skips the loop and returns -1.
-			int boxMax = (int)boxTbl [group * 2];
+			int boxMax = boxTbl [group * 2];
 			result = boxMax;
 			int count = boxMax;
-			app.emy_takara_num = (int)boxTbl [group * 2 + 1];
+			app.emy_takara_num = boxTbl [group * 2 + 1];
 			for (int i = 0; i < count; i++) {
 				// Each round keeps the current count with 75% odds and otherwise drops one box,
 				// stopping at zero. With a maximum of 2 this gives 2 at 75%, 1 at 18.75% and 0 at
@@ -618,13 +618,13 @@ public partial class gameSystem
 				int i = 0;
 				int lvSum = 0;
 				int memberCount = 0;
-				if ((int)app.scr_flg [37] == 1 && (int)app.scr_hensu [299] <= 2) {
+				if (app.scr_flg [37] == 1 && app.scr_hensu [299] <= 2) {
 						area = this.sea_monster_group_get(app, app.gchr_x [app.plyIdx] / app.map_cel_size, app.gchr_y [app.plyIdx] / app.map_cel_size);
 				}
 				if (area >= 0) {
 						for (i = 0; i < 6; i++) {
-								if ((int)app.scr_hensu [269 + i] >= 0) {
-										lvSum += (int)app.scr_hensu [738 + (int)app.scr_hensu [269 + i]] + 1;
+								if (app.scr_hensu [269 + i] >= 0) {
+										lvSum += app.scr_hensu [738 + app.scr_hensu [269 + i]] + 1;
 										memberCount++;
 								}
 						}
@@ -634,7 +634,7 @@ public partial class gameSystem
 						// Returns 0 when the average level reaches the area level scaled by the
 						// slv_late percentage. For example, area 20 at 150% needs an average of
 						// 30. Areas outside the table always give 1.
-						if (area < this.map_monster_lv_tbl.Length && lvSum >= (int)this.map_monster_lv_tbl [area] * this.slv_late [(int)app.scr_flg [140]] / 100) {
+						if (area < this.map_monster_lv_tbl.Length && lvSum >= this.map_monster_lv_tbl [area] * this.slv_late [app.scr_flg [140]] / 100) {
 								result = 0;
 						}
 				}
@@ -647,13 +647,13 @@ public partial class gameSystem
 				int i = 0;
 				int lvSum = 0;
 				int memberCount = 0;
-				if ((int)app.scr_flg [37] == 1 && (int)app.scr_hensu [299] <= 2) {
+				if (app.scr_flg [37] == 1 && app.scr_hensu [299] <= 2) {
 						area = this.sea_monster_group_get(app, app.gchr_x [app.plyIdx] / app.map_cel_size, app.gchr_y [app.plyIdx] / app.map_cel_size);
 				}
 				if (area >= 0) {
 						for (i = 0; i < 6; i++) {
-								if ((int)app.scr_hensu [269 + i] >= 0) {
-										lvSum += (int)app.scr_hensu [738 + (int)app.scr_hensu [269 + i]] + 1;
+								if (app.scr_hensu [269 + i] >= 0) {
+										lvSum += app.scr_hensu [738 + app.scr_hensu [269 + i]] + 1;
 										memberCount++;
 								}
 						}
@@ -661,7 +661,7 @@ public partial class gameSystem
 						if (area < this.map_monster_lv_tbl.Length) {
 								// Positive means the party is above the scaled area level. Areas
 								// that are negative or outside the table give 0.
-								result = lvSum - (int)this.map_monster_lv_tbl [area] * this.slv_late [(int)app.scr_flg [140]] / 100;
+								result = lvSum - this.map_monster_lv_tbl [area] * this.slv_late [app.scr_flg [140]] / 100;
 						}
 				}
 				return result;
@@ -676,7 +676,7 @@ public partial class gameSystem
 				};
 				// Outside the rectangle every sea area gives group 21. scr_hensu[299] must be 0..2
 				// to index this table.
-				int group = seaGroupTbl [(int)app.scr_hensu [299]] - 1;
+				int group = seaGroupTbl [app.scr_hensu [299]] - 1;
 				// Cells x 57..121 by y 32..84 inclusive use group 11.
 				if (emx >= 57 && emx <= 121 && emy >= 32 && emy <= 84) {
 						group = 11;
@@ -689,14 +689,14 @@ public partial class gameSystem
 				int group = app.map_emy_data [emx] [emy];
 				// From scr_hensu[299] of 34 on, scr_hensu[97] values 1..3 force groups 37..39. Any
 				// other value keeps the map cell's group.
-				if ((int)app.scr_hensu [299] >= 34) {
-						if ((int)app.scr_hensu [97] == 1) {
+				if (app.scr_hensu [299] >= 34) {
+						if (app.scr_hensu [97] == 1) {
 								group = 37;
 						} else {
-								if ((int)app.scr_hensu [97] == 2) {
+								if (app.scr_hensu [97] == 2) {
 										group = 38;
 								} else {
-										if ((int)app.scr_hensu [97] == 3) {
+										if (app.scr_hensu [97] == 3) {
 												group = 39;
 										}
 								}
@@ -951,7 +951,7 @@ public partial class gameSystem
 				int ptnIdx = img_idx * 4;
 				// A negative index or an unloaded texture draws nothing.
 				if (tex_idx >= 0 && app.texture_load_flg [tex_idx]) {
-						this.drawTex_base(app, tex_idx, x, y, z, alpha_flg, (int)app.all_ptn [ptnIdx + 0] & 65535, (int)app.all_ptn [ptnIdx + 1] & 65535, (int)app.all_ptn [ptnIdx + 2] & 65535, (int)app.all_ptn [ptnIdx + 3] & 65535, size);
+						this.drawTex_base(app, tex_idx, x, y, z, alpha_flg, app.all_ptn [ptnIdx + 0] & 65535, app.all_ptn [ptnIdx + 1] & 65535, app.all_ptn [ptnIdx + 2] & 65535, app.all_ptn [ptnIdx + 3] & 65535, size);
 						i3d_flush(app);
 				}
 		}

@@ -476,7 +476,7 @@ public partial class gameSystem
 			// Bits go low bit first inside each byte. Example: num 11 reads byte 1 with mask 0x08.
 			// Indices at or past len read as 0.
 			int num3 = 1 << ( num & 7 );
-			if( ( (int)bdat[num2] & num3 ) != 0 ){
+			if( ( bdat[num2] & num3 ) != 0 ){
 				result = 1;
 			}
 		}
@@ -508,11 +508,11 @@ public partial class gameSystem
 			int num2 = i / 8;
 			int num3 = 1 << ( i & 7 );
 			if( chk != 0 ){
-				if( ( (int)bdat[num2] & num3 ) != 0 ){
+				if( ( bdat[num2] & num3 ) != 0 ){
 					num++;
 				}
 			} else {
-				if( ( (int)bdat[num2] & num3 ) == 0 ){
+				if( ( bdat[num2] & num3 ) == 0 ){
 					num++;
 				}
 			}
@@ -903,7 +903,7 @@ public partial class gameSystem
 		}
 		if( ( mode & 1 ) != 0 ){
 			if( this.gms_sign_in_btn_ctrl_wait == 0 ){
-				if( ( (long)app.joyTrg & num19 ) != 0L ){
+				if( ( app.joyTrg & num19 ) != 0L ){
 					this.snd_req_sub( app, KEY_DIR_SC_DN, 1 );
 					if( !this.gc_isGameCenterAvailable() ){
 						this.gc_SignIn();
@@ -933,7 +933,7 @@ public partial class gameSystem
 		long num6 = 1L << num;
 		if( ( mode & 1 ) != 0 && this.gc_isGameCenterAvailable() && this.gms_sign_in_btn_ctrl_wait == 0 ){
 			this.sys_key_req( num, num4, num5, num2, num3, 1, 1 );
-			if( ( (long)app.joyTrg & num6 ) != 0L ){
+			if( ( app.joyTrg & num6 ) != 0L ){
 				this.snd_req_sub( app, KEY_DIR_SC_DN, 1 );
 				this.game_center_access_mode = 2;
 				this.game_center_access = 1;

@@ -22,46 +22,46 @@ public partial class gameSystem
 				// req_dam_tbl_num the signed delta, where negative means damage. Targets at 0 HP
 				// or with flag 131072 are skipped, except for kind KEY_DIR_6, which the else-if
 				// below still applies.
-				if (app.btl_chr_hp [ (int)(app.req_dam_tbl [j] [0])] > 0 && (app.btl_chr_flg [ (int)(app.req_dam_tbl [j] [0])] & 131072) == 0 && app.req_dam_tbl [j] [2] != KEY_DIR_6 && app.req_dam_tbl [j] [2] != KEY_DIR_14) {
+				if (app.btl_chr_hp [ app.req_dam_tbl [j] [0]] > 0 && (app.btl_chr_flg [ app.req_dam_tbl [j] [0]] & 131072) == 0 && app.req_dam_tbl [j] [2] != KEY_DIR_6 && app.req_dam_tbl [j] [2] != KEY_DIR_14) {
 					if (app.req_dam_tbl [j] [2] != 1 && app.req_dam_tbl [j] [2] != KEY_DIR_13) {
 						// Clamped to 0..max. With max 100 and HP 90, +30 gives 100, and -120 gives
 						// 0.
-						app.btl_chr_hp [ (int)(app.req_dam_tbl [j] [0])] += app.req_dam_tbl_num [j];
-						if (app.btl_chr_hp [ (int)(app.req_dam_tbl [j] [0])] > app.btl_chr_hp_max [ (int)(app.req_dam_tbl [j] [0])]) {
-							app.btl_chr_hp [ (int)(app.req_dam_tbl [j] [0])] = app.btl_chr_hp_max [ (int)(app.req_dam_tbl [j] [0])];
+						app.btl_chr_hp [ app.req_dam_tbl [j] [0]] += app.req_dam_tbl_num [j];
+						if (app.btl_chr_hp [ app.req_dam_tbl [j] [0]] > app.btl_chr_hp_max [ app.req_dam_tbl [j] [0]]) {
+							app.btl_chr_hp [ app.req_dam_tbl [j] [0]] = app.btl_chr_hp_max [ app.req_dam_tbl [j] [0]];
 						}
-						if (app.btl_chr_hp [ (int)(app.req_dam_tbl [j] [0])] < 0) {
-							app.btl_chr_hp [ (int)(app.req_dam_tbl [j] [0])] = 0;
+						if (app.btl_chr_hp [ app.req_dam_tbl [j] [0]] < 0) {
+							app.btl_chr_hp [ app.req_dam_tbl [j] [0]] = 0;
 						}
 						// Indices at or above btl_ply_max are enemies, and their enemy slot is the
 						// index minus btl_ply_max.
 						if (app.req_dam_tbl [j] [0] >= app.btl_ply_max) {
 							if (app.scr_hensu [317] == 999 || app.btl_emy_no [app.req_dam_tbl [j] [0] - app.btl_ply_max] == 999 || app.btl_emy_no [app.req_dam_tbl [j] [0] - app.btl_ply_max] == 999 || app.btl_emy_no [app.req_dam_tbl [j] [0] - app.btl_ply_max] == 999 || app.btl_emy_no [app.req_dam_tbl [j] [0] - app.btl_ply_max] == 999) {
-								app.btl_chr_hp [ (int)(app.req_dam_tbl [j] [0])] = app.btl_chr_hp_max [ (int)(app.req_dam_tbl [j] [0])];
+								app.btl_chr_hp [ app.req_dam_tbl [j] [0]] = app.btl_chr_hp_max [ app.req_dam_tbl [j] [0]];
 							}
 						}
 						// Only damage clears statuses 2048/32768, drops the enemy's pending item
 						// use and marks that a player took damage. Healing does none of this.
 						if (app.req_dam_tbl_num [j] < 0) {
-							if ((app.other_flg & USER_KEY_BUTTON_MAX) == 0 && (app.btl_chr_stat [ (int)(app.req_dam_tbl [j] [0])] & 34816) != 0) {
-								if ((app.btl_chr_flg [ (int)(app.req_dam_tbl [j] [0])] & 262144) == 0) {
+							if ((app.other_flg & USER_KEY_BUTTON_MAX) == 0 && (app.btl_chr_stat [ app.req_dam_tbl [j] [0]] & 34816) != 0) {
+								if ((app.btl_chr_flg [ app.req_dam_tbl [j] [0]] & 262144) == 0) {
 									btl_statu_reset (app, app.req_dam_tbl [j] [0], 2048);
 								}
-								if ((app.btl_chr_flg [ (int)(app.req_dam_tbl [j] [0])] & 65536) == 0) {
+								if ((app.btl_chr_flg [ app.req_dam_tbl [j] [0]] & 65536) == 0) {
 									btl_statu_reset (app, app.req_dam_tbl [j] [0], 32768);
 								}
 							}
 							if (app.req_dam_tbl [j] [0] >= app.btl_ply_max) {
 								app.emy_req_use_item [app.req_dam_tbl [j] [0] - app.btl_ply_max] = -1;
 							}
-							if (app.req_dam_tbl [j] [2] != 8 && (app.btl_chr_flg2 [ (int)(app.req_dam_tbl [j] [0])] & SYS_KEY_BUTTON_OFF) != 0) {
-								app.btl_chr_flg2 [ (int)(app.req_dam_tbl [j] [0])] &= -513;
-								app.btl_chr_flg [ (int)(app.req_dam_tbl [j] [0])] &= -5;
+							if (app.req_dam_tbl [j] [2] != 8 && (app.btl_chr_flg2 [ app.req_dam_tbl [j] [0]] & SYS_KEY_BUTTON_OFF) != 0) {
+								app.btl_chr_flg2 [ app.req_dam_tbl [j] [0]] &= -513;
+								app.btl_chr_flg [ app.req_dam_tbl [j] [0]] &= -5;
 								// Only player-side effect objects are destroyed here. The slot is
 								// nulled so it is not destroyed twice.
-								if (app.req_dam_tbl [j] [0] < app.btl_ply_max && app.btl_efe_obj_id [ (int)(app.scr_hensu [269 + app.req_dam_tbl [j] [0]])] != null) {
-									UnityEngine.Object.Destroy (app.btl_efe_obj_id [ (int)(app.scr_hensu [269 + app.req_dam_tbl [j] [0]])]);
-									app.btl_efe_obj_id [ (int)(app.scr_hensu [269 + app.req_dam_tbl [j] [0]])] = null;
+								if (app.req_dam_tbl [j] [0] < app.btl_ply_max && app.btl_efe_obj_id [ app.scr_hensu [269 + app.req_dam_tbl [j] [0]]] != null) {
+									UnityEngine.Object.Destroy (app.btl_efe_obj_id [ app.scr_hensu [269 + app.req_dam_tbl [j] [0]]]);
+									app.btl_efe_obj_id [ app.scr_hensu [269 + app.req_dam_tbl [j] [0]]] = null;
 									GSYS.res_unload_req_flg = 1;
 								}
 							}
@@ -71,27 +71,27 @@ public partial class gameSystem
 						}
 						// hp_write holds the clamped value, and the later checks in this loop read
 						// it.
-						app.btl_chr_hp_write [ (int)(app.req_dam_tbl [j] [0])] = app.btl_chr_hp [ (int)(app.req_dam_tbl [j] [0])];
+						app.btl_chr_hp_write [ app.req_dam_tbl [j] [0]] = app.btl_chr_hp [ app.req_dam_tbl [j] [0]];
 					} else {
-						app.btl_chr_sp [ (int)(app.req_dam_tbl [j] [0])] += app.req_dam_tbl_num [j];
-						if (app.btl_chr_sp [ (int)(app.req_dam_tbl [j] [0])] > app.btl_chr_sp_max [ (int)(app.req_dam_tbl [j] [0])]) {
-							app.btl_chr_sp [ (int)(app.req_dam_tbl [j] [0])] = app.btl_chr_sp_max [ (int)(app.req_dam_tbl [j] [0])];
+						app.btl_chr_sp [ app.req_dam_tbl [j] [0]] += app.req_dam_tbl_num [j];
+						if (app.btl_chr_sp [ app.req_dam_tbl [j] [0]] > app.btl_chr_sp_max [ app.req_dam_tbl [j] [0]]) {
+							app.btl_chr_sp [ app.req_dam_tbl [j] [0]] = app.btl_chr_sp_max [ app.req_dam_tbl [j] [0]];
 						}
-						if (app.btl_chr_sp [ (int)(app.req_dam_tbl [j] [0])] < 0) {
-							app.btl_chr_sp [ (int)(app.req_dam_tbl [j] [0])] = 0;
+						if (app.btl_chr_sp [ app.req_dam_tbl [j] [0]] < 0) {
+							app.btl_chr_sp [ app.req_dam_tbl [j] [0]] = 0;
 						}
-						app.btl_chr_sp_write [ (int)(app.req_dam_tbl [j] [0])] = app.btl_chr_sp [ (int)(app.req_dam_tbl [j] [0])];
+						app.btl_chr_sp_write [ app.req_dam_tbl [j] [0]] = app.btl_chr_sp [ app.req_dam_tbl [j] [0]];
 					}
 					// Kind 8, or a nonzero non_death_chk, leaves the target at 1 HP instead of
 					// killing it.
-					if (app.btl_chr_hp [ (int)(app.req_dam_tbl [j] [0])] <= 0) {
+					if (app.btl_chr_hp [ app.req_dam_tbl [j] [0]] <= 0) {
 						if (app.req_dam_tbl [j] [2] == 8) {
-							app.btl_chr_hp [ (int)(app.req_dam_tbl [j] [0])] = 1;
-							app.btl_chr_hp_write [ (int)(app.req_dam_tbl [j] [0])] = 1;
+							app.btl_chr_hp [ app.req_dam_tbl [j] [0]] = 1;
+							app.btl_chr_hp_write [ app.req_dam_tbl [j] [0]] = 1;
 						} else {
 							if (non_death_chk (app, app.req_dam_tbl [j] [0]) != 0) {
-								app.btl_chr_hp [ (int)(app.req_dam_tbl [j] [0])] = 1;
-								app.btl_chr_hp_write [ (int)(app.req_dam_tbl [j] [0])] = 1;
+								app.btl_chr_hp [ app.req_dam_tbl [j] [0]] = 1;
+								app.btl_chr_hp_write [ app.req_dam_tbl [j] [0]] = 1;
 							} else {
 								btl_death_set (app, app.req_dam_tbl [j] [0], 0);
 							}
@@ -99,8 +99,8 @@ public partial class gameSystem
 					}
 					// A damaged survivor facing away is turned back to vector 0. Players and
 					// enemies use different rotation slots, 0+ and 8+.
-					if (app.req_dam_tbl_num [j] < 0 && (app.other_flg & USER_KEY_BUTTON_MAX) == 0 && (app.btl_chr_flg [ (int)(app.req_dam_tbl [j] [0])] & 32768) == 0 && app.btl_chr_hp_write [ (int)(app.req_dam_tbl [j] [0])] > 0 && app.btl_chr_vector [ (int)(app.req_dam_tbl [j] [0])] != 0) {
-						app.btl_chr_vector [ (int)(app.req_dam_tbl [j] [0])] = 0;
+					if (app.req_dam_tbl_num [j] < 0 && (app.other_flg & USER_KEY_BUTTON_MAX) == 0 && (app.btl_chr_flg [ app.req_dam_tbl [j] [0]] & 32768) == 0 && app.btl_chr_hp_write [ app.req_dam_tbl [j] [0]] > 0 && app.btl_chr_vector [ app.req_dam_tbl [j] [0]] != 0) {
+						app.btl_chr_vector [ app.req_dam_tbl [j] [0]] = 0;
 						if (app.req_dam_tbl [j] [0] < app.btl_ply_max) {
 							M_postRotate2 (0 + app.scr_hensu [269 + app.req_dam_tbl [j] [0]], 0f, 180f, 0f);
 						} else {
@@ -108,17 +108,17 @@ public partial class gameSystem
 						}
 					}
 					if (app.req_dam_tbl [j] [0] < app.btl_ply_max) {
-						sint_set2 (app, app.scr_hensu, 394 + app.scr_hensu [269 + app.req_dam_tbl [j] [0]], 1115 + app.scr_hensu [269 + app.req_dam_tbl [j] [0]], app.btl_chr_hp [ (int)(app.req_dam_tbl [j] [0])]);
-						app.scr_hensu [410 + app.scr_hensu [269 + app.req_dam_tbl [j] [0]]] = (short)app.btl_chr_sp [ (int)(app.req_dam_tbl [j] [0]) ];
+						sint_set2 (app, app.scr_hensu, 394 + app.scr_hensu [269 + app.req_dam_tbl [j] [0]], 1115 + app.scr_hensu [269 + app.req_dam_tbl [j] [0]], app.btl_chr_hp [ app.req_dam_tbl [j] [0]]);
+						app.scr_hensu [410 + app.scr_hensu [269 + app.req_dam_tbl [j] [0]]] = (short)app.btl_chr_sp [ app.req_dam_tbl [j] [0] ];
 					}
 				} else if (app.req_dam_tbl [j] [2] == KEY_DIR_6) {
 					// This SP change only has a lower clamp at 0. It is not capped at sp_max.
-					app.btl_chr_sp [ (int)(app.req_dam_tbl [j] [0])] += app.req_dam_tbl_num [j];
-					if (app.btl_chr_sp [ (int)(app.req_dam_tbl [j] [0])] < 0) {
-						app.btl_chr_sp [ (int)(app.req_dam_tbl [j] [0])] = 0;
+					app.btl_chr_sp [ app.req_dam_tbl [j] [0]] += app.req_dam_tbl_num [j];
+					if (app.btl_chr_sp [ app.req_dam_tbl [j] [0]] < 0) {
+						app.btl_chr_sp [ app.req_dam_tbl [j] [0]] = 0;
 					}
 					if (app.req_dam_tbl [j] [0] < app.btl_ply_max) {
-						app.scr_hensu [410 + app.scr_hensu [269 + app.req_dam_tbl [j] [0]]] = (short)app.btl_chr_sp [ (int)(app.req_dam_tbl [j] [0]) ];
+						app.scr_hensu [410 + app.scr_hensu [269 + app.req_dam_tbl [j] [0]]] = (short)app.btl_chr_sp [ app.req_dam_tbl [j] [0] ];
 					}
 				}
 				// Only kinds 2 and 6 from command 1 can queue a counter or follow-up, and only for
@@ -135,9 +135,9 @@ public partial class gameSystem
 									counterState = 1;
 									app.atk_tuigeki_flg = false;
 								} else {
-									if (app.btl_chr_hp [ (int)(app.req_dam_tbl [j] [0])] <= 0 || (app.btl_chr_flg [ (int)(app.req_dam_tbl [j] [0])] & 131072) != 0) {
+									if (app.btl_chr_hp [ app.req_dam_tbl [j] [0]] <= 0 || (app.btl_chr_flg [ app.req_dam_tbl [j] [0]] & 131072) != 0) {
 										if (counterState == 0) {
-											counterIdx = (int)(app.req_dam_tbl [j] [0]);
+											counterIdx = app.req_dam_tbl [j] [0];
 											app.other_flg &= -33;
 											counterState = 1;
 										}
@@ -146,8 +146,8 @@ public partial class gameSystem
 										app.keep_tuigeki_idx = (sbyte)app.req_dam_tbl [j] [0];
 										app.atk_tuigeki_flg = true;
 									} else {
-										if (counterState != 2 && (app.other_flg & 8) == 0 && (app.btl_chr_stat [ (int)(app.req_dam_tbl [j] [0])] & 3328) == 0 && (app.btl_chr_stat [ (int)(app.req_dam_tbl [j] [0])] & 65536) != 0) {
-											counterIdx = (int)app.req_dam_tbl [j] [0];
+										if (counterState != 2 && (app.other_flg & 8) == 0 && (app.btl_chr_stat [ app.req_dam_tbl [j] [0]] & 3328) == 0 && (app.btl_chr_stat [ app.req_dam_tbl [j] [0]] & 65536) != 0) {
+											counterIdx = app.req_dam_tbl [j] [0];
 											app.Attack_Target = (short)counterIdx;
 											app.other_flg &= -33;
 											counterState = 2;
@@ -156,7 +156,7 @@ public partial class gameSystem
 								}
 							} else {
 								if (counterState == 0) {
-									counterIdx = (int)(app.req_dam_tbl [j] [0]);
+									counterIdx = app.req_dam_tbl [j] [0];
 									app.other_flg &= -33;
 									counterState = 1;
 								}
@@ -204,9 +204,9 @@ public partial class gameSystem
 		if (mode != 1) {
 			if (app.btl_pha == 5) {
 				if ((app.other_flg & KEY_DIR_2) == 0) {
-					int num = (int)app.btl_act_que_tbl [0];
+					int num = app.btl_act_que_tbl [0];
 					app.btl_chr_flg [num] &= -5;
-					num = (int)app.btl_act_que_tbl [0];
+					num = app.btl_act_que_tbl [0];
 					app.btl_chr_flg2 [num] &= -513;
 				}
 				j = 0;
@@ -249,17 +249,17 @@ public partial class gameSystem
 			}
 			// stan_chk_flg limits each target to one stun check per pass. stan_chk_dam_idx makes
 			// repeated calls scan only rows added since the last call.
-			if (skill_data_tbl [app.skillIdxSta] [8] != 70 && skill_data_tbl [app.skillIdxSta] [8] != 167 && !app.ev_atk_flg && (app.btl_chr_stat [ (int)(app.btl_act_que_tbl [0])] & 3072) == 0 && (app.btl_chr_flg2 [ (int)(app.btl_act_que_tbl [0])] & 1073744128) == 0 && !app.skl_death_set_flg) {
+			if (skill_data_tbl [app.skillIdxSta] [8] != 70 && skill_data_tbl [app.skillIdxSta] [8] != 167 && !app.ev_atk_flg && (app.btl_chr_stat [ app.btl_act_que_tbl [0]] & 3072) == 0 && (app.btl_chr_flg2 [ app.btl_act_que_tbl [0]] & 1073744128) == 0 && !app.skl_death_set_flg) {
 				i = app.stan_chk_dam_idx + 1;
 				while (i < app.dam_req_idx_max) {
 					// Once result is nonzero, later rows are still walked but are no longer
 					// checked.
-					if (app.req_dam_tbl [i] [0] != -1 && app.btl_chr_hp [ (int)(app.req_dam_tbl [i] [0])] > 0 && app.req_dam_tbl [i] [2] != 1 && app.req_dam_tbl [i] [2] != 10 && app.req_dam_tbl_num [i] < 0 && result == 0 && app.stan_chk_flg [ (int)(app.req_dam_tbl [i] [0])] == 0) {
+					if (app.req_dam_tbl [i] [0] != -1 && app.btl_chr_hp [ app.req_dam_tbl [i] [0]] > 0 && app.req_dam_tbl [i] [2] != 1 && app.req_dam_tbl [i] [2] != 10 && app.req_dam_tbl_num [i] < 0 && result == 0 && app.stan_chk_flg [ app.req_dam_tbl [i] [0]] == 0) {
 						result = skl_stan_chk (app, app.skillIdxSta, app.req_dam_tbl [i] [0], app.req_dam_tbl_num [i] * -1, comboEndFlg);
 						if (result != 0) {
-							app.btl_chr_skill_tag [ (int)(app.btl_act_que_tbl [0])] = (sbyte)app.req_dam_tbl [i] [0];
+							app.btl_chr_skill_tag [ app.btl_act_que_tbl [0]] = (sbyte)app.req_dam_tbl [i] [0];
 						}
-						app.stan_chk_flg [ (int)(app.req_dam_tbl [i] [0])] = 1;
+						app.stan_chk_flg [ app.req_dam_tbl [i] [0]] = 1;
 					}
 					app.stan_chk_dam_idx = (short)i;
 					i++;
@@ -280,12 +280,12 @@ public partial class gameSystem
 				// actor.
 				if (app.btl_act_que_tbl [0] < app.btl_ply_max && tag_idx >= app.btl_ply_max || app.btl_act_que_tbl [0] >= app.btl_ply_max && tag_idx < app.btl_ply_max) {
 					int[] bcombo_stop_rnd_tbl_ = new int[]{30,45,60,75,100};
-					int rnd = (int)wep_aura_fever_rnd_tbl [ (int)(app.btl_keep_aura)];
+					int rnd = wep_aura_fever_rnd_tbl [ app.btl_keep_aura];
 					if (skill_data_tbl [app.skillIdxSta] [9] == 211) {
 						rnd += skill_data_tbl [app.skillIdxSta] [11];
 					}
 					if (app.btl_act_que_tbl [0] < app.btl_ply_max) {
-						int wepRnd = get_wep_param_chk (app, get_chr_wep_param_no (app, app.scr_hensu [269 + app.btl_act_que_tbl [0]], app.btl_chr_now_wep_idx [ (int)(app.btl_act_que_tbl [0])]), KEY_DIR_ANA_ALL);
+						int wepRnd = get_wep_param_chk (app, get_chr_wep_param_no (app, app.scr_hensu [269 + app.btl_act_que_tbl [0]], app.btl_chr_now_wep_idx [ app.btl_act_que_tbl [0]]), KEY_DIR_ANA_ALL);
 						if (wepRnd != 0) {
 							rnd += wepRnd;
 						}
@@ -319,7 +319,7 @@ public partial class gameSystem
 						app.bcombo_num_max = 6;
 					}
 					if (tag_idx < app.btl_ply_max) {
-						app.bcombo_num_max = (sbyte) 1;
+						app.bcombo_num_max = 1;
 					}
 				}
 			}
@@ -416,7 +416,7 @@ public partial class gameSystem
 							app.nor_atk_hit_flg [num2] = false;
 							// This compares columns. Areas 4 and 7 both give 0, so they are
 							// treated as one column.
-							if ((app.btl_chr_area [ (int)(app.btl_act_que_tbl [0])] - 4) % 3 == (app.btl_chr_area [num2] - 4) % 3 && zen_tag_chk (app, num2) != 0) {
+							if ((app.btl_chr_area [ app.btl_act_que_tbl [0]] - 4) % 3 == (app.btl_chr_area [num2] - 4) % 3 && zen_tag_chk (app, num2) != 0) {
 								atk_hit_chk (app, idx, num2, 1);
 								app.nor_atk_hit_flg [num2] = app.attack_hit_flg;
 							}
@@ -426,7 +426,7 @@ public partial class gameSystem
 						num2 = app.btl_ply_max;
 						while (num2 < app.btl_chr_max) {
 							app.nor_atk_hit_flg [num2] = false;
-							if (app.btl_chr_pos [num2] == app.btl_chr_pos [ (int)(app.btl_act_que_tbl [0])] && zen_tag_chk (app, num2) != 0) {
+							if (app.btl_chr_pos [num2] == app.btl_chr_pos [ app.btl_act_que_tbl [0]] && zen_tag_chk (app, num2) != 0) {
 								atk_hit_chk (app, idx, num2, 1);
 								app.nor_atk_hit_flg [num2] = app.attack_hit_flg;
 							}
@@ -434,12 +434,12 @@ public partial class gameSystem
 						}
 					} else {
 						int num3 = app.btl_act_que_tbl [0];
-						atk_hit_chk (app, idx, (int)app.btl_act_que_tbl [0], 1);
+						atk_hit_chk (app, idx, app.btl_act_que_tbl [0], 1);
 						app.nor_atk_hit_flg [num3] = app.attack_hit_flg;
 					}
 					app.btlaniTime = 8;
 					app.startbtlaniTime = 8;
-					app.atk_btl_wait = (short)10;
+					app.atk_btl_wait = 10;
 					if (app.btl_auto_flg) {
 						app.startbtlaniTime = 8;
 						app.btlaniTime = 4;
@@ -458,7 +458,7 @@ public partial class gameSystem
 								num2++;
 							}
 						} else {
-							app.battle_efe_idx = (short)btl_nor_atk_efe_set (app, idx, (int)(app.btl_act_que_tbl [0] + 1), 0);
+							app.battle_efe_idx = (short)btl_nor_atk_efe_set (app, idx, app.btl_act_que_tbl [0] + 1, 0);
 						}
 						app.btl_keep_sp = app.btl_chr_sp_write [idx];
 						if (japan) {
@@ -474,13 +474,13 @@ public partial class gameSystem
 						app.non_pos_reset_flg = false;
 					} else {
 						app.btl_effect = KEY_DIR_6;
-						int idx2 = (int)app.btl_act_que_tbl [0];
+						int idx2 = app.btl_act_que_tbl [0];
 						app.btl_chr_flg [idx2] &= -3;
-						app.btlemyTime = (sbyte)4;
+						app.btlemyTime = 4;
 						if (app.btl_auto_flg) {
 							app.btlemyTime = 2;
 						}
-						num2 = (int)app.btl_act_que_tbl [0] + 1;
+						num2 = app.btl_act_que_tbl [0] + 1;
 						app.battle_efe_idx = (short)btl_nor_atk_efe_set (app, idx, num2, 0);
 						if (japan) {
 							text2 = string.Format ("{0}の", emy_name_get (app, idx));
@@ -492,7 +492,7 @@ public partial class gameSystem
 						num2 = app.btl_emy_no [idx - app.btl_ply_max];
 						app.btl_voi_boss_idx = (sbyte)boss_voi_tbl_idx_get (num2);
 						if (app.btl_voi_boss_idx != -1) {
-							num2 = (int)app.btl_voi_boss_idx;
+							num2 = app.btl_voi_boss_idx;
 							if (btl_voi_start_tbl [1, num2 * 2 + 1] != 0) {
 								voice_req (KEY_DIR_MAX + btl_voi_start_tbl [1, num2 * 2] + srnd (app) % btl_voi_start_tbl [1, num2 * 2 + 1]);
 							}
@@ -531,8 +531,8 @@ public partial class gameSystem
 					if (app.keep_Target != -1) {
 						idx = app.keep_Target;
 					}
-					app.damage_wait = (short)0;
-					app.atk_btl_wait = (short)5;
+					app.damage_wait = 0;
+					app.atk_btl_wait = 5;
 					app.keep_Target = -1;
 					// If the kept target is down, the first target on its side is picked instead.
 					if (app.btl_chr_hp [idx] <= 0 || (app.btl_chr_flg [idx] & 131072) != 0) {
@@ -546,9 +546,9 @@ public partial class gameSystem
 					}
 					btl_obj_animation_req_clear (app, 0 + app.scr_hensu [269 + app.btl_act_que_tbl [0]]);
 					chr_btl_animation_all_stop (app, app.scr_hensu [269 + app.btl_act_que_tbl [0]], -1);
-					num2 = (int)app.btl_act_que_tbl [0];
+					num2 = app.btl_act_que_tbl [0];
 					app.btl_chr_flg [num2] |= 2;
-					app.Attack_Target = (short)nor_atk_tag_set (app, (int)app.btl_act_que_tbl [0], (int)app.Attack_Target);
+					app.Attack_Target = (short)nor_atk_tag_set (app, app.btl_act_que_tbl [0], app.Attack_Target);
 					nor_atk_act_set (app, app.btl_act_que_tbl [0], 0);
 				}
 			}
@@ -570,9 +570,9 @@ public partial class gameSystem
 			// Outside phases 6, 7 and KEY_DIR_8, a reflecting target sends the hit back to the
 			// actor, and the returned index is the actor's.
 			if (app.btl_pha != 7 && app.btl_pha != 6 && app.btl_pha != KEY_DIR_8) {
-				if (idx != (int)app.btl_act_que_tbl [0] && reflect_chk (app, idx) != 0) {
+				if (idx != app.btl_act_que_tbl [0] && reflect_chk (app, idx) != 0) {
 					app.btl_ref_draw_time [idx] = 3;
-					idx = (int)app.btl_act_que_tbl [0];
+					idx = app.btl_act_que_tbl [0];
 					app.reflect_cnt += 5;
 				}
 			}
@@ -582,7 +582,7 @@ public partial class gameSystem
 			}
 			// top_tag_idx keeps the target with the lowest (area-4)%3, meaning the front-most
 			// column.
-			if (app.top_tag_idx == -1 || (app.btl_chr_area [idx] - 4) % 3 < (app.btl_chr_area [ (int)app.top_tag_idx] - 4) % 3) {
+			if (app.top_tag_idx == -1 || (app.btl_chr_area [idx] - 4) % 3 < (app.btl_chr_area [ app.top_tag_idx] - 4) % 3) {
 				app.top_tag_idx = (sbyte)idx;
 			}
 			break;
@@ -602,8 +602,8 @@ public partial class gameSystem
 			app.btl_tag_set_tbl [i] = -1;
 			i++;
 		}
-		app.tag_set_idx_max = (short)0;
-		app.top_tag_idx = (sbyte)-1;
+		app.tag_set_idx_max = 0;
+		app.top_tag_idx = -1;
 	}
 	/// <summary>
 	/// First target for the current skill: fast_tag_set_sub with the skill's range (column 3),

@@ -700,53 +700,53 @@ public partial class gameSystem
 		int i;
 		
 		
-		a = ((int)(1));
-		if(((int)(skill_data_tbl[skl_no][2])) == 2 || ((int)(skill_data_tbl[skl_no][3])) == gameSystem.KEY_DIR_SC_DN || ((int)(skill_data_tbl[skl_no][3])) == 11 || ((int)(skill_data_tbl[skl_no][3])) == 8 || ((int)(skill_data_tbl[skl_no][3])) == 6 || ((int)(skill_data_tbl[skl_no][2])) == 1)
+		a = 1;
+		if(skill_data_tbl[skl_no][2] == 2 || skill_data_tbl[skl_no][3] == gameSystem.KEY_DIR_SC_DN || skill_data_tbl[skl_no][3] == 11 || skill_data_tbl[skl_no][3] == 8 || skill_data_tbl[skl_no][3] == 6 || skill_data_tbl[skl_no][2] == 1)
 		{
-			a = ((int)(skl_atk_num_get(app, skl_no, (int)(app.btl_chr_hp_write[chr_idx]), (int)(app.btl_chr_sp_write[chr_idx]), mode)));
+			a = skl_atk_num_get(app, skl_no, app.btl_chr_hp_write[chr_idx], app.btl_chr_sp_write[chr_idx], mode);
 		}
 		
 		_power = 0;
 		
-		if(((int)(skill_data_tbl[skl_no][8])) == 114)
+		if(skill_data_tbl[skl_no][8] == 114)
 		{
 			for(i = 0; i < dam_dankai_tbl.Length; i++)
 			{
-				_power += ((int)(dam_dankai_tbl[i]));
+				_power += dam_dankai_tbl[i];
 			}
 		}
 		else
 		{
-			_power = (((int)(skill_data_tbl[skl_no][7])) * a);
-			if(((int)(skill_data_tbl[skl_no][8])) == 112)
+			_power = skill_data_tbl[skl_no][7] * a;
+			if(skill_data_tbl[skl_no][8] == 112)
 			{
 				if(mode == 2)
 				{
-					_power = _power + ((int)(skill_data_tbl[skl_no][13]));
+					_power = _power + skill_data_tbl[skl_no][13];
 				}
 			}
-			else if(((int)(skill_data_tbl[skl_no][8])) == 143)
+			else if(skill_data_tbl[skl_no][8] == 143)
 			{
 				if(mode == 2)
 				{
-					_power = ((int)(skill_data_tbl[skl_no][11]));
+					_power = skill_data_tbl[skl_no][11];
 				}
 			}
-			else if(((int)(skill_data_tbl[skl_no][8])) == 40)
+			else if(skill_data_tbl[skl_no][8] == 40)
 			{
 				// Effect 40 scales by current over max HP in long so the product cannot overflow
 				// int; power 300 at 4000 of 8000 HP gives 150. Max HP 0 throws.
 				long lon;
 				
 				lon = _power;
-				lon = lon * ((int)(app.btl_chr_hp_write[chr_idx]));
-				lon /= ((int)(app.btl_chr_hp_max[chr_idx]));
+				lon = lon * app.btl_chr_hp_write[chr_idx];
+				lon /= app.btl_chr_hp_max[chr_idx];
 				_power = ((int)(lon));
 			}
-			else if(((int)(skill_data_tbl[skl_no][8])) == 247)
+			else if(skill_data_tbl[skl_no][8] == 247)
 			{
 				// Effect 247 doubles on an even current HP.
-				if(((int)(app.btl_chr_hp_write[chr_idx])) % 2 == 0)
+				if(app.btl_chr_hp_write[chr_idx] % 2 == 0)
 				{
 					_power *= 2;
 				}
@@ -767,21 +767,21 @@ public partial class gameSystem
 		int skl_pw1;
 		int skl_pw2;
 
-		for(i = 0; i < ((int)(app.bh_item_list_max)) - 1; i++)
+		for(i = 0; i < app.bh_item_list_max - 1; i++)
 		{
-			skl_pw1 = ((int)(skl_pw_data_get(app, ((int)(app.have_item_list[((int)(app.bh_item_list[i]))])), (int)(chr_idx), 0)));
+			skl_pw1 = skl_pw_data_get(app, app.have_item_list[app.bh_item_list[i]], chr_idx, 0);
 
 			for(k = i + 1; k < app.bh_item_list_max; k++)
 			{
-				skl_pw2 = ((int)(skl_pw_data_get(app, ((int)(app.have_item_list[((int)(app.bh_item_list[k]))])), (int)(chr_idx), 0)));
-				if(((int)(skl_pw1)) < ((int)(skl_pw2)))
+				skl_pw2 = skl_pw_data_get(app, app.have_item_list[app.bh_item_list[k]], chr_idx, 0);
+				if(skl_pw1 < skl_pw2)
 				{
 					int cvt;
 
-					cvt = ((int)(app.bh_item_list[i]));
+					cvt = app.bh_item_list[i];
 					app.bh_item_list[i] = app.bh_item_list[k];
-					app.bh_item_list[k] = ((short)((int)(cvt)));
-					skl_pw1 = ((int)(skl_pw2));
+					app.bh_item_list[k] = (short)cvt;
+					skl_pw1 = skl_pw2;
 				}
 			}
 		}
@@ -797,29 +797,29 @@ public partial class gameSystem
 		{
 			
 			have_skill_list_data_get(app, 0, 8);
-			bh_item_list_sort(app, (int)(chr_idx));
+			bh_item_list_sort(app, chr_idx);
 		}
 	}
 
 	private void have_skill_list_data_get( gameSystem.GameLib app, int type_min, int type_max )
 	{
 		int k;
-		app.bh_item_list_max = ((short)((int)(0)));
+		app.bh_item_list_max = 0;
 		
 		// Scans backwards, so candidates come out in reverse list order; 9999 entries are skipped
 		// and type bounds are inclusive.
 		for(k = app.have_item_list_max - 1; k >= 0; k--)
 		{
-			if(((int)(app.have_item_list[k])) != 9999 && ((int)(skill_data_tbl[((int)(app.have_item_list[k]))][2])) >= type_min && ((int)(skill_data_tbl[((int)(app.have_item_list[k]))][2])) <= type_max)
+			if(app.have_item_list[k] != 9999 && skill_data_tbl[app.have_item_list[k]][2] >= type_min && skill_data_tbl[app.have_item_list[k]][2] <= type_max)
 			{
-				app.bh_item_list[app.bh_item_list_max++] = ((short)((int)(k)));
+				app.bh_item_list[app.bh_item_list_max++] = (short)k;
 			}
 		}
 	}
 
 	private int btl_skl_sp_get( gameSystem.GameLib app, int skl_no )
 	{
-		return((int)(skill_data_tbl[skl_no][0]));
+		return skill_data_tbl[skl_no][0];
 	}
 
 	/// <summary>
@@ -831,30 +831,30 @@ public partial class gameSystem
 	{
 		int err;
 		
-		err = ((int)(1));
-		if(((int)(koudou)) == -1)
+		err = 1;
+		if(koudou == -1)
 		{
 			return(0);
 		}
-		if(((int)(koudou)) == 1 || ((int)(koudou)) == 2 || ((int)(koudou)) == 3)
+		if(koudou == 1 || koudou == 2 || koudou == 3)
 		{
 			
 			int btl_skl_sp;
 			
-			btl_skl_sp = ((int)(btl_skl_sp_get(app, app.k_skl_idx)));
-			if(((int)(app.btl_chr_sp_write[((int)(app.btl_act_que_tbl[0]))])) < ((int)(btl_skl_sp)) && !app.bcombo_ply_flg)
+			btl_skl_sp = btl_skl_sp_get(app, app.k_skl_idx);
+			if(app.btl_chr_sp_write[app.btl_act_que_tbl[0]] < btl_skl_sp && !app.bcombo_ply_flg)
 			{
-				err = ((int)(0));
+				err = 0;
 			}
-			if((int)(skill_kouka_tag_chk(app, app.skillIdxSta, (int)(tag), (int)(chr_idx))) != 0)
+			if(skill_kouka_tag_chk(app, app.skillIdxSta, tag, chr_idx) != 0)
 			{
-				err = ((int)(0));
+				err = 0;
 			}
 
 
-			if(((int)(skill_data_tbl[app.skillIdxSta][8])) == 224 || ((int)(skill_data_tbl[app.skillIdxSta][8])) == 36 || ((int)(skill_data_tbl[app.skillIdxSta][8])) == 166 || ((int)(skill_data_tbl[app.skillIdxSta][8])) == 33 || ((int)(skill_data_tbl[app.skillIdxSta][8])) == 94 || ((int)(skill_data_tbl[app.skillIdxSta][8])) == 177 || ((int)(skill_data_tbl[app.skillIdxSta][8])) == 202 || ((int)(skill_data_tbl[app.skillIdxSta][8])) == 83 || ((int)(skill_data_tbl[app.skillIdxSta][8])) == 99 || ((int)(skill_data_tbl[app.skillIdxSta][8])) == 117 || ((int)(skill_data_tbl[app.skillIdxSta][8])) == 159 || ((int)(skill_data_tbl[app.skillIdxSta][8])) == 38 || ((int)(skill_data_tbl[app.skillIdxSta][8])) == 84 || ((int)(skill_data_tbl[app.skillIdxSta][8])) == 37 || ((int)(skill_data_tbl[app.skillIdxSta][8])) == 149 || ((int)(skill_data_tbl[app.skillIdxSta][8])) == 95 || ((int)(skill_data_tbl[app.skillIdxSta][8])) == 231 || ((int)(skill_data_tbl[app.skillIdxSta][8])) == 66 || ((int)(skill_data_tbl[app.skillIdxSta][3])) == 14 || ((int)(skill_data_tbl[app.skillIdxSta][3])) == 15 || ((int)(skill_data_tbl[app.skillIdxSta][3])) == 146 || ((int)(skill_data_tbl[app.skillIdxSta][0])) == -1)
+			if(skill_data_tbl[app.skillIdxSta][8] == 224 || skill_data_tbl[app.skillIdxSta][8] == 36 || skill_data_tbl[app.skillIdxSta][8] == 166 || skill_data_tbl[app.skillIdxSta][8] == 33 || skill_data_tbl[app.skillIdxSta][8] == 94 || skill_data_tbl[app.skillIdxSta][8] == 177 || skill_data_tbl[app.skillIdxSta][8] == 202 || skill_data_tbl[app.skillIdxSta][8] == 83 || skill_data_tbl[app.skillIdxSta][8] == 99 || skill_data_tbl[app.skillIdxSta][8] == 117 || skill_data_tbl[app.skillIdxSta][8] == 159 || skill_data_tbl[app.skillIdxSta][8] == 38 || skill_data_tbl[app.skillIdxSta][8] == 84 || skill_data_tbl[app.skillIdxSta][8] == 37 || skill_data_tbl[app.skillIdxSta][8] == 149 || skill_data_tbl[app.skillIdxSta][8] == 95 || skill_data_tbl[app.skillIdxSta][8] == 231 || skill_data_tbl[app.skillIdxSta][8] == 66 || skill_data_tbl[app.skillIdxSta][3] == 14 || skill_data_tbl[app.skillIdxSta][3] == 15 || skill_data_tbl[app.skillIdxSta][3] == 146 || skill_data_tbl[app.skillIdxSta][0] == -1)
 			{
-				err = ((int)(0));
+				err = 0;
 			}
 		}
 
@@ -871,16 +871,16 @@ public partial class gameSystem
 		int i;
 
 		spc_num = 0;
-		for(i = 0; i < ((int)(app.btl_ply_max)); i++)
+		for(i = 0; i < app.btl_ply_max; i++)
 		{
-			if(((int)(app.btl_chr_pos[idx])) == ((int)(app.btl_chr_pos[i])))
+			if(app.btl_chr_pos[idx] == app.btl_chr_pos[i])
 			{
 				int limit;
 
-				limit = ((int)(app.btl_chr_hp_max[i])) * percent / 100;
-				if(limit >= ((int)(app.btl_chr_hp_write[i])))
+				limit = app.btl_chr_hp_max[i] * percent / 100;
+				if(limit >= app.btl_chr_hp_write[i])
 				{
-					if(((int)(app.btl_chr_hp_write[i])) != 0 || ((int)(percent)) == 0)
+					if(app.btl_chr_hp_write[i] != 0 || percent == 0)
 					{
 						spc_num++;
 					}
@@ -902,46 +902,46 @@ public partial class gameSystem
 		int hp_per=100;
 		int hp_per_chg;
 		int dwn_chr;
-		dwn_chr = ((int)(-1));
-		if(((int)(dat)) == 0)
+		dwn_chr = -1;
+		if(dat == 0)
 		{
-			dwn_chr = ((int)(0));
-			for(i = 0; i < ((int)(app.btl_ply_max)); i++)
+			dwn_chr = 0;
+			for(i = 0; i < app.btl_ply_max; i++)
 			{
-				limit = ((int)(app.btl_chr_hp_max[i])) * percent / 100;
-				if(limit >= ((int)(app.btl_chr_hp_write[i])))
+				limit = app.btl_chr_hp_max[i] * percent / 100;
+				if(limit >= app.btl_chr_hp_write[i])
 				{
-					if(((int)(app.btl_chr_hp_write[i])) != 0 || ((int)(percent)) == 0)
+					if(app.btl_chr_hp_write[i] != 0 || percent == 0)
 					{
 						dwn_chr++;
 					}
 				}
 			}
 		}
-		else if(((int)(dat)) == -1)
+		else if(dat == -1)
 		{
-			for(i = 0; i < ((int)(app.btl_ply_max)); i++)
+			for(i = 0; i < app.btl_ply_max; i++)
 			{
-				limit = ((int)(app.btl_chr_hp_max[i])) * percent / 100;
-				hp_per_chg = ((int)(app.btl_chr_hp_write[i])) * 100 / ((int)(app.btl_chr_hp_max[i]));
-				if(limit >= ((int)(app.btl_chr_hp_write[i])) && hp_per_chg < hp_per)
+				limit = app.btl_chr_hp_max[i] * percent / 100;
+				hp_per_chg = app.btl_chr_hp_write[i] * 100 / app.btl_chr_hp_max[i];
+				if(limit >= app.btl_chr_hp_write[i] && hp_per_chg < hp_per)
 				{
-					if(((int)(app.btl_chr_hp_write[i])) != 0 || ((int)(percent)) == 0)
+					if(app.btl_chr_hp_write[i] != 0 || percent == 0)
 					{
-						dwn_chr = ((int)(i));
-						hp_per = ((int)(hp_per_chg));
+						dwn_chr = i;
+						hp_per = hp_per_chg;
 					}
 				}
 			}
 		}
 		else
 		{
-			limit = ((int)(app.btl_chr_hp_max[dat - 1])) * percent / 100;
-			if(limit >= ((int)(app.btl_chr_hp_write[dat - 1])))
+			limit = app.btl_chr_hp_max[dat - 1] * percent / 100;
+			if(limit >= app.btl_chr_hp_write[dat - 1])
 			{
-				if(((int)(app.btl_chr_hp_write[dat - 1])) != 0 || ((int)(percent)) == 0)
+				if(app.btl_chr_hp_write[dat - 1] != 0 || percent == 0)
 				{
-					dwn_chr = ((int)(dat - 1));
+					dwn_chr = dat - 1;
 				}
 			}
 		}
@@ -958,38 +958,38 @@ public partial class gameSystem
 		int sp_per=100;
 		int sp_per_chg;
 		int dwn_chr;
-		dwn_chr = ((int)(-1));
-		if(((int)(dat)) == 0)
+		dwn_chr = -1;
+		if(dat == 0)
 		{
-			dwn_chr = ((int)(0));
-			for(i = 0; i < ((int)(app.btl_ply_max)); i++)
+			dwn_chr = 0;
+			for(i = 0; i < app.btl_ply_max; i++)
 			{
-				limit = ((int)(app.btl_chr_sp_max[i])) * percent / 100;
-				if(limit >= ((int)(app.btl_chr_sp_write[i])))
+				limit = app.btl_chr_sp_max[i] * percent / 100;
+				if(limit >= app.btl_chr_sp_write[i])
 				{
 					dwn_chr++;
 				}
 			}
 		}
-		else if(((int)(dat)) == -1)
+		else if(dat == -1)
 		{
-			for(i = 0; i < ((int)(app.btl_ply_max)); i++)
+			for(i = 0; i < app.btl_ply_max; i++)
 			{
-				limit = ((int)(app.btl_chr_sp_max[i])) * percent / 100;
-				sp_per_chg = ((int)(app.btl_chr_sp_write[i])) * 100 / ((int)(app.btl_chr_sp_max[i]));
-				if(limit >= ((int)(app.btl_chr_sp_write[i])) && sp_per_chg < sp_per)
+				limit = app.btl_chr_sp_max[i] * percent / 100;
+				sp_per_chg = app.btl_chr_sp_write[i] * 100 / app.btl_chr_sp_max[i];
+				if(limit >= app.btl_chr_sp_write[i] && sp_per_chg < sp_per)
 				{
-					dwn_chr = ((int)(i));
-					sp_per = ((int)(sp_per_chg));
+					dwn_chr = i;
+					sp_per = sp_per_chg;
 				}
 			}
 		}
 		else
 		{
-			limit = ((int)(app.btl_chr_sp_max[dat - 1])) * percent / 100;
-			if(limit >= ((int)(app.btl_chr_sp_write[dat - 1])))
+			limit = app.btl_chr_sp_max[dat - 1] * percent / 100;
+			if(limit >= app.btl_chr_sp_write[dat - 1])
 			{
-				dwn_chr = ((int)(dat - 1));
+				dwn_chr = dat - 1;
 			}
 		}
 		
@@ -1009,65 +1009,65 @@ public partial class gameSystem
 		int i;
 		int j;
 		int ijyou_num;
-		ison = ((int)(-1));
-		app.Attack_Target = ((short)((int)(-1)));
+		ison = -1;
+		app.Attack_Target = -1;
 		ijyou_no = -1;
-		ijyou_num = ((int)(ijyou_tbl.Length));
-		if(((int)(mode)) == 0)
+		ijyou_num = ijyou_tbl.Length;
+		if(mode == 0)
 		{
-			ijyou_no = ((int)(have_item_list_idx_get(app, 19, 1)));
+			ijyou_no = have_item_list_idx_get(app, 19, 1);
 		}
-		if(((int)(ijyou_no)) != -1)
+		if(ijyou_no != -1)
 		{
-			for(i = 0; i < ((int)(app.btl_ply_max)); i++)
+			for(i = 0; i < app.btl_ply_max; i++)
 			{
-				if((int)((((int)(app.btl_chr_flg2[i])) & (((int)(33554432))))) != 0)
+				if((app.btl_chr_flg2[i] & 33554432) != 0)
 				{
-					app.Attack_Target = ((short)((int)(i)));
+					app.Attack_Target = (short)i;
 					break;
 				}
 			}
 		}
-		if((int)(app.Attack_Target) == -1)
+		if(app.Attack_Target == -1)
 		{
 			for(j = 0; j < ijyou_num; j++)
 			{
-				if(((int)(mode)) == 0)
+				if(mode == 0)
 				{
-					ijyou_no = ((int)(have_item_list_idx_get(app, heel_item_tbl[j], 1)));
-					if(((int)(ijyou_no)) != -1)
+					ijyou_no = have_item_list_idx_get(app, heel_item_tbl[j], 1);
+					if(ijyou_no != -1)
 					{
-						for(i = 0; i < ((int)(app.btl_ply_max)); i++)
+						for(i = 0; i < app.btl_ply_max; i++)
 						{
-							if((int)((((int)(app.btl_chr_stat[i])) & (((int)(ijyou_tbl[j]))))) != 0)
+							if((app.btl_chr_stat[i] & ijyou_tbl[j]) != 0)
 							{
-								app.Attack_Target = ((short)((int)(i)));
+								app.Attack_Target = (short)i;
 								break;
 							}
 						}
 					}
 				}
-				if(((int)(app.Attack_Target)) != -1)
+				if(app.Attack_Target != -1)
 				{
-					ison = ((int)(1));
-					app.itemIdx = ((int)(ijyou_no));
-					if(((int)(mode)) == 0)
+					ison = 1;
+					app.itemIdx = ijyou_no;
+					if(mode == 0)
 					{
-						ijyou_no = ((int)(have_item_list_idx_get(app, 19, 1)));
+						ijyou_no = have_item_list_idx_get(app, 19, 1);
 					}
 					else
 					{
-						ijyou_no = ((int)(have_item_list_idx_get(app, 20, 0)));
+						ijyou_no = have_item_list_idx_get(app, 20, 0);
 					}
-					if(((int)(ijyou_no)) != -1)
+					if(ijyou_no != -1)
 					{
 						int idx2;
 						
 						for(idx2 = j + 1; idx2 < ijyou_num; idx2++)
 						{
-							if((int)((((int)(app.btl_chr_stat[((int)(app.Attack_Target))])) & (((int)(ijyou_tbl[idx2]))))) != 0)
+							if((app.btl_chr_stat[app.Attack_Target] & ijyou_tbl[idx2]) != 0)
 							{
-								app.itemIdx = ((int)(ijyou_no));
+								app.itemIdx = ijyou_no;
 								break;
 							}
 						}
@@ -1090,86 +1090,86 @@ public partial class gameSystem
 		int _chg;
 
 		_chg = 0;
-		if(((int)(mode)) == 0)
+		if(mode == 0)
 		{
 			
-			_chg = ((int)(100));
-			if(((int)(skill_data_tbl[((int)(app.have_item_list[((int)(app.bh_item_list[dat]))]))][4])) != 10)
+			_chg = 100;
+			if(skill_data_tbl[app.have_item_list[app.bh_item_list[dat]]][4] != 10)
 			{
 				if(!app.bcombo_ply_flg && app.btl_chr_turn[chr_idx] == 1)
 				{
 					_chg = 0;
 				}
-				else if(((int)(app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]])) != 0 && ((int)(app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]])) != 6)
+				else if(app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]] != 0 && app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]] != 6)
 				{
-					_chg = ((int)(gameSystem.KEY_DIR_ANA_ALL));
+					_chg = gameSystem.KEY_DIR_ANA_ALL;
 				}
 			}
 		}
-		else if(((int)(mode)) == 1)
+		else if(mode == 1)
 		{
 			
-			_chg = ((int)(gameSystem.KEY_DIR_26));
+			_chg = gameSystem.KEY_DIR_26;
 
 
-			if(((int)(app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]])) == 3 || ((int)(app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]])) == 9)
+			if(app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]] == 3 || app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]] == 9)
 			{
-				_chg = ((int)(60));
+				_chg = 60;
 			}
 		}
-		else if(((int)(mode)) == 2)
+		else if(mode == 2)
 		{
 			
-			_chg = ((int)(4));
+			_chg = 4;
 
 
-			if(((int)(app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]])) == 0 || ((int)(app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]])) == 6)
+			if(app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]] == 0 || app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]] == 6)
 			{
-				_chg = ((int)(app.bh_item_list_max));
+				_chg = app.bh_item_list_max;
 			}
 			if(_chg > app.bh_item_list_max)
 			{
-				_chg = ((int)(app.bh_item_list_max));
+				_chg = app.bh_item_list_max;
 			}
 		}
-		else if(((int)(mode)) == 3)
+		else if(mode == 3)
 		{
-			_chg = ((int)(gameSystem.KEY_DIR_26));
+			_chg = gameSystem.KEY_DIR_26;
 			
-			if(((int)(app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]])) == 3 || ((int)(app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]])) == 9)
+			if(app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]] == 3 || app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]] == 9)
 			{
-				_chg = ((int)(60));
+				_chg = 60;
 			}
 		}
-		if(((int)(mode)) == 4)
+		if(mode == 4)
 		{
-			_chg = ((int)(1));
-			if(((int)(dat)) == 2 || ((int)(dat)) == 5 || ((int)(dat)) == 6)
+			_chg = 1;
+			if(dat == 2 || dat == 5 || dat == 6)
 			{
 				
-				if(((int)(app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]])) != 0 && ((int)(app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]])) != 6)
+				if(app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]] != 0 && app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]] != 6)
 				{
-					if(((int)(dat)) == 6)
+					if(dat == 6)
 					{
-						if(((int)(hp_down_chr_get(app, gameSystem.KEY_DIR_6, (int)(app.btl_act_que_tbl[0] + 1)))) != -1)
+						if(hp_down_chr_get(app, gameSystem.KEY_DIR_6, app.btl_act_que_tbl[0] + 1) != -1)
 						{
-							_chg = ((int)(2));
+							_chg = 2;
 						}
 					}
-					else if(((int)(hp_down_chr_get(app, gameSystem.KEY_DIR_6, 0))) > 0)
+					else if(hp_down_chr_get(app, gameSystem.KEY_DIR_6, 0) > 0)
 					{
-						_chg = ((int)(10));
+						_chg = 10;
 					}
 				}
 			}
 		}
-		else if(((int)(mode)) == 5)
+		else if(mode == 5)
 		{
-			_chg = ((int)(gameSystem.KEY_DIR_6));
+			_chg = gameSystem.KEY_DIR_6;
 			
-			if(((int)(app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]])) == 3 || ((int)(app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]])) == 9)
+			if(app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]] == 3 || app.scr_hensu[1013 + app.scr_hensu[269 + chr_idx]] == 9)
 			{
-				_chg = ((int)(gameSystem.KEY_DIR_26));
+				_chg = gameSystem.KEY_DIR_26;
 			}
 		}
 
@@ -1193,22 +1193,22 @@ public partial class gameSystem
 
 		int heel_item_num;
 
-		item_use_tag = ((int)(-1));
-		item_use_tag2 = ((int)(-1));
-		if(((int)(mode)) == 0)
+		item_use_tag = -1;
+		item_use_tag2 = -1;
+		if(mode == 0)
 		{
-			heel_item_num = ((int)(hp_heel_item_tbl.Length));
-			nai = ((int)(app.btl_chr_hp_max[chr_idx])) - ((int)(app.btl_chr_hp[chr_idx]));
+			heel_item_num = hp_heel_item_tbl.Length;
+			nai = app.btl_chr_hp_max[chr_idx] - app.btl_chr_hp[chr_idx];
 			
 			
 			for(i = 0; i < heel_item_num; i++)
 			{
-				item_use_tag = ((int)(have_item_list_idx_get(app, hp_heel_item_tbl[i], 1)));
-				if(((int)(item_use_tag)) != -1)
+				item_use_tag = have_item_list_idx_get(app, hp_heel_item_tbl[i], 1);
+				if(item_use_tag != -1)
 				{
-					item_use_tag2 = ((int)(item_use_tag));
+					item_use_tag2 = item_use_tag;
 
-					if(((int)(nai)) <= ((int)(item_effect_no_tbl[((int)(hp_heel_item_tbl[i]))][3])) && (((int)(hp_heel_item_tbl[i])) < 10 || ((int)(sp_down_chr_get(app, gameSystem.KEY_DIR_ANA_ALL, chr_idx + 1))) != -1))
+					if(nai <= item_effect_no_tbl[hp_heel_item_tbl[i]][3] && (hp_heel_item_tbl[i] < 10 || sp_down_chr_get(app, gameSystem.KEY_DIR_ANA_ALL, chr_idx + 1) != -1))
 					{
 						break;
 					}
@@ -1217,32 +1217,32 @@ public partial class gameSystem
 		}
 		else
 		{
-			heel_item_num = ((int)(sp_heel_item_tbl.Length));
-			nai = ((int)(app.btl_chr_sp_max[chr_idx])) - ((int)(app.btl_chr_sp_write[chr_idx]));
+			heel_item_num = sp_heel_item_tbl.Length;
+			nai = app.btl_chr_sp_max[chr_idx] - app.btl_chr_sp_write[chr_idx];
 			for(i = 0; i < heel_item_num; i++)
 			{
-				item_use_tag = ((int)(have_item_list_idx_get(app, sp_heel_item_tbl[i], 1)));
-				if(((int)(item_use_tag)) != -1)
+				item_use_tag = have_item_list_idx_get(app, sp_heel_item_tbl[i], 1);
+				if(item_use_tag != -1)
 				{
-					item_use_tag2 = ((int)(item_use_tag));
+					item_use_tag2 = item_use_tag;
 					
-					if(((int)(sp_heel_item_tbl[i])) < 10)
+					if(sp_heel_item_tbl[i] < 10)
 					{
-						if(((int)(nai)) <= ((int)(item_effect_no_tbl[((int)(sp_heel_item_tbl[i]))][3])))
+						if(nai <= item_effect_no_tbl[sp_heel_item_tbl[i]][3])
 						{
 							break;
 						}
 					}
-					else if(((int)(nai)) <= ((int)(item_heal_hmp_add_tbl[1][((int)(sp_heel_item_tbl[i]))-10])) && ((int)(hp_down_chr_get(app, gameSystem.KEY_DIR_ANA_ALL, chr_idx + 1))) != -1)
+					else if(nai <= item_heal_hmp_add_tbl[1][sp_heel_item_tbl[i]-10] && hp_down_chr_get(app, gameSystem.KEY_DIR_ANA_ALL, chr_idx + 1) != -1)
 					{
 						break;
 					}
 				}
 			}
 		}
-		if(((int)(item_use_tag)) == -1 && ((int)(item_use_tag2)) != -1)
+		if(item_use_tag == -1 && item_use_tag2 != -1)
 		{
-			item_use_tag = ((int)(item_use_tag2));
+			item_use_tag = item_use_tag2;
 		}
 		return(item_use_tag);
 	}
@@ -1256,38 +1256,38 @@ public partial class gameSystem
 	{
 		int lv;
 		
-		lv = ((int)(app.btl_chr_mnd[chr_idx])) + ((int)(app.btl_chr_mnd2[chr_idx]));
-		if(((int)((((int)(app.btl_chr_flg3[chr_idx])) & (((int)(65536)))))) != 0)
+		lv = app.btl_chr_mnd[chr_idx] + app.btl_chr_mnd2[chr_idx];
+		if((app.btl_chr_flg3[chr_idx] & 65536) != 0)
 		{
 			int type_no;
 			
-			type_no = ((int)(get_rev_type_no(app, ((int)(app.scr_hensu[269 + chr_idx])), ((int)(app.now_rev_idx[chr_idx])))));
-			if(((int)(type_no)) == 0)
+			type_no = get_rev_type_no(app, app.scr_hensu[269 + chr_idx], app.now_rev_idx[chr_idx]);
+			if(type_no == 0)
 			{
 				lv += lv / 10;
 			}
-			else if(((int)(type_no)) == 2)
+			else if(type_no == 2)
 			{
 				lv += lv * 3 / 10;
 			}
-			else if(((int)(type_no)) == 1)
+			else if(type_no == 1)
 			{
 				lv += lv / 20;
 			}
-			else if(((int)(type_no)) == 3)
+			else if(type_no == 3)
 			{
 				lv += lv / 5;
 			}
 		}
-		if(((int)(app.btl_chr_add_mnd[chr_idx])) + ((int)(app.btl_chr_add_mnd2[chr_idx])) != 0)
+		if(app.btl_chr_add_mnd[chr_idx] + app.btl_chr_add_mnd2[chr_idx] != 0)
 		{
-			if(((int)(app.btl_chr_add_mnd[chr_idx])) + ((int)(app.btl_chr_add_mnd2[chr_idx])) > 0)
+			if(app.btl_chr_add_mnd[chr_idx] + app.btl_chr_add_mnd2[chr_idx] > 0)
 			{
-				lv += lv * ((int)((((int)(app.btl_chr_add_mnd[chr_idx])) << 1) + ((int)(app.btl_chr_add_mnd2[chr_idx])))) / 100;
+				lv += lv * ((app.btl_chr_add_mnd[chr_idx] << 1) + app.btl_chr_add_mnd2[chr_idx]) / 100;
 			}
 			else
 			{
-				lv += lv * (((int)(app.btl_chr_add_mnd[chr_idx])) + ((int)(app.btl_chr_add_mnd2[chr_idx]))) / 100;
+				lv += lv * (app.btl_chr_add_mnd[chr_idx] + app.btl_chr_add_mnd2[chr_idx]) / 100;
 			}
 		}
 		return(lv);
@@ -1308,17 +1308,17 @@ public partial class gameSystem
 		int item_use_tag;
 		int heel_item_num;
 		
-		item_use_tag = ((int)(-1));
-		skill_use_tag = ((int)(-1));
-		skill_use_tag2 = ((int)(-1));
+		item_use_tag = -1;
+		skill_use_tag = -1;
+		skill_use_tag2 = -1;
 		
-		heel_item_num = ((int)(hp_heel_item_tbl_num.Length));
-		if(((int)(mode)) == 1)
+		heel_item_num = hp_heel_item_tbl_num.Length;
+		if(mode == 1)
 		{
-			heel_item_num = ((int)(zen_hp_heel_item_tbl.Length));
+			heel_item_num = zen_hp_heel_item_tbl.Length;
 		}
 		
-		nai = ((int)(app.btl_chr_hp_max[chr_idx])) - ((int)(app.btl_chr_hp[chr_idx]));
+		nai = app.btl_chr_hp_max[chr_idx] - app.btl_chr_hp[chr_idx];
 		
 		
 		
@@ -1327,37 +1327,37 @@ public partial class gameSystem
 			
 			int eff_num;
 			
-			if(((int)(mode)) == 1)
+			if(mode == 1)
 			{
-				item_use_tag = ((int)(have_item_list_idx_get(app, zen_hp_heel_item_tbl[i], 1)));
+				item_use_tag = have_item_list_idx_get(app, zen_hp_heel_item_tbl[i], 1);
 				eff_num = zen_hp_heel_item_tbl[i];
 			}
 			else
 			{
-				item_use_tag = ((int)(have_item_list_idx_get(app, hp_heel_item_tbl_num[i], 1)));
+				item_use_tag = have_item_list_idx_get(app, hp_heel_item_tbl_num[i], 1);
 				eff_num = hp_heel_item_tbl_num[i];
 			}
 			
-			if(((int)(item_use_tag)) != -1 && ((int)(app.btl_chr_sp_write[chr_idx2])) < ((int)(btl_skl_sp_get(app, ((int)(app.have_item_list[((int)(item_use_tag))]))))) && !app.bcombo_ply_flg)
+			if(item_use_tag != -1 && app.btl_chr_sp_write[chr_idx2] < btl_skl_sp_get(app, app.have_item_list[item_use_tag]) && !app.bcombo_ply_flg)
 			{
-				item_use_tag = ((int)(-1));
+				item_use_tag = -1;
 			}
-			if(((int)(item_use_tag)) != -1)
+			if(item_use_tag != -1)
 			{
 				int heal_num;
 				
-				skill_use_tag2 = ((int)(item_use_tag));
+				skill_use_tag2 = item_use_tag;
 				
-				heal_num = ((int)(heel_hp_damage_get(app, btl_chr_int_get(app, chr_idx2), eff_num, chr_idx2)));
-				if(((int)(nai)) <= ((int)(heal_num)))
+				heal_num = heel_hp_damage_get(app, btl_chr_int_get(app, chr_idx2), eff_num, chr_idx2);
+				if(nai <= heal_num)
 				{
 					break;
 				}
 			}
 		}
-		if(((int)(item_use_tag)) == -1 && ((int)(skill_use_tag2)) != -1)
+		if(item_use_tag == -1 && skill_use_tag2 != -1)
 		{
-			item_use_tag = ((int)(skill_use_tag2));
+			item_use_tag = skill_use_tag2;
 		}
 		return(item_use_tag);
 	}

@@ -85,14 +85,14 @@ partial class gameSystem {
 				{
 					height = -1;
 					ptn = app.btl_chr_ptn[i];
-					scr = (int) app.scr_hensu[269 + i];
+					scr = app.scr_hensu[269 + i];
 					alp_wk = app.btl_chr_height[i];
 
 					btl_chr_2d_pos_set( app, i, 0 + scr );
 
 					/* 映像を描画する位置 */
-					draw_x = pos_x_get( app, i, (int) app.btl_chr_down_x[i] ) + shared_data.btl_scr_ofs_x;
-					draw_y = pos_y_get( app, i, (int) app.btl_chr_down_y[i] );
+					draw_x = pos_x_get( app, i, app.btl_chr_down_x[i] ) + shared_data.btl_scr_ofs_x;
+					draw_y = pos_y_get( app, i, app.btl_chr_down_y[i] );
 
 					/* ダメージの描画(バトルで使用)  -  如何なる状態でも描画する */
 					j = dam_draw_now_chk( app, i, 1 );
@@ -546,16 +546,16 @@ partial class gameSystem {
 					{
 						if( app.btl_tag_set_tbl[i] != -1 )
 						{
-							attr = (int) app.Attack_Target;
-							j = (int) (app.Attack_Target = app.btl_tag_set_tbl[i] );
+							attr = app.Attack_Target;
+							j = app.Attack_Target = app.btl_tag_set_tbl[i] ;
 							
 							// Ranged weapon checks run in order 1, 0, 2. On a match, each enemy
 							// passing zen_tag_chk is made the actor in btl_act_que_tbl[0] for one
 							// effect draw. The real actor is kept in gon and restored after the
 							// loop.
-							if( (app.other_flg & 8) != 0   &&   atk_hani_chg_soubi_chk( app, (int) app.Attack_Target, 1 ) != 0 )
+							if( (app.other_flg & 8) != 0   &&   atk_hani_chg_soubi_chk( app, app.Attack_Target, 1 ) != 0 )
 							{
-								gon = (int) app.btl_act_que_tbl[0];
+								gon = app.btl_act_que_tbl[0];
 			
 								for( bj = app.btl_ply_max ; bj < app.btl_chr_max ; bj++ )
 								{
@@ -569,15 +569,15 @@ partial class gameSystem {
 			
 								app.btl_act_que_tbl[0] = (short) gon;
 							}
-							else if( (app.other_flg & 8) != 0   &&   atk_hani_chg_soubi_chk( app, (int) app.Attack_Target, 0 ) != 0 )
+							else if( (app.other_flg & 8) != 0   &&   atk_hani_chg_soubi_chk( app, app.Attack_Target, 0 ) != 0 )
 							{
-								gon = (int) app.btl_act_que_tbl[0];
+								gon = app.btl_act_que_tbl[0];
 			
 								for( bj = app.btl_ply_max ; bj < app.btl_chr_max ; bj++ )
 								{
 									// Same column: (area - 4) % 3 must match, so areas 4 and 7
 									// both give column 0.
-									if( ( (int) app.btl_chr_area[gon] - 4) % 3 == ( (int) app.btl_chr_area[bj] - 4) % 3   &&   zen_tag_chk( app, bj ) != 0 )
+									if( ( app.btl_chr_area[gon] - 4) % 3 == ( app.btl_chr_area[bj] - 4) % 3   &&   zen_tag_chk( app, bj ) != 0 )
 									{
 										app.btl_act_que_tbl[0] = (short) bj;
 										btl_efe_draw( app, j );
@@ -588,9 +588,9 @@ partial class gameSystem {
 
 								app.btl_act_que_tbl[0] = (short) gon;
 							}
-							else if( (app.other_flg & 8) != 0   &&   atk_hani_chg_soubi_chk( app, (int) app.Attack_Target, 2 ) != 0 )
+							else if( (app.other_flg & 8) != 0   &&   atk_hani_chg_soubi_chk( app, app.Attack_Target, 2 ) != 0 )
 							{
-								gon = (int) app.btl_act_que_tbl[0];
+								gon = app.btl_act_que_tbl[0];
 			
 								for( bj = app.btl_ply_max ; bj < app.btl_chr_max ; bj++ )
 								{
@@ -665,7 +665,7 @@ partial class gameSystem {
 								draw_flg++;
 							}
 
-							if( (app.other_flg & 8) != 0   &&   atk_hani_chg_soubi_chk( app, (int) app.btl_act_que_tbl[0], -1 ) != 0 )
+							if( (app.other_flg & 8) != 0   &&   atk_hani_chg_soubi_chk( app, app.btl_act_que_tbl[0], -1 ) != 0 )
 							{
 								app.Attack_Target = (short) attr;
 								break;
@@ -683,7 +683,7 @@ partial class gameSystem {
 						/* 多段攻撃後の処理 */
 						if( (app.other_flg & 8) != 0 )
 						{
-							if( app.btl_chr_hp_write[(int) app.btl_act_que_tbl[0]] > 0 )
+							if( app.btl_chr_hp_write[app.btl_act_que_tbl[0]] > 0 )
 							{
 								app.Attack_Target = app.btl_counter_use_idx = app.btl_tag_set_tbl[i];	/* target 状態管理用に、今のターゲットを代入 */
 							}else{
@@ -714,14 +714,14 @@ partial class gameSystem {
 					
 					if( app.btl_effect == 14   &&   app.btl_pha == KEY_DIR_18   &&   (app.other_flg & KEY_DIR_2) == 0 )
 					{
-						if( (app.btl_chr_stat[(int) app.btl_act_que_tbl[0]] & 0x9f00) != 0   ||
-						    app.btl_chr_hp[(int) app.btl_act_que_tbl[0]] < app.btl_chr_hp_max[(int) app.btl_act_que_tbl[0]] / 5 )
+						if( (app.btl_chr_stat[app.btl_act_que_tbl[0]] & 0x9f00) != 0   ||
+						    app.btl_chr_hp[app.btl_act_que_tbl[0]] < app.btl_chr_hp_max[app.btl_act_que_tbl[0]] / 5 )
 						{
 							btl_animation_req( app.scr_hensu[269 + app.btl_act_que_tbl[0]], 6, 0, 0 );
 						}
 						else
 						{
-							btl_animation_req( app.scr_hensu[269 + app.btl_act_que_tbl[0]], motion_chg_chk( app, (int) app.btl_act_que_tbl[0], 0 ), 0, 0 );
+							btl_animation_req( app.scr_hensu[269 + app.btl_act_que_tbl[0]], motion_chg_chk( app, app.btl_act_que_tbl[0], 0 ), 0, 0 );
 						}
 					}
 				}
@@ -751,9 +751,9 @@ partial class gameSystem {
 						
 						if( GSYS.cobj_data_obj[8 + app.btl_act_que_tbl[0] - app.btl_ply_max] != null )
 						{
-							g3d_col_set_chr( app, app.btl_act_que_tbl[0 ] , app.btl_chr_col[(int)app.btl_act_que_tbl[0],0] , app.btl_chr_col[(int)app.btl_act_que_tbl[0],1], app.btl_chr_col[(int)app.btl_act_que_tbl[0],2] , alp_rate, 0);
+							g3d_col_set_chr( app, app.btl_act_que_tbl[0 ] , app.btl_chr_col[app.btl_act_que_tbl[0],0] , app.btl_chr_col[app.btl_act_que_tbl[0],1], app.btl_chr_col[app.btl_act_que_tbl[0],2] , alp_rate, 0);
 						
-							app.btl_chr_flg[(int) app.btl_act_que_tbl[0]] |= 8;
+							app.btl_chr_flg[app.btl_act_que_tbl[0]] |= 8;
 							// btl_chr_vector makes sure the 180 degree turn is applied only once,
 							// not on every frame of the fade.
 							if( app.btl_chr_vector[app.btl_act_que_tbl[0]] == 0 ){
@@ -913,8 +913,8 @@ partial class gameSystem {
 					{
 						if( app.btl_tag_set_tbl[i] != -1 )
 						{
-							bj = (int) (app.Attack_Target = app.btl_tag_set_tbl[i]);
-							draw_flg = skill_effect_draw_end( app, (int) app.Attack_Target );
+							bj = app.Attack_Target = app.btl_tag_set_tbl[i];
+							draw_flg = skill_effect_draw_end( app, app.Attack_Target );
 		
 							if( draw_flg != 0 )
 							{
@@ -953,7 +953,7 @@ partial class gameSystem {
 				if( app.btl_tag_set_tbl[i] != -1   &&   ace_shade_chk( app, app.btl_tag_set_tbl[i] ) == 0 )
 				{
 
-					stat_chg_draw( app, app.btl_tag_set_tbl[i], app.btl_chr_drain_damage[app.btl_tag_set_tbl[i]], (int) draw_flg * 5 );
+					stat_chg_draw( app, app.btl_tag_set_tbl[i], app.btl_chr_drain_damage[app.btl_tag_set_tbl[i]], draw_flg * 5 );
 					draw_flg++;
 				}
 			}
@@ -1002,7 +1002,7 @@ partial class gameSystem {
 
 						if( reflect_chk( app, scr ) != 0 )
 						{
-							scr = (int) app.btl_act_que_tbl[0];
+							scr = app.btl_act_que_tbl[0];
 						}
 
 						if( scr < app.btl_ply_max )

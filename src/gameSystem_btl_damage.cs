@@ -46,7 +46,7 @@ public partial class gameSystem {
             }
         }
         // In a tutorial battle, moving a character also resets all 12 action time counters.
-        if ((int)app.btl_tut_flg != 0) {
+        if (app.btl_tut_flg != 0) {
             for (a = 0; a < KEY_DIR_SC_UP; a++) {
                 app.btl_act_que_time_cnt[a] = 0;
             }
@@ -154,7 +154,7 @@ public partial class gameSystem {
         // jskl_set_flg stays true only while these monster traits are applied.
         app.jskl_set_flg = true;
         if (idx < app.btl_ply_max) {
-            int a = (int)app.scr_hensu[0x10D + idx];
+            int a = app.scr_hensu[0x10D + idx];
         }
         else {
             if ((app.monster_dat_tbl[idx - app.btl_ply_max][KEY_DIR_7] & KEY_DIR_2) != 0) {
@@ -191,12 +191,12 @@ public partial class gameSystem {
             m = get_chr_wep_item_no(app, app.scr_hensu[269 + use_idx], app.use_wep_idx);
             if (m != -1) {
                 // Weapon type 1 uses the mind-versus-magic-defence pair in the physical formula.
-                if ((int)item_dat_tbl[m][1] == 1) {
+                if (item_dat_tbl[m][1] == 1) {
                     f = b;
                     a = d;
                 }
-                f += get_equ_wep_atk(app, (int)app.scr_hensu[269 + use_idx], 3, (int)app.use_wep_idx);
-                b += get_equ_wep_atk(app, (int)app.scr_hensu[269 + use_idx], 3, (int)app.use_wep_idx);
+                f += get_equ_wep_atk(app, app.scr_hensu[269 + use_idx], 3, app.use_wep_idx);
+                b += get_equ_wep_atk(app, app.scr_hensu[269 + use_idx], 3, app.use_wep_idx);
             }
         }
         // For skill commands with index 80 or above, the given mode is overridden. Magic is chosen
@@ -213,8 +213,8 @@ public partial class gameSystem {
             // A target with negative defence takes only fixed or 1-point damage, unless this is a
             // critical hit. In that case a = 100 is used as its defence below.
             if (app.btl_chr_def[target_idx] <= -1) {
-                if ((int)skill_data_tbl[app.skillIdxSta][8] == 79) {
-                    e = (int)skill_data_tbl[app.skillIdxSta][7];
+                if (skill_data_tbl[app.skillIdxSta][8] == 79) {
+                    e = skill_data_tbl[app.skillIdxSta][7];
                     return e;
                 }
                 if (app.metal_atk_miss_flg) {
@@ -246,11 +246,11 @@ public partial class gameSystem {
             }
             return g;
         }
-        if ((int)skill_data_tbl[app.skillIdxSta][8] == KEY_DIR_24) {
+        if (skill_data_tbl[app.skillIdxSta][8] == KEY_DIR_24) {
             if (app.btl_esc_flg || target_idx < app.btl_ply_max) {
                 // Column 11 is a percentage of the target's current HP. For example, 25 against
                 // 800 HP gives 200, which is halved for a player with flag bit 1.
-                g = (int)skill_data_tbl[app.skillIdxSta][11];
+                g = skill_data_tbl[app.skillIdxSta][11];
                 l = app.btl_chr_hp_write[target_idx];
                 g = l * g / 100;
                 g = damage_counter_stop(app, g, 0);
@@ -260,12 +260,12 @@ public partial class gameSystem {
                 return g;
             }
         }
-        if ((int)skill_data_tbl[app.skillIdxSta][8] == 254) {
+        if (skill_data_tbl[app.skillIdxSta][8] == 254) {
             if (use_idx >= app.btl_ply_max && app.hokaku_chr_idx[use_idx - app.btl_ply_max] != -1) {
-                return app.btl_chr_hp_write[(int)app.hokaku_chr_idx[use_idx - app.btl_ply_max]];
+                return app.btl_chr_hp_write[app.hokaku_chr_idx[use_idx - app.btl_ply_max]];
             }
         }
-        else if ((int)skill_data_tbl[app.skillIdxSta][8] == 0x46) {
+        else if (skill_data_tbl[app.skillIdxSta][8] == 0x46) {
             if (app.btl_esc_flg || target_idx < app.btl_ply_max) {
                 app.dam_limit_flg = true;
                 app.hinshi_hit_flg = true;
@@ -288,21 +288,21 @@ public partial class gameSystem {
             e = add_para_hosei_dam_get(app, use_idx, target_idx, e, mode);
             
             if (use_idx < app.btl_ply_max) {
-                i = (int)app.scr_hensu[269 + use_idx];
-                if ((int)app.scr_hensu[514 + i] < 0 || ((app.btl_chr_flg2[use_idx] & 1073741824) == 0 && (int)item_dat_tbl[m][1] != 1 && (int)item_dat_tbl[m][1] != 2)) {
-                    if ((int)app.btl_chr_pos[use_idx] == 1) {
+                i = app.scr_hensu[269 + use_idx];
+                if (app.scr_hensu[514 + i] < 0 || ((app.btl_chr_flg2[use_idx] & 1073741824) == 0 && item_dat_tbl[m][1] != 1 && item_dat_tbl[m][1] != 2)) {
+                    if (app.btl_chr_pos[use_idx] == 1) {
                         // Position 1 removes a quarter and position 2 removes a third. This is
                         // applied to the attacker's position and then again to the target's, each
                         // on the already reduced value.
                         e -= e / 4;
                     }
-                    else if ((int)app.btl_chr_pos[use_idx] == 2) {
+                    else if (app.btl_chr_pos[use_idx] == 2) {
                         e -= e / 3;
                     }
-                    if ((int)app.btl_chr_pos[target_idx] == 2) {
+                    if (app.btl_chr_pos[target_idx] == 2) {
                         e -= e / 3;
                     }
-                    else if ((int)app.btl_chr_pos[target_idx] == 1) {
+                    else if (app.btl_chr_pos[target_idx] == 1) {
                         e -= e / 4;
                     }
                 }
@@ -315,17 +315,17 @@ public partial class gameSystem {
                 // brave_skill_flg skips only the monster attacker's own position penalty. The
                 // target's position still applies.
                 if (!app.brave_skill_flg) {
-                    if ((int)app.btl_chr_pos[use_idx] == 2) {
+                    if (app.btl_chr_pos[use_idx] == 2) {
                         e -= e / 3;
                     }
-                    else if ((int)app.btl_chr_pos[use_idx] == 1) {
+                    else if (app.btl_chr_pos[use_idx] == 1) {
                         e -= e / 4;
                     }
                 }
-                if ((int)app.btl_chr_pos[target_idx] == 2) {
+                if (app.btl_chr_pos[target_idx] == 2) {
                     e -= e / 3;
                 }
-                else if ((int)app.btl_chr_pos[target_idx] == 1) {
+                else if (app.btl_chr_pos[target_idx] == 1) {
                     e -= e / 4;
                 }
             }
@@ -360,7 +360,7 @@ public partial class gameSystem {
             e >>= 1;
         }
         // Skill type KEY_DIR_10 is the only case that skips damage_counter_stop.
-        if ((int)skill_data_tbl[app.skillIdxSta][8] == KEY_DIR_10) {
+        if (skill_data_tbl[app.skillIdxSta][8] == KEY_DIR_10) {
         }
         else {
             e = damage_counter_stop(app, e, 0);
@@ -385,7 +385,7 @@ public partial class gameSystem {
                 // A target with negative defence allows a critical only on a 30% roll, or on the
                 // player's weapon KEY_DIR_30 roll. Otherwise the attack is marked as a miss
                 // against it.
-                if ((int)app.btl_chr_def[tag] > -1 || srnd(app) % 100 >= 70) {
+                if (app.btl_chr_def[tag] > -1 || srnd(app) % 100 >= 70) {
                     app.atk_critical_flg = true;
                 }
                 else if (idx < app.btl_ply_max && srnd(app) % 100 + 1 < get_wep_param_chk(app, get_chr_wep_param_no(app, app.scr_hensu[269 + idx], app.btl_chr_now_wep_idx[idx]), KEY_DIR_30)) {
@@ -420,7 +420,7 @@ public partial class gameSystem {
         app.nor_atk_hit_flg[target] = false;
         app.nor_atk_cri_flg[target] = false;
         app.attack_hit_flg = true;
-        if ((int)app.btl_tut_flg != 0) {
+        if (app.btl_tut_flg != 0) {
             return;
         }
         // Evasion is 2% plus the player target's weapon KEY_DIR_14 parameter. It is rolled before
@@ -429,7 +429,7 @@ public partial class gameSystem {
             app.attack_hit_flg = false;
         }
         else if (srnd(app) % 100 < a) {
-            if ((int)app.btl_chr_def[target] > -1 || srnd(app) % 100 >= 70) {
+            if (app.btl_chr_def[target] > -1 || srnd(app) % 100 >= 70) {
                 app.other_flg |= SYS_KEY_BUTTON_ON;
             }
             else if (idx < app.btl_ply_max && srnd(app) % 100 + 1 < get_wep_param_chk(app, get_chr_wep_param_no(app, app.scr_hensu[269 + idx], app.btl_chr_now_wep_idx[idx]), KEY_DIR_30)) {
@@ -466,7 +466,7 @@ public partial class gameSystem {
             // is none, it falls through to the normal search from the side's first index.
             if (mode == 3) {
                 for (; a < b; a++) {
-                    if (app.btl_chr_hp[a] > 0 && (app.btl_chr_flg[a] & 0x1000000) == 0 && (int)app.btl_chr_pos[a] != 2 && (int)app.btl_chr_pos[a] != 1) {
+                    if (app.btl_chr_hp[a] > 0 && (app.btl_chr_flg[a] & 0x1000000) == 0 && app.btl_chr_pos[a] != 2 && app.btl_chr_pos[a] != 1) {
                         break;
                     }
                 }
@@ -571,13 +571,13 @@ public partial class gameSystem {
                 app.btl_chr_vector[a] = 1;
                 // Position 0 becomes 1 and any other position becomes 0. The character is then
                 // moved back by its position times its back offset.
-                if ((int)app.btl_chr_pos[a] == 0) {
+                if (app.btl_chr_pos[a] == 0) {
                     app.btl_chr_pos[a] = 1;
                 }
                 else {
                     app.btl_chr_pos[a] = 0;
                 }
-                btl_chr_pos_reset(app, a, 0, (float)((int)app.btl_chr_pos[a] * btl_chr_back_pos_ofs[a]), 0.7f, 0.7f, 0.7f);
+                btl_chr_pos_reset(app, a, 0, (float)(app.btl_chr_pos[a] * btl_chr_back_pos_ofs[a]), 0.7f, 0.7f, 0.7f);
             }
             act_time_ini(app, 3);
         }
@@ -601,7 +601,7 @@ public partial class gameSystem {
         for (int a = 1; a < max; a++) {
             int b = a - 1;
             for (; b >= 0; b--) {
-                int d = app.btl_chr_agl[(int)app.btl_act_que_tbl[b + str_idx]];
+                int d = app.btl_chr_agl[app.btl_act_que_tbl[b + str_idx]];
                 int e = app.btl_chr_agl[a + min_idx];
                 if (d < e) {
                     // The slot index simplifies to b + 1, so this shifts the slower entry up one
@@ -673,7 +673,7 @@ public partial class gameSystem {
         // Takes the first free slot of 900, marked by -1 in column 0. When all slots are full
         // nothing is queued, but the processed amount is still returned.
         for (a = 0; a < 900; a++) {
-            if ((int)app.req_dam_tbl[a][0] == -1) {
+            if (app.req_dam_tbl[a][0] == -1) {
                 app.req_dam_tbl[a][0] = (short)idx;
                 app.req_dam_tbl_num[a] = damage;
                 app.req_dam_tbl[a][2] = (short)flg;
@@ -686,18 +686,18 @@ public partial class gameSystem {
                 // Auto battle drops a non-negative wait to 0, halves the size of a negative one,
                 // and shortens the time by 2.
                 if (app.btl_auto_flg) {
-                    if ((int)app.req_dam_tbl[a][4] >= 0) {
+                    if (app.req_dam_tbl[a][4] >= 0) {
                         app.req_dam_tbl[a][4] = 0;
                     }
                     else {
-                        app.req_dam_tbl[a][4] = (short)((int)app.req_dam_tbl[a][4] * -1 / 2);
+                        app.req_dam_tbl[a][4] = (short)(app.req_dam_tbl[a][4] * -1 / 2);
                     }
                     app.req_dam_tbl[a][3] -= 2;
                     app.req_dam_tbl[a][6] = app.req_dam_tbl[a][3];
                 }
                 else {
-                    if ((int)app.req_dam_tbl[a][4] < 0) {
-                        app.req_dam_tbl[a][4] = (short)((int)app.req_dam_tbl[a][4] * -1);
+                    if (app.req_dam_tbl[a][4] < 0) {
+                        app.req_dam_tbl[a][4] = (short)(app.req_dam_tbl[a][4] * -1);
                     }
                     b = damage_bunkai_set(app, a, damage);
                     // When damage_bunkai_set returns 4 or more, the time grows by that value minus

@@ -148,13 +148,13 @@ public partial class gameSystem
                                     }
                                     // -268435457 equals ~268435456, so this clears that one bit on
                                     // the acting combatant.
-                                    app.btl_chr_flg[(int)app.btl_act_que_tbl[0]] = (app.btl_chr_flg[(int)app.btl_act_que_tbl[0]] & -268435457);
+                                    app.btl_chr_flg[app.btl_act_que_tbl[0]] = app.btl_chr_flg[app.btl_act_que_tbl[0]] & -268435457;
                                 }
                                 else
                                 {
                                     if (app.btl_act_que_tbl[0] < app.btl_ply_max)
                                     {
-                                        DRAW_SPD += this.get_wep_param_chk(app, this.get_chr_wep_param_no(app, app.scr_hensu[269 + (int)app.btl_act_que_tbl[0]], app.btl_chr_now_wep_idx[(int)app.btl_act_que_tbl[0]]), 36);
+                                        DRAW_SPD += this.get_wep_param_chk(app, this.get_chr_wep_param_no(app, app.scr_hensu[269 + app.btl_act_que_tbl[0]], app.btl_chr_now_wep_idx[app.btl_act_que_tbl[0]]), 36);
                                     }
                                     // 262146 is 262144 | 2, so either bit selects this branch. Bit
                                     // 1 adds a second draw whose amount comes from
@@ -197,18 +197,18 @@ public partial class gameSystem
                                             this.btl_msg_log_clear(app);
                                             if (gameSystem.japan)
                                             {
-                                                if (app.monster_dat_tbl[(int)app.livera_chr_idx - app.btl_ply_max][16] != -1)
+                                                if (app.monster_dat_tbl[app.livera_chr_idx - app.btl_ply_max][16] != -1)
                                                 {
-                                                    this.btl_msg_log_set2(app, "ノーマル：" + gameSystem.item_nam_tbl[app.monster_dat_tbl[(int)app.livera_chr_idx - app.btl_ply_max][16]], 60);
+                                                    this.btl_msg_log_set2(app, "ノーマル：" + gameSystem.item_nam_tbl[app.monster_dat_tbl[app.livera_chr_idx - app.btl_ply_max][16]], 60);
                                                 }
                                                 else
                                                 {
                                                     this.btl_msg_log_set2(app, "ノーマル：なし", 60);
                                                 }
                                             }
-                                            else if (app.monster_dat_tbl[(int)app.livera_chr_idx - app.btl_ply_max][16] != -1)
+                                            else if (app.monster_dat_tbl[app.livera_chr_idx - app.btl_ply_max][16] != -1)
                                             {
-                                                this.btl_msg_log_set2(app, "Normal: " + gameSystem.e_item_nam_tbl[app.monster_dat_tbl[(int)app.livera_chr_idx - app.btl_ply_max][16]], 60);
+                                                this.btl_msg_log_set2(app, "Normal: " + gameSystem.e_item_nam_tbl[app.monster_dat_tbl[app.livera_chr_idx - app.btl_ply_max][16]], 60);
                                             }
                                             else
                                             {
@@ -238,12 +238,12 @@ public partial class gameSystem
                                     // The revival amount grows by the player actor's weapon
                                     // parameter 36 as a percentage; for example, 30 + 30 * 20 /
                                     // 100 = 36.
-                                    Item_Status += Item_Status * this.get_wep_param_chk(app, this.get_chr_wep_param_no(app, app.scr_hensu[269 + (int)app.btl_act_que_tbl[0]], app.btl_chr_now_wep_idx[(int)app.btl_act_que_tbl[0]]), 36) / 100;
+                                    Item_Status += Item_Status * this.get_wep_param_chk(app, this.get_chr_wep_param_no(app, app.scr_hensu[269 + app.btl_act_que_tbl[0]], app.btl_chr_now_wep_idx[app.btl_act_que_tbl[0]]), 36) / 100;
                                 }
                                 this.revival_set(app, idx, Item_Status);
                                 app.btl_pha = 32;
                                 this.btl_msg_log_clear(app);
-                                app.btl_chr_flg[(int)app.btl_act_que_tbl[0]] = (app.btl_chr_flg[(int)app.btl_act_que_tbl[0]] & -268435457);
+                                app.btl_chr_flg[app.btl_act_que_tbl[0]] = app.btl_chr_flg[app.btl_act_que_tbl[0]] & -268435457;
                             }
                             else
                             {
@@ -298,7 +298,7 @@ public partial class gameSystem
                         for (dam = 0; dam < dam_max; dam++)
                         {
                             int Damage_Mag;
-                            app.btl_damage_point = this.btl_damage_get(app, (int)prv, (int)fore, 0);
+                            app.btl_damage_point = this.btl_damage_get(app, prv, fore, 0);
                             app.atk_dam_late = 1;
                             //  攻撃に当たってない
                             if (!app.nor_atk_hit_flg[fore] || (app.btl_chr_flg[fore] & 0x1080000) != 0)
@@ -319,7 +319,7 @@ public partial class gameSystem
                             if (app.btl_damage_point > 1)
                             {
                                 //  特定倍率、特定装備ダメージ補正
-                                app.btl_damage_point = this.nor_atk_dam_chk_chk(app, (int)prv, (int)fore, app.btl_damage_point);
+                                app.btl_damage_point = this.nor_atk_dam_chk_chk(app, prv, fore, app.btl_damage_point);
                                 if (!app.nor_atk_hit_flg[fore] || (app.btl_chr_flg[fore] & 0x1080000) != 0)
                                 {
                                     app.btl_damage_point = this.damage_counter_stop(app, app.btl_damage_point, 0);
@@ -337,7 +337,7 @@ public partial class gameSystem
                             // on the first hit that deals damage. It stays 0 for enemy attackers.
                             if (prv < app.btl_ply_max && dam == 0 && app.btl_damage_point >= 1)
                             {
-                                bunsan_wep_param = this.get_wep_param_chk(app, this.get_chr_wep_param_no(app, app.scr_hensu[269 + (int)prv], app.btl_chr_now_wep_idx[(int)prv]), 22);
+                                bunsan_wep_param = this.get_wep_param_chk(app, this.get_chr_wep_param_no(app, app.scr_hensu[269 + prv], app.btl_chr_now_wep_idx[prv]), 22);
                             }
                             // srnd is evaluated before the dam == 0 test, so every hit draws a
                             // random number even though only the first hit can trigger the effect.
@@ -351,7 +351,7 @@ public partial class gameSystem
                                 {
                                     if (app.btl_chr_def[fore] != -1)
                                     {
-                                        this.btl_death_set(app, (int)fore, 0);
+                                        this.btl_death_set(app, fore, 0);
                                         if (gameSystem.japan)
                                         {
                                             this.btl_msg_log_set(app, "武器の即死効果が発動した！", string.Empty, 28);
@@ -373,20 +373,20 @@ public partial class gameSystem
                             // even damage is multiplied by four through damage_counter_stop. For
                             // example, 7 becomes -3 and 8 becomes 32 before that call. Zero damage
                             // counts as even, so it stays 0.
-                            if (this.chr_soubi_chk(app, (int)prv, 266) != 0)
+                            if (this.chr_soubi_chk(app, prv, 266) != 0)
                             {
                                 if (app.btl_damage_point % 2 == 1)
                                 {
                                     app.btl_damage_point = app.btl_damage_point / 2 * -1;
                                     if (prv < app.btl_ply_max)
                                     {
-                                        app.btl_damage_point = this.dam_draw_req_sub(app, (int)fore, app.btl_damage_point, er_cnt, Damage_Mag);
+                                        app.btl_damage_point = this.dam_draw_req_sub(app, fore, app.btl_damage_point, er_cnt, Damage_Mag);
                                     }
                                     else
                                     {
                                         // Draws for enemy attackers receive er_cnt + 15 instead of
                                         // er_cnt.
-                                        app.btl_damage_point = this.dam_draw_req_sub(app, (int)fore, app.btl_damage_point, er_cnt + 15, Damage_Mag);
+                                        app.btl_damage_point = this.dam_draw_req_sub(app, fore, app.btl_damage_point, er_cnt + 15, Damage_Mag);
                                     }
                                 }
                                 else
@@ -394,11 +394,11 @@ public partial class gameSystem
                                     app.btl_damage_point = this.damage_counter_stop(app, app.btl_damage_point * 4, 0);
                                     if (prv < app.btl_ply_max)
                                     {
-                                        app.btl_damage_point = this.dam_draw_req_sub(app, (int)fore, app.btl_damage_point, er_cnt, Damage_Mag);
+                                        app.btl_damage_point = this.dam_draw_req_sub(app, fore, app.btl_damage_point, er_cnt, Damage_Mag);
                                     }
                                     else
                                     {
-                                        app.btl_damage_point = this.dam_draw_req_sub(app, (int)fore, app.btl_damage_point, er_cnt + 15, Damage_Mag);
+                                        app.btl_damage_point = this.dam_draw_req_sub(app, fore, app.btl_damage_point, er_cnt + 15, Damage_Mag);
                                     }
                                 }
                             }
@@ -407,11 +407,11 @@ public partial class gameSystem
                                 // ダメージ値を表示
                                 if (prv < app.btl_ply_max)
                                 {
-                                    app.btl_damage_point = this.dam_draw_req_sub(app, (int)fore, app.btl_damage_point, er_cnt, Damage_Mag);
+                                    app.btl_damage_point = this.dam_draw_req_sub(app, fore, app.btl_damage_point, er_cnt, Damage_Mag);
                                 }
                                 else
                                 {
-                                    app.btl_damage_point = this.dam_draw_req_sub(app, (int)fore, app.btl_damage_point, er_cnt + 15, Damage_Mag);
+                                    app.btl_damage_point = this.dam_draw_req_sub(app, fore, app.btl_damage_point, er_cnt + 15, Damage_Mag);
                                 }
                             }
                             er_cnt += 5;
@@ -429,7 +429,7 @@ public partial class gameSystem
                                 {
                                     app.over_kill_num[fore]++;
                                 }
-                                this.skl_combo_num_add(app, (int)prv);
+                                this.skl_combo_num_add(app, prv);
                             }
 
                             Damage_Point = app.btl_damage_point;
@@ -447,8 +447,8 @@ public partial class gameSystem
                                     app.renkei_atk_clr_flg[prv] = false;
                                     for (int roop = 0; roop < dup; roop++)
                                     {
-                                        app.btl_damage_point = this.btl_damage_get(app, (int)prv, (int)fore, 1);
-                                        long temp = (long)app.btl_damage_point;
+                                        app.btl_damage_point = this.btl_damage_get(app, prv, fore, 1);
+                                        long temp = app.btl_damage_point;
                                         // The product is taken in long so that large damage times
                                         // the skill percentage cannot overflow int before the
                                         // division. For example, 200 at 150 gives 300.
@@ -459,7 +459,7 @@ public partial class gameSystem
                                         {
                                             app.dam_draw_position = 0;
                                         }
-                                        this.dam_draw_req_sub(app, (int)fore, app.btl_damage_point, er_cnt, 0);
+                                        this.dam_draw_req_sub(app, fore, app.btl_damage_point, er_cnt, 0);
                                         if (app.btl_damage_point != 0)
                                         {
                                             app.dam_keep_tbl[fore] += app.btl_damage_point;
@@ -474,22 +474,22 @@ public partial class gameSystem
                                                 // that strength is passed as a negative value.
                                                 if (this.skill_data_tbl[app.skillIdxSta][8] == 10 || this.skill_data_tbl[app.skillIdxSta][9] == 10)
                                                 {
-                                                    this.kyoutuu_stat_set(app, (int)fore, 10, 0, this.skill_data_tbl[app.skillIdxSta][11], er_cnt, 0);
+                                                    this.kyoutuu_stat_set(app, fore, 10, 0, this.skill_data_tbl[app.skillIdxSta][11], er_cnt, 0);
                                                 }
                                                 else if (this.skill_data_tbl[app.skillIdxSta][8] == 15)
                                                 {
-                                                    this.kyoutuu_stat_set(app, (int)fore, 15, 0, this.skill_data_tbl[app.skillIdxSta][11], er_cnt, 0);
+                                                    this.kyoutuu_stat_set(app, fore, 15, 0, this.skill_data_tbl[app.skillIdxSta][11], er_cnt, 0);
                                                 }
                                                 else if (this.skill_data_tbl[app.skillIdxSta][8] == 6)
                                                 {
-                                                    this.kyoutuu_stat_set(app, (int)fore, 6, this.skill_data_tbl[app.skillIdxSta][11] * -1, 0, er_cnt, 1);
+                                                    this.kyoutuu_stat_set(app, fore, 6, this.skill_data_tbl[app.skillIdxSta][11] * -1, 0, er_cnt, 1);
                                                 }
                                                 if (this.skill_data_tbl[app.skillIdxSta][9] == 4)
                                                 {
-                                                    this.kyoutuu_stat_set(app, (int)fore, 4, this.skill_data_tbl[app.skillIdxSta][11] * -1, 0, er_cnt + 8, 1);
+                                                    this.kyoutuu_stat_set(app, fore, 4, this.skill_data_tbl[app.skillIdxSta][11] * -1, 0, er_cnt + 8, 1);
                                                 }
                                             }
-                                            this.skl_combo_num_add(app, (int)prv);
+                                            this.skl_combo_num_add(app, prv);
                                         }
                                         er_cnt += 5;
                                     }
@@ -518,25 +518,25 @@ public partial class gameSystem
                                     if (prv < app.btl_ply_max)
                                     {
                                         // ダメージがきちんと計算されてる攻撃はエフェクト生成
-                                        this.efe_pos_set(app, (int)fore, 0);
+                                        this.efe_pos_set(app, fore, 0);
                                         // Weapon parameters 12, 13 and 14 apply status kinds 9, 10
                                         // and 11 with strength parameter + 1.
-                                        bunsan_wep_param = this.get_wep_param_chk(app, this.get_chr_wep_param_no(app, app.scr_hensu[269 + (int)prv], app.btl_chr_now_wep_idx[(int)prv]), 12);
+                                        bunsan_wep_param = this.get_wep_param_chk(app, this.get_chr_wep_param_no(app, app.scr_hensu[269 + prv], app.btl_chr_now_wep_idx[prv]), 12);
                                         if (bunsan_wep_param != 0)
                                         {
-                                            this.kyoutuu_stat_set(app, (int)fore, 9, 0, bunsan_wep_param + 1, 0, 0);
+                                            this.kyoutuu_stat_set(app, fore, 9, 0, bunsan_wep_param + 1, 0, 0);
                                         }
-                                        bunsan_wep_param = this.get_wep_param_chk(app, this.get_chr_wep_param_no(app, app.scr_hensu[269 + (int)prv], app.btl_chr_now_wep_idx[(int)prv]), 13);
+                                        bunsan_wep_param = this.get_wep_param_chk(app, this.get_chr_wep_param_no(app, app.scr_hensu[269 + prv], app.btl_chr_now_wep_idx[prv]), 13);
                                         if (bunsan_wep_param != 0)
                                         {
-                                            this.kyoutuu_stat_set(app, (int)fore, 10, 0, bunsan_wep_param + 1, 0, 0);
+                                            this.kyoutuu_stat_set(app, fore, 10, 0, bunsan_wep_param + 1, 0, 0);
                                         }
-                                        bunsan_wep_param = this.get_wep_param_chk(app, this.get_chr_wep_param_no(app, app.scr_hensu[269 + (int)prv], app.btl_chr_now_wep_idx[(int)prv]), 14);
+                                        bunsan_wep_param = this.get_wep_param_chk(app, this.get_chr_wep_param_no(app, app.scr_hensu[269 + prv], app.btl_chr_now_wep_idx[prv]), 14);
                                         if (bunsan_wep_param != 0)
                                         {
-                                            this.kyoutuu_stat_set(app, (int)fore, 11, 0, bunsan_wep_param + 1, 0, 0);
+                                            this.kyoutuu_stat_set(app, fore, 11, 0, bunsan_wep_param + 1, 0, 0);
                                         }
-                                        bunsan_wep_param = this.get_wep_param_chk(app, this.get_chr_wep_param_no(app, app.scr_hensu[269 + (int)prv], app.btl_chr_now_wep_idx[(int)prv]), 26);
+                                        bunsan_wep_param = this.get_wep_param_chk(app, this.get_chr_wep_param_no(app, app.scr_hensu[269 + prv], app.btl_chr_now_wep_idx[prv]), 26);
                                         if (bunsan_wep_param != 0)
                                         {
                                             // Weapon parameters 26 and 27 return a percentage of
@@ -547,9 +547,9 @@ public partial class gameSystem
                                             {
                                                 Damage_Point = 1;
                                             }
-                                            this.dam_draw_req(app, (int)prv, Damage_Point, 0, 14, er_cnt + 1 + dam * 9);
+                                            this.dam_draw_req(app, prv, Damage_Point, 0, 14, er_cnt + 1 + dam * 9);
                                         }
-                                        bunsan_wep_param = this.get_wep_param_chk(app, this.get_chr_wep_param_no(app, app.scr_hensu[269 + (int)prv], app.btl_chr_now_wep_idx[(int)prv]), 27);
+                                        bunsan_wep_param = this.get_wep_param_chk(app, this.get_chr_wep_param_no(app, app.scr_hensu[269 + prv], app.btl_chr_now_wep_idx[prv]), 27);
                                         if (bunsan_wep_param != 0)
                                         {
                                             Damage_Point = app.all_damage_point * bunsan_wep_param / 100;
@@ -557,7 +557,7 @@ public partial class gameSystem
                                             {
                                                 Damage_Point = 1;
                                             }
-                                            this.dam_draw_req(app, (int)prv, Damage_Point, 1, 14, er_cnt + 1 + dam * 9);
+                                            this.dam_draw_req(app, prv, Damage_Point, 1, 14, er_cnt + 1 + dam * 9);
                                         }
                                     }
                                     // Break effects 10, 7, 8 and 9 map to parameter kinds 4 to 7
@@ -566,23 +566,23 @@ public partial class gameSystem
                                     {
                                         if (app.break_wep_kouka_keep[app.bcombo_num_idx] == 10)
                                         {
-                                            this.para_chg_dat_set(app, (int)fore, ATari_cnt, er_cnt + 1, 4, 5, 5, 15, ATari_cnt, 1);
+                                            this.para_chg_dat_set(app, fore, ATari_cnt, er_cnt + 1, 4, 5, 5, 15, ATari_cnt, 1);
                                         }
                                         else if (app.break_wep_kouka_keep[app.bcombo_num_idx] == 7)
                                         {
-                                            this.para_chg_dat_set(app, (int)fore, ATari_cnt, er_cnt + 1, 5, 5, 5, 16, ATari_cnt, 1);
+                                            this.para_chg_dat_set(app, fore, ATari_cnt, er_cnt + 1, 5, 5, 5, 16, ATari_cnt, 1);
                                         }
                                         else if (app.break_wep_kouka_keep[app.bcombo_num_idx] == 8)
                                         {
-                                            this.para_chg_dat_set(app, (int)fore, ATari_cnt, er_cnt + 1, 6, 5, 5, 17, ATari_cnt, 1);
+                                            this.para_chg_dat_set(app, fore, ATari_cnt, er_cnt + 1, 6, 5, 5, 17, ATari_cnt, 1);
                                         }
                                         else if (app.break_wep_kouka_keep[app.bcombo_num_idx] == 9)
                                         {
-                                            this.para_chg_dat_set(app, (int)fore, ATari_cnt, er_cnt + 1, 7, 5, 5, 18, ATari_cnt, 1);
+                                            this.para_chg_dat_set(app, fore, ATari_cnt, er_cnt + 1, 7, 5, 5, 18, ATari_cnt, 1);
                                         }
                                     }
                                 }
-                                else if (this.chr_soubi_chk(app, (int)prv, 122) != 0)
+                                else if (this.chr_soubi_chk(app, prv, 122) != 0)
                                 {
                                     // Equipment 122 returns 15% of the damage against a target
                                     // with def -1, with a minimum of 1; for example, 40 * 3 / 20 =
@@ -592,7 +592,7 @@ public partial class gameSystem
                                     {
                                         Damage_Point = 1;
                                     }
-                                    this.dam_draw_req(app, (int)prv, Damage_Point, 0, 14, er_cnt + 1 + dam * 9);
+                                    this.dam_draw_req(app, prv, Damage_Point, 0, 14, er_cnt + 1 + dam * 9);
                                 }
                                 if (app.bcombo_ply_flg == true)
                                 {
@@ -605,7 +605,7 @@ public partial class gameSystem
                                         {
                                             Damage_Point = 1;
                                         }
-                                        this.dam_draw_req(app, (int)prv, Damage_Point, 0, 14, er_cnt + 1);
+                                        this.dam_draw_req(app, prv, Damage_Point, 0, 14, er_cnt + 1);
                                     }
                                     else if (app.break_wep_kouka_keep[app.bcombo_num_idx] == 6)
                                     {
@@ -614,7 +614,7 @@ public partial class gameSystem
                                         {
                                             Damage_Point = 1;
                                         }
-                                        this.dam_draw_req(app, (int)prv, Damage_Point, 1, 14, er_cnt + 1);
+                                        this.dam_draw_req(app, prv, Damage_Point, 1, 14, er_cnt + 1);
                                     }
                                     if (prv >= app.btl_ply_max)
                                     {
@@ -647,7 +647,7 @@ public partial class gameSystem
                             // The hit is rolled again before every hit except the last.
                             if (dam + 1 < dam_max)
                             {
-                                this.atk_hit_chk(app, (int)prv, (int)fore, 1);
+                                this.atk_hit_chk(app, prv, fore, 1);
                                 app.nor_atk_hit_flg[fore] = app.attack_hit_flg;
                             }
                         }
@@ -668,7 +668,7 @@ public partial class gameSystem
                         if (app.btlaniTime != 0)
                         {
                             app.dam_draw_position = 1;
-                            this.atk_hit_chk(app, (int)prv, (int)fore, 1);
+                            this.atk_hit_chk(app, prv, fore, 1);
                             app.nor_atk_hit_flg[fore] = app.attack_hit_flg;
                         }
                         else
@@ -676,7 +676,7 @@ public partial class gameSystem
                             // オーラチェックがされてない
                             if (app.aura_chk_flg == false && prv < app.btl_ply_max && app.bcombo_ply_flg == false)
                             {
-                                this.btl_aura_add(app, (int)prv, app.use_wep_idx, -1);
+                                this.btl_aura_add(app, prv, app.use_wep_idx, -1);
                                 app.aura_chk_flg = true;
                             }
 
@@ -685,7 +685,7 @@ public partial class gameSystem
                         if (fore >= app.btl_ply_max)
                         {
                             // selUse holds the enemy-relative index, 0 for the first enemy.
-                            app.selUse = (int)(fore - app.btl_ply_max);
+                            app.selUse = fore - app.btl_ply_max;
                         }
                     }
                     if (app.btlaniTime == 0)
@@ -727,7 +727,7 @@ public partial class gameSystem
         {
             app.btl_mst_max--;
             // Position 0 counts as the front row. Any other value is taken as the back row.
-            if (app.btl_chr_pos[(int)idx] == 0)
+            if (app.btl_chr_pos[idx] == 0)
             {
                 app.forward_cnt--;
             }

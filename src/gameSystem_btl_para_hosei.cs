@@ -156,7 +156,7 @@ public partial class gameSystem
 		if ((app.btl_chr_flg3[use_idx] & 8192) != 0) {
 			dam += dam * 2;
 		}
-		if ((app.btl_chr_stat[use_idx] & (int)65536) != 0) {
+		if ((app.btl_chr_stat[use_idx] & 65536) != 0) {
 			dam += (dam * gameSystem.KEY_DIR_16) / 100;
 		}
 		else if ((app.btl_chr_stat[use_idx] & 256) != 0) {
@@ -165,11 +165,11 @@ public partial class gameSystem
 		}
 		if ((app.btl_chr_flg3[use_idx] & 65536) != 0) {
 			int e;
-			e = get_rev_type_no(app, (int)app.scr_hensu[269 + use_idx], (int)app.now_rev_idx[(int)use_idx]);
-			if (e == ((int)0)) {
+			e = get_rev_type_no(app, app.scr_hensu[269 + use_idx], app.now_rev_idx[use_idx]);
+			if (e == 0) {
 				dam += dam / 10;
 			}
-			else if (e == ((int)2)) {
+			else if (e == 2) {
 				if (mode == 1) {
 					dam += ((dam * 3) / 10);
 				}
@@ -177,20 +177,20 @@ public partial class gameSystem
 					dam += dam / gameSystem.KEY_DIR_6;
 				}
 			}
-			else if (e == ((int)1)) {
+			else if (e == 1) {
 				dam += dam / gameSystem.KEY_DIR_6;
 			}
-			else if (e == ((int)3)) {
+			else if (e == 3) {
 				dam += dam / 5;
 			}
 		}
 		if ((app.btl_chr_flg3[target_idx] & 65536) != 0) {
 			int f;
-			f = get_rev_type_no(app, (int)app.scr_hensu[269 + target_idx], (int)app.now_rev_idx[(int)target_idx]);
-			if (f == ((int)0)) {
+			f = get_rev_type_no(app, app.scr_hensu[269 + target_idx], app.now_rev_idx[target_idx]);
+			if (f == 0) {
 				dam -= dam / 10;
 			}
-			else if (f == ((int)2)) {
+			else if (f == 2) {
 				if (mode == 1) {
 					dam -= ((dam * 3) / 10);
 				}
@@ -198,7 +198,7 @@ public partial class gameSystem
 					dam -= dam / gameSystem.KEY_DIR_6;
 				}
 			}
-			else if (f == ((int)1)) {
+			else if (f == 1) {
 				if (mode == 0) {
 					dam -= ((dam * 3) / 10);
 				}
@@ -206,7 +206,7 @@ public partial class gameSystem
 					dam -= dam / gameSystem.KEY_DIR_6;
 				}
 			}
-			else if (f == ((int)3)) {
+			else if (f == 3) {
 				dam -= dam / 5;
 			}
 		}
@@ -214,7 +214,7 @@ public partial class gameSystem
 			dam >>= 1;
 		}
 		if (use_idx < app.btl_ply_max) {
-			dam += (dam * aura_dam_up_tbl[(int)app.btl_keep_aura]) / 100;
+			dam += dam * aura_dam_up_tbl[app.btl_keep_aura] / 100;
 		}
 		if ((app.btl_chr_stat[target_idx] & 65536) != 0) {
 			dam += (dam * gameSystem.KEY_DIR_16) / 100;
@@ -240,7 +240,7 @@ public partial class gameSystem
 			}
 			dam += (dam * (_dam_combo_hosei / 5)) / 10;
 		}
-		if ((app.btl_com_dat == (int)9) || app.btl_com_dat == 2) {//楯逃げ
+		if ((app.btl_com_dat == 9) || app.btl_com_dat == 2) {//楯逃げ
 			if ((skill_data_tbl[app.skillIdxSta][9] == 160) && (!app.btl_esc_flg)) {
 				dam >>= 1;
 			}
@@ -248,27 +248,27 @@ public partial class gameSystem
 		if ((skill_data_tbl[app.skillIdxSta][8] == 189 || skill_data_tbl[app.skillIdxSta][9] == 189) && app.btl_chr_pos[target_idx] != 0) {
 			dam >>= 1;
 		}
-		if ((app.btl_chr_flg[use_idx] & (int)8388608) != 0) {//舞
+		if ((app.btl_chr_flg[use_idx] & 8388608) != 0) {//舞
 			dam += dam;
 		}
-		if ((app.btl_chr_flg2[use_idx] & (int)33554432) != 0) {
+		if ((app.btl_chr_flg2[use_idx] & 33554432) != 0) {
 			dam /= 2;//威圧ダメージ半減(攻撃側)
 		}
-		if ((app.btl_chr_flg2[target_idx] & (int)33554432) != 0) {
+		if ((app.btl_chr_flg2[target_idx] & 33554432) != 0) {
 			dam *= 2;//威圧ダメージアップ(防御側)
 		}
 		if (app.btl_up_damage[use_idx] != 0) {
-			dam += ((int)app.btl_up_damage[use_idx] * dam) / 100;
+			dam += app.btl_up_damage[use_idx] * dam / 100;
 		}
 		if (app.bcombo_ply_flg && use_idx < app.btl_ply_max && get_chr_wep_item_no(app, app.scr_hensu[269 + use_idx], app.use_wep_idx) != -1) {
 			// The odd entry of each fever_wep_data pair replaces damage as a percentage.
 			dam = (dam * fever_wep_data[app.use_wep_idx * 2 + 1]) / 100;
 		}
-		if (skill_data_tbl[app.skillIdxSta][8] == (int)187 || skill_data_tbl[app.skillIdxSta][9] == (int)187)
+		if (skill_data_tbl[app.skillIdxSta][8] == 187 || skill_data_tbl[app.skillIdxSta][9] == 187)
 		{
-			if ((skill_data_tbl[app.skillIdxSta][3] == (int)KEY_DIR_SC_DN) || (skill_data_tbl[app.skillIdxSta][3] == (int)KEY_DIR_1) || (skill_data_tbl[app.skillIdxSta][3] == (int)11) || (skill_data_tbl[app.skillIdxSta][3] == (int)6) || (skill_data_tbl[app.skillIdxSta][3] == (int)8) || (skill_data_tbl[app.skillIdxSta][2] == (int)2) || (skill_data_tbl[app.skillIdxSta][2] == (int)1))
+			if ((skill_data_tbl[app.skillIdxSta][3] == KEY_DIR_SC_DN) || (skill_data_tbl[app.skillIdxSta][3] == KEY_DIR_1) || (skill_data_tbl[app.skillIdxSta][3] == 11) || (skill_data_tbl[app.skillIdxSta][3] == 6) || (skill_data_tbl[app.skillIdxSta][3] == 8) || (skill_data_tbl[app.skillIdxSta][2] == 2) || (skill_data_tbl[app.skillIdxSta][2] == 1))
 			{
-                if (skill_data_tbl[app.skillIdxSta][9] == (int)192)
+                if (skill_data_tbl[app.skillIdxSta][9] == 192)
                 {
                     // This mutates dam_req_num, so each call changes the next hit's damage.
                     // Example: dam 300 with dam_req_num 2 gives 100, and the next hit is divided
@@ -276,7 +276,7 @@ public partial class gameSystem
                     dam /= app.dam_req_num + 1;
                     app.dam_req_num++;
                 }
-                else if (skill_data_tbl[app.skillIdxSta][9] == (int)226)
+                else if (skill_data_tbl[app.skillIdxSta][9] == 226)
                 {
                     // Adds half the damage per count above 1. dam_req_num 1 leaves it unchanged,
                     // and 3 doubles it.
@@ -287,8 +287,8 @@ public partial class gameSystem
                     // Each earlier hit takes 5% off. 100 damage at dam_req_num 4 gives 80. For
                     // column 9 value 197, and for column 2 values 1 or 2 with a nonzero column 3,
                     // the count advances only on hits against dam_req_idx.
-                    dam -= dam * app.dam_req_num * (int)5 / 100;
-                    if (skill_data_tbl[app.skillIdxSta][9] == (int)197 || (((skill_data_tbl[app.skillIdxSta][2] == (int)2) || (skill_data_tbl[app.skillIdxSta][2] == (int)1)) && skill_data_tbl[app.skillIdxSta][3] != (int)0))
+                    dam -= dam * app.dam_req_num * 5 / 100;
+                    if (skill_data_tbl[app.skillIdxSta][9] == 197 || (((skill_data_tbl[app.skillIdxSta][2] == 2) || (skill_data_tbl[app.skillIdxSta][2] == 1)) && skill_data_tbl[app.skillIdxSta][3] != 0))
                     {
                         if (app.dam_req_idx == target_idx)
                         {
@@ -338,15 +338,15 @@ public partial class gameSystem
 				e = st_icon_draw_num_get(app, app.btl_chr_stat[d], 0) + st_icon_draw_num_get(app, app.btl_chr_stat[d], 1);
 				f = st_icon_draw_num_get(app, app.btl_chr_stat[d], 2);
 					g = 0;
-					if ((app.btl_chr_flg[d] & (int)1080049664) != 0 || (app.btl_chr_flg2[d] & unchecked((int)65536)) != 0)
+					if ((app.btl_chr_flg[d] & 1080049664) != 0 || (app.btl_chr_flg2[d] & unchecked(65536)) != 0)
 					{
 						f++;
 					}
-					else if ((app.btl_chr_flg2[d] & unchecked((int)16384)) != 0)
+					else if ((app.btl_chr_flg2[d] & unchecked(16384)) != 0)
 					{
 						f++;
 					}
-					if ((app.btl_chr_flg[d] & unchecked((int)67108864)) != 0)
+					if ((app.btl_chr_flg[d] & unchecked(67108864)) != 0)
 					{
 						f++; g++;
 					}
@@ -406,7 +406,7 @@ public partial class gameSystem
 								if ((b % 4) == 0) {h -= 4;}
 							}
 						}
-						if ((app.btl_chr_flg[d] & (int)1080049664) != 0 || (app.btl_chr_flg2[d] & unchecked((int)65536)) != 0)
+						if ((app.btl_chr_flg[d] & 1080049664) != 0 || (app.btl_chr_flg2[d] & unchecked(65536)) != 0)
 						{
 							if (h < 4) {
 								draw_ptn_sub(app, 247, x - (h*KEY_DIR_SC_DN) + (b % 4) * KEY_DIR_12, y + ((b / 4) * KEY_DIR_12), 80, 80, 0);
@@ -417,7 +417,7 @@ public partial class gameSystem
 							b++;
 							if ((b % 4) == 0) {h -= 4;}
 						}
-						else if ((app.btl_chr_flg2[d] & unchecked((int)16384)) != 0)
+						else if ((app.btl_chr_flg2[d] & unchecked(16384)) != 0)
 						{
 							if (h < 4) {
 								draw_ptn_sub(app, 274, x - (h*KEY_DIR_SC_DN) + (b % 4) * KEY_DIR_12, y + ((b / 4) * KEY_DIR_12), 80, 80, 0);
@@ -431,7 +431,7 @@ public partial class gameSystem
 
 						// This flag goes on its own row below the others. The number drawn beside
 						// it is slot 16's max minus its counter.
-						if ((app.btl_chr_flg[d] & unchecked((int)67108864)) != 0) {
+						if ((app.btl_chr_flg[d] & unchecked(67108864)) != 0) {
 							l = (b / 4) * KEY_DIR_12;
 							if (b != 0) {l += KEY_DIR_12;}
 							draw_ptn_sub(app, 275, x - KEY_DIR_8, y + l, 80, 80, 0);
@@ -455,17 +455,17 @@ public partial class gameSystem
 			// target.
 			if (!((skill_data_tbl[app.skillIdxSta][11] == -6 && idx == app.btl_act_que_tbl[0])))
 			{
-				if ((app.btl_chr_flg[idx] & (int)16777216) == 0)
+				if ((app.btl_chr_flg[idx] & 16777216) == 0)
 				{
 					if (!((skill_data_tbl[app.skillIdxSta][11] == -7 && (idx == app.btl_act_que_tbl[0] || app.brave_target_idx[app.btl_act_que_tbl[0]] == idx))))
 					{
-						if (((app.btl_chr_flg[idx] & (int)524288) == 0) || (skill_data_tbl[app.skillIdxSta][2] != (int)11 && skill_data_tbl[app.skillIdxSta][2] != (int)10 && skill_data_tbl[app.skillIdxSta][3] != (int)14 && skill_data_tbl[app.skillIdxSta][3] != (int)KEY_DIR_1))
+						if (((app.btl_chr_flg[idx] & 524288) == 0) || (skill_data_tbl[app.skillIdxSta][2] != 11 && skill_data_tbl[app.skillIdxSta][2] != 10 && skill_data_tbl[app.skillIdxSta][3] != 14 && skill_data_tbl[app.skillIdxSta][3] != KEY_DIR_1))
 						{
 							// Skills at index 80 and above skip the self-target rule below.
 							if (app.skillIdxSta < 80)
 							{
 
-								if ((skill_data_tbl[app.skillIdxSta][3] == (int)KEY_DIR_SC_DN) || (skill_data_tbl[app.skillIdxSta][3] == (int)11) || (skill_data_tbl[app.skillIdxSta][3] == 8) || (skill_data_tbl[app.skillIdxSta][3] == 6) || (skill_data_tbl[app.skillIdxSta][2] == 2 && skill_data_tbl[app.skillIdxSta][3] == KEY_DIR_SC_UP) || (skill_data_tbl[app.skillIdxSta][2] == 1 && skill_data_tbl[app.skillIdxSta][3] == KEY_DIR_SC_UP))
+								if ((skill_data_tbl[app.skillIdxSta][3] == KEY_DIR_SC_DN) || (skill_data_tbl[app.skillIdxSta][3] == 11) || (skill_data_tbl[app.skillIdxSta][3] == 8) || (skill_data_tbl[app.skillIdxSta][3] == 6) || (skill_data_tbl[app.skillIdxSta][2] == 2 && skill_data_tbl[app.skillIdxSta][3] == KEY_DIR_SC_UP) || (skill_data_tbl[app.skillIdxSta][2] == 1 && skill_data_tbl[app.skillIdxSta][3] == KEY_DIR_SC_UP))
 								{
 									if ((skill_data_tbl[app.skillIdxSta][2] == 11 || idx != app.btl_act_que_tbl[0]))
 									{
@@ -505,7 +505,7 @@ public partial class gameSystem
 		if (app.btl_chr_stat_counter[idx][cnt_flg] >= app.btl_stat_chk_start_cnt[idx][cnt_flg])
 		{//開始時間以上の時
 			//100÷（終了ターン-開始ターン）
-			b = (100 / (app.btl_stat_chk_max_cnt[idx][cnt_flg] - app.btl_stat_chk_start_cnt[idx][cnt_flg] + (int)1));
+			b = 100 / (app.btl_stat_chk_max_cnt[idx][cnt_flg] - app.btl_stat_chk_start_cnt[idx][cnt_flg] + 1);
 			//※注　バグ対策の為開始ターンに発動はナシに
 			a = 100 - ((app.btl_chr_stat_counter[idx][cnt_flg] + 1 - app.btl_stat_chk_start_cnt[idx][cnt_flg]) * b);
 			if (a >= 95)
@@ -577,7 +577,7 @@ public partial class gameSystem
 				if (chk_start_time != 0) {chk_start_time = 2;}
 				if (chk_end_time != 0) {chk_end_time = 2;}
 			}
-			else if ((app.btl_chr_flg2[idx] & (int)4194304) != 0) {
+			else if ((app.btl_chr_flg2[idx] & 4194304) != 0) {
 				if (chk_start_time != 0) {chk_start_time = 3;}
 				if (chk_end_time != 0) {chk_end_time = 3;}
 			}
@@ -859,7 +859,7 @@ public partial class gameSystem
 				dam_draw_req(app, idx, 0, d_flg, 10, wait);
 				if (idx >= app.btl_ply_max)
 				{//敵の時
-					app.stat_icon_draw_time[idx - app.btl_ply_max] = (int)50;
+					app.stat_icon_draw_time[idx - app.btl_ply_max] = 50;
 				}
 			}
 			else {
