@@ -177,7 +177,7 @@ public partial class gameSystem
         app.k_skl_idx = app.have_item_list[s_idx];
         app.skillIdxSta = app.have_item_list[s_idx];
         app.btl_chr_flg[app.btl_act_que_tbl[0]] |= (1 << 2);
-        app.btl_chr_skill[app.btl_act_que_tbl[0]] = (short) app.k_skl_idx;
+        app.btl_chr_skill[app.btl_act_que_tbl[0]] = app.k_skl_idx;
         app.btl_moji_flg |= (1 << 11);
         app.btlaniTime = (KEY_DIR_SC_UP);
         app.moji_time = (KEY_DIR_1 - 4);

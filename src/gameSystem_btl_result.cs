@@ -253,11 +253,11 @@ using System.Text;
 					// Weapon parameters 9 and 11 add a percentage of the base for every equipped
 					// slot of every member. For example, 1000 exp with a value of 15 adds 150; the
 					// division truncates.
-					i = get_wep_param_chk( app , (int)get_chr_wep_param_no( app , app.scr_hensu[269+j] , l ) , 9 );
+					i = get_wep_param_chk( app , get_chr_wep_param_no( app , app.scr_hensu[269+j] , l ) , 9 );
 					if( i != 0 ){
 						t_exp_bonus += t_exp*i/100;
 					}
-					i = get_wep_param_chk( app , (int)get_chr_wep_param_no( app , app.scr_hensu[269+j] , l ) , 11 );
+					i = get_wep_param_chk( app , get_chr_wep_param_no( app , app.scr_hensu[269+j] , l ) , 11 );
 					if( i != 0 ){
 						t_gold_bonus += t_gold*i/100;
 					}

@@ -30,16 +30,16 @@ public partial class gameSystem
 		for (int i = 0; i < 3; i++)
 		{
 			app.bupNum[i] = 0;
-			app.bupOldNum[i] = app.bupImg[i] = (sbyte)(0);
-			app.bupChr[i] = (sbyte)(KEY_DIR_16);
-			app.face_type[i] = (sbyte)(0);
-			app.mouth_type[i] = (sbyte)(0);
-			app.tere_type[i] = (sbyte)(0);
-			app.face_sub_type[i] = (sbyte)(0);
-			app.mouth_sub_type[i] = (sbyte)(0);
+			app.bupOldNum[i] = app.bupImg[i] = 0;
+			app.bupChr[i] = KEY_DIR_16;
+			app.face_type[i] = 0;
+			app.mouth_type[i] = 0;
+			app.tere_type[i] = 0;
+			app.face_sub_type[i] = 0;
+			app.mouth_sub_type[i] = 0;
 		}
-		app.bup_active_num = (short)(99);
-		app.bup_active_pos = (short)(-1);
+		app.bup_active_num = 99;
+		app.bup_active_pos = -1;
 	}
 
 	/// <summary>
@@ -49,32 +49,32 @@ public partial class gameSystem
 	private void bup_set(gameSystem.GameLib app, int num, int pos)
 	{
 		int num3 = 0;
-		app.map_rewrite_flg = (short)(1);
+		app.map_rewrite_flg = 1;
 		if (num != 0)
 		{
 			int num6 = num - 1;
-			int num7 = (int)app.bupNum[pos];
+			int num7 = app.bupNum[pos];
 			if (num < 10)
 			{
 				app.bupNum[pos] = (sbyte)(bup_num_tbl[num6][0]);
 				app.bupChr[pos] = (sbyte)(bup_num_tbl[num6][2]);
-				num3 = (int)bup_num_tbl[num6][3];
+				num3 = bup_num_tbl[num6][3];
 				app.bup_active_pos = (short)(pos);
 			}
 			else
 			{
 				app.bupNum[pos] = (sbyte)(bup_num_tbl[9][0]);
 				app.bupChr[pos] = (sbyte)(bup_num_tbl[9][2]);
-				num3 = (int)bup_num_tbl[9][3];
-				app.bup_active_pos = (short)(-1);
+				num3 = bup_num_tbl[9][3];
+				app.bup_active_pos = -1;
 			}
-			if ((int)app.bupImg[pos] != num)
+			if (app.bupImg[pos] != num)
 			{
 				if (num <= 9)
 				{
 					// Artwork is reloaded only when the table entry changes, so the same character
 					// with a different num keeps its loaded image.
-					if (num7 != (int)app.bupNum[pos])
+					if (num7 != app.bupNum[pos])
 					{
 						image_delete(app, 4 + pos);
 						if (num <= 1)
@@ -122,7 +122,7 @@ public partial class gameSystem
 					image_ptn_set_name_png(app, "set1", 4, null, -1, 28 + num - 10, 120);
 				}
 				app.bupImg[pos] = (sbyte)(num);
-				app.bupCnt[pos] = (sbyte)(0);
+				app.bupCnt[pos] = 0;
 			}
 			app.bupOldNum[pos] = (sbyte)(num);
 			if (num < 10)
@@ -130,15 +130,15 @@ public partial class gameSystem
 				// Each all_ptn entry is 4 values, with width at index 2 and height at index 3. The
 				// portrait is centred on the slot's base X and bottom-aligned at 640 plus
 				// screen_ofy.
-				app.bupPosX[pos] = (short)(this.bup_pos_tbl[pos] - (int)(app.all_ptn[(int)app.bupNum[pos] * 4 + 2] / 2 & 65535) + num3);
-				app.bupPosY[pos] = (short)(640 + this.screen_ofy - (int)((int)app.all_ptn[(int)app.bupNum[pos] * 4 + 3] & 65535));
+				app.bupPosX[pos] = (short)(this.bup_pos_tbl[pos] - (app.all_ptn[app.bupNum[pos] * 4 + 2] / 2 & 65535) + num3);
+				app.bupPosY[pos] = (short)(640 + this.screen_ofy - (app.all_ptn[app.bupNum[pos] * 4 + 3] & 65535));
 			}
 			else
 			{
 				app.bupPosX[pos] = (short)(480 - Iget_image_width(4) / 2);
-				app.bupPosY[pos] = (short)(0);
+				app.bupPosY[pos] = 0;
 			}
-			app.cptDrw = (ushort)((int)app.cptDrw | 512);
+			app.cptDrw = (ushort)(app.cptDrw | 512);
 		}
 		else if (pos == 3)
 		{
@@ -155,13 +155,13 @@ public partial class gameSystem
 
 	private void bup_clr(gameSystem.GameLib app, int pos)
 	{
-		app.bupNum[pos] = (sbyte)(0);
-		app.bupChr[pos] = (sbyte)(KEY_DIR_16);
-		app.bupOldNum[pos] = (sbyte)(0);
-		app.bupImg[pos] = (sbyte)(0);
-		if ((int)app.bup_active_pos == pos)
+		app.bupNum[pos] = 0;
+		app.bupChr[pos] = KEY_DIR_16;
+		app.bupOldNum[pos] = 0;
+		app.bupImg[pos] = 0;
+		if (app.bup_active_pos == pos)
 		{
-			app.bup_active_pos = (short)(-1);
+			app.bup_active_pos = -1;
 		}
 		for (int i = 0; i < 3; i++)
 		{
@@ -171,7 +171,7 @@ public partial class gameSystem
 			}
 		}
 		// Clears bit 512 only once every slot is empty.
-		app.cptDrw = (ushort)((int)app.cptDrw & -513);
+		app.cptDrw = (ushort)(app.cptDrw & -513);
 	}
 
 	/// <summary>

@@ -35,7 +35,7 @@ public partial class gameSystem
 			// goes every 7 calls (one reload plus six decrements). The drain is skipped while the
 			// active boss-war item has a nonzero column 2. Taking the equipment off clears the
 			// timer.
-			a = (int)app.boots_time;
+			a = app.boots_time;
 			if (a > 0)
 			{
 				if (soubi_status_chk(app, app.plyIdx, 61440) == 0)
@@ -77,7 +77,7 @@ public partial class gameSystem
 		// reports the ability.
 		if (app.scr_hensu[1456 + c] > 0)
 		{
-			b = (int)app.boots_time;
+			b = app.boots_time;
 			if (b > 0)
 			{
 				if (soubi_status_chk(app, app.plyIdx, 61440) == 0)
@@ -141,7 +141,7 @@ public partial class gameSystem
 			a = true;
 		}
 		
-		b = (int)app.spike_time;
+		b = app.spike_time;
 		if (b > 0)
 		{
 			if (soubi_status_chk(app, app.plyIdx, 53248) == 0)
@@ -176,35 +176,35 @@ public partial class gameSystem
 			// Direction codes match move_muki_get2: 0 is +x, 1 is -y, 2 is -x, 3 is +y, and 4 to 7
 			// are diagonals. Each diagonal key is the OR of its two straight keys (4 = 64|1, 7 =
 			// 64|8). 127 leaves key at 0.
-			case (sbyte) 0:
+			case 0:
 				key = 64L;
 				break;
 			
-			case (sbyte) 1:
+			case 1:
 				key = 1L;
 				break;
 			
-			case (sbyte) 2:
+			case 2:
 				key = 128L;
 				break;
 			
-			case (sbyte) 3:
+			case 3:
 				key = 8L;
 				break;
 			
-			case (sbyte) 4:
+			case 4:
 				key = 65L;
 				break;
 			
-			case (sbyte) 5:
+			case 5:
 				key = 129L;
 				break;
 			
-			case (sbyte) 6:
+			case 6:
 				key = 136L;
 				break;
 			
-			case (sbyte) 7:
+			case 7:
 				key = 72L;
 				break;
 			}
@@ -289,25 +289,25 @@ public partial class gameSystem
 		{
 			if (app.gchr_y[num] >= app.gchr_object_y[chkNum] + (app.gchr_atr_size_y[chkNum] - 1))
 			{
-				return (sbyte) (1);
+				return 1;
 			}
 			else if ((app.gchr_y[num] + sy) <= app.gchr_object_y[chkNum])
 			{
-				return (sbyte) (3);
+				return 3;
 			}
 		}
 		else if (app.gchr_y[num] <= sy2 && (app.gchr_y[num] + sy) >= sy2)
 		{
 			if (app.gchr_x[num] >= app.gchr_object_x[chkNum] + (app.gchr_atr_size_x[chkNum] - 1))
 			{
-				return (sbyte) (2);
+				return 2;
 			}
 			else if ((app.gchr_x[num] + sx) <= app.gchr_object_x[chkNum])
 			{
-				return (sbyte) (0);
+				return 0;
 			}
 		}
-		return (sbyte) (- 1);
+		return - 1;
 	}
 	
 	private sbyte move_muki_get(GameLib app, short srcX, short srcY, short dstX, short dstY)
@@ -576,12 +576,12 @@ public partial class gameSystem
 				}
 				else
 				{
-					gctrl_chara_worp(app, num, (short) worpX, (short) worpY, (short) app.gchr_muki[num]);
+					gctrl_chara_worp(app, num, (short) worpX, (short) worpY, app.gchr_muki[num]);
 				}
 			}
 			else
 			{
-				gctrl_chara_worp(app, num, (short) worpX, (short) worpY, (short) app.gchr_muki[num]);
+				gctrl_chara_worp(app, num, (short) worpX, (short) worpY, app.gchr_muki[num]);
 			}
 			sp_chr_hensu_set(app, num);
 		}
@@ -597,7 +597,7 @@ public partial class gameSystem
 		if (num == app.plyIdx)
 		{
 			app.ms_lock_cnt = 0;
-			fukidasi_ctrl(app,(int) - 1);
+			fukidasi_ctrl(app,- 1);
 		}
 		
 		if (num < 2)
@@ -645,7 +645,7 @@ public partial class gameSystem
 					}
 					else
 					{
-						app.scr_hensu[1653] = (short) ((app.scr_hensu[1653] & (short) (255)) | ((muki & 255) << 8));
+						app.scr_hensu[1653] = (short) ((app.scr_hensu[1653] & 255) | ((muki & 255) << 8));
 					}
 					if (app.plyIdx == num && (app.scr_hensu[1434] & 2) == 0)
 					{
@@ -654,13 +654,13 @@ public partial class gameSystem
 						posYSub = chipy;
 						if (app.worpMukiSub != - 1)
 						{
-							mukSub = (short) app.worpMukiSub;
+							mukSub = app.worpMukiSub;
 							app.worpMukiSub = - 1;
 						}
 						if (app.worpPosXSub != - 1)
 						{
-							posXSub = (short) app.worpPosXSub;
-							posYSub = (short) app.worpPosYSub;
+							posXSub = app.worpPosXSub;
+							posYSub = app.worpPosYSub;
 							app.worpPosXSub = app.worpPosYSub = - 1;
 						}
 						// num is switched to the partner slot only to store the partner's data,
@@ -675,7 +675,7 @@ public partial class gameSystem
 						}
 						else
 						{
-							app.scr_hensu[1653] = (short) ((app.scr_hensu[1653] & (short) (255)) | ((mukSub & 255) << 8));
+							app.scr_hensu[1653] = (short) ((app.scr_hensu[1653] & 255) | ((mukSub & 255) << 8));
 						}
 						app.gchr_muki[num] = app.gchr_move_muki[num] = (sbyte) (mukSub);
 						num = (num + 1) & 1;
@@ -720,7 +720,7 @@ public partial class gameSystem
 					}
 					else
 					{
-						app.scr_hensu[1653] = (short) ((app.scr_hensu[1653] & (short) (255)) | ((muki & 255) << 8));
+						app.scr_hensu[1653] = (short) ((app.scr_hensu[1653] & 255) | ((muki & 255) << 8));
 					}
 					
 					if ((app.scr_hensu[1434] & 2) == 0)
@@ -730,13 +730,13 @@ public partial class gameSystem
 						posYSub = chipy;
 						if (app.worpMukiSub != - 1)
 						{
-							mukSub = (short) app.worpMukiSub;
+							mukSub = app.worpMukiSub;
 							app.worpMukiSub = - 1;
 						}
 						if (app.worpPosXSub != - 1)
 						{
-							posXSub = (short) app.worpPosXSub;
-							posYSub = (short) app.worpPosYSub;
+							posXSub = app.worpPosXSub;
+							posYSub = app.worpPosYSub;
 							app.worpPosXSub = app.worpPosYSub = - 1;
 						}
 						// This is the same partner write as at 615. num must be restored at 698
@@ -750,7 +750,7 @@ public partial class gameSystem
 						}
 						else
 						{
-							app.scr_hensu[1653] = (short) ((app.scr_hensu[1653] & (short) (255)) | ((mukSub & 255) << 8));
+							app.scr_hensu[1653] = (short) ((app.scr_hensu[1653] & 255) | ((mukSub & 255) << 8));
 						}
 						app.gchr_muki[num] = app.gchr_move_muki[num] = (sbyte) (mukSub);
 						num = (num + 1) & 1;
@@ -863,7 +863,7 @@ public partial class gameSystem
 					{
 						app.ply_fmov_x[app.ply_act_num] = app.gchr_x[app.ply_act_num] << 16;
 						app.ply_fmov_y[app.ply_act_num] = app.gchr_y[app.ply_act_num] << 16;
-						app.ply_fmov_muki[app.ply_act_num] = (sbyte) app.gchr_move_muki[app.ply_act_num];
+						app.ply_fmov_muki[app.ply_act_num] = app.gchr_move_muki[app.ply_act_num];
 					}
 				}
 				else if (app.old_ply_act_num == - 1)
@@ -990,7 +990,7 @@ public partial class gameSystem
 							app.scr_hensu[3] = (short) num;
 							app.scr_hensu[0] = 2;
 							app.scr_flg[36] = 1;
-							app.scr_hensu[1438] = (short) app.plyIdx;
+							app.scr_hensu[1438] = app.plyIdx;
 							scr_eve_move_suikomi_init(app);
 							app.scr_msg_next_cnt = 0;
 						}
@@ -1231,7 +1231,7 @@ public partial class gameSystem
 			// This is the remaining time as a share of barWid, kept at 1 pixel or more while time
 			// is left. It needs bosWarItemGetTimMax * SYS_KEY_BUTTON_ON >= barWid, or the divisor
 			// is 0.
-			barLen = (app.bosWarItemGetTim * gameSystem.SYS_KEY_BUTTON_ON) / ((short) (app.bosWarItemGetTimMax) * gameSystem.SYS_KEY_BUTTON_ON / barWid);
+			barLen = app.bosWarItemGetTim * gameSystem.SYS_KEY_BUTTON_ON / (app.bosWarItemGetTimMax * gameSystem.SYS_KEY_BUTTON_ON / barWid);
 			if (app.bosWarItemGetTim > 0 && barLen == 0)
 			{
 				barLen = 1;
@@ -1255,7 +1255,7 @@ public partial class gameSystem
 			int destx = x - starX;
 			int desty = y - starY + barHei;
 		
-			SprReq(shared_data.sys_tex_font[i], destx, desty, sx,sy, gameSystem.KEY_DIR_22, gameSystem.KEY_DIR_22, 0, 0, sizX, sizy, 0, (short)(- 1),0);
+			SprReq(shared_data.sys_tex_font[i], destx, desty, sx,sy, gameSystem.KEY_DIR_22, gameSystem.KEY_DIR_22, 0, 0, sizX, sizy, 0, - 1,0);
 			__setColor(app, 16777215);
 			// アイテム名称を表示
 			tblInd = bos_war_item_stat_tbl[n][gameSystem.KEY_DIR_SC_UP];

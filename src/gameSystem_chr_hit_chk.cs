@@ -215,9 +215,9 @@ public partial class gameSystem
                     hgt[pt] = app.map_dat_height[map_x][map_y] & KEY_DIR_1;
                     // Once hgt_diff holds 888 after a one-level rise, no further height comparison
                     // is made for the rest of the flight.
-                    if (hgt[pt] != app.gchr_height[oya][(int)move_point_tbl[muki][pt]] && hgt_diff != 888 && state[pt] >= 0 && blocked >= 0)
+                    if (hgt[pt] != app.gchr_height[oya][move_point_tbl[muki][pt]] && hgt_diff != 888 && state[pt] >= 0 && blocked >= 0)
                     {
-                        hgt_diff = hgt[pt] - app.gchr_height[oya][(int)move_point_tbl[muki][pt]];
+                        hgt_diff = hgt[pt] - app.gchr_height[oya][move_point_tbl[muki][pt]];
                         if (hgt_diff > 0)
                         {
                             // A rise onto a cell in atrWlk[1]..atrWlk[KEY_DIR_6] is climbable only

@@ -16,12 +16,12 @@ public partial class gameSystem
         int result = 0;
         int subDir = 0;
         subDir = 0;
-        orgX = (int)x;
-        orgY = (int)y;
+        orgX = x;
+        orgY = y;
         // Kept before the option bits are stripped so a retry sees the same options.
         orgMode = mode;
-        chkX = (int)(app.gchr_x[num] + gameSystem.KEY_DIR_16);
-        chkY = (int)(app.gchr_y[num] + gameSystem.KEY_DIR_16);
+        chkX = app.gchr_x[num] + gameSystem.KEY_DIR_16;
+        chkY = app.gchr_y[num] + gameSystem.KEY_DIR_16;
         int noSizeFlg = 0;
         if ((mode & 128) != 0)
         {
@@ -63,16 +63,16 @@ public partial class gameSystem
             step = -1;
             endIdx = -1;
         }
-        int endX = (int)x;
-        int endY = (int)y;
+        int endX = x;
+        int endY = y;
         // With bit 128 the mover counts as a single point at (x, y) instead of its full box.
         if (noSizeFlg == 0)
         {
-            endX += (int)app.gchr_atr_size_x[num] - 1;
-            endY += (int)app.gchr_atr_size_y[num] - 1;
+            endX += app.gchr_atr_size_x[num] - 1;
+            endY += app.gchr_atr_size_y[num] - 1;
         }
-        int centerX = (int)app.gchr_x[num] + (int)app.gchr_atr_size_x[num] / 2;
-        int centerY = (int)app.gchr_y[num] + (int)app.gchr_atr_size_y[num] / 2;
+        int centerX = app.gchr_x[num] + app.gchr_atr_size_x[num] / 2;
+        int centerY = app.gchr_y[num] + app.gchr_atr_size_y[num] / 2;
         // The sub bits move the probe one unit: 1 is +x, 2 is -x, 4 is +y, 8 is -y. A nonzero sub
         // also stops every other hit test below, so recursion goes one level deep at most.
         if ((sub & 1) != 0)
@@ -98,7 +98,7 @@ public partial class gameSystem
                 // Move type 5 targets are hit only when the mover's own centre lies inside them.
                 if (app.gchr_move_type[idx] == 5)
                 {
-                    if (sub == 0 && centerX >= (int)app.gchr_x[idx] && centerX <= (int)app.gchr_x[idx] + ((int)app.gchr_atr_size_x[idx] - 1) && centerY >= (int)app.gchr_y[idx] && centerY <= (int)app.gchr_y[idx] + ((int)app.gchr_atr_size_y[idx] - 1))
+                    if (sub == 0 && centerX >= app.gchr_x[idx] && centerX <= app.gchr_x[idx] + (app.gchr_atr_size_x[idx] - 1) && centerY >= app.gchr_y[idx] && centerY <= app.gchr_y[idx] + (app.gchr_atr_size_y[idx] - 1))
                     {
                         result = idx;
                         break;
@@ -108,16 +108,16 @@ public partial class gameSystem
                 {
                     if (num < 2)
                     {
-                        int halfW = (int)app.gchr_atr_size_x[idx] / 2;
-                        int tarCx = (int)(app.gchr_x[idx] + halfW);
+                        int halfW = app.gchr_atr_size_x[idx] / 2;
+                        int tarCx = app.gchr_x[idx] + halfW;
                         int difX;
                         int absX = difX = chkX - tarCx;
                         if (difX < 0)
                         {
                             absX *= -1;
                         }
-                        int halfH = (int)app.gchr_atr_size_y[idx] / 2;
-                        int tarCy = (int)(app.gchr_y[idx] + halfH);
+                        int halfH = app.gchr_atr_size_y[idx] / 2;
+                        int tarCy = app.gchr_y[idx] + halfH;
                         int difY;
                         int absY = difY = chkY - tarCy;
                         if (difY < 0)
@@ -189,13 +189,13 @@ public partial class gameSystem
                             }
                         }
                     }
-                    else if (sub == 0 && chkX >= (int)app.gchr_x[idx] && chkX <= (int)app.gchr_x[idx] + ((int)app.gchr_atr_size_x[idx] - 1) && chkY >= (int)app.gchr_y[idx] && chkY <= (int)app.gchr_y[idx] + ((int)app.gchr_atr_size_y[idx] - 1))
+                    else if (sub == 0 && chkX >= app.gchr_x[idx] && chkX <= app.gchr_x[idx] + (app.gchr_atr_size_x[idx] - 1) && chkY >= app.gchr_y[idx] && chkY <= app.gchr_y[idx] + (app.gchr_atr_size_y[idx] - 1))
                     {
                         result = idx;
                         break;
                     }
                 }
-                else if ((int)x <= (int)app.gchr_x[idx] + ((int)app.gchr_atr_size_x[idx] - 1) && endX >= (int)app.gchr_x[idx] && (int)y <= (int)app.gchr_y[idx] + ((int)app.gchr_atr_size_y[idx] - 1) && endY >= (int)app.gchr_y[idx] && sub == 0)
+                else if (x <= app.gchr_x[idx] + (app.gchr_atr_size_x[idx] - 1) && endX >= app.gchr_x[idx] && y <= app.gchr_y[idx] + (app.gchr_atr_size_y[idx] - 1) && endY >= app.gchr_y[idx] && sub == 0)
                 {
                     result = idx;
                     break;
@@ -224,22 +224,22 @@ public partial class gameSystem
         int nearDis = int.MaxValue;
         if (disChk > 0)
         {
-            nearDis = (int)disChk;
+            nearDis = disChk;
         }
         for (int i = app.mst_idx_sta; i <= app.mst_idx_max; i++)
         {
             if (this.gchr_chk_life(app, i))
             {
-                if (this.scroll_area_chk(app, (int)app.gchr_x[i], (int)app.gchr_y[i]) != 0)
+                if (this.scroll_area_chk(app, app.gchr_x[i], app.gchr_y[i]) != 0)
                 {
-                    if (this.chk_scr_area(app, i, (int)app.gchr_x[i], (int)app.gchr_y[i], 0, 0))
+                    if (this.chk_scr_area(app, i, app.gchr_x[i], app.gchr_y[i], 0, 0))
                     {
-                        if ((int)app.gchr_hp[i] > 0 && app.gchr_char_type[i] == 1)
+                        if (app.gchr_hp[i] > 0 && app.gchr_char_type[i] == 1)
                         {
-                            if (allHeight != 0 || (int)app.gchr_height[i][app.gchr_muki[i] & 3] == height)
+                            if (allHeight != 0 || app.gchr_height[i][app.gchr_muki[i] & 3] == height)
                             {
-                                int disX = (int)(app.gchr_x[i] - posX);
-                                int disY = (int)(app.gchr_y[i] - posY);
+                                int disX = app.gchr_x[i] - posX;
+                                int disY = app.gchr_y[i] - posY;
                                 if (disX < 0)
                                 {
                                     disX *= -1;
@@ -274,7 +274,7 @@ public partial class gameSystem
         sbyte mtkCnt = app.gchr_mtk_cnt[chk];
         if (mtkCnt == 0 && app.gchr_act_cnt[num] == 0)
         {
-            if ((int)app.gchr_height[num][app.gchr_muki[num] & 3] != (int)app.gchr_height[chk][app.gchr_muki[chk] & 3])
+            if (app.gchr_height[num][app.gchr_muki[num] & 3] != app.gchr_height[chk][app.gchr_muki[chk] & 3])
             {
                 return false;
             }
@@ -300,7 +300,7 @@ public partial class gameSystem
         {
             if (app.gchr_char_type[i] == 1 && i != num && i != app.ply_act_num && i != app.ply_sub_num)
             {
-                if ((int)app.gchr_height[i][app.gchr_muki[i] & 3] == (int)app.gchr_height[num][app.gchr_muki[num] & 3] && this.chk_scr_area(app, i, (int)app.gchr_x[i], (int)app.gchr_y[i], 0, 0) && this.gchr_chk_life(app, i) && (app.gchr_flg[i] & 32) == 0)
+                if (app.gchr_height[i][app.gchr_muki[i] & 3] == app.gchr_height[num][app.gchr_muki[num] & 3] && this.chk_scr_area(app, i, app.gchr_x[i], app.gchr_y[i], 0, 0) && this.gchr_chk_life(app, i) && (app.gchr_flg[i] & 32) == 0)
                 {
                     if (this.chr_wid_range_chk(app, num, i, 127, tarDis) != 0)
                     {
@@ -327,11 +327,11 @@ public partial class gameSystem
         }
         // The count is tested before it is zeroed, so bit 8192 survives only on cells whose count
         // became nonzero since the last clear. Swapping the two steps would clear every such bit.
-        for (int i = 0; i < (int)app.map_size_x; i++)
+        for (int i = 0; i < app.map_size_x; i++)
         {
-            for (int j = 0; j < (int)app.map_size_y; j++)
+            for (int j = 0; j < app.map_size_y; j++)
             {
-                if ((app.map_data[i][j] & 8192) != 0 && (int)app.map_atr_cnt[i][j] == 0)
+                if ((app.map_data[i][j] & 8192) != 0 && app.map_atr_cnt[i][j] == 0)
                 {
                     app.map_data[i][j] &= -8193;
                 }
@@ -356,12 +356,12 @@ public partial class gameSystem
                 {
                     int difY;
                     int difX;
-                    int absX = difX = (int)(app.gchr_x[chr_id] - app.gchr_x[ply_id]);
+                    int absX = difX = app.gchr_x[chr_id] - app.gchr_x[ply_id];
                     if (difX < 0)
                     {
                         absX *= -1;
                     }
-                    int absY = difY = (int)(app.gchr_y[chr_id] - app.gchr_y[ply_id]);
+                    int absY = difY = app.gchr_y[chr_id] - app.gchr_y[ply_id];
                     if (difY < 0)
                     {
                         absY *= -1;
@@ -398,7 +398,7 @@ public partial class gameSystem
                 else
                 {
                     // Other sizes keep the character's own facing.
-                    result = (int)app.gchr_muki[chr_id];
+                    result = app.gchr_muki[chr_id];
                 }
             }
         }

@@ -51,7 +51,7 @@ public partial class gameSystem {
             result = 0;
             mismatch = 0;
             for (i = 0; i < app.hako_nose_cnt; i++) {
-                chr = (int)(app.hako_nose_chr[1][i] & 255);
+                chr = app.hako_nose_chr[1][i] & 255;
                 int item = -1;
                 if ((app.gchr_flg[chr] & 1) != 0 && app.ply_act_num != chr) {
                     item = talk_chk(app, chr, app.gchr_x[chr], app.gchr_y[chr], app.gchr_move_muki[chr], 0);
@@ -67,7 +67,7 @@ public partial class gameSystem {
                 if (j >= app.hako_nose_cnt) {
                     break;
                 }
-                if (app.gchr_image_num[(int)app.hako_nose_chr[1][j]] != app.gchr_image_num[(int)app.hako_nose_chr[1][i]]) {
+                if (app.gchr_image_num[app.hako_nose_chr[1][j]] != app.gchr_image_num[app.hako_nose_chr[1][i]]) {
                     mismatch = 1;
                 } else {
                     // found is filled by position, so a repeat is caught only against earlier
@@ -155,7 +155,7 @@ public partial class gameSystem {
         if (member >= 0 && member < 2) {
             int spc_idx = 1654 + (pidx + zokusei * 2);
             if (app.scr_hensu[spc_idx] > 0) {
-                return (int)app.scr_hensu[spc_idx];
+                return app.scr_hensu[spc_idx];
             }
         }
         return 0;
@@ -227,7 +227,7 @@ public partial class gameSystem {
         int spc_key_ed = this.spc_key_ed;
         long key = -1L;
         if (spc_key_st != spc_key_ed && this.spc_key_buff[spc_key_st][1] > 0L) {
-            key = (long)this.spc_key_buff[spc_key_st][0];
+            key = this.spc_key_buff[spc_key_st][0];
             this.spc_key_buff[spc_key_st][1] -= 1L;
             if (this.spc_key_buff[spc_key_st][1] <= 0L) {
                 this.spc_key_buff[spc_key_st][1] = 0L;
@@ -297,11 +297,11 @@ public partial class gameSystem {
             // halved once the slide is more than 2 frames below its maximum. With a cel_move_cnt
             // of 10 the step is 6, the maximum is 360 / 6 = 60 frames, and halving starts below
             // 58.
-            var spd = 60 / (int)gameSystem.cel_move_cnt;
+            var spd = 60 / gameSystem.cel_move_cnt;
             if (app.scr_hensu[1651] > 0) {
                 spd *= 2;
             }
-            if (this.spc_key_buff[st][1] < 360 / (60 / (int)gameSystem.cel_move_cnt) - 2) {
+            if (this.spc_key_buff[st][1] < 360 / (60 / gameSystem.cel_move_cnt) - 2) {
                 spd /= 2;
             }
             app.ply_spd_chg[app.plyIdx] = (short)spd;
@@ -319,19 +319,19 @@ public partial class gameSystem {
                 // half the frame count.
                 if (key != old_key) {
                     app.chr_ptn_lock_wait[0] = (app.chr_ptn_lock_wait[1] = -1);
-                    app.ply_spd_chg[app.plyIdx] = (short)(60 / (int)gameSystem.cel_move_cnt / 2);
+                    app.ply_spd_chg[app.plyIdx] = (short)(60 / gameSystem.cel_move_cnt / 2);
                     app.chr_ptn_lock[app.plyIdx] = key;
                     if ((app.scr_hensu[1434] & 4) != 0) {
                         app.suberi_key[app.ply_sub_num] = key;
                     }
                     if ((app.scr_hensu[1434] & 2) != 0 && (app.scr_hensu[1434] & 128) != 0) {
-                        app.ply_spd_chg[app.ply_sub_num] = (short)(60 / (int)gameSystem.cel_move_cnt / 2);
-                        app.gchr_spd[app.ply_sub_num] = (short)(60 / (int)gameSystem.cel_move_cnt / 2);
+                        app.ply_spd_chg[app.ply_sub_num] = (short)(60 / gameSystem.cel_move_cnt / 2);
+                        app.gchr_spd[app.ply_sub_num] = (short)(60 / gameSystem.cel_move_cnt / 2);
                         app.chr_ptn_lock[0] = key;
                         app.chr_ptn_lock[1] = key;
                         // With the sub character linked, the slide also loses about half a step's
                         // frames. At least 1 frame is kept so the entry stays alive.
-                        this.spc_key_buff[st][1] -= (long)(60 / (60 / (int)gameSystem.cel_move_cnt) / 2);
+                        this.spc_key_buff[st][1] -= 60 / (60 / gameSystem.cel_move_cnt) / 2;
                         if (this.spc_key_buff[st][1] <= 0L) {
                             this.spc_key_buff[st][1] = 1L;
                         }
@@ -351,13 +351,13 @@ public partial class gameSystem {
                     // 360-based maximum. Sound 13 plays at the cap only while first_suberi_flg is
                     // 0, and setting the flag to 4 suppresses it while the flag stays non-zero.
                     app.chr_ptn_lock[0] = (app.chr_ptn_lock[1] = 0L);
-                    this.spc_key_buff[st][1] += (long)(60 / (60 / (int)gameSystem.cel_move_cnt));
-                    if (this.spc_key_buff[st][1] > 360 / (60 / (int)gameSystem.cel_move_cnt)) {
+                    this.spc_key_buff[st][1] += 60 / (60 / gameSystem.cel_move_cnt);
+                    if (this.spc_key_buff[st][1] > 360 / (60 / gameSystem.cel_move_cnt)) {
                         if (app.first_suberi_flg == 0) {
                             snd_req_sub(app, 13, 1);
                         }
                         app.first_suberi_flg = 4;
-                        this.spc_key_buff[st][1] = 360 / (60 / (int)gameSystem.cel_move_cnt);
+                        this.spc_key_buff[st][1] = 360 / (60 / gameSystem.cel_move_cnt);
                     }
                     this.spc_key_buff[st][2] = 0L;
                     this.spc_key_buff[st][3] = key;
@@ -380,7 +380,7 @@ public partial class gameSystem {
             this.spc_key_st = (this.spc_key_ed = 0);
             ed = 0;
             this.spc_key_buff[ed][3] = (this.spc_key_buff[ed][0] = key);
-            this.spc_key_buff[ed][1] = (long)cnt;
+            this.spc_key_buff[ed][1] = cnt;
             this.spc_key_buff[ed][2] = 0L;
             long[] vect = new long[2];
             // The vector in [4] and [5] is added to, not replaced, so it grows across restarts.
@@ -435,8 +435,8 @@ public partial class gameSystem {
         int vec = this.key_vect_get(key);
         if (vec != -1) {
             for (i = 0; i < 2; i++) {
-                long v = (long)cnt;
-                v *= (long)this.vect_spd_tbl[vec][i];
+                long v = cnt;
+                v *= this.vect_spd_tbl[vec][i];
                 v += _p_vect[i];
                 _p_vect[i] = v;
             }
@@ -450,7 +450,7 @@ public partial class gameSystem {
         if (this.cobweb_ctrl_cnt > 0) {
             COBWEB_CTRL[] ctrl = this.cobweb_ctrl_work;
             for (int n = 0; n < this.cobweb_ctrl_cnt; n++) {
-                if (x >= ctrl[n].posX && x < (int)(ctrl[n].posX + ctrl[n].sizX) && y >= ctrl[n].posY && y < (int)(ctrl[n].posY + ctrl[n].sizY)) {
+                if (x >= ctrl[n].posX && x < (ctrl[n].posX + ctrl[n].sizX) && y >= ctrl[n].posY && y < (ctrl[n].posY + ctrl[n].sizY)) {
                     return ctrl[n];
                 }
             }
@@ -465,7 +465,7 @@ public partial class gameSystem {
         if (this.cobweb_ctrl_cnt > 0) {
             COBWEB_CTRL[] ctrl = this.cobweb_ctrl_work;
             for (int i = 0; i < this.cobweb_ctrl_cnt; i++) {
-                if (x >= ctrl[i].posX && x < (int)(ctrl[i].posX + ctrl[i].sizX) && y >= ctrl[i].posY && y < (int)(ctrl[i].posY + ctrl[i].sizY)) {
+                if (x >= ctrl[i].posX && x < (ctrl[i].posX + ctrl[i].sizX) && y >= ctrl[i].posY && y < (ctrl[i].posY + ctrl[i].sizY)) {
                     int mx = x / 60;
                     int my = y / 60;
                     result = this.cobweb_tcb_get(app, ctrl[i], mx, my);
@@ -517,7 +517,7 @@ public partial class gameSystem {
         int ret_val = -1;
         this.cobweb_mag_lock = null;
         COBWEB_CTRL ctrl = this.pos_cobweb_ctrl_get(app, x, y);
-        if (ctrl != null && (int)ctrl.ptntyp == 1) {
+        if (ctrl != null && ctrl.ptntyp == 1) {
             COBWEB_TCB tcb = this.pos_cobweb_tcb_get(app, x, y);
             if (tcb != null && tcb.act == 1 && tcb.ptn != -1) {
                 this.cobweb_mag_lock = tcb;
@@ -534,7 +534,7 @@ public partial class gameSystem {
     private int cobweb_mag_chk(GameLib app, int x, int y) {
         int ret_val = -1;
         COBWEB_CTRL ctrl = this.pos_cobweb_ctrl_get(app, x, y);
-        if (ctrl != null && (int)ctrl.typ != 2) {
+        if (ctrl != null && ctrl.typ != 2) {
             COBWEB_TCB tcb = this.pos_cobweb_tcb_get(app, x, y);
             if (tcb != null && tcb.ptn != -1) {
                 if (this.cobweb_mag_lock == null || this.cobweb_mag_lock != tcb) {
@@ -551,7 +551,7 @@ public partial class gameSystem {
     private int cobweb_timer_chk(GameLib app, int x, int y) {
         int ret_val = -1;
         COBWEB_CTRL ctrl = this.pos_cobweb_ctrl_get(app, x, y);
-        if (ctrl != null && (int)ctrl.typ == 2) {
+        if (ctrl != null && ctrl.typ == 2) {
             COBWEB_TCB tcb = this.pos_cobweb_tcb_get(app, x, y);
             if (tcb != null && tcb.ptn != -1) {
                 tcb.timer = 1;
@@ -571,20 +571,20 @@ public partial class gameSystem {
             for (int i = 0; i < this.cobweb_ctrl_cnt; i++) {
                 int endX = ctrl[i].posX + ctrl[i].sizX;
                 int endY = ctrl[i].posY + ctrl[i].sizY;
-                if (ctrl[i].posX < (int)app.scr_max_x && (int)app.scr_min_x < endX && ctrl[i].posY < (int)app.scr_max_y && (int)app.scr_min_y < endY) {
+                if (ctrl[i].posX < app.scr_max_x && app.scr_min_x < endX && ctrl[i].posY < app.scr_max_y && app.scr_min_y < endY) {
                     int baseX = ctrl[i].posX - app.scr_x;
                     int pri = ctrl[i].posY - app.scr_y;
                     int cel_w = 60;
                     int cel_h = 60;
                     int drawY = pri;
                     pri /= 60;
-                    for (int j = 0; j < (int)ctrl[i].cntY; j++) {
+                    for (int j = 0; j < ctrl[i].cntY; j++) {
                         if (drawY > -60 && drawY < 640) {
                             int drawX = baseX;
-                            for (int k = 0; k < (int)ctrl[i].cntX; k++) {
+                            for (int k = 0; k < ctrl[i].cntX; k++) {
                                 if (drawX > -60 && drawX < 960) {
-                                    var tcb = this.cobweb_tcb_get(app, ctrl[i], (int)ctrl[i].mapX + k, (int)ctrl[i].mapY + j);
-                                    if (tcb != null && (int)tcb.ptn != -1) {
+                                    var tcb = this.cobweb_tcb_get(app, ctrl[i], ctrl[i].mapX + k, ctrl[i].mapY + j);
+                                    if (tcb != null && tcb.ptn != -1) {
                                         int ofsX;
                                         int par;
                                         int ofsY = ofsX = 0;
@@ -592,32 +592,32 @@ public partial class gameSystem {
                                         // While tearing (act 2), par shrinks the web. At par 50 it
                                         // draws at half size, moved by (15, 30).
                                         if (tcb.act == 2) {
-                                            par = (int)tcb.par;
+                                            par = tcb.par;
                                             ofsY = 60 * (100 - par) / 100;
                                             ofsX = ofsY / 2;
                                         } else if (tcb.timer >= 4) {
-                                            ofsX = (int)this.cobweb_yure_tbl[(int)(app.sysTim & 1)];
+                                            ofsX = this.cobweb_yure_tbl[app.sysTim & 1];
                                         }
                                         if (ctrl[i].ptntyp == 0) {
                                             // Pieces from 3 upward index a sheet three cells wide:
                                             // ptn 7 gives cel 4 and source (60, 60).
-                                            var cel = (int)(tcb.ptn - 3);
+                                            var cel = tcb.ptn - 3;
                                             int srcX = cel % 3 * 60;
                                             int srcY = cel / 3 * 60;
                                             par *= 1;
-                                            SprReq(shared_data.all_img[(int)KEY_DIR_18], drawX + ofsX, drawY + ofsY, srcX, srcY, cel_w, cel_h, 0, 0, par, par, 0, pri, 0);
-                                        } else if ((int)ctrl[i].ptntyp == 1) {
+                                            SprReq(shared_data.all_img[KEY_DIR_18], drawX + ofsX, drawY + ofsY, srcX, srcY, cel_w, cel_h, 0, 0, par, par, 0, pri, 0);
+                                        } else if (ctrl[i].ptntyp == 1) {
                                             ofsY = (ofsX = 0);
-                                            draw_chr_sub(app, 7, drawX + ofsX, drawY + ofsY, 433, pri, 100, (int)par);
+                                            draw_chr_sub(app, 7, drawX + ofsX, drawY + ofsY, 433, pri, 100, par);
                                         } else {
-                                            int ptntyp = (int)ctrl[i].ptntyp;
+                                            int ptntyp = ctrl[i].ptntyp;
                                             var ptn = app.image_ptn[ptntyp];
                                             ptn &= 32767;
                                             var img = (int)this.chr_ptn_idx_tbl[ptntyp][1];
                                             // Offsets are halved for the other pattern types.
                                             ofsX /= 2;
                                             ofsY /= 2;
-                                            draw_chr_sub(app, img, drawX + ofsX, drawY + ofsY, (int)ptn, pri, 100, (int)par);
+                                            draw_chr_sub(app, img, drawX + ofsX, drawY + ofsY, ptn, pri, 100, par);
                                         }
                                     }
                                 }
@@ -638,16 +638,16 @@ public partial class gameSystem {
     /// </summary>
     private short cobweb_ptn_make(GameLib app, COBWEB_CTRL _p_wctrl, short mx, short my, int step) {
         short ptn = -1;
-        int ofsX = (int)(mx - _p_wctrl.mapX);
-        int ofsY = (int)(my - _p_wctrl.mapY);
-        if (ofsX >= 0 && ofsX < (int)_p_wctrl.cntX && ofsY >= 0 && ofsY < (int)_p_wctrl.cntY) {
-            if ((int)_p_wctrl.typ == 0) {
-                var atr = (int)app.map_data[(int)mx][(int)my];
+        int ofsX = mx - _p_wctrl.mapX;
+        int ofsY = my - _p_wctrl.mapY;
+        if (ofsX >= 0 && ofsX < _p_wctrl.cntX && ofsY >= 0 && ofsY < _p_wctrl.cntY) {
+            if (_p_wctrl.typ == 0) {
+                var atr = app.map_data[mx][my];
                 atr &= 4095;
-                var height = (int)app.map_dat_height[(int)mx][(int)my];
+                var height = (int)app.map_dat_height[mx][my];
                 height &= KEY_DIR_1;
                 // Type 0 webs need height bits equal to 1 and an attribute below atrWlk[1].
-                if (atr < (int)app.atrWlk[1] && height == 1) {
+                if (atr < app.atrWlk[1] && height == 1) {
                     ptn = 7;
                     if (step != 0) {
                         var left = this.cobweb_tcb_get(app, _p_wctrl, mx - 1, my);
@@ -677,7 +677,7 @@ public partial class gameSystem {
                             ptn = (short)(0 + (ptn - 3));
                         }
                     }
-                } else if (atr >= (int)app.atrWlk[8] && atr < (int)app.atrWlk[9]) {
+                } else if (atr >= app.atrWlk[8] && atr < app.atrWlk[9]) {
                     var up = this.cobweb_tcb_get(app, _p_wctrl, mx, my - 1);
                     if (up != null && up.ptn_mem != -1) {
                         ptn = 10;
@@ -685,10 +685,10 @@ public partial class gameSystem {
                 } else {
                     ptn = -1;
                 }
-            } else if ((int)_p_wctrl.typ == 1 || (int)_p_wctrl.typ == 2) {
-                var atr = (int)app.map_data[(int)mx][(int)my];
+            } else if (_p_wctrl.typ == 1 || _p_wctrl.typ == 2) {
+                var atr = app.map_data[mx][my];
                 atr &= 4095;
-                if (atr >= (int)app.atrWlk[KEY_DIR_7] && atr <= (int)app.atrWlk[3]) {
+                if (atr >= app.atrWlk[KEY_DIR_7] && atr <= app.atrWlk[3]) {
                     ptn = 7;
                     if (step != 0) {
                         var left = this.cobweb_tcb_get(app, _p_wctrl, mx - 1, my);
@@ -718,7 +718,7 @@ public partial class gameSystem {
                             ptn = (short)(0 + (ptn - 3));
                         }
                     }
-                } else if (atr >= (int)app.atrWlk[8] && atr < (int)app.atrWlk[9]) {
+                } else if (atr >= app.atrWlk[8] && atr < app.atrWlk[9]) {
                     var up = this.cobweb_tcb_get(app, _p_wctrl, mx, my - 1);
                     if (up != null && up.ptn_mem != -1) {
                         ptn = 10;
@@ -739,8 +739,8 @@ public partial class gameSystem {
         if (_p_wctrl.tcb != null) {
             int ofsX = mx - _p_wctrl.mapX;
             int ofsY = my - _p_wctrl.mapY;
-            if (ofsX >= 0 && ofsX < (int)_p_wctrl.cntX && ofsY >= 0 && ofsY < (int)_p_wctrl.cntY) {
-                result = _p_wctrl.tcb[ofsY * (int)_p_wctrl.cntX + ofsX];
+            if (ofsX >= 0 && ofsX < _p_wctrl.cntX && ofsY >= 0 && ofsY < _p_wctrl.cntY) {
+                result = _p_wctrl.tcb[ofsY * _p_wctrl.cntX + ofsX];
             }
         }
         return result;
@@ -790,7 +790,7 @@ public partial class gameSystem {
         cut[3] = _p_cut[ptn * 6 + 3];
         cut[4] = _p_cut[ptn * 6 + 4];
         cut[5] = _p_cut[ptn * 6 + 5];
-        draw_chr_cut(app, img, x, y, (int)cut[0], (int)cut[1], (int)cut[2], (int)cut[3], (int)cut[4], (int)cut[5], pri, alpha, zoom);
+        draw_chr_cut(app, img, x, y, cut[0], cut[1], cut[2], cut[3], cut[4], cut[5], pri, alpha, zoom);
     }
     /// <summary>
     /// Draws up to two layers per frame, skipping -1. Then it counts the frame down and moves to
@@ -798,16 +798,16 @@ public partial class gameSystem {
     /// </summary>
     private void gchr_ptn_ctrl_draw(GameLib app, int idx, int x, int y, int pri, int alpha, int zoom) {
         var ctrl = this.gchr_ptn_ctrl_work[idx];
-        var draw = ctrl.tbl[(int)ctrl.ptn_idx];
+        var draw = ctrl.tbl[ctrl.ptn_idx];
         for (int n = 0; n < 2; n++) {
             var ptn = (int)draw.ptn[n];
             if (ptn != -1) {
-                this.gchr_ptn_draw(app, (int)ctrl.img, ctrl.cut, (int)ptn, x, y, (int)pri, (int)alpha, (int)zoom);
+                this.gchr_ptn_draw(app, ctrl.img, ctrl.cut, ptn, x, y, pri, alpha, zoom);
             }
         }
         ctrl.ptn_cnt--;
         if (ctrl.ptn_cnt <= 0) {
-            this.gchr_ptn_ctrl_tbl_set(app, idx, (int)(ctrl.ptn_idx + 1));
+            this.gchr_ptn_ctrl_tbl_set(app, idx, ctrl.ptn_idx + 1);
         }
     }
     /// <summary>
@@ -820,7 +820,7 @@ public partial class gameSystem {
         if (app.scr_flg[37] != 0) {
             for (int n = 0; this.mini_map_png_data_tbl[n][0] != -1; n++) {
                 if (this.mini_map_png_data_tbl[n][0] == mapNum) {
-                    int siz_idx = (int)this.mini_map_png_data_tbl[n][1];
+                    int siz_idx = this.mini_map_png_data_tbl[n][1];
                     app.mini_map_png_px = this.mini_map_png_data_tbl[n][2];
                     app.mini_map_png_py = this.mini_map_png_data_tbl[n][3];
                     app.mini_map_png_w = (short)(Iget_image_width(this.shared_data.all_img[1]) * 1);
@@ -841,22 +841,22 @@ public partial class gameSystem {
         int py = (this.screen_height - app.mini_map_png_h) / 2;
         SprReq(this.shared_data.all_img[1], px, py, -1, -1, -1, -1, 0, 0, 100, 100, 0, -1, 0);
         this.mini_map_pos_draw(app, px, py);
-        this.mini_map_waku_draw(app, px, py, (int)app.mini_map_png_w, (int)app.mini_map_png_h);
+        this.mini_map_waku_draw(app, px, py, app.mini_map_png_w, app.mini_map_png_h);
     }
     /// <summary>
     /// Object markers are set before the early return, so both the picture map and the tile map get
     /// them.
     /// </summary>
     private void game_map_show_init(GameLib app) {
-        this.mini_map_png_set(app, (int)app.mapNum);
+        this.mini_map_png_set(app, app.mapNum);
         this.mini_map_obj_pos_set(app, app.scr_hensu[1442], app.scr_hensu[1443], app.scr_hensu[1444]);
         if (app.mini_map_png_act != 0) {
             return;
         }
         // The tile view shows 20 cells at zoom 3. Areas wider or taller than 20 cells use 40 cells
         // at zoom 6. Both give a 400-pixel box, since 20 * 60 / 3 = 40 * 60 / 6 = 400.
-        int cel_w = ((int)app.scr_max_x - (int)app.scr_min_x) / 60;
-        int cel_h = ((int)app.scr_max_y - (int)app.scr_min_y) / 60;
+        int cel_w = (app.scr_max_x - app.scr_min_x) / 60;
+        int cel_h = (app.scr_max_y - app.scr_min_y) / 60;
         var zoom = 3;
         int put = 20;
         if (cel_w > put || cel_h > put) {
@@ -875,10 +875,10 @@ public partial class gameSystem {
         if (app.mini_map_png_act != 0) {
             this.mini_map_png_draw(app);
         } else {
-            int put_w = (int)app.mini_map_put_w;
-            int put_h = (int)app.mini_map_put_h;
-            int w = put_w * 60 / (int)app.mini_map_zoom;
-            int h = put_h * 60 / (int)app.mini_map_zoom;
+            int put_w = app.mini_map_put_w;
+            int put_h = app.mini_map_put_h;
+            int w = put_w * 60 / app.mini_map_zoom;
+            int h = put_h * 60 / app.mini_map_zoom;
             // Centred on 960×640, a 400-pixel box starts at (280, 120).
             int px = (960 - w) / 2;
             int py = (640 - h) / 2;

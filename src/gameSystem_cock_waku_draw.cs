@@ -798,7 +798,7 @@ public partial class gameSystem {
 		}
 
 		do{
-			wk = ( int )( data % 10 );
+			wk =  data % 10 ;
 			data /= 10;
 			buf.Insert(0, e_num_str_large[wk]);
 			
@@ -834,7 +834,7 @@ public partial class gameSystem {
 		}
 
 		do{
-			wk = ( int )( data % 10 );
+			wk =  data % 10 ;
 			data /= 10;
 
 			buf.Insert(0, num_str_large[wk]);

@@ -1684,7 +1684,7 @@ public partial class gameSystem {
                     j3 = app.gchr_x[app.plyIdx] / 60;
                     j = app.gchr_y[app.plyIdx] / 60;
                     ofs_x = ofs_y = 0;
-                    noask = (int)app.gchr_muki[app.plyIdx];
+                    noask = app.gchr_muki[app.plyIdx];
                     app.str_end_cod = '\0';
                     while (app.str_end_cod != ')') {
                         app.str_end_cod = tst[app.str_num_idx];
@@ -1766,7 +1766,7 @@ public partial class gameSystem {
                                     // Row 9999 searches its list for the entry whose index + 1
                                     // equals scr_hensu[268]. When none matches, the party stays
                                     // where it is on the current map.
-                                    if (((int)map_escape_ex_idx_tbl[j + i] + 1) == app.scr_hensu[268]) {
+                                    if ((map_escape_ex_idx_tbl[j + i] + 1) == app.scr_hensu[268]) {
                                         break;
                                     }
                                 }
@@ -2069,7 +2069,7 @@ public partial class gameSystem {
                                 // With a number the move is relative, after the view_in_hosei_get
                                 // correction; without one, only the direction is set.
                                 if (tst[app.str_num_idx] != ',' && tst[app.str_num_idx] != ')') {
-                                    app.wk_move_pos_x[top] += (short)view_in_hosei_get(app, app.wk_move_pos_x[top], 0);
+                                    app.wk_move_pos_x[top] += view_in_hosei_get(app, app.wk_move_pos_x[top], 0);
                                     j2 = str_num_get(app, menustr, app.str_num_idx, ",)");
                                     app.wk_move_pos_x[top] += (short)(j2 * 60);
                                     app.wk_move_pos_x[top] += (short)(app.str_num_dec * 60 / app.str_num_car);
@@ -2082,7 +2082,7 @@ public partial class gameSystem {
 
                             case 'U': // 上
                                 if (tst[app.str_num_idx] != ',' && tst[app.str_num_idx] != ')') {
-                                    app.wk_move_pos_y[top] -= (short)view_in_hosei_get(app, app.wk_move_pos_y[top], 1);
+                                    app.wk_move_pos_y[top] -= view_in_hosei_get(app, app.wk_move_pos_y[top], 1);
                                     j2 = str_num_get(app, menustr, app.str_num_idx, ",)");
                                     app.wk_move_pos_y[top] -= (short)(j2 * 60);
                                     app.wk_move_pos_y[top] -= (short)(app.str_num_dec * 60 / app.str_num_car);
@@ -2095,7 +2095,7 @@ public partial class gameSystem {
 
                             case 'L': // 左
                                 if (tst[app.str_num_idx] != ',' && tst[app.str_num_idx] != ')') {
-                                    app.wk_move_pos_x[top] -= (short)view_in_hosei_get(app, app.wk_move_pos_x[top], 2);
+                                    app.wk_move_pos_x[top] -= view_in_hosei_get(app, app.wk_move_pos_x[top], 2);
                                     j2 = str_num_get(app, menustr, app.str_num_idx, ",)");
                                     app.wk_move_pos_x[top] -= (short)(j2 * 60);
                                     app.wk_move_pos_x[top] -= (short)(app.str_num_dec * 60 / app.str_num_car);
@@ -2108,7 +2108,7 @@ public partial class gameSystem {
 
                             case 'D': // 下
                                 if (tst[app.str_num_idx] != ',' && tst[app.str_num_idx] != ')') {
-                                    app.wk_move_pos_y[top] += (short)view_in_hosei_get(app, app.wk_move_pos_y[top], 3);
+                                    app.wk_move_pos_y[top] += view_in_hosei_get(app, app.wk_move_pos_y[top], 3);
                                     j2 = str_num_get(app, menustr, app.str_num_idx, ",)");
                                     app.wk_move_pos_y[top] += (short)(j2 * 60);
                                     app.wk_move_pos_y[top] += (short)(app.str_num_dec * 60 / app.str_num_car);
