@@ -1006,7 +1006,7 @@ int cskw = icade_cur_snd_ok;
 		dat_idx = icade_joy_data_idx[idx];
 		if(icade_joy_act_chk[idx]!=0){
 			// アクティブチェック
-			int act = (int)icade_joy_act[idx];
+			int act = icade_joy_act[idx];
 			if(act>0){
 				// A button with an action check gives nothing until a request is made, and then it
 				// uses column act-1. The others always use column 0.
@@ -1025,14 +1025,14 @@ int cskw = icade_cur_snd_ok;
 		gameSystem.GameLib gl=gameLibWork;
 		// Save slots 102..104 give buttons without an action check, and 105..108 buttons with one.
 		sbyte[] sys_key_tbl = {0,0,0,1,1,1,1};
-		icade_joy_data_idx[0] = (sbyte)0;
-		icade_joy_data_idx[1] = (sbyte)1;
-		icade_joy_data_idx[2] = (sbyte)2;
-		icade_joy_data_idx[3] = (sbyte)3;
-		icade_joy_act_chk[0] = (sbyte)0;
-		icade_joy_act_chk[1] = (sbyte)0;
-		icade_joy_act_chk[2] = (sbyte)0;
-		icade_joy_act_chk[3] = (sbyte)0;
+		icade_joy_data_idx[0] = 0;
+		icade_joy_data_idx[1] = 1;
+		icade_joy_data_idx[2] = 2;
+		icade_joy_data_idx[3] = 3;
+		icade_joy_act_chk[0] = 0;
+		icade_joy_act_chk[1] = 0;
+		icade_joy_act_chk[2] = 0;
+		icade_joy_act_chk[3] = 0;
 		for(idx=4;idx<KEY_DIR_SC_UP;idx++){
 			bidx=-1;
 			for(i=102;i<=108;i++){
@@ -1046,7 +1046,7 @@ int cskw = icade_cur_snd_ok;
 				// If save slot 105 holds idx, the button uses data row 7 with the action check
 				// set. A button that no slot holds keeps its previous values.
 				icade_joy_data_idx[idx] = (sbyte)(4+sidx);
-				icade_joy_act_chk[idx] = (sbyte)(sys_key_tbl[sidx]);
+				icade_joy_act_chk[idx] = sys_key_tbl[sidx];
 			}
 		}
 		icase_joy_act_clr();

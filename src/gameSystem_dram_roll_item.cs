@@ -175,7 +175,7 @@ public partial class gameSystem
 				se_str = str_list[item_no_list[top_idx]];
 				flc = ptn_list[item_no_list[top_idx]];
 				drawString_sub(app, "" + se_str, x + dram_roll_width[drag_id] / 2, loop + drag_btn_height[drag_id] / 2 - KEY_DIR_SC_DN, j);
-				draw_ptn_sub2(app, flc, x + KEY_DIR_16 - 5, loop + 5, 100, 100, 0, 100, (int)c, 0, 0, 0, 0, 0, 0);
+				draw_ptn_sub2(app, flc, x + KEY_DIR_16 - 5, loop + 5, 100, 100, 0, 100, c, 0, 0, 0, 0, 0, 0);
 			}
 			else if(draw_type == (int)DRAW_ROLL.PICT || draw_type == (int)DRAW_ROLL.STORY || draw_type == (int)DRAW_ROLL.BGM)
 			{
@@ -246,14 +246,14 @@ public partial class gameSystem
 
 		int ya = temp_draw_y + drag_key_area_ofy[drag_id] + drag_btn_select_idx[drag_id] * drag_btn_height[drag_id] + 2;
 
-		int W = (int)(((dram_roll_width[drag_id] + 2) * 65535) / 7);
+		int W = (dram_roll_width[drag_id] + 2) * 65535 / 7;
  		// W is (width+2)/7 in 16.16 fixed point, and this turns it into a percent rounded with a
  		// 0.9 bias. For width 138, W = 1310700 and CUR_W = 2000.
- 		int CUR_W = (int)((W * 100 + 58982) / 65535);
+ 		int CUR_W = (W * 100 + 58982) / 65535;
 
 		if(juu_flg == 0)
 		{
-			draw_ptn_sub2(app, 296, temp_draw_x - 1, ya + 2, CUR_W, 90, 0, 100, (int)icade_col_par_get_sub(2, app.sysTim), 0, 0, 0, 0, 0, 0);
+			draw_ptn_sub2(app, 296, temp_draw_x - 1, ya + 2, CUR_W, 90, 0, 100, icade_col_par_get_sub(2, app.sysTim), 0, 0, 0, 0, 0, 0);
 
 			draw_ptn(app, 294, temp_draw_x - KEY_DIR_5, ya);
 			draw_ptn(app, 295, temp_draw_x + dram_roll_width[drag_id] - 10, ya);

@@ -619,7 +619,7 @@ public partial class gameSystem
     if (num >= 200)
     {
       num -= 200;
-      i = shared_data.all_img[(int)gameLibWork.all_idx[num]];
+      i = shared_data.all_img[gameLibWork.all_idx[num]];
       w = gameLibWork.all_ptn[num * 4 + 2];
       h = gameLibWork.all_ptn[num * 4 + 3];
       u = gameLibWork.all_ptn[num * 4 + 0];
@@ -1204,7 +1204,7 @@ public partial class gameSystem
     Material mat;
 
     //問い合わせキー（各設定を10進数の桁で簡易化）
-    long m_key = ((((((((long)properties_idx) + (long)zwrite_idx * 10 + (long)dblend_idx * 100 + (long)cull_idx * 1000 + (long)bind_idx * 10000 + (long)combine_idx * 100000 + (long)light_idx * 1000000)) * 1000)) + tno));
+    long m_key = ((properties_idx + (long)zwrite_idx * 10 + (long)dblend_idx * 100 + (long)cull_idx * 1000 + (long)bind_idx * 10000 + (long)combine_idx * 100000 + (long)light_idx * 1000000) * 1000) + tno;
 
     //リセットかどうか
     int reset_mtl = -1;

@@ -46,9 +46,9 @@ public partial class gameSystem
 			i = 0;
 			while (i < this.world_ptn_enc_tbl.GetLength(0))
 			{
-				if (chk_kai >= (int)this.world_ptn_enc_tbl[i, 0] && chk_kai <= (int)this.world_ptn_enc_tbl[i, 1])
+				if (chk_kai >= this.world_ptn_enc_tbl[i, 0] && chk_kai <= this.world_ptn_enc_tbl[i, 1])
 				{
-					goout_div += (int)this.world_ptn_enc_tbl[i, 2];
+					goout_div += this.world_ptn_enc_tbl[i, 2];
 					break;
 				}
 				else
@@ -1047,7 +1047,7 @@ public partial class gameSystem
 				app.shop_buy_num_list[i] = 0;
 				// A 1 marks an item whose bit is clear in the bit array at flag 1272. For weapons
 				// it marks one whose parameter 14 is 0.
-				if (this.byte_bit_get(app, app.scr_flg, 1272, 58, (int)app.have_item_list[i]) == 0)
+				if (this.byte_bit_get(app, app.scr_flg, 1272, 58, app.have_item_list[i]) == 0)
 				{
 					app.shop_buy_num_list[i] = 1;
 				}

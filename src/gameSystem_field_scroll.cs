@@ -164,14 +164,14 @@ public partial class gameSystem {
         // map leaves no stale pixels at the edges.
         if (app.efe_draw_flg == 7 && app.efe_draw_time > 1) {
             int num2 = (app.efe_draw_st_time - app.efe_draw_time) % 6;
-            num = (int)this.shake_pos_tbl[num2][0];
-            ofy = (int)this.shake_pos_tbl[num2][1];
+            num = this.shake_pos_tbl[num2][0];
+            ofy = this.shake_pos_tbl[num2][1];
             __setColor(app, 0);
             _fillRect(0, 0, 960, 640);
         } else if (this.shared_data.back_shake != 0) {
             int num2 = app.sysTim % 6;
-            num = (int)this.shake_pos_tbl[num2][0];
-            ofy = (int)this.shake_pos_tbl[num2][1];
+            num = this.shake_pos_tbl[num2][0];
+            ofy = this.shake_pos_tbl[num2][1];
             __setColor(app, 0);
             _fillRect(0, 0, 960, 640);
         }
@@ -191,14 +191,14 @@ public partial class gameSystem {
         short num = -1;
         if (app.scr_hensu[299] > 2) {
             int[] array2 = new int[]{ 236, 240, 114, 92 };
-            num = (short)array2[(int)this.map_png_tbl[(int)app.scr_hensu[299]][0] - 3];
+            num = (short)array2[this.map_png_tbl[app.scr_hensu[299]][0] - 3];
         }
         // Adds one extra column or row unless the view is already at the far edge, because a
         // partly scrolled view shows part of one more cell.
-        if (sx < (int)app.map_size_x - app.scr_put_size_x) {
+        if (sx < app.map_size_x - app.scr_put_size_x) {
             sizex++;
         }
-        if (sy < (int)app.map_size_y - app.scr_put_size_y) {
+        if (sy < app.map_size_y - app.scr_put_size_y) {
             sizey++;
         }
         int num2 = sx + sizex;
@@ -214,10 +214,10 @@ public partial class gameSystem {
         int num7 = app.sysTim >> 4 & 3;
         int num8 = (app.sysTim >> 3 & 2) >> 1;
         int num9 = app.sysTim / 3 & 1;
-        int num10 = (int)this.map_png_tbl[(int)app.scr_hensu[299]][0];
+        int num10 = this.map_png_tbl[app.scr_hensu[299]][0];
         // Only the low 15 bits are the texture id. The high bit is set again when the id is passed
         // to spr_req_font_set.
-        this.shared_data.map_write_texture = ((int)this.shared_data.all_img[KEY_DIR_28] & 32767);
+        this.shared_data.map_write_texture = this.shared_data.all_img[KEY_DIR_28] & 32767;
         spr_req_font_set(this.shared_data.map_write_texture | 32768);
         // The texture offset is put back to 0 on both exits, so later drawing isn't shifted.
         set_tex_pofs(0.5f);
@@ -233,13 +233,13 @@ public partial class gameSystem {
             num5 = num6;
             for (int j = sy; j < num3; j++) {
                 // Only the low byte of a cell is the tile number, and 255 marks an empty cell.
-                int num11 = (int)app.map_data[i][j] & 255;
+                int num11 = app.map_data[i][j] & 255;
                 if (num11 < 255) {
                     if (app.scr_hensu[299] <= 2) {
                         // Tiles 37 to 48 are sea tiles and take the animated frame offset. All
                         // other tiles are drawn as stored.
                         if (num11 >= 37 && num11 <= 48) {
-                            id_drawImageNum(app, num11 + (int)this.map_sea_ofs_tbl[0][num7], num4 + ofx, num5 + ofy);
+                            id_drawImageNum(app, num11 + this.map_sea_ofs_tbl[0][num7], num4 + ofx, num5 + ofy);
                         } else {
                             id_drawImageNum(app, num11, num4 + ofx, num5 + ofy);
                         }
@@ -256,7 +256,7 @@ public partial class gameSystem {
                         }
                     }
                 } else {
-                    id_drawImageNum(app, (int)num, num4 + ofx, num5 + ofy);
+                    id_drawImageNum(app, num, num4 + ofx, num5 + ofy);
                 }
                 num5 += app.map_cel_size;
             }
@@ -282,20 +282,20 @@ public partial class gameSystem {
         int num6 = 0;
         if (app.efe_draw_flg == 7 && app.efe_draw_time > 1) {
             int num7 = (app.efe_draw_st_time - app.efe_draw_time) % 6;
-            num5 = (int)this.shake_pos_tbl[num7][0];
-            num6 = (int)this.shake_pos_tbl[num7][1];
+            num5 = this.shake_pos_tbl[num7][0];
+            num6 = this.shake_pos_tbl[num7][1];
         } else if (this.shared_data.back_shake != 0) {
             int num7 = app.sysTim % 6;
-            num5 = (int)this.shake_pos_tbl[num7][0];
-            num6 = (int)this.shake_pos_tbl[num7][1];
+            num5 = this.shake_pos_tbl[num7][0];
+            num6 = this.shake_pos_tbl[num7][1];
         }
         if (app.map_size_x == 0) {
             return;
         }
-        if (num < (int)app.map_size_x - app.scr_put_size_x) {
+        if (num < app.map_size_x - app.scr_put_size_x) {
             num3++;
         }
-        if (num2 < (int)app.map_size_y - app.scr_put_size_y) {
+        if (num2 < app.map_size_y - app.scr_put_size_y) {
             num4++;
         }
         int num8 = num + num3;
@@ -303,9 +303,9 @@ public partial class gameSystem {
         int num10 = app.scr_ofs_x - app.scr_x % app.map_cel_size + app.map_write_ofx + app.map_stop_err_ofx - this.screen_ofx;
         int num11 = app.scr_ofs_y - app.scr_y % app.map_cel_size + app.map_write_ofy - this.screen_ofy;
         int num12 = num11;
-        int num13 = (int)app.all_ptn[4466] & 65535;
-        int num14 = (int)app.all_ptn[4467] & 65535;
-        this.shared_data.map_write_texture = ((int)this.shared_data.all_img[KEY_DIR_15] & 32767);
+        int num13 = app.all_ptn[4466] & 65535;
+        int num14 = app.all_ptn[4467] & 65535;
+        this.shared_data.map_write_texture = this.shared_data.all_img[KEY_DIR_15] & 32767;
         spr_req_font_set(this.shared_data.map_write_texture | 32768);
         set_tex_pofs(0.5f);
         tex_req_start(this.shared_data.map_write_texture);
@@ -316,15 +316,15 @@ public partial class gameSystem {
                 num15 = app.scr_put_dot_size_x - (num10 - app.scr_ofs_x);
             }
             for (int j = num2; j < num9; j++) {
-                if (((int)app.map_ex_data[i][j] & 255) != 255) {
+                if ((app.map_ex_data[i][j] & 255) != 255) {
                     // Overlay patterns start at 1116, and each pattern takes 4 all_ptn entries:
                     // source x, source y, width and height. These are masked to read as unsigned
                     // 16-bit values.
-                    int num16 = 1116 + ((int)app.map_ex_data[i][j] & 63);
+                    int num16 = 1116 + (app.map_ex_data[i][j] & 63);
                     int num17 = num16 * 4;
                     // Only patterns whose image index is below 74 are drawn.
-                    if ((int)app.all_idx[num16] < 74) {
-                        drawAtPointMapBuff_Write(this.shared_data.map_write_texture, num10 + num5, num11 + num6, (int)app.all_ptn[num17] & 65535, (int)app.all_ptn[num17 + 1] & 65535, (int)app.all_ptn[num17 + 2] & 65535, (int)app.all_ptn[num17 + 3] & 65535, 1);
+                    if (app.all_idx[num16] < 74) {
+                        drawAtPointMapBuff_Write(this.shared_data.map_write_texture, num10 + num5, num11 + num6, app.all_ptn[num17] & 65535, app.all_ptn[num17 + 1] & 65535, app.all_ptn[num17 + 2] & 65535, app.all_ptn[num17 + 3] & 65535, 1);
                     }
                 }
                 num11 += app.map_cel_size;
@@ -340,25 +340,25 @@ public partial class gameSystem {
     /// shared scroll fields, draws, and then writes that state back.
     /// </summary>
     private void v2_ctrl_draw(gameSystem.GameLib app) {
-        int num = (int)app.scr_hensu[290];
+        int num = app.scr_hensu[290];
         while (num >= 0) {
             app.v2_scr_idx = num;
-            app.v2_scr_chr = (int)app.scr_hensu[291 + num];
+            app.v2_scr_chr = app.scr_hensu[291 + num];
             gctrl_v2_scr_push(app, num);
             // A stopped map temporarily narrows the view to map_stop_err_sizex cells. The saved
             // width is put back before the view's state is saved.
-            int num2 = (int)app.map_put_size_x;
+            int num2 = app.map_put_size_x;
             if (app.map_stop_err_flg != 0) {
                 app.map_put_size_x = app.map_stop_err_sizex;
-                app.scr_put_size_x = (int)app.map_stop_err_sizex;
-                app.scr_put_dot_size_x = (int)app.map_stop_err_sizex * app.map_cel_size;
+                app.scr_put_size_x = app.map_stop_err_sizex;
+                app.scr_put_dot_size_x = app.map_stop_err_sizex * app.map_cel_size;
             }
             int num6 = app.scr_x;
             if (app.map_rewrite_flg != 0) {
                 // scr_tobi_flg 0 makes the view follow its character. A value of 2 skips following
                 // for one frame and is then cleared.
                 if (app.scr_tobi_flg == 0) {
-                    gctrl_scroll_map(app, (int)app.gchr_x[app.v2_scr_chr], (int)app.gchr_y[app.v2_scr_chr], 0, 0, this.screen_width, this.screen_height, 0);
+                    gctrl_scroll_map(app, app.gchr_x[app.v2_scr_chr], app.gchr_y[app.v2_scr_chr], 0, 0, this.screen_width, this.screen_height, 0);
                 } else if (app.scr_tobi_flg == 2) {
                     app.scr_tobi_flg = 0;
                 }
@@ -399,17 +399,17 @@ public partial class gameSystem {
             gctrl_v2_scr_pop(app, num);
             num--;
         }
-        if (app.scr_flg[KEY_DIR_MAX] == 0 || (int)app.gamPha != KEY_DIR_SC_DN) {
+        if (app.scr_flg[KEY_DIR_MAX] == 0 || app.gamPha != KEY_DIR_SC_DN) {
             if (!Scr_lock_chk(app) && app.scr_msg_wait == 0 || app.scr_hensu[3] == KEY_DIR_25 || app.scr_hensu[3] == KEY_DIR_26 || app.scr_hensu[3] == KEY_DIR_12 || app.scr_hensu[3] == KEY_DIR_13) {
                 // With two views, the minimap is drawn only for the view that follows the player
                 // character.
                 if (app.scr_hensu[290] > 0) {
-                    num = (int)app.scr_hensu[290];
+                    num = app.scr_hensu[290];
                     while (num >= 0) {
                         app.v2_scr_idx = num;
-                        app.v2_scr_chr = (int)app.scr_hensu[291 + num];
+                        app.v2_scr_chr = app.scr_hensu[291 + num];
                         v2_scr_push(app, num);
-                        if (app.v2_scr_chr == (int)app.plyIdx) {
+                        if (app.v2_scr_chr == app.plyIdx) {
                             mini_map_draw(app);
                         }
                         v2_scr_pop(app, num);
@@ -423,7 +423,7 @@ public partial class gameSystem {
         // A 2-pixel white divider is drawn at the left edge of the second view.
         if (app.scr_hensu[290] != 0) {
             __setColor(app, 16777215);
-            _fillRect((int)app.v2_scr_ofs_x[1] - 1, (int)app.v2_scr_ofs_y[1], 2, (int)app.v2_scr_put_dot_size_y[1]);
+            _fillRect(app.v2_scr_ofs_x[1] - 1, app.v2_scr_ofs_y[1], 2, app.v2_scr_put_dot_size_y[1]);
         }
     }
 
@@ -440,24 +440,24 @@ public partial class gameSystem {
     /// idx, or changes to the view are lost.
     /// </summary>
     private void v2_scr_push(gameSystem.GameLib app, int idx) {
-        app.scr_x = (int)app.v2_scr_x[idx];
-        app.scr_y = (int)app.v2_scr_y[idx];
-        app.scr_min_x = (int)app.v2_scr_min_x[idx];
-        app.scr_min_y = (int)app.v2_scr_min_y[idx];
-        app.scr_max_x = (int)app.v2_scr_max_x[idx];
-        app.scr_max_y = (int)app.v2_scr_max_y[idx];
-        app.scr_put_size_x = (int)app.v2_scr_put_size_x[idx];
-        app.scr_put_size_y = (int)app.v2_scr_put_size_y[idx];
-        app.scr_put_dot_size_x = (int)app.v2_scr_put_dot_size_x[idx];
-        app.scr_put_dot_size_y = (int)app.v2_scr_put_dot_size_y[idx];
-        app.scr_ofs_x = (int)app.v2_scr_ofs_x[idx];
-        app.scr_ofs_y = (int)app.v2_scr_ofs_y[idx];
-        app.mini_scr_x = (int)app.v2_mini_scr_x[idx];
-        app.mini_scr_y = (int)app.v2_mini_scr_y[idx];
-        app.mini_scr_put_size_x = (int)app.v2_mini_scr_put_size_x[idx];
-        app.mini_scr_put_size_y = (int)app.v2_mini_scr_put_size_y[idx];
-        app.mini_scr_put_dot_size_x = (int)app.v2_mini_scr_put_dot_size_x[idx];
-        app.mini_scr_put_dot_size_y = (int)app.v2_mini_scr_put_dot_size_y[idx];
+        app.scr_x = app.v2_scr_x[idx];
+        app.scr_y = app.v2_scr_y[idx];
+        app.scr_min_x = app.v2_scr_min_x[idx];
+        app.scr_min_y = app.v2_scr_min_y[idx];
+        app.scr_max_x = app.v2_scr_max_x[idx];
+        app.scr_max_y = app.v2_scr_max_y[idx];
+        app.scr_put_size_x = app.v2_scr_put_size_x[idx];
+        app.scr_put_size_y = app.v2_scr_put_size_y[idx];
+        app.scr_put_dot_size_x = app.v2_scr_put_dot_size_x[idx];
+        app.scr_put_dot_size_y = app.v2_scr_put_dot_size_y[idx];
+        app.scr_ofs_x = app.v2_scr_ofs_x[idx];
+        app.scr_ofs_y = app.v2_scr_ofs_y[idx];
+        app.mini_scr_x = app.v2_mini_scr_x[idx];
+        app.mini_scr_y = app.v2_mini_scr_y[idx];
+        app.mini_scr_put_size_x = app.v2_mini_scr_put_size_x[idx];
+        app.mini_scr_put_size_y = app.v2_mini_scr_put_size_y[idx];
+        app.mini_scr_put_dot_size_x = app.v2_mini_scr_put_dot_size_x[idx];
+        app.mini_scr_put_dot_size_y = app.v2_mini_scr_put_dot_size_y[idx];
     }
 
     /// <summary>
@@ -495,10 +495,10 @@ public partial class gameSystem {
             // screen_width / 60 cells, rounded up (960 gives 16 and 961 gives 17). The map is
             // centred by half the leftover pixels. The flag is 1 when min_x is nonzero and 2
             // otherwise.
-            if (max_x - min_x < (int)(app.map_put_size_x * app.map_cel_size)) {
+            if (max_x - min_x < (app.map_put_size_x * app.map_cel_size)) {
                 app.map_stop_err_flg = 2;
                 app.map_stop_err_sizex = (short)((screen_width + 59) / 60);
-                app.map_stop_err_ofx = (short)(((int)app.map_put_size_x * app.map_cel_size - (max_x - min_x)) / 2);
+                app.map_stop_err_ofx = (short)((app.map_put_size_x * app.map_cel_size - (max_x - min_x)) / 2);
                 if (min_x != 0) {
                     app.map_stop_err_flg = 1;
                 }
@@ -537,8 +537,8 @@ public partial class gameSystem {
     /// view's area reaches one cell further left and up.
     /// </summary>
     private int v2_chr_view_idx_area_get(gameSystem.GameLib app, int chr) {
-        for (int i = 0; i <= (int)app.scr_hensu[290]; i++) {
-            if (app.gchr_x[chr] + app.gchr_atr_size_x[chr] > (int)app.v2_scr_x[i] - app.map_cel_size && app.gchr_x[chr] < (int)app.v2_scr_x[i] + app.v2_scr_put_dot_size_x[i] && app.gchr_y[chr] + app.gchr_atr_size_y[chr] > (int)app.v2_scr_y[i] - app.map_cel_size && app.gchr_y[chr] < (int)app.v2_scr_y[i] + app.v2_scr_put_dot_size_y[i]) {
+        for (int i = 0; i <= app.scr_hensu[290]; i++) {
+            if (app.gchr_x[chr] + app.gchr_atr_size_x[chr] > app.v2_scr_x[i] - app.map_cel_size && app.gchr_x[chr] < app.v2_scr_x[i] + app.v2_scr_put_dot_size_x[i] && app.gchr_y[chr] + app.gchr_atr_size_y[chr] > app.v2_scr_y[i] - app.map_cel_size && app.gchr_y[chr] < app.v2_scr_y[i] + app.v2_scr_put_dot_size_y[i]) {
                 return i;
             }
         }
@@ -554,10 +554,10 @@ public partial class gameSystem {
     /// chr. Otherwise it returns -1.
     /// </summary>
     private int v2_chr_view_chk(gameSystem.GameLib app, int chr) {
-        if ((int)app.scr_hensu[291] == chr) {
+        if (app.scr_hensu[291] == chr) {
             return 0;
         }
-        if ((int)app.scr_hensu[290] == 1 && (int)app.scr_hensu[292] == chr) {
+        if (app.scr_hensu[290] == 1 && app.scr_hensu[292] == chr) {
             return 1;
         }
         return -1;
@@ -611,10 +611,10 @@ public partial class gameSystem {
 
     private int image_set_png(gameSystem.GameLib app, string name, int imgIdx) {
         java_image_ptn_set_file_png(app, name, imgIdx, null, 0, 0, 1);
-        if ((int)this.shared_data.all_img[imgIdx] != -1) {
+        if (this.shared_data.all_img[imgIdx] != -1) {
             app.img_type_tbl[imgIdx] = 1;
         }
-        return (int)this.shared_data.all_img[imgIdx];
+        return this.shared_data.all_img[imgIdx];
     }
 
     private void image_delete(gameSystem.GameLib app, int imgIdx) {
@@ -628,9 +628,9 @@ public partial class gameSystem {
     private int get_image_size(gameSystem.GameLib app, int imgIdx, int get_size_flg) {
         int num = 0;
         if (get_size_flg == 0) {
-            num = Iget_image_width((int)this.shared_data.all_img[imgIdx]);
+            num = Iget_image_width(this.shared_data.all_img[imgIdx]);
         } else {
-            num = Iget_image_height((int)this.shared_data.all_img[imgIdx]);
+            num = Iget_image_height(this.shared_data.all_img[imgIdx]);
         }
         return num;
     }
@@ -640,7 +640,7 @@ public partial class gameSystem {
     /// </summary>
     private int chk_use_image(gameSystem.GameLib app, int imgIdx) {
         int num = 0;
-        if ((int)this.shared_data.all_img[imgIdx] != -1) {
+        if (this.shared_data.all_img[imgIdx] != -1) {
             num = 1;
         }
         return num;
@@ -651,13 +651,13 @@ public partial class gameSystem {
     }
 
     private void draw_ptn_sub_old(gameSystem.GameLib app, int ptn, int x, int y, int img, int zoom) {
-        if ((int)this.shared_data.all_img[img] != -1) {
+        if (this.shared_data.all_img[img] != -1) {
             int num = ptn * 4;
             short num2 = app.all_ptn[num];
             short num3 = app.all_ptn[num + 1];
             short num4 = app.all_ptn[num + 2];
             short num5 = app.all_ptn[num + 3];
-            SprReq((int)this.shared_data.all_img[img], x, y, (int)num2, (int)num3, (int)num4, (int)num5, 0, 0, zoom, zoom, 0, -1, 0);
+            SprReq(this.shared_data.all_img[img], x, y, num2, num3, num4, num5, 0, 0, zoom, zoom, 0, -1, 0);
         }
     }
 
@@ -670,7 +670,7 @@ public partial class gameSystem {
     /// and also flip. The scale is in percent, so 100 is natural size.
     /// </summary>
     private void draw_ptn_sub(gameSystem.GameLib app, int ptn, int x, int y, int scalex, int scaley, int alpha_flg) {
-        if (app.img_type_tbl[(int)app.all_idx[ptn]] == 1) {
+        if (app.img_type_tbl[app.all_idx[ptn]] == 1) {
             int num = ptn * 4;
             int angle = 0;
             int num2 = 0;
@@ -705,15 +705,15 @@ public partial class gameSystem {
             } else if (alpha_flg == 5) {
                 alpha = app.draw_req_alpha;
             }
-            SprReqSub((int)this.shared_data.all_img[(int)app.all_idx[ptn]], (int)x, (int)y, (int)app.all_ptn[num], (int)app.all_ptn[num + 1], (int)app.all_ptn[num + 2], (int)app.all_ptn[num + 3], 0, 0, scalex, scaley, angle, -1, num2, alpha, 100);
+            SprReqSub(this.shared_data.all_img[app.all_idx[ptn]], x, y, app.all_ptn[num], app.all_ptn[num + 1], app.all_ptn[num + 2], app.all_ptn[num + 3], 0, 0, scalex, scaley, angle, -1, num2, alpha, 100);
             this.shared_data.sprite_hanten_flg = 0;
-        } else if (app.img_type_tbl[(int)app.all_idx[ptn]] == 2) {
-            drawTex3D_img(app, (int)app.all_idx[ptn], ptn, x, y, 0, alpha_flg, 100);
+        } else if (app.img_type_tbl[app.all_idx[ptn]] == 2) {
+            drawTex3D_img(app, app.all_idx[ptn], ptn, x, y, 0, alpha_flg, 100);
         }
     }
 
     private void draw_ptn_sub_rgb(gameSystem.GameLib app, int ptn, int x, int y, int scalex, int scaley, int alpha_flg, int rgb) {
-        if (app.img_type_tbl[(int)app.all_idx[ptn]] == 1) {
+        if (app.img_type_tbl[app.all_idx[ptn]] == 1) {
             int num = ptn * 4;
             int angle = 0;
             int num2 = 0;
@@ -745,10 +745,10 @@ public partial class gameSystem {
                 alpha = app.draw_req_alpha;
             }
             // The percent scale is converted to a factor, so 150 becomes 1.5.
-            SprReqSubRGB((int)this.shared_data.all_img[(int)app.all_idx[ptn]], (int)x, (int)y, (int)app.all_ptn[num], (int)app.all_ptn[num + 1], (int)app.all_ptn[num + 2], (int)app.all_ptn[num + 3], 0, 0, (float)scalex / 100f, (float)scaley / 100f, angle, -1, num2, alpha, rgb);
+            SprReqSubRGB(this.shared_data.all_img[app.all_idx[ptn]], x, y, app.all_ptn[num], app.all_ptn[num + 1], app.all_ptn[num + 2], app.all_ptn[num + 3], 0, 0, (float)scalex / 100f, (float)scaley / 100f, angle, -1, num2, alpha, rgb);
             this.shared_data.sprite_hanten_flg = 0;
-        } else if (app.img_type_tbl[(int)app.all_idx[ptn]] == 2) {
-            drawTex3D_img(app, (int)app.all_idx[ptn], ptn, x, y, 0, alpha_flg, 100);
+        } else if (app.img_type_tbl[app.all_idx[ptn]] == 2) {
+            drawTex3D_img(app, app.all_idx[ptn], ptn, x, y, 0, alpha_flg, 100);
         }
     }
 
@@ -766,24 +766,24 @@ public partial class gameSystem {
             cht -= y - cy;
             cy = y;
         }
-        if (cx + cwh > x + ((int)app.all_ptn[num + 2] & 65535)) {
-            cwh -= cx + cwh - (x + ((int)app.all_ptn[num + 2] & 65535));
+        if (cx + cwh > x + (app.all_ptn[num + 2] & 65535)) {
+            cwh -= cx + cwh - (x + (app.all_ptn[num + 2] & 65535));
         }
-        if (cy + cht > y + ((int)app.all_ptn[num + 3] & 65535)) {
-            cht -= cy + cht - (y + ((int)app.all_ptn[num + 3] & 65535));
+        if (cy + cht > y + (app.all_ptn[num + 3] & 65535)) {
+            cht -= cy + cht - (y + (app.all_ptn[num + 3] & 65535));
         }
-        if (app.img_type_tbl[(int)app.all_idx[ptn]] == 2) {
-            drawTex3D_img_sub(app, (int)app.all_idx[ptn], ptn, x, y, 0, 0, 100, cx, cy, cwh, cht);
+        if (app.img_type_tbl[app.all_idx[ptn]] == 2) {
+            drawTex3D_img_sub(app, app.all_idx[ptn], ptn, x, y, 0, 0, 100, cx, cy, cwh, cht);
             return;
         }
-        IdrawImageNumCut((int)app.all_idx[ptn], cx, cy, (int)app.all_ptn[num] + (cx - x), (int)app.all_ptn[num + 1] + (cy - y), cwh, cht);
+        IdrawImageNumCut(app.all_idx[ptn], cx, cy, app.all_ptn[num] + (cx - x), app.all_ptn[num + 1] + (cy - y), cwh, cht);
     }
 
     private void draw_ptn_center(gameSystem.GameLib app, int ptn, int x, int y, int scalex, int scaley, int alpha, int rgb_alpha) {
         int num = ptn * 4;
         // Centres horizontally only, using the scaled width. A 64-pixel pattern at 150% moves left
         // by 48.
-        x -= ((int)app.all_ptn[num + 2] & 65535) * scalex / 100 / 2;
+        x -= (app.all_ptn[num + 2] & 65535) * scalex / 100 / 2;
         draw_ptn_sub2(app, ptn, x, y, scalex, scaley, 0, alpha, rgb_alpha, 0, 0, 0, 0, 0, 0);
     }
 
@@ -791,12 +791,12 @@ public partial class gameSystem {
     /// The 2D path ignores flg and alpha and draws the pattern unrotated.
     /// </summary>
     private void draw_ptn_trans(gameSystem.GameLib app, int ptn, int x, int y, int flg, int alpha) {
-        if (app.img_type_tbl[(int)app.all_idx[ptn]] == 1) {
+        if (app.img_type_tbl[app.all_idx[ptn]] == 1) {
             int num = ptn * 4;
-            IdrawImageNumCut((int)app.all_idx[ptn], x, y, (int)app.all_ptn[num], (int)app.all_ptn[num + 1], (int)app.all_ptn[num + 2], (int)app.all_ptn[num + 3]);
+            IdrawImageNumCut(app.all_idx[ptn], x, y, app.all_ptn[num], app.all_ptn[num + 1], app.all_ptn[num + 2], app.all_ptn[num + 3]);
             return;
         }
-        if (app.img_type_tbl[(int)app.all_idx[ptn]] == 2) {
+        if (app.img_type_tbl[app.all_idx[ptn]] == 2) {
             // Single-bit flags map to trans_mode 1 to 7. Any other value means no transform. The
             // mode is reset to 0 after the draw.
             switch (flg) {
@@ -825,7 +825,7 @@ public partial class gameSystem {
                 app.trans_mode = 0;
                 break;
             }
-            drawTex3D_img(app, (int)app.all_idx[ptn], ptn, x, y, 0, alpha, 100);
+            drawTex3D_img(app, app.all_idx[ptn], ptn, x, y, 0, alpha, 100);
             app.trans_mode = 0;
         }
     }

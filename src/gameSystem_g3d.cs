@@ -422,9 +422,9 @@ public partial class gameSystem
     void M_animate2(int cobj_num)
     {
         int time = cobj_ani_tim[cobj_num] + cobj_ani_st[cobj_num];
-        if ((((int)cobj_ani_st[cobj_num]) + (int)cobj_ani_tim[cobj_num]) >= cobj_ani_ed[cobj_num] &&
+        if ((cobj_ani_st[cobj_num] + cobj_ani_tim[cobj_num]) >= cobj_ani_ed[cobj_num] &&
             cobj_ani_stop[cobj_num] != 0) {
-            time = (int)cobj_ani_ed[cobj_num];
+            time = cobj_ani_ed[cobj_num];
         }
         M_animate2_sub(cobj_num, time, cobj_ani_loop_flg[cobj_num]);
     }

@@ -56,7 +56,7 @@ public partial class gameSystem{
 		
 		app.sftKeyChg = 0;
 		
-		app.title_jump = app.btl_jump = (sbyte)0;
+		app.title_jump = app.btl_jump = 0;
 		app.image_ptn[1] = get_ply_ptn(app,app.scr_hensu[269]);
 		// Play time restarts from the moment of loading, with no suspended time carried over.
 		app.startGameTime = currentTimeMillis();
@@ -79,7 +79,7 @@ public partial class gameSystem{
 		}
 		
 		// Mirrors the difficulty flag into system data, as game_data_init does.
-		app.sys_save[KEY_DIR_11] = (sbyte)app.scr_flg[140];
+		app.sys_save[KEY_DIR_11] = app.scr_flg[140];
 		
 		app.keep_data_chk_start = 1;
 		app.debComIdx = 0;
@@ -383,7 +383,7 @@ public partial class gameSystem{
 		app.scr_flg[140] = 0;
 		// The difficulty flag is written to system data at once, so the stored copy matches a new
 		// game.
-		app.sys_save[KEY_DIR_11] = (sbyte)app.scr_flg[140];
+		app.sys_save[KEY_DIR_11] = app.scr_flg[140];
 		data_idx_save(app,app.sys_save,0,0,SYS_KEY_BUTTON_ON);
 		
 		app.scr_hensu[260] = KEY_DIR_3;

@@ -105,10 +105,10 @@ public partial class gameSystem{
 				ty = (int)t.position.y;
 				// Unity's touch origin is bottom-left, so y is flipped to top-left. On a rotated
 				// screen both axes are mirrored, which brings y back to its raw value.
-				ty = (int)(camera.pixelHeight - ty);
+				ty = camera.pixelHeight - ty;
 				if(screen_rotate != 0) {
-					tx = (int)(camera.pixelWidth - tx);
-					ty = (int)(camera.pixelHeight - ty);
+					tx = camera.pixelWidth - tx;
+					ty = camera.pixelHeight - ty;
 				}
 				// Camera pixels to view units. With tx 500, view_x 20 and view_scale 2 the result
 				// is 240.
@@ -348,10 +348,10 @@ public partial class gameSystem{
 
 			tx = (int)UnityEngine.Input.mousePosition.x;
 			ty = (int)UnityEngine.Input.mousePosition.y;
-			ty = (int)(camera.pixelHeight - ty);
+			ty = camera.pixelHeight - ty;
 			if(screen_rotate != 0) {
-				tx = (int)(camera.pixelWidth - tx);
-				ty = (int)(camera.pixelHeight - ty);
+				tx = camera.pixelWidth - tx;
+				ty = camera.pixelHeight - ty;
 			}
 			key_newx[fender_chk] = (int)((tx-view_x)/view_scale);
 			key_newy[fender_chk] = (int)((ty-view_y)/view_scale);
@@ -536,8 +536,8 @@ public partial class gameSystem{
 			x -= touch_offwidth;
 			y -= touch_offheight;
 		}
-		x = (int)(x / canvas_scale);
-		y = (int)(y / canvas_scale);
+		x = x / canvas_scale;
+		y = y / canvas_scale;
 
 		old_mv_x2[idx] = x;
 		old_mv_y2[idx] = y;

@@ -195,7 +195,7 @@ public partial class gameSystem
             pro -= gatya_rare_tbl[0][rank][cnt];
         }
         tbl_cnt = gatya_item_tbl[rank][wep_type][cnt].Length;
-        pro = srnd_i(app, 1, (long)tbl_cnt);
+        pro = srnd_i(app, 1, tbl_cnt);
         item_no = gatya_item_tbl[rank][wep_type][cnt][pro];
         wep_pow = gatya_atk_tbl[rank][cnt];
         for (i = 0; i < 3; i++)
@@ -247,7 +247,7 @@ public partial class gameSystem
             {
                 if (pro < gatya_rare_tbl[1][rank][j])
                 {
-                    k = srnd_i(app, 1, (long)opnum[j]);
+                    k = srnd_i(app, 1, opnum[j]);
                     tbl[op_cnt, 0] = op_table[j, k];
                     swk = op_table[j, k];
                     // Removes the chosen trait from all three groups so it cannot be drawn twice,
