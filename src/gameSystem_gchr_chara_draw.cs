@@ -63,8 +63,8 @@ public partial class gameSystem
 		}
 		// Tile coordinates become sub-units of 60 per tile and are held in a short, so tile values
 		// must stay at or below 546 (546 * 60 = 32760).
-		x = (short)((int)x * 60);
-		y = (short)((int)y * 60);
+		x = (short)(x * 60);
+		y = (short)(y * 60);
 		// The map's own position and facing are kept in 1111, 1112 and 316 before a warp target
 		// replaces them. A negative worpPosX keeps the map position. worpFlg is cleared so the
 		// warp applies once.
@@ -108,17 +108,17 @@ public partial class gameSystem
 		app.gchr_ofs_y[num] = 0;
 		// char_def2 and char_spd double as offsets. Above 100 they store a separate draw offset
 		// (105 gives 5). Otherwise they are added to the already scaled position.
-		if ((int)char_def2 > 100)
+		if (char_def2 > 100)
 		{
-			app.gchr_ofs_x[num] = (sbyte)((int)char_def2 - 100);
+			app.gchr_ofs_x[num] = (sbyte)(char_def2 - 100);
 		}
 		else
 		{
 			x += (short)((int)char_def2);
 		}
-		if ((int)char_spd > 100)
+		if (char_spd > 100)
 		{
-			app.gchr_ofs_y[num] = (sbyte)((int)char_spd - 100);
+			app.gchr_ofs_y[num] = (sbyte)(char_spd - 100);
 		}
 		else
 		{
@@ -139,19 +139,19 @@ public partial class gameSystem
 		app.gchr_char_type[num] = char_type; 
 		app.gchr_atr_type[num] = 1;
 		// char_str and char_def1 are reused as the hit size in tiles.
-		app.gchr_atr_size_x[num] = (int)(char_str * 60);
-		app.gchr_atr_size_y[num] = (int)(char_def1 * 60);
+		app.gchr_atr_size_x[num] = char_str * 60;
+		app.gchr_atr_size_y[num] = char_def1 * 60;
 		// char_think 1 to 7 picks a row of h. 0 adds no flags.
 		if (char_think != 0)
 		{
-			app.gchr_flg[num] |= h[(int)(char_think - 1)][0];
-			app.gchr_flg2[num] |= h[(int)(char_think - 1)][1];
+			app.gchr_flg[num] |= h[char_think - 1][0];
+			app.gchr_flg2[num] |= h[char_think - 1][1];
 		}
 		// char_alp is read as an unsigned byte. Above 100 it sets flag bit 30 and keeps the
 		// remainder, e.g. a stored -106 reads as 150 and gives alpha 50 with the flag.
 		if (char_alp != 0)
 		{
-			int i = (int)char_alp & 255;
+			int i = char_alp & 255;
 			if (i > 100)
 			{
 				char_alp = (sbyte)(i - 100);
@@ -160,7 +160,7 @@ public partial class gameSystem
 		}
 		// Zero, negative or over 100 means fully opaque (100). 1 is how fully transparent (0) is
 		// requested.
-		if (char_alp <= 0 || (int)char_alp > 100)
+		if (char_alp <= 0 || char_alp > 100)
 		{
 			char_alp = 100;
 		}
@@ -168,9 +168,9 @@ public partial class gameSystem
 		{
 			char_alp = 0;
 		}
-		app.gchr_alpha[num] = (sbyte)char_alp;
+		app.gchr_alpha[num] = char_alp;
 		// Stored as ten times char_hp, e.g. 5 becomes 50. The player is later fixed at 1.
-		app.gchr_hp[num] = (app.gchr_hp_max[num] = (short)((int)char_hp * 10));
+		app.gchr_hp[num] = app.gchr_hp_max[num] = (short)(char_hp * 10);
 		app.gchr_spd[num] = 12;
 		app.gchr_bas_spd[num] = 8;
 		app.gchr_make_z[num] = (app.gchr_old_z[num] = (app.gchr_object_z[num] = (app.gchr_z[num] = (app.gchr_bef_z[num] = 0))));
@@ -209,12 +209,12 @@ public partial class gameSystem
 				// two tiles.
 				if ((muki & 1) == 0)
 				{
-					x += (short)((int)(muki - 1) * (app.worpWalk / 4) * 60);
+					x += (short)((muki - 1) * (app.worpWalk / 4) * 60);
 					app.gchr_old_x[num] = (app.gchr_object_x[num] = (app.gchr_x[num] = x));
 				}
 				else
 				{
-					y += (short)((int)(2 - muki) * (app.worpWalk / 4) * 60);
+					y += (short)((2 - muki) * (app.worpWalk / 4) * 60);
 					app.gchr_old_y[num] = (app.gchr_object_y[num] = (app.gchr_y[num] = y));
 				}
 			}
@@ -284,11 +284,11 @@ public partial class gameSystem
 			if (b < 18 && num - app.tboxIdx < d && sint_bit_get(app, app.scr_hensu, 319 + app.scr_hensu[299] * 2, 2, b + 1) != 0)
 			{
 				tbx_open_set(app, num);
-				mini_map_point_set(app, (int)x, (int)y, app.gchr_atr_size_x[num], app.gchr_atr_size_y[num], -1);
+				mini_map_point_set(app, x, y, app.gchr_atr_size_x[num], app.gchr_atr_size_y[num], -1);
 			}
 			else
 			{
-				mini_map_point_set(app, (int)x, (int)y, app.gchr_atr_size_x[num], app.gchr_atr_size_y[num], 3);
+				mini_map_point_set(app, x, y, app.gchr_atr_size_x[num], app.gchr_atr_size_y[num], 3);
 			}
 			map_item_max_add(app, char_dam - 1, b);
 		}
@@ -360,7 +360,7 @@ public partial class gameSystem
 		{
 			mov_flor_init(app, num);
 		}
-		else if ((int)move_type >= 10 && (int)move_type <= 13)
+		else if (move_type >= 10 && move_type <= 13)
 		{
 			app.gchr_hp[num] = 1;
 			app.gchr_bas_spd[num] = (app.gchr_spd[num] = 6);
@@ -370,11 +370,11 @@ public partial class gameSystem
 			if (image_num == 67 || image_num == 17)
 			{
 				// Goal images in a random dungeon move to the cell chosen by 2883 and 2886.
-				x = (short)(this.rand_map_start_end_pos[(int)app.scr_hensu[2883], app.scr_hensu[2886] * 2] * 60);
-				y = (short)(this.rand_map_start_end_pos[(int)app.scr_hensu[2883], app.scr_hensu[2886] * 2 + 1] * 60);
+				x = (short)(this.rand_map_start_end_pos[app.scr_hensu[2883], app.scr_hensu[2886] * 2] * 60);
+				y = (short)(this.rand_map_start_end_pos[app.scr_hensu[2883], app.scr_hensu[2886] * 2 + 1] * 60);
 				app.gchr_make_x[num] = (app.gchr_old_x[num] = (app.gchr_object_x[num] = (app.gchr_x[num] = x)));
 				app.gchr_make_y[num] = (app.gchr_old_y[num] = (app.gchr_object_y[num] = (app.gchr_y[num] = y)));
-				UnityEngine.Debug.Log("goal x=" + (int)((int)x / 60) + " y=" + (int)((int)y / 60));
+				UnityEngine.Debug.Log("goal x=" + (x / 60) + " y=" + (y / 60));
 			}
 		}
 		gchr_hig_get(app, num, app.gchr_x[num], app.gchr_y[num]);
@@ -410,7 +410,7 @@ public partial class gameSystem
 		// that is not listed becomes 0.
 		while (array[num2][0] != -1)
 		{
-			if (app.gchr_image_num[num] == (int)array[num2][0])
+			if (app.gchr_image_num[num] == array[num2][0])
 			{
 				nxt_img = array[num2][1];
 				break;
@@ -429,7 +429,7 @@ public partial class gameSystem
 		for (int i = num - 1; i >= 0; i--)
 		{
 			num2 <<= 16;
-			num2 |= (int)(app.scr_hensu[319 + i + mapNum * 2] & 65535);
+			num2 |= app.scr_hensu[319 + i + mapNum * 2] & 65535;
 		}
 		return num2;
 	}
@@ -527,11 +527,11 @@ public partial class gameSystem
 		int num12 = 100;
 		// chr_ptn holds six values per pattern. Entries 2 and 3 serve as width and height, 4 and 5
 		// as the anchor subtracted from x and y.
-		pat = (short)((int)pat * 6);
-		num2 = (int)this.chr_ptn[(int)pat + 3];
-		num3 = (int)this.chr_ptn[(int)pat + 4];
-		num4 = (int)this.chr_ptn[(int)pat + 5];
-		num = (int)this.chr_ptn[(int)pat + 2];
+		pat = (short)(pat * 6);
+		num2 = this.chr_ptn[pat + 3];
+		num3 = this.chr_ptn[pat + 4];
+		num4 = this.chr_ptn[pat + 5];
+		num = this.chr_ptn[pat + 2];
 		num5 = -screen_ofx;
 		num6 = app.scr_put_dot_size_x;
 		// While zoomed, the visible range widens by half a screen on each side.
@@ -573,7 +573,7 @@ public partial class gameSystem
 		num11 = (app.trans_mode & 3);
 		if (num11 != 0)
 		{
-			num = (int)this.chr_ptn[(int)pat + 2];
+			num = this.chr_ptn[pat + 2];
 			num11 *= 90;
 			num9 = num / 2;
 			num10 = num2 / 2;
@@ -587,7 +587,7 @@ public partial class gameSystem
 		{
 			num12 = 50;
 		}
-		this.SprReqSub(this.shared_data.all_img[idx], x - num3, y - num4, (int)this.chr_ptn[(int)pat], (int)this.chr_ptn[(int)pat + 1], (int)this.chr_ptn[(int)pat + 2], num2, num9, num10, num12, num12, num11, -1, num8, alpha, rgb_alpha);
+		this.SprReqSub(this.shared_data.all_img[idx], x - num3, y - num4, this.chr_ptn[pat], this.chr_ptn[pat + 1], this.chr_ptn[pat + 2], num2, num9, num10, num12, num12, num11, -1, num8, alpha, rgb_alpha);
 		// Reset so a flip never carries into the next draw.
 		this.shared_data.sprite_hanten_flg = 0;
 	}
@@ -598,11 +598,11 @@ public partial class gameSystem
 		int num3;
 		int num4;
 		int[] array = new int[4];
-		pat = (short)((int)pat * 6);
-		num2 = (int)this.chr_ptn[(int)pat + 3];
-		num3 = (int)this.chr_ptn[(int)pat + 4];
-		num4 = (int)this.chr_ptn[(int)pat + 5];
-		num = (int)this.chr_ptn[(int)pat + 2];
+		pat = (short)(pat * 6);
+		num2 = this.chr_ptn[pat + 3];
+		num3 = this.chr_ptn[pat + 4];
+		num4 = this.chr_ptn[pat + 5];
+		num = this.chr_ptn[pat + 2];
 		int num5 = -this.screen_ofx;
 		int num6 = app.scr_put_dot_size_x;
 		if (this.layer_zoom[1] != 1f || this.zoom_normal_flg != 0)
@@ -622,8 +622,8 @@ public partial class gameSystem
 		{
 			return;
 		}
-		x += (int)app.scr_ofs_x;
-		y += (int)app.scr_ofs_y;
+		x += app.scr_ofs_x;
+		y += app.scr_ofs_y;
 		if (kage != 0)
 		{
 			draw_ptn_sub2(app, this.kage_tbl[kage - 1], x - num3 + kage_ofx, y + 22 - 8 + kage_ofy, 100, 100, 0, 70, 100, 0, 0, 0, 0, 0, 0);
@@ -634,14 +634,14 @@ public partial class gameSystem
 		}
 		if (app.img_type_tbl[idx] == 1)
 		{
-			IdrawImageNumCut(idx, x - num3, y - num4, (int)this.chr_ptn[(int)pat], (int)this.chr_ptn[(int)pat + 1], (int)this.chr_ptn[(int)pat + 2], num2);
+			IdrawImageNumCut(idx, x - num3, y - num4, this.chr_ptn[pat], this.chr_ptn[pat + 1], this.chr_ptn[pat + 2], num2);
 		}
 		else if (app.img_type_tbl[idx] == 2)
 		{
 			int x2 = x - num3;
 			int y2 = y - num4;
-			array[0] = (int)this.chr_ptn[(int)pat];
-			array[1] = (int)this.chr_ptn[(int)pat + 1];
+			array[0] = this.chr_ptn[pat];
+			array[1] = this.chr_ptn[pat + 1];
 			int num7 = num;
 			int num8 = num2;
 			// Left and top clipping only decides whether anything is left to draw. drawTex_cut
@@ -658,8 +658,8 @@ public partial class gameSystem
 			}
 			if (num7 > 0 && num8 > 0)
 			{
-				array[2] = (int)this.chr_ptn[(int)pat + 2];
-				array[3] = (int)this.chr_ptn[(int)pat + 3];
+				array[2] = this.chr_ptn[pat + 2];
+				array[3] = this.chr_ptn[pat + 3];
 				this.drawTex_cut(app, idx, x - num3, y - num4, 0, 0, 1, array);
 			}
 		}
@@ -671,16 +671,16 @@ public partial class gameSystem
 		int num2;
 		int num3;
 		int[] array = new int[4];
-		num = (int)tbl[3];
-		num2 = (int)tbl[4];
-		num3 = (int)tbl[5];
+		num = tbl[3];
+		num2 = tbl[4];
+		num3 = tbl[5];
 		if (flg == 8)
 		{
 			this.shared_data.sprite_hanten_flg = 1;
 		}
 		if (app.img_type_tbl[idx] == 1)
 		{
-			IdrawImageNumCut(idx, x - num2, y - num3, (int)tbl[0], (int)tbl[1], (int)tbl[2], num);
+			IdrawImageNumCut(idx, x - num2, y - num3, tbl[0], tbl[1], tbl[2], num);
 		}
 		else if (app.img_type_tbl[idx] == 2)
 		{
@@ -713,11 +713,11 @@ public partial class gameSystem
 			}
 			int x2 = x - num2;
 			int y2 = y - num3;
-			array[0] = (int)tbl[0];
-			array[1] = (int)tbl[1];
-			array[2] = (int)tbl[2];
+			array[0] = tbl[0];
+			array[1] = tbl[1];
+			array[2] = tbl[2];
 			int num4 = array[2];
-			array[3] = (int)tbl[3];
+			array[3] = tbl[3];
 			int num5 = array[3];
 			if (x2 < 0)
 			{
@@ -751,22 +751,22 @@ public partial class gameSystem
 		int num2;
 		int num3;
 		int[] array = new int[4];
-		num = (int)tbl[3];
-		num2 = (int)tbl[4];
-		num3 = (int)tbl[5];
+		num = tbl[3];
+		num2 = tbl[4];
+		num3 = tbl[5];
 		if (app.img_type_tbl[idx] == 1)
 		{
-			IdrawImageNumCut(idx, x - num2, y - num3, (int)tbl[0], (int)tbl[1], (int)tbl[2], num);
+			IdrawImageNumCut(idx, x - num2, y - num3, tbl[0], tbl[1], tbl[2], num);
 		}
 		else if (app.img_type_tbl[idx] == 2)
 		{
 			int x2 = x - num2;
 			int y2 = y - num3;
-			array[0] = (int)tbl[0];
-			array[1] = (int)tbl[1];
-			array[2] = (int)tbl[2];
+			array[0] = tbl[0];
+			array[1] = tbl[1];
+			array[2] = tbl[2];
 			int num4 = array[2];
-			array[3] = (int)tbl[3];
+			array[3] = tbl[3];
 			int num5 = array[3];
 			if (x2 < 0)
 			{
@@ -796,7 +796,7 @@ public partial class gameSystem
 			// Without bit 15, pat is a table row holding four frames per direction, and cnt / 6
 			// picks the frame. With muki 2 and cnt 13, entry 10 is read. cnt must stay below 24 to
 			// remain within that direction.
-			pat = (int)this.chr_ptn_tbl[pat][muki * 4 + cnt / 2 / 3];
+			pat = this.chr_ptn_tbl[pat][muki * 4 + cnt / 2 / 3];
 		}
 		else
 		{

@@ -152,7 +152,7 @@ public partial class gameSystem {
                     }
                     else
                     {
-                        draw_ptn_sub2(app, (int) ptn, x, ((y + 0x24) + h), 100, 100, 0, 70, 100, 0, 0, 0, 0, 0, 0);
+                        draw_ptn_sub2(app, ptn, x, y + 0x24 + h, 100, 100, 0, 70, 100, 0, 0, 0, 0, 0, 0);
                     }
 
                     chr_draw_scale_half_flg = 1;
@@ -239,13 +239,13 @@ public partial class gameSystem {
                 		draw_chr_tbl( app, ptn, x, y, pat_add );
                 	}else{
 						if ( aura == 0 ){
-                			draw_chr_trans( app, ptn, x, y, pat_add, (sbyte)8, 0 );
+                			draw_chr_trans( app, ptn, x, y, pat_add, 8, 0 );
 						}else{ // オーラアニメ
-                			draw_chr_trans( app, ptn, x, y, pat_add, (sbyte)8, 1 );
+                			draw_chr_trans( app, ptn, x, y, pat_add, 8, 1 );
 						}
 					}
 				}else{
-					pat = chr_pat_get( app, app.image_ptn[(int)KEY_SENSOR_INIT] + pat, app.gchr_muki[num], app.gchr_ptn_cnt[num] );
+					pat = chr_pat_get( app, app.image_ptn[KEY_SENSOR_INIT] + pat, app.gchr_muki[num], app.gchr_ptn_cnt[num] );
 					gchr_draw_chr( app, ptn, x, y, (short)pat,draw_mode,wpara1,0,0,0 );
 				}
             }
@@ -421,7 +421,7 @@ public partial class gameSystem {
 			}else if( mode == 100 && app.gchr_fuk[i] != -1 && app.gchr_fuk_mode[i] < 100 ){
 				// Modes -2 and -3 (254 and 253 as bytes) never count down; any other count below
 				// 100 drops by one per call and clears the bubble once it goes negative.
-				if( (short)((int)app.gchr_fuk_mode[i]&255) != 254 && (short)((int)app.gchr_fuk_mode[i]&255) != 253 ){
+				if( (short)(app.gchr_fuk_mode[i]&255) != 254 && (short)(app.gchr_fuk_mode[i]&255) != 253 ){
 					app.gchr_fuk_mode[i]--;
 					if( app.gchr_fuk_mode[i] < 0 ){
 						app.gchr_fuk_mode[i] = -1;
@@ -449,8 +449,8 @@ public partial class gameSystem {
 				if( app.gchr_image_num[i] != 0 ){
 					l = check_up_ptn( app, i );
 					if( l != -1 ){
-						x = (int)app.gchr_x[i] - (int)app.scr_x + 6 + app.map_write_ofx + app.map_stop_err_ofx - screen_ofx;
-						y = (int)app.gchr_y[i] - (int)app.scr_y + app.map_write_ofy - screen_ofy;
+						x = app.gchr_x[i] - app.scr_x + 6 + app.map_write_ofx + app.map_stop_err_ofx - screen_ofx;
+						y = app.gchr_y[i] - app.scr_y + app.map_write_ofy - screen_ofy;
 						y -= (int)((float)app.gchr_z[i] / 4096.0f);
 						j = 0;
 
@@ -458,11 +458,11 @@ public partial class gameSystem {
 							// The pop-up frame grows as the count falls: count 12 gives frame 0,
 							// count 3 gives frame 3.
 							idx = f_tbl[3-app.gchr_fuk_move_cnt[i]/4%4];
-							draw_ptn( app, 86+idx, x-(int)adj_tbl[idx][0], y-60-j-(int)adj_tbl[idx][1] );
+							draw_ptn( app, 86+idx, x-adj_tbl[idx][0], y-60-j-adj_tbl[idx][1] );
 						}else{
 							// After the pop-up the frame alternates between 3 and 4 every 4 ticks.
 							idx = icon_tbl[app.sysTim/4%2];
-							draw_ptn( app, 86+idx, x-(int)adj_tbl[idx][0], y-60-j-(int)adj_tbl[idx][1] );
+							draw_ptn( app, 86+idx, x-adj_tbl[idx][0], y-60-j-adj_tbl[idx][1] );
 						}
 						// The icon inside appears only once the bubble is fully open.
 						if( idx >= 3 || app.gchr_fuk_move_cnt[i] == 0 ){
@@ -494,16 +494,16 @@ public partial class gameSystem {
 							}
 						}
 
-						x = (int)app.gchr_x[i] - (int)app.scr_x + 6 + app.map_write_ofx + app.map_stop_err_ofx - screen_ofx;
-						y = (int)app.gchr_y[i] - (int)app.scr_y + app.map_write_ofy - screen_ofy;
+						x = app.gchr_x[i] - app.scr_x + 6 + app.map_write_ofx + app.map_stop_err_ofx - screen_ofx;
+						y = app.gchr_y[i] - app.scr_y + app.map_write_ofy - screen_ofy;
 						y -= (int)((float)app.gchr_z[i] / 4096.0f);
 
 						if( app.gchr_fuk_move_cnt[i] > 0 ){
 							idx = f_tbl[3-app.gchr_fuk_move_cnt[i]/4%4];
-							draw_ptn( app, 86+idx, x-(int)adj_tbl[idx][0], y-60-(int)adj_tbl[idx][1] );
+							draw_ptn( app, 86+idx, x-adj_tbl[idx][0], y-60-adj_tbl[idx][1] );
 						}else{
 							idx = icon_tbl[app.sysTim/4%2];
-							draw_ptn( app, 86+idx, x-(int)adj_tbl[idx][0], y-60-(int)adj_tbl[idx][1] );
+							draw_ptn( app, 86+idx, x-adj_tbl[idx][0], y-60-adj_tbl[idx][1] );
 						}
 						if( idx >= 3 || app.gchr_fuk_move_cnt[i] <= 0 ){
 							draw_ptn( app, 92, x, y-60 );

@@ -41,8 +41,8 @@ public partial class gameSystem
 	{
 		// The table row comes from gchr_spc - 5. An image number outside that row's range falls
 		// back to pattern 0.
-		int tblIdx = (int)(app.gchr_spc[num] - 5);
-		int ptnIdx = (int)(app.gchr_image_num[num] - 43);
+		int tblIdx = app.gchr_spc[num] - 5;
+		int ptnIdx = app.gchr_image_num[num] - 43;
 		if (ptnIdx < 0 || ptnIdx >= this.saikoro_ptn_chg_tbl[tblIdx].Length)
 		{
 			ptnIdx = 0;
@@ -169,11 +169,11 @@ public partial class gameSystem
 				app.ply_fmov_muki[num] = code;
 				if (num == app.ply_sub_num && app.ply_spd_chg[num] != 0 && (app.scr_hensu[1434] & 2) != 0 && (app.scr_hensu[1434] & 128) != 0)
 				{
-					movesize = (short)app.ply_spd_chg[num];
+					movesize = app.ply_spd_chg[num];
 					speed = app.ply_spd_chg[num];
 				}
 			}
-			int muki = (int)code;
+			int muki = code;
 			switch (muki)
 			{
 				case 0:
@@ -317,8 +317,8 @@ public partial class gameSystem
 				// the hard-stop bit 8192.
 				if (speed > 60 / cel_move_cnt && mapHit > app.atrWlk[22] && hitRes < app.atrWlk[1])
 				{
-					int nuruX = (app.gchr_x[num] + this.nuru_chk_tbl[(int)orgCode][0][0]) / (60 / cel_move_cnt) * (60 / cel_move_cnt);
-					int nuruY = (app.gchr_y[num] + this.nuru_chk_tbl[(int)orgCode][0][1]) / (60 / cel_move_cnt) * (60 / cel_move_cnt);
+					int nuruX = (app.gchr_x[num] + this.nuru_chk_tbl[orgCode][0][0]) / (60 / cel_move_cnt) * (60 / cel_move_cnt);
+					int nuruY = (app.gchr_y[num] + this.nuru_chk_tbl[orgCode][0][1]) / (60 / cel_move_cnt) * (60 / cel_move_cnt);
 					hitRes = this.mov_hit_chk(app, num, (short)nuruX, (short)nuruY, orgCode, 0);
 					if (hitRes >= app.atrWlk[1])
 					{

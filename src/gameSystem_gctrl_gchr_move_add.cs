@@ -90,7 +90,7 @@ public partial class gameSystem {
                     // This is done in long because i times 49152 overflows int once i passes about
                     // 43690, which is below one pixel per step in 16.16. The floor of 49152 is
                     // 0.75 px.
-                    wk = (long)i;
+                    wk = i;
                     wk *= diag;
                     wk /= _KEY_DIR_2;
                     i = (int)wk;
@@ -352,7 +352,7 @@ public partial class gameSystem {
                 if (b >= app.atrWlk[5]) {
                     app.gchr_move_type[num] = 1;
                     app.gchr_hp[num] = 0;
-                    app.gchr_flg[num] = (int)(app.gchr_flg[num] & ~((1<<25)|(1<<7)));
+                    app.gchr_flg[num] = app.gchr_flg[num] & ~((1<<25)|(1<<7));
                 }
             }
         }
@@ -507,7 +507,7 @@ public partial class gameSystem {
             if (a != num && a != app.ply_act_num && a != app.ply_sub_num) {
                 e = b;
                 f = d;
-                if (chk_scr_area(app, a, (int)app.gchr_x[a], (int)app.gchr_y[a], 0, 0) && gchr_chk_life(app, a) && (app.gchr_flg[a] & gameSystem.KEY_DIR_18) == 0) {
+                if (chk_scr_area(app, a, app.gchr_x[a], app.gchr_y[a], 0, 0) && gchr_chk_life(app, a) && (app.gchr_flg[a] & gameSystem.KEY_DIR_18) == 0) {
                     // With mod 0, types 2, 9, 11 and KEY_DIR_SC_UP are ignored. Other modes
                     // include them with a fixed 60 by 60 box.
                     if (mod != 0 || (app.gchr_char_type[a] != 2 && app.gchr_char_type[a] != 9 && app.gchr_char_type[a] != 11 && app.gchr_char_type[a] != KEY_DIR_SC_UP)) {
@@ -609,12 +609,12 @@ public partial class gameSystem {
                 break;
             }
             h = map_hit_get(app, num, l, m);
-            i = (int)(app.map_dat_height[l][m] & gameSystem.KEY_DIR_1);
+            i = app.map_dat_height[l][m] & gameSystem.KEY_DIR_1;
             s = map_hit_get(app, num, e/60, f/60);
             // Where both the current and the target tile are at or above atrWlk[KEY_DIR_9], the
             // corner may cross only if the target tile's height matches the height kept for that
             // corner.
-            if (s >= app.atrWlk[gameSystem.KEY_DIR_9] && h >= app.atrWlk[gameSystem.KEY_DIR_9] && i != (int)app.gchr_height[num][(int)this.move_point_tbl2[g][a]]) {
+            if (s >= app.atrWlk[gameSystem.KEY_DIR_9] && h >= app.atrWlk[gameSystem.KEY_DIR_9] && i != app.gchr_height[num][this.move_point_tbl2[g][a]]) {
                 h = app.atrWlk[1];
                 break;
             }
@@ -623,17 +623,17 @@ public partial class gameSystem {
             // counts as free.
             if (h > app.atrWlk[gameSystem.KEY_DIR_8] && i < gameSystem.KEY_DIR_1) {
                 if (h <= app.atrWlk[11]) {
-                    if (hedge_hit_chk(app, h, (int)this.move_point_tbl2[g][a], e, f, b, d, l, m) < 0) {
+                    if (hedge_hit_chk(app, h, this.move_point_tbl2[g][a], e, f, b, d, l, m) < 0) {
                         h = 0;
                     }
                 }
                 else if (h <= app.atrWlk[gameSystem.KEY_DIR_1]) {
-                    if (L_hit_chk(app, h, (int)this.move_point_tbl2[g][a], e, f, b, d, l, m) < 0) {
+                    if (L_hit_chk(app, h, this.move_point_tbl2[g][a], e, f, b, d, l, m) < 0) {
                         h = 0;
                     }
                 }
                 else if (h <= app.atrWlk[gameSystem.KEY_DIR_5]) {
-                    if (blk_hit_chk(app, h, (int)this.move_point_tbl2[g][a], x, y, p, r, l, m) < 0) {
+                    if (blk_hit_chk(app, h, this.move_point_tbl2[g][a], x, y, p, r, l, m) < 0) {
                         h = 0;
                     }
                 }

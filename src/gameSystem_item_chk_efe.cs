@@ -272,7 +272,7 @@ public partial class gameSystem
             {
                 // scr_hensu[269 + idx] is the character id. All four slots are counted, so the
                 // result can exceed 1.
-                int tmp = get_chr_wep_item_no(app, (short)app.scr_hensu[269 + idx], (short)i);
+                int tmp = get_chr_wep_item_no(app, app.scr_hensu[269 + idx], (short)i);
                 if(tmp == wep_no)
                 {
                     rtv++;
@@ -291,7 +291,7 @@ public partial class gameSystem
         {
             // Armour is one value per character id, held at scr_hensu[522 + id], so the result is
             // 0 or 1.
-            if(app.scr_hensu[522 + (short)app.scr_hensu[269 + idx]] == amr_no)
+            if(app.scr_hensu[522 + app.scr_hensu[269 + idx]] == amr_no)
             {
                 rtv++;
             }

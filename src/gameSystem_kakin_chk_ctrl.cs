@@ -68,7 +68,7 @@ public partial class gameSystem
                     {
                         // The mask lets through one bit per slot this screen offers: 0x7c000 has
                         // five bits, 0x3c000 four, 0x1c000 three and 0xc000 two.
-                        keyIdx = this.get_sc_key_idx((long) (app.joyTrg & 0x7c000L));
+                        keyIdx = this.get_sc_key_idx(app.joyTrg & 0x7c000L);
                         if (app.selGrp != keyIdx)
                         {
                             app.selGrp = (sbyte) keyIdx;
@@ -191,7 +191,7 @@ public partial class gameSystem
                         }
                         if (((app.joyCnt & 0x4c9L) == 0L) && ((loop == 0) && ((app.joyTrg & 0xc000L) != 0L)))
                         {
-                            keyIdx = this.get_sc_key_idx((long) (app.joyTrg & 0xc000L));
+                            keyIdx = this.get_sc_key_idx(app.joyTrg & 0xc000L);
                             if (app.selAsk != keyIdx)
                             {
                                 app.selAsk = (short) keyIdx;
@@ -263,7 +263,7 @@ public partial class gameSystem
                         }
                         if (((app.joyCnt & 0x4c9L) == 0L) && ((loop == 0) && ((app.joyTrg & 0xc000L) != 0L)))
                         {
-                            keyIdx = this.get_sc_key_idx((long) (app.joyTrg & 0xc000L));
+                            keyIdx = this.get_sc_key_idx(app.joyTrg & 0xc000L);
                             if (app.selAsk != keyIdx)
                             {
                                 app.selAsk = (short) keyIdx;
@@ -349,7 +349,7 @@ public partial class gameSystem
                     {
                         if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0x3c000L) != 0L))
                         {
-                            keyIdx = this.get_sc_key_idx((long) (app.joyTrg & 0x3c000L));
+                            keyIdx = this.get_sc_key_idx(app.joyTrg & 0x3c000L);
                             if (app.selAsk != keyIdx)
                             {
                                 app.selAsk = (short) keyIdx;
@@ -541,7 +541,7 @@ public partial class gameSystem
                         {
                             if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0x3c000L) != 0L))
                             {
-                                keyIdx = this.get_sc_key_idx((long) (app.joyTrg & 0x3c000L));
+                                keyIdx = this.get_sc_key_idx(app.joyTrg & 0x3c000L);
                                 if (app.selOdr != keyIdx)
                                 {
                                     app.selOdr = (short) keyIdx;
@@ -636,7 +636,7 @@ public partial class gameSystem
                             {
                                 // In the count prompt, a tap confirms at once, even on the slot
                                 // that is already selected.
-                                app.selEqu = this.get_sc_key_idx((long) (app.joyTrg & 0x1c000L));
+                                app.selEqu = this.get_sc_key_idx(app.joyTrg & 0x1c000L);
                                 loop = 1;
                             }
                             if ((app.joyTrg & _KEY_DIR_SOFT1) != 0L)
@@ -759,7 +759,7 @@ public partial class gameSystem
                     {
                         if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0xc000L) != 0L))
                         {
-                            app.selEqu = this.get_sc_key_idx((long) (app.joyTrg & 0xc000L));
+                            app.selEqu = this.get_sc_key_idx(app.joyTrg & 0xc000L);
                             loop = 1;
                         }
                         idx = 0;
@@ -865,7 +865,7 @@ public partial class gameSystem
                             idx = app.selOdr;
                             if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0x7c000L) != 0L))
                             {
-                                app.selOdr = (short) this.get_sc_key_idx((long) (app.joyTrg & 0x7c000L));
+                                app.selOdr = (short) this.get_sc_key_idx(app.joyTrg & 0x7c000L);
                             }
                             if ((app.joyTrg & _KEY_DIR_SOFT1) != 0L)
                             {
@@ -1175,7 +1175,7 @@ public partial class gameSystem
                         {
                             if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0xc000L) != 0L))
                             {
-                                app.selPos = (short) this.get_sc_key_idx((long) (app.joyTrg & 0xc000L));
+                                app.selPos = (short) this.get_sc_key_idx(app.joyTrg & 0xc000L);
                                 loop = 1;
                             }
                             if (((app.joyTrg & 0x500L) != 0L) || (loop != 0))
@@ -1277,7 +1277,7 @@ public partial class gameSystem
                 {
                     if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0xc000L) != 0L))
                     {
-                        keyIdx = this.get_sc_key_idx((long) (app.joyTrg & 0xc000L));
+                        keyIdx = this.get_sc_key_idx(app.joyTrg & 0xc000L);
                         if (app.selAsk != keyIdx)
                         {
                             app.selAsk = (short) keyIdx;
@@ -1335,7 +1335,7 @@ public partial class gameSystem
                 {
                     if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0xc000L) != 0L))
                     {
-                        keyIdx = this.get_sc_key_idx((long) (app.joyTrg & 0xc000L));
+                        keyIdx = this.get_sc_key_idx(app.joyTrg & 0xc000L);
                         if (app.selAsk != keyIdx)
                         {
                             app.selAsk = (short) keyIdx;
@@ -1410,7 +1410,7 @@ public partial class gameSystem
                 {
                     if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0xc000L) != 0L))
                     {
-                        keyIdx = this.get_sc_key_idx((long) (app.joyTrg & 0xc000L));
+                        keyIdx = this.get_sc_key_idx(app.joyTrg & 0xc000L);
                         if (app.selAsk != keyIdx)
                         {
                             app.selAsk = (short) keyIdx;

@@ -80,7 +80,7 @@ public partial class gameSystem
 		int[] add_wep_idx_work = new int[58];
 
 		// Nothing at all is drawn when bit 0x1000 of flg is set.
-		if (0 != (flg & unchecked((int)0x00001000)))
+		if (0 != (flg & unchecked(0x00001000)))
 		{
 			return;
 		}
@@ -236,7 +236,7 @@ public partial class gameSystem
 					if (d == 2 && sint_get(app, app.kakin_hensu, 0) >= 13000)
 					{
 						__setColor(app, 0x949494);
-						i = 0x8 | (int)(i & 0x4000);
+						i = 0x8 | (i & 0x4000);
 						b = 160;
 					}
 
