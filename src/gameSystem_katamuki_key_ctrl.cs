@@ -48,13 +48,13 @@ public partial class gameSystem {
 			
 		}
 		
-		_katamuki_key_work.now_degx = _katamuki_key_work.now_degy = _katamuki_key_work.now_degz = (short) 0;
+		_katamuki_key_work.now_degx = _katamuki_key_work.now_degy = _katamuki_key_work.now_degz = 0;
 		
-		_katamuki_key_work.base_degx = _katamuki_key_work.base_degy = _katamuki_key_work.base_degz = (short) 0;
+		_katamuki_key_work.base_degx = _katamuki_key_work.base_degy = _katamuki_key_work.base_degz = 0;
 		
-		_katamuki_key_work.mv_degx = _katamuki_key_work.mv_degy = _katamuki_key_work.mv_degz = (short) 0;
+		_katamuki_key_work.mv_degx = _katamuki_key_work.mv_degy = _katamuki_key_work.mv_degz = 0;
 		
-		_katamuki_key_work._katamuki_key = (long) 0;
+		_katamuki_key_work._katamuki_key = 0;
 		
 		_katamuki_key_work._key_asobix = asobix;
 		_katamuki_key_work._key_asobiy = asobiy;
@@ -350,11 +350,11 @@ public partial class gameSystem {
 		int	ok7;
 		int	ok9, ok10;
 		int	ok11;
-		long tmp_katamuki = (long) 0;
+		long tmp_katamuki = 0;
 		
 		short[]	degxyz	= new short[3];
 		
-		_katamuki_key_work._katamuki_key = (long) 0;
+		_katamuki_key_work._katamuki_key = 0;
 		
 		if (sensor_data_in == 0) {
 			return;
@@ -537,8 +537,8 @@ public partial class gameSystem {
 				
 			case _KEY_DIR_SELECT:
 			case 512:
-				shared_data.analog_key_dir_flg = (long) 0;
-				shared_data.analog_key_dir_flg_old = (long) 0;
+				shared_data.analog_key_dir_flg = 0;
+				shared_data.analog_key_dir_flg_old = 0;
 				shared_data.analog_key_dir_idx_old = 0;
 				break;
 		}
@@ -547,8 +547,8 @@ public partial class gameSystem {
 		{
 			// Centre = left - col8 + (width col6 + col8) / 2, with long division truncating.
 			// Example: 100 - 10 + (80 + 10) / 2 = 135.
-			ofsx = (int) (sys_button_key[key_idx,4] - sys_button_key[key_idx,8] + ((sys_button_key[key_idx,6] + sys_button_key[key_idx,8]) / (long) 2));
-			ofsy = (int) (sys_button_key[key_idx,5] - sys_button_key[key_idx,9] + ((sys_button_key[key_idx,7] + sys_button_key[key_idx,9]) / (long) 2));
+			ofsx = (int) (sys_button_key[key_idx,4] - sys_button_key[key_idx,8] + ((sys_button_key[key_idx,6] + sys_button_key[key_idx,8]) / 2));
+			ofsy = (int) (sys_button_key[key_idx,5] - sys_button_key[key_idx,9] + ((sys_button_key[key_idx,7] + sys_button_key[key_idx,9]) / 2));
 			
 			dx = sys_button_set_move[key_idx, key_pos, 0] - ofsx;
 			
@@ -570,16 +570,16 @@ public partial class gameSystem {
 				if (shared_data.analog_key_dir_idx_old != -1) {
 					shared_data.analog_key_dir_flg = shared_data.analog_key_dir_flg_old;
 				}
-				old_key = (long) 0;
+				old_key = 0;
 				shared_data.analog_key_dir_idx_old = -1;
 	
-				shared_data.analog_key_dir_flg = (long) 0;
-				shared_data.analog_key_dir_flg_old = (long) 0;
+				shared_data.analog_key_dir_flg = 0;
+				shared_data.analog_key_dir_flg_old = 0;
 				
 				return;
 			}
 			
-			key_flg = (long) 0;
+			key_flg = 0;
 			
 			dir = 8;
 			
@@ -592,14 +592,14 @@ public partial class gameSystem {
 				if (dist < KEY_DIR_6) {
 					shared_data.analog_key_dir_flg = old_key;
 					shared_data.analog_key_dir_flg_old = old_key;
-					old_key = (long) 0;
+					old_key = 0;
 					return;
 				}
 			} else {
 				if (dist < KEY_DIR_8) {
 					shared_data.analog_key_dir_flg = old_key;
 					shared_data.analog_key_dir_flg_old = old_key;
-					old_key = (long) 0;
+					old_key = 0;
 					return;
 				}
 			}
@@ -830,10 +830,10 @@ public partial class gameSystem {
 			// stick state and sys_on_key_buff are cleared.
 			int r = last_move_chk (x, y, endx, endy);
 			
-			if (r == -1 || (r == 0 && shared_data.analog_key_dir_flg != (long) 0)) {
+			if (r == -1 || (r == 0 && shared_data.analog_key_dir_flg != 0)) {
 				
-				shared_data.analog_key_dir_flg = (long) 0;
-				shared_data.analog_key_dir_flg_old = (long) 0;
+				shared_data.analog_key_dir_flg = 0;
+				shared_data.analog_key_dir_flg_old = 0;
 				shared_data.analog_key_dir_idx_old = 0;
 				
 				for (i = 0; i < 2; i++) {
@@ -895,7 +895,7 @@ public partial class gameSystem {
 		int		d0_w = sys_key_buff_idx_chg ();
 		
 		if (chk_key_req_ana () == 0) {
-			shared_data.analog_key_dir_flg = (long) 0;
+			shared_data.analog_key_dir_flg = 0;
 		}
 		
 		long		d5, d6;
@@ -907,11 +907,11 @@ public partial class gameSystem {
 		
 		// -1 from sys_key_ctrl wipes every key and trigger for this frame.
 		if (d6 == -1) {
-			shared_data.analog_key_dir_flg = (long) 0;
-			gameWork.key = (long) 0;
-			gameWork.key_trg = (long) 0;
-			gameLibWork.joyTrg = (long) 0;
-			gameLibWork.joyNowTrg = (long) 0;
+			shared_data.analog_key_dir_flg = 0;
+			gameWork.key = 0;
+			gameWork.key_trg = 0;
+			gameLibWork.joyTrg = 0;
+			gameLibWork.joyNowTrg = 0;
 			
 			d6 = 0;
 			d5 = 0;
@@ -933,7 +933,7 @@ public partial class gameSystem {
 		// Any movement key clears old_key, so the dead-zone repeat cannot replay a stale
 		// direction.
 		if ((gameLibWork.joy & DEF_KEY_MOVE) != 0) {
-			old_key = (long) 0;
+			old_key = 0;
 		}
 		
 	}

@@ -341,8 +341,8 @@ public partial class gameSystem{
 		// range. Negating turns the rotation the opposite way to spr_rotate2.
 		rt = -rt;
 
-		s = (int)( sin_get( rt ) );
-		c = (int)( cos_get( rt ) );
+		s =  sin_get( rt ) ;
+		c =  cos_get( rt ) ;
 		xx = ( pos[0] - cx );
 		yy = ( pos[1] - cy );
 		// xx and yy are taken before pos[0] is overwritten, so pos[1] still uses the original
@@ -358,8 +358,8 @@ public partial class gameSystem{
 		int	xx, yy;
 
 		// rt goes to sin_get unreduced, so it must already lie in -360..719.
-		s = (int)( sin_get( rt ));
-		c = (int)( cos_get( rt ));
+		s =  sin_get( rt );
+		c =  cos_get( rt );
 		xx = ( pos[0] - cx );
 		yy = ( pos[1] - cy );
 		pos[0] = (int)( ( xx * c / _KEY_DIR_2 ) - ( yy * s / _KEY_DIR_2 ) ) + cx;
@@ -773,9 +773,9 @@ public partial class gameSystem{
 			ang -= 180	;
 		}
 		if( ang <= 90 ){
-			ret *= (int)sin90_tbl[ang];
+			ret *= sin90_tbl[ang];
 		} else if( ang <= 180 ) {
-			ret *= (int)sin90_tbl[180 - ang];
+			ret *= sin90_tbl[180 - ang];
 		}
 		return ret;
 	}

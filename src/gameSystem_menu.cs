@@ -137,8 +137,8 @@ public partial class gameSystem
 					}
 					else
 					{
-						short num6 = app.have_item_list[(int)app.skill_chg_base];
-						app.have_item_list[(int)app.skill_chg_base] = app.have_item_list[app.itemIdx];
+						short num6 = app.have_item_list[app.skill_chg_base];
+						app.have_item_list[app.skill_chg_base] = app.have_item_list[app.itemIdx];
 						app.have_item_list[app.itemIdx] = num6;
 						app.selOptSta = 2;
 					}
@@ -214,14 +214,14 @@ public partial class gameSystem
 										// directly instead of opening target selection. They are
 										// allowed only while scr_hensu[256] is 0 and
 										// scr_hensu[299] is at most 2.
-										if ((skill_data_tbl[(int)app.have_item_list[app.itemIdx]][8] == 117 || skill_data_tbl[(int)app.have_item_list[app.itemIdx]][9] == 117) && skill_data_tbl[(int)app.have_item_list[app.itemIdx]][7] == 0)
+										if ((skill_data_tbl[app.have_item_list[app.itemIdx]][8] == 117 || skill_data_tbl[app.have_item_list[app.itemIdx]][9] == 117) && skill_data_tbl[app.have_item_list[app.itemIdx]][7] == 0)
 										{
 											if (app.scr_hensu[256] == 0 && app.scr_hensu[299] <= 2)
 											{
 												app.mnuFlg |= 1048576;
 												menu_item_warp_init(app, menu_skill_draw);
 												app.item_use_mode = 5u;
-												app.use_item_num = (int)app.have_item_list[app.itemIdx];
+												app.use_item_num = app.have_item_list[app.itemIdx];
 												app.use_item_chr = app.scr_hensu[269 + app.show_chr];
 												app.use_item_wait_cnt = 0u;
 											}
@@ -245,9 +245,9 @@ public partial class gameSystem
 											// Field 2 equal to 10 with field 3 equal to 0 picks
 											// one party member from player_max slots. Every other
 											// skill uses mode 6.
-											if (skill_data_tbl[(int)app.have_item_list[app.itemIdx]][2] == 10)
+											if (skill_data_tbl[app.have_item_list[app.itemIdx]][2] == 10)
 											{
-												if (skill_data_tbl[(int)app.have_item_list[app.itemIdx]][3] == 0)
+												if (skill_data_tbl[app.have_item_list[app.itemIdx]][3] == 0)
 												{
 													app.item_use_mode = 5u;
 													app.selUse = 0;
@@ -569,7 +569,7 @@ public partial class gameSystem
 				}
 				else
 				{
-					app.scr_hensu[538 + app.scr_hensu[269 + app.selCurPos]] = (short)app.selSubPos;
+					app.scr_hensu[538 + app.scr_hensu[269 + app.selCurPos]] = app.selSubPos;
 				}
 				num4 = app.scr_hensu[269 + app.selCurPos];
 				app.scr_hensu[269 + app.selCurPos] = app.scr_hensu[269 + app.selPos];
@@ -580,9 +580,9 @@ public partial class gameSystem
 		else if ((app.joyCnt & 1L) != 0L)
 		{
 			app.selPos--;
-			if ((int)app.selPos < 0)
+			if (app.selPos < 0)
 			{
-				app.selPos += (short)app.player_max;
+				app.selPos += app.player_max;
 			}
 			if (app.selCurPos < 0)
 			{
@@ -597,7 +597,7 @@ public partial class gameSystem
 		else if ((app.joyCnt & 8L) != 0L)
 		{
 			app.selPos++;
-			if ((int)app.selPos >= app.player_max)
+			if (app.selPos >= app.player_max)
 			{
 				app.selPos = 0;
 			}
@@ -738,7 +738,7 @@ public partial class gameSystem
 				num9 = 3;
 			}
 			int num10 = get_ply_chr(app, num5);
-			int num11 = chr_pat_get(app, num10, num9, (int)(app.sysTim % 10));
+			int num11 = chr_pat_get(app, num10, num9, app.sysTim % 10);
 			int ptm_no = chr_ptn_idx_tbl[num10][1];
 			gchr_draw_chr(app, ptm_no, 168 + app.scr_hensu[538 + num5] * 100, 164 + i * 95, (short)num11, 100, 100, 0, 0, 0);
 			chr_draw_scale_half_flg = 0;

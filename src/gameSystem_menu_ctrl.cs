@@ -46,7 +46,7 @@ public partial class gameSystem
 		if (this.menu_stat_img_set_flg != 0)
 		{
 			int waitCount = this.menu_stat_img_set_flg >> 4 & KEY_DIR_1;
-			int imgIdx = (int)(this.menu_stat_img_set_flg & KEY_DIR_1);
+			int imgIdx = this.menu_stat_img_set_flg & KEY_DIR_1;
 			waitCount--;
 			if (waitCount == 0)
 			{
@@ -114,7 +114,7 @@ public partial class gameSystem
 						app.btl_jump = 0;
 						app.sftKeyChg = 0;
 						app.sftKeyChg2 = 0;
-						this.sel_ctrl_sub_init(app, 0, (int)app.selBtlBk, 3, 1, 1);
+						this.sel_ctrl_sub_init(app, 0, app.selBtlBk, 3, 1, 1);
 						app.ply_stat_draw_flg = 1;
 						app.sync_time = 80;
 						app.ply_stat_draw_flg = 2;
@@ -157,7 +157,7 @@ public partial class gameSystem
 					if (app.have_item_list_max <= 0)
 					{
 						app.selSys = 0;
-						this.sel_ctrl_init(app, 1, (int)app.selGrp, 5);
+						this.sel_ctrl_init(app, 1, app.selGrp, 5);
 					}
 					app.sub_cock_draw_cancel_flg = 0;
 					app.sftKeyChg2 = 0;
@@ -171,7 +171,7 @@ public partial class gameSystem
 				}
 				if (app.selEqu == 0)
 				{
-					if ((int)app.genCnt != app.selOpt)
+					if (app.genCnt != app.selOpt)
 					{
 						if (app.selOpt < 0)
 						{
@@ -187,24 +187,24 @@ public partial class gameSystem
 						app.selEqu = 9999;
 					}
 				}
-				else if (app.selEqu == 9999 && (int)app.genCnt == app.selOpt && (app.joyTrg & 34048L) != 0L)
+				else if (app.selEqu == 9999 && app.genCnt == app.selOpt && (app.joyTrg & 34048L) != 0L)
 				{
 					this.snd_req_sub(app, KEY_DIR_SC_DN, 1);
 					// genFlg is nonzero here, so the index starts at KEY_DIR_25. The sum is
 					// clamped to 0..100. For example, 95 + 10 stores 100 and 3 - 5 stores 0.
-					app.scr_hensu[KEY_DIR_25 + (int)app.genFlg - 1] += (short)app.genCnt;
-					if (app.scr_hensu[KEY_DIR_25 + (int)app.genFlg - 1] < 0)
+					app.scr_hensu[KEY_DIR_25 + app.genFlg - 1] += (short)app.genCnt;
+					if (app.scr_hensu[KEY_DIR_25 + app.genFlg - 1] < 0)
 					{
-						app.scr_hensu[KEY_DIR_25 + (int)app.genFlg - 1] = 0;
+						app.scr_hensu[KEY_DIR_25 + app.genFlg - 1] = 0;
 					}
-					else if (app.scr_hensu[KEY_DIR_25 + (int)app.genFlg - 1] > 100)
+					else if (app.scr_hensu[KEY_DIR_25 + app.genFlg - 1] > 100)
 					{
-						app.scr_hensu[KEY_DIR_25 + (int)app.genFlg - 1] = 100;
+						app.scr_hensu[KEY_DIR_25 + app.genFlg - 1] = 100;
 					}
 					app.genFlg = 0;
 					// When the last one is used, item-use mode ends here: -268435457 clears only
 					// bit 28.
-					if (this.get_have_item_num(app, (int)app.use_item_num, 0) == 0)
+					if (this.get_have_item_num(app, app.use_item_num, 0) == 0)
 					{
 						app.use_item_num = -1;
 						app.use_item_chr = -1;
@@ -236,7 +236,7 @@ public partial class gameSystem
 						else
 						{
 							int keyIdx = this.get_sc_key_idx((int)(app.joyTrg & 1032192L));
-							if ((int)app.selUse != keyIdx)
+							if (app.selUse != keyIdx)
 							{
 								app.selUse = keyIdx;
 								// In mode 2 the selector is not reinitialised. Only selUse moves.
@@ -246,7 +246,7 @@ public partial class gameSystem
 								}
 								else
 								{
-									this.sel_ctrl_init(app, 1, (int)app.selUse, (int)app.player_max);
+									this.sel_ctrl_init(app, 1, app.selUse, app.player_max);
 									directSel = 1;
 								}
 							}
@@ -280,19 +280,19 @@ public partial class gameSystem
 							app.joy_wait = 3L;
 							// Bit KEY_DIR_2 of the item's first table entry decides whether it has
 							// a field effect at all. Without it the item only shows "Not usable!".
-							sbyte itemFlags = (sbyte)this.item_dat_tbl[(int)app.have_item_list[(int)app.itemIdx]][0];
+							sbyte itemFlags = (sbyte)this.item_dat_tbl[app.have_item_list[app.itemIdx]][0];
 							if (app.item_use_mode != 4)
 							{
 								if ((itemFlags & KEY_DIR_2) != 0)
 								{
-									int effect = this.item_dat_tbl[(int)app.have_item_list[(int)app.itemIdx]][2];
+									int effect = this.item_dat_tbl[app.have_item_list[app.itemIdx]][2];
 									int maxValue;
 									short addValue;
 									int targetCount = 1;
 									// scr_hensu[269 + slot] maps a party slot to a character
 									// index. A negative value is an empty slot and is skipped in
 									// the loops.
-									int chr = app.scr_hensu[269 + (int)app.selUse];
+									int chr = app.scr_hensu[269 + app.selUse];
 									// Effects 6-8 hit the whole party and read
 									// item_heal_hp_all_add_tbl[effect - 6]. Lower effects hit one
 									// member and read item_heal_hp_add_tbl[effect - 1], so this
@@ -301,7 +301,7 @@ public partial class gameSystem
 									{
 										if (effect >= 6)
 										{
-											targetCount = (int)app.player_max;
+											targetCount = app.player_max;
 										}
 										for (int pass = 0; pass < useCount; pass++)
 										{
@@ -315,7 +315,7 @@ public partial class gameSystem
 												}
 												else
 												{
-													slot = (int)app.selUse;
+													slot = app.selUse;
 												}
 												chr = app.scr_hensu[269 + slot];
 												if (chr < 0)
@@ -339,7 +339,7 @@ public partial class gameSystem
 														{
 															addValue = gameSystem.item_heal_hp_add_tbl[effect - 1];
 														}
-														this.sint_add2(app, app.scr_hensu, 394 + chr, 1115 + chr, (int)addValue);
+														this.sint_add2(app, app.scr_hensu, 394 + chr, 1115 + chr, addValue);
 														if (this.sint_get2(app, app.scr_hensu, 394 + chr, 1115 + chr) > maxValue)
 														{
 															this.sint_set2(app, app.scr_hensu, 394 + chr, 1115 + chr, maxValue);
@@ -399,7 +399,7 @@ public partial class gameSystem
 												// Max SP is the sum of three entries, truncated to
 												// short. Current SP lives at 410 + chr and is
 												// clamped to that sum.
-												maxValue = (int)((short)(app.scr_hensu[418 + chr] + app.scr_hensu[554 + chr] + app.scr_hensu[730 + chr]));
+												maxValue = (short)(app.scr_hensu[418 + chr] + app.scr_hensu[554 + chr] + app.scr_hensu[730 + chr]);
 												if (app.scr_hensu[410 + chr] < maxValue)
 												{
 													addValue = gameSystem.item_heal_mp_add_tbl[effect - 9];
@@ -461,7 +461,7 @@ public partial class gameSystem
 									{
 										if (effect >= KEY_DIR_4)
 										{
-											targetCount = (int)app.player_max;
+											targetCount = app.player_max;
 										}
 										for (int pass = 0; pass < useCount; pass++)
 										{
@@ -475,7 +475,7 @@ public partial class gameSystem
 												}
 												else
 												{
-													slot = (int)app.selUse;
+													slot = app.selUse;
 												}
 												chr = app.scr_hensu[269 + slot];
 												if (chr < 0)
@@ -488,7 +488,7 @@ public partial class gameSystem
 													maxValue = this.chr_para_get(app, chr, 8);
 													if (this.sint_get2(app, app.scr_hensu, 394 + chr, 1115 + chr) < maxValue)
 													{
-														int healValue = (int)gameSystem.item_heal_hmp_add_tbl[0][effect - 14];
+														int healValue = gameSystem.item_heal_hmp_add_tbl[0][effect - 14];
 														this.sint_add2(app, app.scr_hensu, 394 + chr, 1115 + chr, healValue);
 														if (this.sint_get2(app, app.scr_hensu, 394 + chr, 1115 + chr) > maxValue)
 														{
@@ -499,7 +499,7 @@ public partial class gameSystem
 													{
 														usable--;
 													}
-													maxValue = (int)((short)(app.scr_hensu[418 + chr] + app.scr_hensu[554 + chr] + app.scr_hensu[730 + chr]));
+													maxValue = (short)(app.scr_hensu[418 + chr] + app.scr_hensu[554 + chr] + app.scr_hensu[730 + chr]);
 													if (app.scr_hensu[410 + chr] < maxValue)
 													{
 														addValue = (short)gameSystem.item_heal_hmp_add_tbl[1][effect - 14];
@@ -614,17 +614,17 @@ public partial class gameSystem
 												// The count is read before the item is consumed
 												// further down, so a count of 1 or less means this
 												// use empties it.
-												if (this.get_have_item_num(app, (int)app.use_item_num, 0) <= 1)
+												if (this.get_have_item_num(app, app.use_item_num, 0) <= 1)
 												{
-													app.diaSubStr = string.Format("{0}を使い切りました｡", gameSystem.item_nam_tbl[(int)app.use_item_num]);
+													app.diaSubStr = string.Format("{0}を使い切りました｡", gameSystem.item_nam_tbl[app.use_item_num]);
 												}
 												this.dialog(app, "状態異常が回復しました。");
 											}
 											else
 											{
-												if (this.get_have_item_num(app, (int)app.use_item_num, 0) <= 1)
+												if (this.get_have_item_num(app, app.use_item_num, 0) <= 1)
 												{
-													app.diaSubStr = string.Format("{0} used up.", gameSystem.e_item_nam_tbl[(int)app.use_item_num]);
+													app.diaSubStr = string.Format("{0} used up.", gameSystem.e_item_nam_tbl[app.use_item_num]);
 												}
 												this.dialog(app, "Abnormal states cleared.");
 											}
@@ -654,17 +654,17 @@ public partial class gameSystem
 											app.dialogFlg = 2;
 											if (gameSystem.japan)
 											{
-												if (this.get_have_item_num(app, (int)app.use_item_num, 0) <= 1)
+												if (this.get_have_item_num(app, app.use_item_num, 0) <= 1)
 												{
-													app.diaSubStr = string.Format("{0}を使い切りました｡", gameSystem.item_nam_tbl[(int)app.use_item_num]);
+													app.diaSubStr = string.Format("{0}を使い切りました｡", gameSystem.item_nam_tbl[app.use_item_num]);
 												}
 												this.dialog(app, "状態異常が回復しました。");
 											}
 											else
 											{
-												if (this.get_have_item_num(app, (int)app.use_item_num, 0) <= 1)
+												if (this.get_have_item_num(app, app.use_item_num, 0) <= 1)
 												{
-													app.diaSubStr = string.Format("{0} used up.", gameSystem.e_item_nam_tbl[(int)app.use_item_num]);
+													app.diaSubStr = string.Format("{0} used up.", gameSystem.e_item_nam_tbl[app.use_item_num]);
 												}
 												this.dialog(app, "Abnormal states cleared.");
 											}
@@ -723,7 +723,7 @@ public partial class gameSystem
 												app.cptDrw |= 2;
 												this.snd_req_sub(app, KEY_DIR_10, 1);
 											}
-											else if (this.fly_down_chk(app, (int)this.btl_narabi_idx_get(app, chr)) != 0)
+											else if (this.fly_down_chk(app, this.btl_narabi_idx_get(app, chr)) != 0)
 											{
 												app.scr_hensu[864 + chr] &= -16385;
 												app.scr_hensu[1029 + chr] = 0;
@@ -833,7 +833,7 @@ public partial class gameSystem
 															int currentValue = this.get_stat(app, chr, 2 + stat, 2);
 															if (currentValue < maxValue)
 															{
-																this.stat_add_set(app, chr, 2 + stat, (int)addValue, 1);
+																this.stat_add_set(app, chr, 2 + stat, addValue, 1);
 																hitCount++;
 															}
 														}
@@ -879,7 +879,7 @@ public partial class gameSystem
 														// pass. One pass reports "increased by 5" and "HP &
 														// SP increased by 10", even if only some of the
 														// stats rose.
-														statTotal += (int)addValue;
+														statTotal += addValue;
 														hpSpTotal += hpSpAdd;
 													}
 													else if (useCount > 1)
@@ -922,20 +922,20 @@ public partial class gameSystem
 													{
 														message = string.Format("ＳＴＲ、ＶＩＴ、ＩＮＴ、ＳＰＤが{0}増加し", this.get_str_large_num(app, statTotal, 1));
 														app.diaSubStr = string.Format("ＨＰ、ＳＰが{0}増加しました。", this.get_str_large_num(app, hpSpTotal, 1));
-														if (this.get_have_item_num(app, (int)app.use_item_num, 0) <= 1)
+														if (this.get_have_item_num(app, app.use_item_num, 0) <= 1)
 														{
 															// diaSubStr already holds the HP/SP line, so the
 															// used-up note goes to dia_sub_str[0].
-															app.dia_sub_str[0] = string.Format("{0}を使い切りました｡", gameSystem.item_nam_tbl[(int)app.use_item_num]);
+															app.dia_sub_str[0] = string.Format("{0}を使い切りました｡", gameSystem.item_nam_tbl[app.use_item_num]);
 														}
 													}
 													else
 													{
 														message = string.Format("STR, VIT, INT & SPD increased by {0}.", this.get_str_large_num(app, statTotal, 1));
 														app.diaSubStr = string.Format("HP & SP increased by {0}.", this.get_str_large_num(app, hpSpTotal, 1));
-														if (this.get_have_item_num(app, (int)app.use_item_num, 0) <= 1)
+														if (this.get_have_item_num(app, app.use_item_num, 0) <= 1)
 														{
-															app.dia_sub_str[0] = string.Format("{0} used up.", gameSystem.e_item_nam_tbl[(int)app.use_item_num]);
+															app.dia_sub_str[0] = string.Format("{0} used up.", gameSystem.e_item_nam_tbl[app.use_item_num]);
 														}
 													}
 													this.dialog(app, message);
@@ -972,16 +972,16 @@ public partial class gameSystem
 													// or 10-14 for KEY_DIR_18, or 5-8 for KEY_DIR_19.
 													if (baseValue < maxValue && currentValue < maxValue)
 													{
-														addValue = (short)((int)this.srnd(app) % 3 + 1);
+														addValue = (short)(this.srnd(app) % 3 + 1);
 														if (effect == KEY_DIR_18)
 														{
-															addValue = (short)((int)this.srnd(app) % 5 + 10);
+															addValue = (short)(this.srnd(app) % 5 + 10);
 														}
 														else if (effect == KEY_DIR_19)
 														{
-															addValue = (short)((int)this.srnd(app) % 4 + 5);
+															addValue = (short)(this.srnd(app) % 4 + 5);
 														}
-														this.stat_add_set(app, chr, effect - KEY_DIR_18, (int)addValue, 1);
+														this.stat_add_set(app, chr, effect - KEY_DIR_18, addValue, 1);
 														app.cptDrw |= 2;
 														if (soundPlayed == 0)
 														{
@@ -990,7 +990,7 @@ public partial class gameSystem
 														}
 														effectDone = 1;
 														hitCount++;
-														statGain += (int)addValue;
+														statGain += addValue;
 													}
 													else
 													{
@@ -1041,17 +1041,17 @@ public partial class gameSystem
 														message = string.Format("{0}が{1}増加しました。", statNames[effect - KEY_DIR_18], this.get_str_large_num(app, statGain, 1));
 														// With useTimes at 1 this matches the "count of 1 or
 														// less" test used by the other items.
-														if (this.get_have_item_num(app, (int)app.use_item_num, 0) - useTimes <= 0)
+														if (this.get_have_item_num(app, app.use_item_num, 0) - useTimes <= 0)
 														{
-															app.diaSubStr = string.Format("{0}を使い切りました｡", gameSystem.item_nam_tbl[(int)app.use_item_num]);
+															app.diaSubStr = string.Format("{0}を使い切りました｡", gameSystem.item_nam_tbl[app.use_item_num]);
 														}
 													}
 													else
 													{
 														message = string.Format("{0} increased by {1}.", statNamesEn[effect - KEY_DIR_18], this.get_str_large_num(app, statGain, 1));
-														if (this.get_have_item_num(app, (int)app.use_item_num, 0) - useTimes <= 0)
+														if (this.get_have_item_num(app, app.use_item_num, 0) - useTimes <= 0)
 														{
-															app.diaSubStr = string.Format("{0} used up.", gameSystem.e_item_nam_tbl[(int)app.use_item_num]);
+															app.diaSubStr = string.Format("{0} used up.", gameSystem.e_item_nam_tbl[app.use_item_num]);
 														}
 													}
 													this.dialog(app, message);
@@ -1086,7 +1086,7 @@ public partial class gameSystem
 										// map blocks the escape. If scr_hensu[264] is set, whether
 										// here or earlier, the item is not consumed. The menu
 										// closes in every case.
-										if (gameSystem.map_escape_tbl[(int)app.scr_hensu[260]][0] < 0)
+										if (gameSystem.map_escape_tbl[app.scr_hensu[260]][0] < 0)
 										{
 											if (app.scr_hensu[264] == 0)
 											{
@@ -1184,17 +1184,17 @@ public partial class gameSystem
 										// KEY_DIR_18 table entries that belong to the current map
 										// (scr_hensu[260]). For example, 5 chests with 2 opened
 										// bits leaves 3 in code_put_work[0].
-										int chestMax = this.map_item_max_get(app, (int)app.scr_hensu[260]);
+										int chestMax = this.map_item_max_get(app, app.scr_hensu[260]);
 										if (chestMax == 0)
 										{
 											app.scr_hensu[1093] = 10;
 										}
 										else
 										{
-											int openBits = this.tbx_bit_data_get(app, (int)app.scr_hensu[299]);
+											int openBits = this.tbx_bit_data_get(app, app.scr_hensu[299]);
 											for (int box = 0; box < KEY_DIR_18; box++)
 											{
-												if ((int)app.tbox_map_idx_tbl[box] == (int)app.scr_hensu[260] && ((long)openBits & (long)(1 << box)) != 0L)
+												if (app.tbox_map_idx_tbl[box] == app.scr_hensu[260] && ((long)openBits & (1 << box)) != 0L)
 												{
 													openedCount++;
 												}
@@ -1322,9 +1322,9 @@ public partial class gameSystem
 									{
 										app.item_chk_cnt = (sbyte)useTimes;
 									}
-									this.item_chk(app, (int)app.have_item_list[(int)app.itemIdx], 0);
+									this.item_chk(app, app.have_item_list[app.itemIdx], 0);
 									this.item_reset(app, 3, 2, 1);
-									if (this.get_have_item_num(app, (int)app.use_item_num, 0) == 0)
+									if (this.get_have_item_num(app, app.use_item_num, 0) == 0)
 									{
 										// The used-up wait starts only if the menu is still open
 										// and no dialog is up. Exit effects set mnuFlg to 0, so
@@ -1368,7 +1368,7 @@ public partial class gameSystem
 						{
 							app.mnuFlg &= -129;
 							app.sftKeyChg2 = 0;
-							this.sel_ctrl_init(app, 1, (int)app.selGrp, 5);
+							this.sel_ctrl_init(app, 1, app.selGrp, 5);
 						}
 						else
 						{
@@ -1415,7 +1415,7 @@ public partial class gameSystem
 					app.item_use_mode = 0;
 					app.mnuFlg &= -8193;
 					this.efe_all_reset(0, 0);
-					if ((int)app.selMnu != 6)
+					if (app.selMnu != 6)
 					{
 						app.show_chr_sel = 1;
 						app.sub_cock_draw_cancel_flg = 0;
@@ -1428,12 +1428,12 @@ public partial class gameSystem
 				if ((app.joyTrg & 1280L) == 0L && (app.joyTrg & 1032192L) != 0L)
 				{
 					int keyIdx = this.get_sc_key_idx((int)(app.joyTrg & 1032192L));
-					if ((int)app.selUse != keyIdx)
+					if (app.selUse != keyIdx)
 					{
 						app.selUse = keyIdx;
 						if (app.item_use_mode == 5)
 						{
-							this.sel_ctrl_sub_init(app, 0, (int)app.selUse, (int)app.player_max, 1, 1);
+							this.sel_ctrl_sub_init(app, 0, app.selUse, app.player_max, 1, 1);
 							directSel = 1;
 						}
 						else
@@ -1455,15 +1455,15 @@ public partial class gameSystem
 							int spCost = 0;
 							int noWait = 0;
 							app.joy_wait = 3L;
-							int skillId = (int)app.have_item_list[(int)app.itemIdx];
+							int skillId = app.have_item_list[app.itemIdx];
 							int skillType = this.skill_data_tbl[skillId][2];
 							int effect1 = this.skill_data_tbl[skillId][8];
 							int effect2 = this.skill_data_tbl[skillId][9];
 							// SP cost and heal amount come from the caster (use_item_chr) and its
 							// battle-order index. The heal input is the sum of three of the
 							// caster's entries.
-							spCost = this.ace_shouhi_sp_get(app, (int)this.btl_narabi_idx_get(app, (int)app.use_item_chr), this.skill_data_tbl[skillId][0], skillId);
-							int healValue = this.heel_hp_damage_get(app, app.scr_hensu[498 + (int)app.use_item_chr] + app.scr_hensu[586 + (int)app.use_item_chr] + app.scr_hensu[960 + (int)app.use_item_chr], skillId, (int)this.btl_narabi_idx_get(app, (int)app.use_item_chr));
+							spCost = this.ace_shouhi_sp_get(app, this.btl_narabi_idx_get(app, app.use_item_chr), this.skill_data_tbl[skillId][0], skillId);
+							int healValue = this.heel_hp_damage_get(app, app.scr_hensu[498 + app.use_item_chr] + app.scr_hensu[586 + app.use_item_chr] + app.scr_hensu[960 + app.use_item_chr], skillId, this.btl_narabi_idx_get(app, app.use_item_chr));
 							int firstIdx;
 							int lastIdx;
 							// Heal skills and KEY_DIR_6 cures target one slot, or all slots when
@@ -1472,13 +1472,13 @@ public partial class gameSystem
 							{
 								if (this.skill_data_tbl[skillId][3] == 0)
 								{
-									firstIdx = (int)app.selUse;
+									firstIdx = app.selUse;
 									lastIdx = firstIdx + 1;
 								}
 								else
 								{
 									firstIdx = 0;
-									lastIdx = (int)app.player_max;
+									lastIdx = app.player_max;
 								}
 							}
 							else
@@ -1537,7 +1537,7 @@ public partial class gameSystem
 										app.sftKeyChg2 = 0;
 										app.not_flip_cnt = 2;
 										app.encount_off_mode = 1;
-										app.scr_hensu[410 + app.scr_hensu[269 + (int)app.show_chr]] -= (short)spCost;
+										app.scr_hensu[410 + app.scr_hensu[269 + app.show_chr]] -= (short)spCost;
 										this.Update_Counter(app, 1085, 1);
 										this.kill_menu_ret_all(app);
 										this.menu_bup_img_delete(app);
@@ -1547,17 +1547,17 @@ public partial class gameSystem
 									if (effect1 == 68 || effect2 == 68)
 									{
 										int openedCount = 0;
-										int chestMax = this.map_item_max_get(app, (int)app.scr_hensu[260]);
+										int chestMax = this.map_item_max_get(app, app.scr_hensu[260]);
 										if (chestMax == 0)
 										{
 											app.scr_hensu[1093] = 10;
 										}
 										else
 										{
-											int openBits = this.tbx_bit_data_get(app, (int)app.scr_hensu[299]);
+											int openBits = this.tbx_bit_data_get(app, app.scr_hensu[299]);
 											for (int box = 0; box < KEY_DIR_18; box++)
 											{
-												if ((int)app.tbox_map_idx_tbl[box] == (int)app.scr_hensu[260] && ((long)openBits & (long)(1 << box)) != 0L)
+												if (app.tbox_map_idx_tbl[box] == app.scr_hensu[260] && ((long)openBits & (1 << box)) != 0L)
 												{
 													openedCount++;
 												}
@@ -1697,8 +1697,8 @@ public partial class gameSystem
 								// SP is deducted once per cast, however many targets were
 								// affected. If what is left cannot pay the cost again, the same
 								// wait-then-exit phase as used-up items starts.
-								app.scr_hensu[410 + app.scr_hensu[269 + (int)app.show_chr]] -= (short)spCost;
-								if (app.scr_hensu[410 + app.scr_hensu[269 + (int)app.show_chr]] < spCost && noWait == 0 && app.mnuFlg != 0 && app.dialogFlg == 0)
+								app.scr_hensu[410 + app.scr_hensu[269 + app.show_chr]] -= (short)spCost;
+								if (app.scr_hensu[410 + app.scr_hensu[269 + app.show_chr]] < spCost && noWait == 0 && app.mnuFlg != 0 && app.dialogFlg == 0)
 								{
 									app.use_item_wait_cnt = KEY_DIR_6;
 								}
@@ -1717,7 +1717,7 @@ public partial class gameSystem
 						app.mnuFlg &= -8193;
 						app.item_use_mode = 0;
 						this.efe_all_reset(0, 0);
-						if ((int)app.selMnu != 6)
+						if (app.selMnu != 6)
 						{
 							app.show_chr_sel = 1;
 							app.sub_cock_draw_cancel_flg = 0;
@@ -1779,7 +1779,7 @@ public partial class gameSystem
 							app.btl_jump = 0;
 							app.sftKeyChg = 0;
 							app.sftKeyChg2 = 0;
-							this.sel_ctrl_sub_init(app, 0, (int)app.selBtlBk, 3, 1, 1);
+							this.sel_ctrl_sub_init(app, 0, app.selBtlBk, 3, 1, 1);
 							app.ply_stat_draw_flg = 1;
 							app.sync_time = 80;
 							app.ply_stat_draw_flg = 2;
@@ -1798,10 +1798,10 @@ public partial class gameSystem
 							app.joyTrg &= -257L;
 							// The shop and review path reuses selEqu, selUse and selSubMnu to hold
 							// the cursors it restores into selSys, selGrp and selAsk.
-							app.selSys = (int)app.selEqu;
-							app.selGrp = (int)app.selUse;
-							app.selAsk = (int)app.selSubMnu;
-							this.kakin_sel_ctrl_init(app, (int)app.selGrp);
+							app.selSys = app.selEqu;
+							app.selGrp = app.selUse;
+							app.selAsk = app.selSubMnu;
+							this.kakin_sel_ctrl_init(app, app.selGrp);
 						}
 						else if (app.scut_save_flg != 0)
 						{
@@ -1831,7 +1831,7 @@ public partial class gameSystem
 			if (app.show_chr_sel != 0)
 			{
 				app.show_chr_sel = 0;
-				this.sel_ctrl_sub_init(app, 2, (int)app.selMnu, 10, 5, 1);
+				this.sel_ctrl_sub_init(app, 2, app.selMnu, 10, 5, 1);
 				app.sftKeyChg2 = 0;
 				if (gameSystem.japan)
 				{
@@ -1880,10 +1880,10 @@ public partial class gameSystem
 				{
 					int keyIdx = this.get_sc_key_idx((int)(app.joyTrg & _KEY_DIR_NUM));
 					this.twitter_button_flg = 0;
-					if ((int)app.selMnu != keyIdx)
+					if (app.selMnu != keyIdx)
 					{
 						app.selMnu = (sbyte)keyIdx;
-						this.sel_ctrl_sub_init(app, 2, (int)app.selMnu, 10, 5, 1);
+						this.sel_ctrl_sub_init(app, 2, app.selMnu, 10, 5, 1);
 					}
 				}
 			}
@@ -1892,7 +1892,7 @@ public partial class gameSystem
 				if ((app.joyTrg & 1032192L) != 0L)
 				{
 					int keyIdx = this.get_sc_key_idx((int)(app.joyTrg & 1032192L));
-					if ((int)app.show_chr != keyIdx)
+					if (app.show_chr != keyIdx)
 					{
 						app.show_chr = (sbyte)keyIdx;
 					}
@@ -1900,10 +1900,10 @@ public partial class gameSystem
 				else if ((app.joyTrg & 1072693248L) != 0L)
 				{
 					int keyIdx = this.get_sc_key_idx((int)(app.joyTrg & 1072693248L)) - 6;
-					if ((int)app.selMnu != keyIdx)
+					if (app.selMnu != keyIdx)
 					{
 						app.selMnu = (sbyte)keyIdx;
-						this.sel_ctrl_sub_init(app, 2, (int)app.selMnu, 10, 5, 1);
+						this.sel_ctrl_sub_init(app, 2, app.selMnu, 10, 5, 1);
 						// Without touch mode, picking a different entry only moves the cursor,
 						// because directSel 1 skips the opening below. In touch mode, directSel
 						// stays 0 and the entry opens.
@@ -1947,7 +1947,7 @@ public partial class gameSystem
 					else
 					{
 						// Entry 9 is refused while shared_data.crack_flg is set.
-						if ((int)app.selMnu == 9 && shared_data.crack_flg != 0)
+						if (app.selMnu == 9 && shared_data.crack_flg != 0)
 						{
 							blocked = 1;
 						}
@@ -1978,7 +1978,7 @@ public partial class gameSystem
 							{
 								app.cptDrw |= 2;
 							}
-							initTable[(int)app.selMnu](app);
+							initTable[app.selMnu](app);
 						}
 					}
 				}
@@ -1986,7 +1986,7 @@ public partial class gameSystem
 				{
 					this.snd_req_sub(app, KEY_DIR_SC_DN, 1);
 					app.mnuFlg |= KEY_DIR_2;
-					initTable[(int)app.selMnu](app);
+					initTable[app.selMnu](app);
 				}
 			}
 		}
@@ -2000,20 +2000,20 @@ public partial class gameSystem
 				{
 					this.snd_req_sub(app, KEY_DIR_SC_UP, 1);
 					app.selMnu = 7;
-					this.sel_ctrl_sub_init(app, 2, (int)app.selMnu, 10, 5, 1);
+					this.sel_ctrl_sub_init(app, 2, app.selMnu, 10, 5, 1);
 					this.twitter_button_flg = 0;
 				}
 				else if ((app.joyCnt & 8L) != 0L)
 				{
 					this.snd_req_sub(app, KEY_DIR_SC_UP, 1);
 					app.selMnu = 2;
-					this.sel_ctrl_sub_init(app, 2, (int)app.selMnu, 10, 5, 1);
+					this.sel_ctrl_sub_init(app, 2, app.selMnu, 10, 5, 1);
 					this.twitter_button_flg = 0;
 				}
 			}
 			else
 			{
-				int selMnu = (int)app.selMnu;
+				int selMnu = app.selMnu;
 				app.selMnu = this.sel_ctrl(app);
 				// selMnu / 5 splits the ten entries into rows 0-4 and 5-9. Moving off the top row
 				// with bit 1, or off the bottom row with bit 8, focuses the share button, but only

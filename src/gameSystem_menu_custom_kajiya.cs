@@ -106,7 +106,7 @@ public partial class gameSystem {
 					app.custom_add_exp  = 0;
 					app.custom_sub_exp  = 0;
 				}
-				set_wep_param(app, param,  10 + (app.selEqu - 1), item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][1]);
+				set_wep_param(app, param,  10 + (app.selEqu - 1), item_dat_tbl[app.shop_item_list[app.menu_csr]][1]);
 				set_wep_param(app, param,   2 + (app.selEqu - 1), app.custom_base_lv  + app.custom_add_lv);
 				set_wep_param(app, param,   6 + (app.selEqu - 1), app.custom_base_exp + app.custom_add_exp - app.custom_sub_exp);
 				analytics_send_idx(app, 60, 1);

@@ -455,7 +455,7 @@ public partial class gameSystem
                     exp = 100;					// 次のLvまで
                     if(app.custom_idx_list[app.selEqu] == 9999) {
                         alert = 999;				// 最大Lv
-                        exp = get_have_wep_next_exp( app, app.have_item_list[app.itemIdx], (int)app.custom_add_lv );
+                        exp = get_have_wep_next_exp( app, app.have_item_list[app.itemIdx], app.custom_add_lv );
                     }
 
                     if(drag_button_stat_chk(2) == 0) {			// @v0.0.0

@@ -71,7 +71,7 @@ public partial class gameSystem
                     // frame.
                     if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0xffc000L) != 0L))
                     {
-                        num = this.get_sc_key_idx((long) (app.joyTrg & 0xffc000L));
+                        num = this.get_sc_key_idx(app.joyTrg & 0xffc000L);
                         if (num == app.help_sub_idx)
                         {
                             num3 = 1;
@@ -383,7 +383,7 @@ public partial class gameSystem
             if (app.title_menu_end_flg != 0)
             {
                 app.gamPha = (sbyte) app.bk_gamPha;
-                this.bgm_req(app, (int) app.bk_bgm);
+                this.bgm_req(app, app.bk_bgm);
                 app.sftKeyChg = 3;
                 app.sftKeyChg2 = 0;
                 app.not_flip_cnt = 1;
@@ -447,7 +447,7 @@ public partial class gameSystem
                     num5 |= 0x4000;
                     this.__setColor(app, 0xffff00);
                 }
-                this.draw_win_cur_area(app, num, num11, 0x1be, 0x5f, num5, num4, 100, (long) (14 + num12));
+                this.draw_win_cur_area(app, num, num11, 0x1be, 0x5f, num5, num4, 100, 14 + num12);
                 if (japan)
                 {
                     this.drawString_sub(app, help_head[num12], num + 0xdf, num11 + 0x22, 9);
@@ -466,11 +466,11 @@ public partial class gameSystem
                 {
                     // Each topic has three description lines, stored one after another starting at
                     // help_sub_idx*3.
-                    this.drawString_sub(app, help_head_setumei[(app.help_sub_idx * 3) + num12], 480, (int) (100 + (num12 * 0x1c)), 9);
+                    this.drawString_sub(app, help_head_setumei[(app.help_sub_idx * 3) + num12], 480, 100 + (num12 * 0x1c), 9);
                 }
                 else
                 {
-                    this.drawString_sub(app, e_help_head_setumei[(app.help_sub_idx * 3) + num12], 480, (int) (100 + (num12 * 0x1c)), 9);
+                    this.drawString_sub(app, e_help_head_setumei[(app.help_sub_idx * 3) + num12], 480, 100 + (num12 * 0x1c), 9);
                 }
             }
         }

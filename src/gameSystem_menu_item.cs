@@ -54,7 +54,7 @@ public partial class gameSystem
 							// For the weapon group, shop_price_list holds the discard mark (0 or
 							// 1) of each row rather than a price, so every marked weapon is
 							// removed here.
-							if ((int)app.shop_price_list[txDir] != 0)
+							if (app.shop_price_list[txDir] != 0)
 							{
 								del_have_wep_item_list(app, app.shop_item_list[txDir], 0);
 							}
@@ -69,19 +69,19 @@ public partial class gameSystem
 						{
 							if (app.scr_hensu[1700 + txDir] != -1)
 							{
-								app.shop_item_list[(int)(app.have_item_list_max++)] = (short)txDir;
+								app.shop_item_list[app.have_item_list_max++] = (short)txDir;
 							}
 							txDir++;
 						}
-						wep_sort_list(app, app.shop_item_list, 0, (int)app.have_item_list_max);
+						wep_sort_list(app, app.shop_item_list, 0, app.have_item_list_max);
 						txDir = 0;
-						while (txDir < (int)app.have_item_list_max)
+						while (txDir < app.have_item_list_max)
 						{
 							// Each slot in scr_hensu[1700..1795] packs a weapon: the low byte plus
 							// 115 is the item id shown in the list, and the high byte is the index
 							// passed to get_wep_param. For example, 0x0203 lists as item 118 with
 							// parameter index 2.
-							app.have_item_list[txDir] = (short)((int)((ushort)(app.scr_hensu[1700 + (int)app.shop_item_list[txDir]] & 255)) + 115);
+							app.have_item_list[txDir] = (short)(((ushort)(app.scr_hensu[1700 + app.shop_item_list[txDir]] & 255)) + 115);
 							app.shop_price_list[txDir] = 0;
 							txDir++;
 						}
@@ -89,10 +89,10 @@ public partial class gameSystem
 						{
 							app.itemIdxSta = 0;
 						}
-						else if (app.itemIdxSta + 6 > (int)app.have_item_list_max)
+						else if (app.itemIdxSta + 6 > app.have_item_list_max)
 						{
-							app.itemIdxSta = (int)(app.have_item_list_max / 6 * 6);
-							if (app.itemIdxSta == (int)app.have_item_list_max)
+							app.itemIdxSta = app.have_item_list_max / 6 * 6;
+							if (app.itemIdxSta == app.have_item_list_max)
 							{
 								app.itemIdxSta -= 6;
 								app.itemIdx--;
@@ -100,7 +100,7 @@ public partial class gameSystem
 						}
 						// Pull the cursor onto the last remaining item. An empty list leaves it
 						// unchanged.
-						while (app.have_item_list_max > 0 && app.itemIdx >= (int)app.have_item_list_max)
+						while (app.have_item_list_max > 0 && app.itemIdx >= app.have_item_list_max)
 						{
 							app.itemIdx--;
 						}
@@ -213,7 +213,7 @@ public partial class gameSystem
 							// of the page and steps back by a row until it is inside the list. For
 							// example, a start of 6 with 9 items goes 10 → 8.
 							app.itemIdx = app.itemIdxSta + num4 - 2;
-							while (app.itemIdx >= (int)app.have_item_list_max)
+							while (app.itemIdx >= app.have_item_list_max)
 							{
 								app.itemIdx -= 2;
 							}
@@ -231,7 +231,7 @@ public partial class gameSystem
 					// num6 is the start of the last page. With 13 items it is 12; with exactly 12
 					// items it is 6, because a start of 12 would be empty.
 					int num6 = app.have_item_list_max / num4 * num4;
-					if (num6 == (int)app.have_item_list_max)
+					if (num6 == app.have_item_list_max)
 					{
 						num6 -= num4;
 					}
@@ -241,11 +241,11 @@ public partial class gameSystem
 						if (app.battle_flg)
 						{
 							// The page count rounds up, so 13 items give (13+5)/6 = 3 pages.
-							num7 = page_window_touch_ctrl(app, 480, 167, 28, 36, (int)((app.have_item_list_max + num4 - 1) / num4), app.itemIdxSta / num4);
+							num7 = page_window_touch_ctrl(app, 480, 167, 28, 36, (app.have_item_list_max + num4 - 1) / num4, app.itemIdxSta / num4);
 						}
 						else
 						{
-							num7 = page_window_touch_ctrl(app, 480, 195, 28, 36, (int)((app.have_item_list_max + num4 - 1) / num4), app.itemIdxSta / num4);
+							num7 = page_window_touch_ctrl(app, 480, 195, 28, 36, (app.have_item_list_max + num4 - 1) / num4, app.itemIdxSta / num4);
 						}
 						int num8 = num7;
 						if (num8 > 0)
@@ -276,14 +276,14 @@ public partial class gameSystem
 						{
 							if (item_grp_tbl[app.selGrp] != 1)
 							{
-								if (byte_bit_get(app, app.scr_flg, 1272, 58, (int)app.have_item_list[app.itemIdx]) == 0)
+								if (byte_bit_get(app, app.scr_flg, 1272, 58, app.have_item_list[app.itemIdx]) == 0)
 								{
-									byte_bit_set(app, app.scr_flg, 1272, 58, (int)app.have_item_list[app.itemIdx], 1);
+									byte_bit_set(app, app.scr_flg, 1272, 58, app.have_item_list[app.itemIdx], 1);
 								}
 							}
 							else
 							{
-								txDir = (int)(app.scr_hensu[1700 + (int)app.shop_item_list[app.itemIdx]] >> 8 & 255);
+								txDir = app.scr_hensu[1700 + app.shop_item_list[app.itemIdx]] >> 8 & 255;
 								if (get_wep_param(app, txDir, 14) == 0)
 								{
 									set_wep_param(app, txDir, 14, 1);
@@ -309,11 +309,11 @@ public partial class gameSystem
 										// effect bits 67584 under the listed scr_hensu[317] values
 										// or scr_flg[142], and for ids 23–33 when the acting
 										// character has flag 8388608.
-										if (item_dat_tbl[(int)app.have_item_list[app.itemIdx]][2] != 28 || item_dat_tbl[(int)app.have_item_list[app.itemIdx]][2] == 40 || living_chr_get(app, 0) != app.btl_ply_max)
+										if (item_dat_tbl[app.have_item_list[app.itemIdx]][2] != 28 || item_dat_tbl[app.have_item_list[app.itemIdx]][2] == 40 || living_chr_get(app, 0) != app.btl_ply_max)
 										{
-											if ((item_effect_no_tbl[(int)app.have_item_list[app.itemIdx]][2] & 67584) == 0 || (app.scr_hensu[317] != 75 && app.scr_hensu[317] != 78 && app.scr_hensu[317] != 76 && app.scr_hensu[317] != 999 && app.scr_flg[142] == 0))
+											if ((item_effect_no_tbl[app.have_item_list[app.itemIdx]][2] & 67584) == 0 || (app.scr_hensu[317] != 75 && app.scr_hensu[317] != 78 && app.scr_hensu[317] != 76 && app.scr_hensu[317] != 999 && app.scr_flg[142] == 0))
 											{
-												if (app.have_item_list[app.itemIdx] < 23 || app.have_item_list[app.itemIdx] > 33 || (app.btl_chr_flg2[(int)app.btl_act_que_tbl[0]] & 8388608) == 0)
+												if (app.have_item_list[app.itemIdx] < 23 || app.have_item_list[app.itemIdx] > 33 || (app.btl_chr_flg2[app.btl_act_que_tbl[0]] & 8388608) == 0)
 												{
 													// The current battle phase is pushed onto
 													// ret_btl_pha so it can be restored after targeting.
@@ -325,16 +325,16 @@ public partial class gameSystem
 													app.not_flip_cnt = 1;
 													// Type 30 items go to phase 7 with their skill index
 													// preloaded; all other types target through phase 6.
-													if (item_dat_tbl[(int)app.have_item_list[app.itemIdx]][2] == 30)
+													if (item_dat_tbl[app.have_item_list[app.itemIdx]][2] == 30)
 													{
 														app.area_check = 0;
 														app.btl_pha = 7;
-														app.skillIdxSta = (int)item_effect_no_tbl[(int)app.have_item_list[app.itemIdx]][4];
-														fast_tag_set_sub(app, 1, 0, (int)item_effect_no_tbl[(int)app.have_item_list[app.itemIdx]][1]);
+														app.skillIdxSta = item_effect_no_tbl[app.have_item_list[app.itemIdx]][4];
+														fast_tag_set_sub(app, 1, 0, item_effect_no_tbl[app.have_item_list[app.itemIdx]][1]);
 													}
 													else
 													{
-														fast_tag_set_sub(app, 0, 0, (int)item_effect_no_tbl[(int)app.have_item_list[app.itemIdx]][1]);
+														fast_tag_set_sub(app, 0, 0, item_effect_no_tbl[app.have_item_list[app.itemIdx]][1]);
 													}
 													snd_req_sub(app, 13, 1);
 													app.ret_btl_pha[app.ret_btl_pha_idx++] = num9;
@@ -348,27 +348,27 @@ public partial class gameSystem
 										// scr_flg[660+id], and ids from 295 use
 										// scr_flg[600+id-295], so id 300 reads scr_flg[605].
 										txDir = 660;
-										int num10 = (int)app.have_item_list[app.itemIdx];
-										if ((int)app.have_item_list[app.itemIdx] >= 295)
+										int num10 = app.have_item_list[app.itemIdx];
+										if (app.have_item_list[app.itemIdx] >= 295)
 										{
 											txDir = 600;
-											num10 = (int)app.have_item_list[app.itemIdx] - 295;
+											num10 = app.have_item_list[app.itemIdx] - 295;
 										}
 										// Outside battle, an item can be used only if it is owned
 										// and its data has the KEY_DIR_2 bit.
-										if (app.scr_flg[txDir + num10] != 0 && (item_dat_tbl[(int)app.have_item_list[app.itemIdx]][0] & KEY_DIR_2) != 0)
+										if (app.scr_flg[txDir + num10] != 0 && (item_dat_tbl[app.have_item_list[app.itemIdx]][0] & KEY_DIR_2) != 0)
 										{
 											snd_req_sub(app, 13, 1);
 											app.sftKeyChg2 = 0;
 											app.max_use_flg = 0;
 											// These types open a single-choice selection (count 1)
 											// instead of a choice among player_max members.
-											if (item_dat_tbl[(int)app.have_item_list[app.itemIdx]][2] == 39 || item_dat_tbl[(int)app.have_item_list[app.itemIdx]][2] == 41 || item_dat_tbl[(int)app.have_item_list[app.itemIdx]][2] == 42 || (item_dat_tbl[(int)app.have_item_list[app.itemIdx]][2] >= 6 && item_dat_tbl[(int)app.have_item_list[app.itemIdx]][2] <= 8) || (item_dat_tbl[(int)app.have_item_list[app.itemIdx]][2] >= KEY_DIR_4 && item_dat_tbl[(int)app.have_item_list[app.itemIdx]][2] <= 20) || item_dat_tbl[(int)app.have_item_list[app.itemIdx]][2] == 62)
+											if (item_dat_tbl[app.have_item_list[app.itemIdx]][2] == 39 || item_dat_tbl[app.have_item_list[app.itemIdx]][2] == 41 || item_dat_tbl[app.have_item_list[app.itemIdx]][2] == 42 || (item_dat_tbl[app.have_item_list[app.itemIdx]][2] >= 6 && item_dat_tbl[app.have_item_list[app.itemIdx]][2] <= 8) || (item_dat_tbl[app.have_item_list[app.itemIdx]][2] >= KEY_DIR_4 && item_dat_tbl[app.have_item_list[app.itemIdx]][2] <= 20) || item_dat_tbl[app.have_item_list[app.itemIdx]][2] == 62)
 											{
 												// Type 41 is refused when the current map has a
 												// negative map_escape_tbl entry or scr_hensu[264] is
 												// set.
-												if (item_dat_tbl[(int)app.have_item_list[app.itemIdx]][2] == 41 && ((int)gameSystem.map_escape_tbl[(int)app.scr_hensu[260]][0] < 0 || app.scr_hensu[264] != 0))
+												if (item_dat_tbl[app.have_item_list[app.itemIdx]][2] == 41 && (gameSystem.map_escape_tbl[app.scr_hensu[260]][0] < 0 || app.scr_hensu[264] != 0))
 												{
 													app.sftKeyChg = 0;
 													app.dialogFlg = 2;
@@ -389,7 +389,7 @@ public partial class gameSystem
 													app.mnuFlg |= 128;
 												}
 											}
-											else if (item_dat_tbl[(int)app.have_item_list[app.itemIdx]][2] == 43)
+											else if (item_dat_tbl[app.have_item_list[app.itemIdx]][2] == 43)
 											{
 												// The warp item opens the town list only when
 												// scr_hensu[SYS_KEY_BUTTON_ON] is 0 and
@@ -422,7 +422,7 @@ public partial class gameSystem
 												// Type 70 uses mode bit 268435456 instead of 128.
 												// Either bit stops normal list input (see the check
 												// on mnuFlg & 268435584).
-												if (item_dat_tbl[(int)app.have_item_list[app.itemIdx]][2] == 70)
+												if (item_dat_tbl[app.have_item_list[app.itemIdx]][2] == 70)
 												{
 													app.mnuFlg |= 268435456;
 												}
@@ -431,7 +431,7 @@ public partial class gameSystem
 													app.mnuFlg |= 128;
 												}
 											}
-											app.use_item_num = (int)app.have_item_list[app.itemIdx];
+											app.use_item_num = app.have_item_list[app.itemIdx];
 											app.use_item_wait_cnt = 0;
 											app.last_cur_col = app.cur_col;
 											app.max_use_mode = 0;
@@ -443,7 +443,7 @@ public partial class gameSystem
 									snd_req_sub(app, 13, 1);
 									// Weapons with the USER_KEY_BUTTON_MAX bit cannot be marked.
 									// Any other weapon toggles its mark between 0 and 1.
-									if ((item_dat_tbl[(int)app.have_item_list[app.itemIdx]][0] & USER_KEY_BUTTON_MAX) != 0)
+									if ((item_dat_tbl[app.have_item_list[app.itemIdx]][0] & USER_KEY_BUTTON_MAX) != 0)
 									{
 										app.sftKeyChg = 0;
 										app.dialogFlg = 2;
@@ -458,7 +458,7 @@ public partial class gameSystem
 									}
 									else
 									{
-										app.shop_price_list[app.itemIdx] = (short)((int)(app.shop_price_list[app.itemIdx] + 1) & 1);
+										app.shop_price_list[app.itemIdx] = (short)((app.shop_price_list[app.itemIdx] + 1) & 1);
 									}
 								}
 							}
@@ -472,19 +472,19 @@ public partial class gameSystem
 							if (app.selGrp == 1 && app.selSys == 1 && app.have_item_list_max > 0 && ((app.item_dust_flg == 2 && (app.joyTrg & 1024L) != 0) || num2 == 2))
 							{
 								txDir = 0;
-								while (txDir < (int)app.have_item_list_max)
+								while (txDir < app.have_item_list_max)
 								{
-									if ((int)app.shop_price_list[txDir] != 0)
+									if (app.shop_price_list[txDir] != 0)
 									{
 										break;
 									}
 									txDir++;
 								}
-								if (txDir < (int)app.have_item_list_max)
+								if (txDir < app.have_item_list_max)
 								{
 									snd_req_sub(app, 13, 1);
 									app.mnuFlg |= 134217728;
-									app.use_item_num = (int)app.have_item_list[app.itemIdx];
+									app.use_item_num = app.have_item_list[app.itemIdx];
 									app.selAsk = 0;
 								}
 							}
@@ -495,7 +495,7 @@ public partial class gameSystem
 								// move.
 								if (app.item_dust_flg != 2)
 								{
-									item_csr_ctrl3(app, num4 / 2, (int)app.have_item_list_max, 2, ref app.itemIdx, ref app.itemIdxSta);
+									item_csr_ctrl3(app, num4 / 2, app.have_item_list_max, 2, ref app.itemIdx, ref app.itemIdxSta);
 								}
 								// If the cursor did not move, it was at an edge. Outside battle,
 								// vertical keys then move focus between the list, the discard
@@ -511,7 +511,7 @@ public partial class gameSystem
 											{
 												app.item_dust_flg = 1;
 												app.itemIdx = app.itemIdxSta + num4 - 2;
-												while (app.itemIdx >= (int)app.have_item_list_max)
+												while (app.itemIdx >= app.have_item_list_max)
 												{
 													app.itemIdx -= 2;
 												}
@@ -552,7 +552,7 @@ public partial class gameSystem
 									else if ((app.joyCnt & 1L) != 0)
 									{
 										app.itemIdx = app.itemIdx + num4 - 2;
-										while (app.itemIdx >= (int)app.have_item_list_max)
+										while (app.itemIdx >= app.have_item_list_max)
 										{
 											app.itemIdx -= 2;
 										}
@@ -597,9 +597,9 @@ public partial class gameSystem
 							app.itemIdx += app.itemIdxSta - num11;
 						}
 						// After paging onto a short last page, clamp the cursor to the last item.
-						if (app.itemIdx >= (int)app.have_item_list_max)
+						if (app.itemIdx >= app.have_item_list_max)
 						{
-							app.itemIdx = (int)(app.have_item_list_max - 1);
+							app.itemIdx = app.have_item_list_max - 1;
 						}
 					}
 				}
@@ -697,16 +697,16 @@ public partial class gameSystem
 					txDir7 = 27;
 				}
 				int j;
-				for (j = 0; j < (int)app.have_item_list_max; j++)
+				for (j = 0; j < app.have_item_list_max; j++)
 				{
-					if ((int)app.shop_price_list[j] != 0)
+					if (app.shop_price_list[j] != 0)
 					{
 						break;
 					}
 				}
 				// With nothing marked, the discard button is drawn at half intensity, so 100
 				// becomes 50.
-				if (j >= (int)app.have_item_list_max)
+				if (j >= app.have_item_list_max)
 				{
 					txDir6 = 50 * txDir6 / 100;
 				}
@@ -741,11 +741,11 @@ public partial class gameSystem
 			{
 				// The weapon group shows descriptions only for ids 115–194. Other groups show them
 				// only for owned items, using the same two flag ranges as menu_item_ctrl.
-				if ((app.selGrp != 1 && ((app.have_item_list[app.itemIdx] < 295 && app.scr_flg[660 + (int)app.have_item_list[app.itemIdx]] != 0) || (app.have_item_list[app.itemIdx] >= 295 && app.scr_flg[600 + (int)app.have_item_list[app.itemIdx] - 295] != 0))) || (app.selGrp == 1 && app.have_item_list[app.itemIdx] >= 115 && app.have_item_list[app.itemIdx] < 195))
+				if ((app.selGrp != 1 && ((app.have_item_list[app.itemIdx] < 295 && app.scr_flg[660 + app.have_item_list[app.itemIdx]] != 0) || (app.have_item_list[app.itemIdx] >= 295 && app.scr_flg[600 + app.have_item_list[app.itemIdx] - 295] != 0))) || (app.selGrp == 1 && app.have_item_list[app.itemIdx] >= 115 && app.have_item_list[app.itemIdx] < 195))
 				{
 					if ((app.mnuFlg & 128) == 0)
 					{
-						txR = (int)app.have_item_list[app.itemIdx];
+						txR = app.have_item_list[app.itemIdx];
 					}
 					else
 					{
@@ -760,7 +760,7 @@ public partial class gameSystem
 		}
 		else if (app.have_item_list_max > 0)
 		{
-			txR = (int)app.have_item_list[app.itemIdx];
+			txR = app.have_item_list[app.itemIdx];
 		}
 		if (txR >= 0 && txR < 326 && app.selSys != 0 && app.menu_pos_spd_x == 0)
 		{
@@ -777,7 +777,7 @@ public partial class gameSystem
 					drawString_sub(app, "Discard selected weapon(s).", 480, 114, 9);
 				}
 			}
-			else if ((item_dat_tbl[txR][0] & 1) != 0 && get_wep_param(app, (int)(app.scr_hensu[1700 + (int)app.shop_item_list[app.itemIdx]] >> 8 & 255), 15) != 0)
+			else if ((item_dat_tbl[txR][0] & 1) != 0 && get_wep_param(app, app.scr_hensu[1700 + app.shop_item_list[app.itemIdx]] >> 8 & 255, 15) != 0)
 			{
 				if (japan)
 				{
@@ -804,7 +804,7 @@ public partial class gameSystem
 			}
 			else if ((item_dat_tbl[txR][0] & 1) != 0)
 			{
-				num4 = (int)(app.scr_hensu[1700 + (int)app.shop_item_list[app.itemIdx]] >> 8 & 255);
+				num4 = app.scr_hensu[1700 + app.shop_item_list[app.itemIdx]] >> 8 & 255;
 				if (japan)
 				{
 					drawString_sub(app, get_quest_setumei_chg(app, item_setumei_tbl[txR * 3]), 480, 100, 9);
@@ -939,11 +939,11 @@ public partial class gameSystem
 		app.not_flip_cnt = 1;
 		if (japan)
 		{
-			app.menu_title = item_nam_tbl[(int)app.have_item_list[app.itemIdx]];
+			app.menu_title = item_nam_tbl[app.have_item_list[app.itemIdx]];
 		}
 		else
 		{
-			app.menu_title = e_item_nam_tbl[(int)app.have_item_list[app.itemIdx]];
+			app.menu_title = e_item_nam_tbl[app.have_item_list[app.itemIdx]];
 		}
 		app.mnuMax = 0;
 		// Each town is listed once, on the first of its two map bits that is set. shop_item_list
@@ -952,28 +952,28 @@ public partial class gameSystem
 		{
 			for (int j = 0; j < 2; j++)
 			{
-				if (this.map_bit_tbl[this.mini_map_town_point[0][i]][j] >= 0 && sint_bit_get(app, app.scr_hensu, 312, 3, (int)(this.map_bit_tbl[this.mini_map_town_point[0][i]][j] + 1)) != 0)
+				if (this.map_bit_tbl[this.mini_map_town_point[0][i]][j] >= 0 && sint_bit_get(app, app.scr_hensu, 312, 3, this.map_bit_tbl[this.mini_map_town_point[0][i]][j] + 1) != 0)
 				{
-					app.shop_item_list[(int)app.mnuMax] = (short)this.mini_map_town_point[0][i];
+					app.shop_item_list[app.mnuMax] = (short)this.mini_map_town_point[0][i];
 					if (japan)
 					{
 						string[] menu_one_page_data = app.menu_one_page_data;
 						short num;
-						app.mnuMax = (short)((int)(num = app.mnuMax) + 1);
-						menu_one_page_data[(int)num] = map_str[this.mini_map_town_point[0][i] + 1];
+						app.mnuMax = (short)((num = app.mnuMax) + 1);
+						menu_one_page_data[num] = map_str[this.mini_map_town_point[0][i] + 1];
 					}
 					else
 					{
 						string[] menu_one_page_data2 = app.menu_one_page_data;
 						short num2;
-						app.mnuMax = (short)((int)(num2 = app.mnuMax) + 1);
-						menu_one_page_data2[(int)num2] = e_map_str[this.mini_map_town_point[0][i] + 1];
+						app.mnuMax = (short)((num2 = app.mnuMax) + 1);
+						menu_one_page_data2[num2] = e_map_str[this.mini_map_town_point[0][i] + 1];
 					}
 					break;
 				}
 			}
 		}
-		dram_roll_init(0, 1, 300, 262, app.shop_item_list, app.menu_one_page_data, null, 300, 60, (int)app.mnuMax, 5, -2, 2);
+		dram_roll_init(0, 1, 300, 262, app.shop_item_list, app.menu_one_page_data, null, 300, 60, app.mnuMax, 5, -2, 2);
 		add_menu(new gameSystem.Delegate(this.menu_item_warp_ctrl), func_draw, new gameSystem.Delegate(this.menu_item_warp_ret));
 	}
 
@@ -1027,9 +1027,9 @@ public partial class gameSystem
 						app.scr_hensu[410 + app.use_item_chr] -= (short)ace_shouhi_sp_get(app, btl_narabi_idx_get(app, app.use_item_chr), skill_data_tbl[app.use_item_num][0], app.use_item_num);
 						Update_Counter(app, 1085, 1);
 					}
-					else if ((item_dat_tbl[(int)app.have_item_list[app.itemIdx]][0] & KEY_DIR_18) == 0 || (item_dat_tbl[(int)app.have_item_list[app.itemIdx]][0] & USER_KEY_BUTTON_MAX) != 0)
+					else if ((item_dat_tbl[app.have_item_list[app.itemIdx]][0] & KEY_DIR_18) == 0 || (item_dat_tbl[app.have_item_list[app.itemIdx]][0] & USER_KEY_BUTTON_MAX) != 0)
 					{
-						item_chk(app, (int)app.have_item_list[app.itemIdx], 0);
+						item_chk(app, app.have_item_list[app.itemIdx], 0);
 					}
 					// Back is refused while the fade runs.
 					menu_ret_cancel_flg = 1;

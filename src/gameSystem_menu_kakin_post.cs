@@ -378,12 +378,12 @@ public partial class gameSystem {
 							} else{
 								// Gold is read as a multi-word value at scr_hensu[308]. The fee
 								// row is chosen by scr_hensu[97].
-								if(mode == 1 && sint_cmp(app, app.scr_hensu, 308, kantei_price_tbl[(int)app.scr_hensu[97]]) < 0) {
+								if(mode == 1 && sint_cmp(app, app.scr_hensu, 308, kantei_price_tbl[app.scr_hensu[97]]) < 0) {
 									app.selEqu = 3;
 								} else {
 									app.selEqu = 2;
 									if (mode == 1) {
-										hen_gold_add(app, kantei_price_tbl[(int)app.scr_hensu[97]] * -1);
+										hen_gold_add(app, kantei_price_tbl[app.scr_hensu[97]] * -1);
 										// The result is captured at payment time: [0] item number,
 										// [2] param number, [1] param 1, shown as "+N" when above
 										// zero. The result screen reads only these values.
@@ -533,9 +533,9 @@ public partial class gameSystem {
 					__setColor(app, 0xffffff);
 					setShadowColor(app, 0);
 					if(japan) {
-					drawString_sub(app, "鑑定料　" + get_str_large_num(app, kantei_price_tbl[(int)app.scr_hensu[97]], 1) + "ゴールド", 480, 0x115, 9);
+					drawString_sub(app, "鑑定料　" + get_str_large_num(app, kantei_price_tbl[app.scr_hensu[97]], 1) + "ゴールド", 480, 0x115, 9);
 					} else {
-					drawString_sub(app, "Identification fee: " + get_str_large_num(app, kantei_price_tbl[(int)app.scr_hensu[97]], 1) + " Gold", 480, 0x115, 9);
+					drawString_sub(app, "Identification fee: " + get_str_large_num(app, kantei_price_tbl[app.scr_hensu[97]], 1) + " Gold", 480, 0x115, 9);
 					}
 				}
 			} else{
@@ -574,15 +574,15 @@ public partial class gameSystem {
 						string gg;
 						if(japan) {
 							if (app.kantei_data[1] <= 0) {
-								gg = item_nam_tbl[(int)app.kantei_data[0]];
+								gg = item_nam_tbl[app.kantei_data[0]];
 							} else {
-								gg = string.Format("{0}＋{1}", item_nam_tbl[(int)app.kantei_data[0]], get_str_large_num(app, app.kantei_data[1], 1));
+								gg = string.Format("{0}＋{1}", item_nam_tbl[app.kantei_data[0]], get_str_large_num(app, app.kantei_data[1], 1));
 							}
 						} else {
 							if (app.kantei_data[1] <= 0) {
-								gg = e_item_nam_tbl[(int)app.kantei_data[0]];
+								gg = e_item_nam_tbl[app.kantei_data[0]];
 							} else {
-								gg = string.Format("{0}+{1}", e_item_nam_tbl[(int)app.kantei_data[0]], get_str_large_num(app, app.kantei_data[1], 1));
+								gg = string.Format("{0}+{1}", e_item_nam_tbl[app.kantei_data[0]], get_str_large_num(app, app.kantei_data[1], 1));
 							}
 						}
 						drawString_sub(app, gg, 480, 0x11d, 9);
