@@ -403,7 +403,7 @@ public partial class gameSystem
         int i, hit, ptn_no;
         int ctrl_idx = 0;
 
-        if (cidx != (int)app.plyIdx)
+        if (cidx != app.plyIdx)
         {
             ctrl_idx = mov_yuka_ctrl_idx_get(app, cidx);
 
@@ -415,7 +415,7 @@ public partial class gameSystem
 
         hit = 0;
 
-        if (app.scr_hensu[299] > 2 && (cidx != (int)app.plyIdx || (app.scr_hensu[304] == 0 && app.scr_hensu[1109] == 0)))
+        if (app.scr_hensu[299] > 2 && (cidx != app.plyIdx || (app.scr_hensu[304] == 0 && app.scr_hensu[1109] == 0)))
         {
             int png_no = gctrl_map_png_idx_get(app);
 
@@ -509,7 +509,7 @@ public partial class gameSystem
 
         if ((MyukaTbl[png_no][0] != -1 && ptn_no >= MyukaTbl[png_no][0] && ptn_no <= MyukaTbl[png_no][1]) || (app.mov_yuka_x[midx] != 0 || app.mov_yuka_y[midx] != 0))
         {
-            GSYS.route_ctrl_init((short)1);
+            GSYS.route_ctrl_init(1);
             ply_next_pos_init(app);
 
             tmp2 = 0;
@@ -545,7 +545,7 @@ public partial class gameSystem
                     app.mov_yuka_x[midx] = (short)sp;
                     app.mov_yuka_y[midx] = 0;
 
-                    app.gchr_move_muki[cidx] = (sbyte)MOVE_RIGHT;
+                    app.gchr_move_muki[cidx] = MOVE_RIGHT;
 
                     // Flag 2048 marks an ice slide. ctr_flg_fog lets a belt tile take over from
                     // that slide; otherwise the move below is skipped while 2048 is set.
@@ -559,7 +559,7 @@ public partial class gameSystem
                     app.mov_yuka_x[midx] = 0;
                     app.mov_yuka_y[midx] = (short)(-sp);
 
-                    app.gchr_move_muki[cidx] = (sbyte)MOVE_UP;
+                    app.gchr_move_muki[cidx] = MOVE_UP;
 
                     if ((app.gchr_flg[cidx] & 2048) != 0)
                     {
@@ -571,7 +571,7 @@ public partial class gameSystem
                     app.mov_yuka_x[midx] = (short)(-sp);
                     app.mov_yuka_y[midx] = 0;
 
-                    app.gchr_move_muki[cidx] = (sbyte)MOVE_LEFT;
+                    app.gchr_move_muki[cidx] = MOVE_LEFT;
 
                     if ((app.gchr_flg[cidx] & 2048) != 0)
                     {
@@ -583,7 +583,7 @@ public partial class gameSystem
                     app.mov_yuka_x[midx] = 0;
                     app.mov_yuka_y[midx] = (short)sp;
 
-                    app.gchr_move_muki[cidx] = (sbyte)MOVE_DOWN;
+                    app.gchr_move_muki[cidx] = MOVE_DOWN;
 
                     if ((app.gchr_flg[cidx] & 2048) != 0)
                     {
@@ -595,7 +595,7 @@ public partial class gameSystem
                     app.mov_yuka_x[midx] = 0;
                     app.mov_yuka_y[midx] = 0;
 
-                    app.gchr_flg[cidx] &= (short)(~(1024 | 64));
+                    app.gchr_flg[cidx] &= ~(1024 | 64);
                 }
             }
         }
@@ -620,7 +620,7 @@ public partial class gameSystem
 
                 // Clearing the shift-key and auto-facing state stops player input from redirecting
                 // the push.
-                if (cidx == (int)app.plyIdx)
+                if (cidx == app.plyIdx)
                 {
                     app.sftKeyChg = 0;
                     app.sftKeyChg2 = 0;
@@ -683,45 +683,45 @@ public partial class gameSystem
                 {
                     x = y = 0;
 
-                    GSYS.route_ctrl_init((short)1);
+                    GSYS.route_ctrl_init(1);
                     ply_next_pos_init(app);
 
-                    if (app.gchr_move_muki[cidx] == (int)MOVE_RIGHT)
+                    if (app.gchr_move_muki[cidx] == MOVE_RIGHT)
                     {
                         x = sp;
                         y = 0;
                     }
-                    else if (app.gchr_move_muki[cidx] == (int)MOVE_UP)
+                    else if (app.gchr_move_muki[cidx] == MOVE_UP)
                     {
                         x = 0;
                         y = -sp;
                     }
-                    else if (app.gchr_move_muki[cidx] == (int)MOVE_LEFT)
+                    else if (app.gchr_move_muki[cidx] == MOVE_LEFT)
                     {
                         x = -sp;
                         y = 0;
                     }
-                    else if (app.gchr_move_muki[cidx] == (int)MOVE_DOWN)
+                    else if (app.gchr_move_muki[cidx] == MOVE_DOWN)
                     {
                         x = 0;
                         y = sp;
                     }
-                    else if (app.gchr_move_muki[cidx] == (int)MOVE_RIGHT_UP)
+                    else if (app.gchr_move_muki[cidx] == MOVE_RIGHT_UP)
                     {
                         x = sp;
                         y = -sp;
                     }
-                    else if (app.gchr_move_muki[cidx] == (int)MOVE_RIGHT_DOWN)
+                    else if (app.gchr_move_muki[cidx] == MOVE_RIGHT_DOWN)
                     {
                         x = sp;
                         y = sp;
                     }
-                    else if (app.gchr_move_muki[cidx] == (int)MOVE_LEFT_UP)
+                    else if (app.gchr_move_muki[cidx] == MOVE_LEFT_UP)
                     {
                         x = -sp;
                         y = -sp;
                     }
-                    else if (app.gchr_move_muki[cidx] == (int)MOVE_LEFT_DOWN)
+                    else if (app.gchr_move_muki[cidx] == MOVE_LEFT_DOWN)
                     {
                         x = -sp;
                         y = sp;
@@ -787,12 +787,12 @@ public partial class gameSystem
                     // to match. The range test assumes the diagonals are numbered from
                     // MOVE_RIGHT_UP to MOVE_RIGHT_DOWN. Any other value that gets in is handled as
                     // left-down by the final else.
-                    if (hit != 0 && app.gchr_move_muki[cidx] >= (int)MOVE_RIGHT_UP && app.gchr_move_muki[cidx] <= (int)MOVE_RIGHT_DOWN)
+                    if (hit != 0 && app.gchr_move_muki[cidx] >= MOVE_RIGHT_UP && app.gchr_move_muki[cidx] <= MOVE_RIGHT_DOWN)
                     {
 
                         hit = 0;
 
-                        if (app.gchr_move_muki[cidx] == (int)MOVE_RIGHT_UP)
+                        if (app.gchr_move_muki[cidx] == MOVE_RIGHT_UP)
                         {
                             x = sp;
                             y = -sp;
@@ -800,10 +800,10 @@ public partial class gameSystem
                             x2 = (sp / cel_move_cnt);
                             y2 = -(sp / cel_move_cnt);
 
-                            move_dir = (int)MOVE_UP;
-                            move_dir2 = (int)MOVE_RIGHT;
+                            move_dir = MOVE_UP;
+                            move_dir2 = MOVE_RIGHT;
                         }
-                        else if (app.gchr_move_muki[cidx] == (int)MOVE_RIGHT_DOWN)
+                        else if (app.gchr_move_muki[cidx] == MOVE_RIGHT_DOWN)
                         {
                             x = sp;
                             y = sp;
@@ -811,10 +811,10 @@ public partial class gameSystem
                             x2 = (sp / cel_move_cnt);
                             y2 = (sp / cel_move_cnt);
 
-                            move_dir = (int)MOVE_DOWN;
-                            move_dir2 = (int)MOVE_RIGHT;
+                            move_dir = MOVE_DOWN;
+                            move_dir2 = MOVE_RIGHT;
                         }
-                        else if (app.gchr_move_muki[cidx] == (int)MOVE_LEFT_UP)
+                        else if (app.gchr_move_muki[cidx] == MOVE_LEFT_UP)
                         {
                             x = -sp;
                             y = -sp;
@@ -822,8 +822,8 @@ public partial class gameSystem
                             x2 = -(sp / cel_move_cnt);
                             y2 = -(sp / cel_move_cnt);
 
-                            move_dir = (int)MOVE_UP;
-                            move_dir2 = (int)MOVE_LEFT;
+                            move_dir = MOVE_UP;
+                            move_dir2 = MOVE_LEFT;
                         }
                         else
                         {
@@ -833,17 +833,17 @@ public partial class gameSystem
                             x2 = -(sp / cel_move_cnt);
                             y2 = (sp / cel_move_cnt);
 
-                            move_dir = (int)MOVE_DOWN;
-                            move_dir2 = (int)MOVE_LEFT;
+                            move_dir = MOVE_DOWN;
+                            move_dir2 = MOVE_LEFT;
                         }
 
 
-                        hit = mov_hit_chk(app, cidx, (short)(app.gchr_x[cidx] + x2), (short)(app.gchr_y[cidx]), app.gchr_move_muki[cidx], 0);
+                        hit = mov_hit_chk(app, cidx, (short)(app.gchr_x[cidx] + x2), app.gchr_y[cidx], app.gchr_move_muki[cidx], 0);
 
 
                         if ((hit >= app.atrWlk[1]) || ((hit & 8192) != 0))
                         {
-                            hit = mov_hit_chk(app, cidx, (short)(app.gchr_x[cidx]), (short)(app.gchr_y[cidx] + y2), app.gchr_move_muki[cidx], 0);
+                            hit = mov_hit_chk(app, cidx, app.gchr_x[cidx], (short)(app.gchr_y[cidx] + y2), app.gchr_move_muki[cidx], 0);
 
 
 
@@ -934,7 +934,7 @@ public partial class gameSystem
                         app.mov_yuka_x[midx] = 0;
                         app.mov_yuka_y[midx] = 0;
 
-                        app.gchr_flg[cidx] &= (short)(~(2048 | 64));
+                        app.gchr_flg[cidx] &= ~(2048 | 64);
                     }
                 }
                 else
@@ -944,7 +944,7 @@ public partial class gameSystem
                         app.mov_yuka_x[midx] = 0;
                         app.mov_yuka_y[midx] = 0;
 
-                        app.gchr_flg[cidx] &= (short)(~(2048 | 64));
+                        app.gchr_flg[cidx] &= ~(2048 | 64);
 
 
 
@@ -972,11 +972,11 @@ public partial class gameSystem
                     // Only straight moves are snapped to the grid. A shortened step then rounds to
                     // the nearest cell: from 120, an offset of 45 or 30 lands on 180, and an
                     // offset of 15 lands back on 120. Diagonal targets are stored unsnapped.
-                    if (app.gchr_move_muki[cidx] == (int)MOVE_RIGHT || app.gchr_move_muki[cidx] == (int)MOVE_LEFT)
+                    if (app.gchr_move_muki[cidx] == MOVE_RIGHT || app.gchr_move_muki[cidx] == MOVE_LEFT)
                     {
                         app.gchr_object_x[cidx] = (short)(((app.gchr_object_x[cidx] + (sp / 2)) / sp) * sp);
                     }
-                    else if (app.gchr_move_muki[cidx] == (int)MOVE_UP || app.gchr_move_muki[cidx] == (int)MOVE_DOWN)
+                    else if (app.gchr_move_muki[cidx] == MOVE_UP || app.gchr_move_muki[cidx] == MOVE_DOWN)
                     {
                         app.gchr_object_y[cidx] = (short)(((app.gchr_object_y[cidx] + (sp / 2)) / sp) * sp);
                     }
@@ -1507,7 +1507,7 @@ public partial class gameSystem
             app.mov_yuka_chk_chr[i] = 200;
         }
 
-        app.mov_yuka_chk_chr[0] = (short)app.plyIdx;
+        app.mov_yuka_chk_chr[0] = app.plyIdx;
 
         return;
     }

@@ -30,7 +30,7 @@ public partial class gameSystem
 		}
 		int selOptEndNo = 4;
 		int pageItemCount = 25;
-		int optCount = (int)optIdxTbl.Length;
+		int optCount = optIdxTbl.Length;
 		// The last page starts at a multiple of 4. With 25 options it starts at 24 and shows 1
 		// row. With 24 options it starts at 20, the last full page.
 		int lastPageSta = optCount / 4 * 4;
@@ -49,7 +49,7 @@ public partial class gameSystem
 				break;
 			}
 			// Each table entry equal to 32 on the visible page lowers the cursor limit by one.
-			if ((int)optIdxTbl[app.selOptSta + i] == 32)
+			if (optIdxTbl[app.selOptSta + i] == 32)
 			{
 				selOptEndNo--;
 			}
@@ -175,7 +175,7 @@ public partial class gameSystem
 						}
 						if (app.selPos == 2 || playDirect != 0)
 						{
-							app.bk_bgm = (int)app.have_item_list[app.itemIdx];
+							app.bk_bgm = app.have_item_list[app.itemIdx];
 							this.bgm_req(app, app.bk_bgm);
 						}
 						else if (app.selPos == 0)
@@ -186,7 +186,7 @@ public partial class gameSystem
 					}
 					else
 					{
-						int oldSelPos = (int)app.selPos;
+						int oldSelPos = app.selPos;
 						if ((app.joyTrg & 128L) != 0L)
 						{
 							app.selPos -= 1;
@@ -203,7 +203,7 @@ public partial class gameSystem
 								app.selPos = 0;
 							}
 						}
-						if (oldSelPos != (int)app.selPos)
+						if (oldSelPos != app.selPos)
 						{
 							this.snd_req_sub(app, 12, 1);
 						}
@@ -224,7 +224,7 @@ public partial class gameSystem
 					}
 					else if (app.selOpt >= 16 && app.selOpt <= 18 && (app.joyCnt & 192L) != 0L)
 					{
-						int optDatIdx = (int)optIdxTbl[app.selOpt];
+						int optDatIdx = optIdxTbl[app.selOpt];
 						app.genCnt++;
 						// Holding a step key speeds up the change by 1 per frame, up to 20. The
 						// cap keeps 99+20 and 1-20 inside sbyte range before the clamp below.
@@ -237,32 +237,32 @@ public partial class gameSystem
 							// Stepping below 0 wraps to 100, and stepping above 100 wraps to 0.
 							// Any step that overshoots is clamped to the limit instead of
 							// wrapping.
-							if (app.sys_save[(int)this.sys_sav_tbl[optDatIdx]] == 0)
+							if (app.sys_save[this.sys_sav_tbl[optDatIdx]] == 0)
 							{
-								app.sys_save[(int)this.sys_sav_tbl[optDatIdx]] = 100;
+								app.sys_save[this.sys_sav_tbl[optDatIdx]] = 100;
 							}
 							else
 							{
-								app.sys_save[(int)this.sys_sav_tbl[optDatIdx]] -= (sbyte)app.genCnt;
-								if ((int)app.sys_save[(int)this.sys_sav_tbl[optDatIdx]] < 0)
+								app.sys_save[this.sys_sav_tbl[optDatIdx]] -= (sbyte)app.genCnt;
+								if (app.sys_save[this.sys_sav_tbl[optDatIdx]] < 0)
 								{
-									app.sys_save[(int)this.sys_sav_tbl[optDatIdx]] = 0;
+									app.sys_save[this.sys_sav_tbl[optDatIdx]] = 0;
 								}
 							}
 						}
-						else if (app.sys_save[(int)this.sys_sav_tbl[optDatIdx]] == 100)
+						else if (app.sys_save[this.sys_sav_tbl[optDatIdx]] == 100)
 						{
-							app.sys_save[(int)this.sys_sav_tbl[optDatIdx]] = 0;
+							app.sys_save[this.sys_sav_tbl[optDatIdx]] = 0;
 						}
 						else
 						{
-							app.sys_save[(int)this.sys_sav_tbl[optDatIdx]] += (sbyte)app.genCnt;
-							if ((int)app.sys_save[(int)this.sys_sav_tbl[optDatIdx]] > 100)
+							app.sys_save[this.sys_sav_tbl[optDatIdx]] += (sbyte)app.genCnt;
+							if (app.sys_save[this.sys_sav_tbl[optDatIdx]] > 100)
 							{
-								app.sys_save[(int)this.sys_sav_tbl[optDatIdx]] = 100;
+								app.sys_save[this.sys_sav_tbl[optDatIdx]] = 100;
 							}
 						}
-						this.snd_vol_chg_idx(optDatIdx, (int)app.sys_save[(int)this.sys_sav_tbl[optDatIdx]]);
+						this.snd_vol_chg_idx(optDatIdx, app.sys_save[this.sys_sav_tbl[optDatIdx]]);
 					}
 					else if ((app.joyCnt & 128L) != 0L || touchDecided == 2 || (app.joyTrg & 4096L) != 0L)
 					{
@@ -313,9 +313,9 @@ public partial class gameSystem
 									// with integer division at each step. At barPos 504 the result
 									// is 100; at 252 it is 32767*100/65535 = 49, not 50.
 									int volume = barPos * 65535 / 504 * 100 / 65535;
-									int oldVolume = (int)app.sys_save[(int)this.sys_sav_tbl[(int)optIdxTbl[16 + j]]];
-									app.sys_save[(int)this.sys_sav_tbl[(int)optIdxTbl[16 + j]]] = (sbyte)volume;
-									if (oldVolume != (int)app.sys_save[(int)this.sys_sav_tbl[(int)optIdxTbl[16 + j]]])
+									int oldVolume = app.sys_save[this.sys_sav_tbl[optIdxTbl[16 + j]]];
+									app.sys_save[this.sys_sav_tbl[optIdxTbl[16 + j]]] = (sbyte)volume;
+									if (oldVolume != app.sys_save[this.sys_sav_tbl[optIdxTbl[16 + j]]])
 									{
 										this.snd_vol_chg_idx(j, volume);
 										// The flag records that the volume changed during the
@@ -388,26 +388,26 @@ public partial class gameSystem
 								}
 								else if (app.selOpt != 1 || (app.btl_jump == 0 && app.title_jump == 0))
 								{
-									int optDatIdx = (int)optIdxTbl[app.selOpt];
+									int optDatIdx = optIdxTbl[app.selOpt];
 									// The saved value is cleared before the increment below, so
 									// the increment starts from 0.
 									if (app.selOpt == 99 && app.sys_save[20] != 0)
 									{
 										app.sys_save[20] = 0;
-										app.sys_save[(int)this.sys_sav_tbl[optDatIdx]] = 0;
+										app.sys_save[this.sys_sav_tbl[optDatIdx]] = 0;
 										app.sys_save[1] = 1;
 										this.shared_data._soundFlg = 1;
 									}
-									int optValue = (int)app.sys_save[(int)this.sys_sav_tbl[optDatIdx]];
+									int optValue = app.sys_save[this.sys_sav_tbl[optDatIdx]];
 									// Confirming cycles the value through 0..count-1 and wraps to
 									// 0. Option 15 writes its value before vib_time_set so the new
 									// setting is already stored.
-									if (optValue < (int)this.opt_idx_cnt[optDatIdx] - 1)
+									if (optValue < this.opt_idx_cnt[optDatIdx] - 1)
 									{
 										optValue++;
 										if (app.selOpt == 15)
 										{
-											app.sys_save[(int)this.sys_sav_tbl[optDatIdx]] = (sbyte)optValue;
+											app.sys_save[this.sys_sav_tbl[optDatIdx]] = (sbyte)optValue;
 											this.vib_time_set(app, 3);
 										}
 									}
@@ -416,7 +416,7 @@ public partial class gameSystem
 										optValue = 0;
 										if (app.selOpt == 15)
 										{
-											app.sys_save[(int)this.sys_sav_tbl[optDatIdx]] = (sbyte)optValue;
+											app.sys_save[this.sys_sav_tbl[optDatIdx]] = (sbyte)optValue;
 											this.vib_time_set(app, 99);
 										}
 									}
@@ -460,7 +460,7 @@ public partial class gameSystem
 									}
 									else if (app.selOpt == 99)
 									{
-										if (optValue >= (int)this.opt_idx_cnt[optDatIdx] - 1)
+										if (optValue >= this.opt_idx_cnt[optDatIdx] - 1)
 										{
 											optValue = 1;
 										}
@@ -482,7 +482,7 @@ public partial class gameSystem
 											// character slots 0+l, one per count in sys_save[43].
 											// Turning shadows off loads them, and turning shadows
 											// on deletes them.
-											for (int l = 0; l < (int)app.sys_save[43]; l++)
+											for (int l = 0; l < app.sys_save[43]; l++)
 											{
 												if (GSYS.cobj_data_obj[0 + l] != null)
 												{
@@ -495,7 +495,7 @@ public partial class gameSystem
 										else
 										{
 											app.d_light.shadows = LightShadows.Hard;
-											for (int m = 0; m < (int)app.sys_save[43]; m++)
+											for (int m = 0; m < app.sys_save[43]; m++)
 											{
 												if (GSYS.cobj_data_obj[61 + m] != null)
 												{
@@ -505,7 +505,7 @@ public partial class gameSystem
 											}
 										}
 									}
-									app.sys_save[(int)this.sys_sav_tbl[optDatIdx]] = (sbyte)optValue;
+									app.sys_save[this.sys_sav_tbl[optDatIdx]] = (sbyte)optValue;
 									// Every change saves the first 256 bytes of sys_save at once.
 									this.data_idx_save(app, app.sys_save, 0, 0, 256);
 								}
@@ -529,7 +529,7 @@ public partial class gameSystem
 							app.sys_save[27] = 80;
 							for (j = 0; j < 3; j++)
 							{
-								this.snd_vol_chg_idx(j, (int)app.sys_save[(int)this.sys_sav_tbl[(int)optIdxTbl[16 + j]]]);
+								this.snd_vol_chg_idx(j, app.sys_save[this.sys_sav_tbl[optIdxTbl[16 + j]]]);
 							}
 							if (app.selOpt == 24)
 							{

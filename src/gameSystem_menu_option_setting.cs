@@ -780,7 +780,7 @@ public partial class gameSystem {
 				sts1 = 4;
 			}
 			// Keys 14 and 15 are the confirm and reset buttons, matching selAsk 0 and 1.
-			draw_win_cur_area(app, disp_x, disp_y, 310, 70, sts2, sts1, 100, (long) (14 + sts3));
+			draw_win_cur_area(app, disp_x, disp_y, 310, 70, sts2, sts1, 100, 14 + sts3);
 			if (japan) {
 				drawString_sub(app, eStr1[sts3], (disp_x + 155), (disp_y + 23), 9);
 			} 

@@ -323,7 +323,7 @@ public partial class gameSystem
 			{
 				num6 = 0;
 			}
-			draw_win_cur_area(app, num2, num3, w, num4, num5, 0, col, (long)num6);
+			draw_win_cur_area(app, num2, num3, w, num4, num5, 0, col, num6);
 			int num7 = app.scr_hensu[this.soubi_idx_tbl[this.soubi_idx_sub_tbl[i]] + num];
 			// Ids below 115 mean the slot is empty. 115..194 are weapons, indexed into wep_str_tbl
 			// from 115. 195..244 show DEF from amr_def_tbl, indexed from 195. Higher ids show only
@@ -361,7 +361,7 @@ public partial class gameSystem
 					{
 						drawString_sub(app, "ATK", num2 + 40, num3 + 35, 8);
 					}
-					draw_kazu_str_sub(app, (int)this.wep_str_tbl[num7 - 115], 1, num2 + 131, num3 + 35, 1, 8, 16);
+					draw_kazu_str_sub(app, this.wep_str_tbl[num7 - 115], 1, num2 + 131, num3 + 35, 1, 8, 16);
 					int num9 = get_equ_wep_atk(app, num, 2, wep_rod_chk(app, num7), 0, i);
 					// The bonus is shown only when it is positive.
 					if (num9 > 0)
@@ -393,12 +393,12 @@ public partial class gameSystem
 					if (japan)
 					{
 						drawString_sub(app, "ＤＥＦ", num2 + 40, num3 + 36 - 6, 8);
-						draw_kazu_str_sub(app, (int)this.amr_def_tbl[num7 - 195], 1, num2 + 40 + 72 + 48 - 6, num3 + 36 - 6, 1, 8, 16);
+						draw_kazu_str_sub(app, this.amr_def_tbl[num7 - 195], 1, num2 + 40 + 72 + 48 - 6, num3 + 36 - 6, 1, 8, 16);
 					}
 					else
 					{
 						drawString_sub(app, "DEF", num2 + 40, num3 + 36 - 6, 8);
-						draw_kazu_str_sub(app, (int)this.amr_def_tbl[num7 - 195], 1, num2 + 40 + 72 + 48 - 6, num3 + 36 - 6, 1, 8, 16);
+						draw_kazu_str_sub(app, this.amr_def_tbl[num7 - 195], 1, num2 + 40 + 72 + 48 - 6, num3 + 36 - 6, 1, 8, 16);
 					}
 				}
 				else

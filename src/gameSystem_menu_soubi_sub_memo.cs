@@ -163,7 +163,7 @@ public partial class gameSystem
 		// nothing is added.
 		if (app.scr_hensu[522 + chr] >= 195)
 		{
-			num4 += (int)this.amr_def_tbl[app.scr_hensu[522 + chr] - 195];
+			num4 += this.amr_def_tbl[app.scr_hensu[522 + chr] - 195];
 		}
 		array5[7] = num4;
 		this.draw_kazu_str_sub(app, num4, 1, x + 536 + 30 - 32 + 280 + 10 + 10, y + 12 + 56, 1, 8, 16);
@@ -173,24 +173,24 @@ public partial class gameSystem
 		{
 			// The slot's current value is read before item_soubi_sub overwrites it, so it can be
 			// put back at the end.
-			int num5 = (int)app.scr_hensu[(int)(this.soubi_idx_tbl[(int)this.soubi_idx_sub_tbl[(int)app.selEqu]] + chr)];
+			int num5 = app.scr_hensu[this.soubi_idx_tbl[this.soubi_idx_sub_tbl[app.selEqu]] + chr];
 			num = app.have_item_list[app.itemIdx];
-			if ((int)this.soubi_type_tbl[(int)this.soubi_idx_sub_tbl[(int)app.selEqu]] == 0)
+			if (this.soubi_type_tbl[this.soubi_idx_sub_tbl[app.selEqu]] == 0)
 			{
-				num2 = this.get_chr_wep_param_no(app, chr, (int)app.selEqu);
+				num2 = this.get_chr_wep_param_no(app, chr, app.selEqu);
 				if (num != 9999)
 				{
 					// A weapon list entry refers to scr_hensu[1700 + entry]. The item number is
 					// the low byte plus 115, and the high byte moves to bits 16-23. For example, a
 					// low byte of 5 and a high byte of 3 give (3 << 16 | 5) + 115 = 196728. The
 					// +115 never carries into bit 16, since 255 + 115 < 65536.
-					short num6 = (short)(app.scr_hensu[(int)(1700 + app.have_item_list[app.itemIdx])] & 255);
-					num = ((((short)(app.scr_hensu[(int)(1700 + app.have_item_list[app.itemIdx])] >> 8 & 255) & 255) << 16 | ((int)num6 & 255)) + 115);
+					short num6 = (short)(app.scr_hensu[1700 + app.have_item_list[app.itemIdx]] & 255);
+					num = (((short)(app.scr_hensu[1700 + app.have_item_list[app.itemIdx]] >> 8 & 255) & 255) << 16 | (num6 & 255)) + 115;
 				}
 			}
 			// This trial equip changes scr_hensu, so every stat read after this point shows the
 			// previewed item.
-			this.item_soubi_sub(app, (int)this.soubi_idx_sub_tbl[(int)app.selEqu], num, app.scr_hensu[269 + app.show_chr], -1, 1, 1);
+			this.item_soubi_sub(app, this.soubi_idx_sub_tbl[app.selEqu], num, app.scr_hensu[269 + app.show_chr], -1, 1, 1);
 			for (int i = 0; i < 2; i++)
 			{
 				int num3;
@@ -334,7 +334,7 @@ public partial class gameSystem
 			num4 = app.scr_hensu[490 + chr] + app.scr_hensu[570 + chr] + app.scr_hensu[944 + chr] + app.scr_hensu[976 + chr];
 			if (app.scr_hensu[522 + chr] >= 195)
 			{
-				num4 += (int)this.amr_def_tbl[app.scr_hensu[522 + chr] - 195];
+				num4 += this.amr_def_tbl[app.scr_hensu[522 + chr] - 195];
 			}
 			if (num4 - array5[7] != 0)
 			{
@@ -368,17 +368,17 @@ public partial class gameSystem
 			// equipped instead. Skipping this step would leave the previewed item equipped.
 			if (num5 >= 0)
 			{
-				if ((int)this.soubi_type_tbl[(int)this.soubi_idx_sub_tbl[(int)app.selEqu]] == 0)
+				if (this.soubi_type_tbl[this.soubi_idx_sub_tbl[app.selEqu]] == 0)
 				{
 					// This rebuilds the same packed layout as the trial value. The weapon
 					// parameter byte goes in bits 16-23 and the item number in the low 16 bits.
 					num5 = ((num2 & 255) << 16 | (num5 & 65535));
 				}
-				this.item_soubi_sub(app, (int)this.soubi_idx_sub_tbl[(int)app.selEqu], num5, app.scr_hensu[269 + app.show_chr], -1, 1, 1);
+				this.item_soubi_sub(app, this.soubi_idx_sub_tbl[app.selEqu], num5, app.scr_hensu[269 + app.show_chr], -1, 1, 1);
 			}
 			else
 			{
-				this.item_soubi_sub(app, (int)this.soubi_idx_sub_tbl[(int)app.selEqu], 9999, app.scr_hensu[269 + app.show_chr], -1, 1, 1);
+				this.item_soubi_sub(app, this.soubi_idx_sub_tbl[app.selEqu], 9999, app.scr_hensu[269 + app.show_chr], -1, 1, 1);
 			}
 		}
 	}
@@ -393,14 +393,14 @@ public partial class gameSystem
 		else if (app.show_equ_sel != 0)
 		{
 			app.show_equ_sel = 0;
-			this.sel_ctrl_init(app, 0, (int)app.selEqu, 5);
+			this.sel_ctrl_init(app, 0, app.selEqu, 5);
 		}
 		else
 		{
 			app.sftKeyChg2 = 0;
 			app.genCnt = 0;
 			app.show_chr_sel = 1;
-			this.sel_ctrl_sub_init(app, 0, (int)app.show_chr, (int)app.player_max, 1, 1);
+			this.sel_ctrl_sub_init(app, 0, app.show_chr, app.player_max, 1, 1);
 			this.image_delete(app, 4);
 			app.sub_cock_draw_cancel_flg = 0;
 			this.kill_menu();
@@ -414,7 +414,7 @@ public partial class gameSystem
 		app.genCnt = 0;
 		// A nonzero show_equ_sel turns on the stat preview in soubi_param_draw.
 		app.show_equ_sel = 1;
-		this.soubi_list_set(app, app.scr_hensu[269 + app.show_chr], (int)app.selEqu);
+		this.soubi_list_set(app, app.scr_hensu[269 + app.show_chr], app.selEqu);
 		this.menu_flick_init(app);
 		this.page_window_touch_init(app);
 		this.add_menu(new gameSystem.Delegate(this.menu_soubi_sub_ctrl), new gameSystem.Delegate(this.menu_soubi_sub_draw), new gameSystem.Delegate(this.menu_soubi_sub_ret));
@@ -425,23 +425,23 @@ public partial class gameSystem
 		// This is the index of the first item on the last page, with 6 items per page. An exact
 		// multiple drops back one page so no empty page is reached. For example, 12 items give 6
 		// and 13 items give 12.
-		int num2 = (int)(app.have_item_list_max / 6 * 6);
-		if (num2 == (int)app.have_item_list_max)
+		int num2 = app.have_item_list_max / 6 * 6;
+		if (num2 == app.have_item_list_max)
 		{
 			num2 -= 6;
 		}
-		int num3 = (int)this.menu_flick_chk(app, (int)app.itemIdxSta, num2);
+		int num3 = this.menu_flick_chk(app, app.itemIdxSta, num2);
 		if (num3 == 0)
 		{
 			// The page count is rounded up, so 13 items make 3 pages. The return value is the page
 			// number plus one, and 0 means no touch.
-			num3 = this.page_window_touch_ctrl(app, 480, 195, 28, 36, (int)((app.have_item_list_max + 6 - 1) / 6), (int)(app.itemIdxSta / 6));
+			num3 = this.page_window_touch_ctrl(app, 480, 195, 28, 36, (app.have_item_list_max + 6 - 1) / 6, app.itemIdxSta / 6);
 			if (num3 > 0)
 			{
-				if (num3 - 1 != (int)(app.itemIdxSta / 6))
+				if (num3 - 1 != (app.itemIdxSta / 6))
 				{
 					this.snd_req_sub(app, 13, 1);
-					this.menu_flick_set(app, num3 - 1, (int)app.itemIdxSta, 6, 0);
+					this.menu_flick_set(app, num3 - 1, app.itemIdxSta, 6, 0);
 				}
 				else
 				{
@@ -451,11 +451,11 @@ public partial class gameSystem
 		}
 		else if (num3 == 2)
 		{
-			this.menu_flick_set(app, 0, (int)app.itemIdxSta, 6, 1);
+			this.menu_flick_set(app, 0, app.itemIdxSta, 6, 1);
 		}
 		else if (num3 == 3)
 		{
-			this.menu_flick_set(app, num2 / 6, (int)app.itemIdxSta, 6, 1);
+			this.menu_flick_set(app, num2 / 6, app.itemIdxSta, 6, 1);
 		}
 		if (num3 == 0)
 		{
@@ -463,8 +463,8 @@ public partial class gameSystem
 			{
 				// Shortcut keys select a slot on the visible page. Pressing the key of the slot
 				// already selected confirms it.
-				num2 = this.get_sc_key_idx(app.joyTrg & 4177920L) + (int)app.itemIdxSta;
-				if ((int)app.itemIdx != num2)
+				num2 = this.get_sc_key_idx(app.joyTrg & 4177920L) + app.itemIdxSta;
+				if (app.itemIdx != num2)
 				{
 					this.snd_req_sub(app, 12, 1);
 					app.itemIdx = (short)num2;
@@ -481,19 +481,19 @@ public partial class gameSystem
 				// item_dat_tbl[item][2] is refused without a sound. The exceptions are when
 				// chr_soubi_chk returns 0 for the character or when the item is already in that
 				// slot.
-				if (app.have_item_list_max > 0 && (app.have_item_list[(int)app.itemIdx] == 9999 || (int)this.soubi_idx_sub_tbl[(int)app.selEqu] < 2 || (int)this.soubi_idx_sub_tbl[(int)app.selEqu] > 3 || (int)this.item_dat_tbl[(int)app.have_item_list[(int)app.itemIdx]][2] != 0 || this.chr_soubi_chk(app, app.show_chr, (int)app.have_item_list[(int)app.itemIdx]) == 0 || app.scr_hensu[this.soubi_idx_tbl[(int)app.selEqu] + app.scr_hensu[269 + app.show_chr]] == app.have_item_list[(int)app.itemIdx]))
+				if (app.have_item_list_max > 0 && (app.have_item_list[app.itemIdx] == 9999 || this.soubi_idx_sub_tbl[app.selEqu] < 2 || this.soubi_idx_sub_tbl[app.selEqu] > 3 || this.item_dat_tbl[app.have_item_list[app.itemIdx]][2] != 0 || this.chr_soubi_chk(app, app.show_chr, app.have_item_list[app.itemIdx]) == 0 || app.scr_hensu[this.soubi_idx_tbl[app.selEqu] + app.scr_hensu[269 + app.show_chr]] == app.have_item_list[app.itemIdx]))
 				{
 					this.snd_req_sub(app, 13, 1);
-					num2 = (int)app.have_item_list[(int)app.itemIdx];
-					if ((int)this.soubi_type_tbl[(int)this.soubi_idx_sub_tbl[(int)app.selEqu]] == 0 && num2 != 9999)
+					num2 = app.have_item_list[app.itemIdx];
+					if (this.soubi_type_tbl[this.soubi_idx_sub_tbl[app.selEqu]] == 0 && num2 != 9999)
 					{
-						short num4 = (short)(app.scr_hensu[(int)(1700 + app.have_item_list[(int)app.itemIdx])] & 255);
-						num2 = (((((short)(app.scr_hensu[(int)(1700 + app.have_item_list[(int)app.itemIdx])] >> 8 & 255) & 255) << 16) | ((int)num4 & 255)) + 115);
+						short num4 = (short)(app.scr_hensu[1700 + app.have_item_list[app.itemIdx]] & 255);
+						num2 = ((((short)(app.scr_hensu[1700 + app.have_item_list[app.itemIdx]] >> 8 & 255) & 255) << 16) | (num4 & 255)) + 115;
 					}
-					this.item_soubi(app, (int)this.soubi_idx_sub_tbl[(int)app.selEqu], num2, app.scr_hensu[269 + app.show_chr], -1, 0);
+					this.item_soubi(app, this.soubi_idx_sub_tbl[app.selEqu], num2, app.scr_hensu[269 + app.show_chr], -1, 0);
 					// The list is rebuilt after equipping because the owned items have changed.
 					// The cursor is then reset to the first entry.
-					this.soubi_list_set(app, app.scr_hensu[269 + app.show_chr], (int)app.selEqu);
+					this.soubi_list_set(app, app.scr_hensu[269 + app.show_chr], app.selEqu);
 					app.itemIdx = 0;
 					app.itemIdxSta = 0;
 					app.show_equ_sel = 0;
@@ -503,21 +503,21 @@ public partial class gameSystem
 			}
 			else
 			{
-				num2 = (int)app.itemIdx;
-				this.item_csr_ctrl3(app, 3, (int)app.have_item_list_max, 2, ref app.itemIdx, ref app.itemIdxSta);
-				if (num2 == (int)app.itemIdx)
+				num2 = app.itemIdx;
+				this.item_csr_ctrl3(app, 3, app.have_item_list_max, 2, ref app.itemIdx, ref app.itemIdxSta);
+				if (num2 == app.itemIdx)
 				{
 					// When the cursor cannot move, bit 1 wraps it from the top row to the bottom
 					// row of the page in the same column. It then steps back by 2 until it is
 					// inside the list. For example, with 4 items index 1 goes to 5 and then to 3.
 					if ((app.joyCnt & 1L) != 0L)
 					{
-						app.itemIdx = (short)((int)app.itemIdx + 6 - 2);
-						while ((int)app.itemIdx >= (int)app.have_item_list_max)
+						app.itemIdx = (short)(app.itemIdx + 6 - 2);
+						while (app.itemIdx >= app.have_item_list_max)
 						{
 							app.itemIdx -= 2;
 						}
-						if (num2 != (int)app.itemIdx)
+						if (num2 != app.itemIdx)
 						{
 							this.snd_req_sub(app, 12, 1);
 						}
@@ -526,8 +526,8 @@ public partial class gameSystem
 					{
 						// Bit 8 wraps the cursor to the top row of the page and keeps its column
 						// (itemIdx % 2).
-						app.itemIdx = (short)((int)app.itemIdxSta + (int)app.itemIdx % 2);
-						if (num2 != (int)app.itemIdx)
+						app.itemIdx = (short)(app.itemIdxSta + app.itemIdx % 2);
+						if (num2 != app.itemIdx)
 						{
 							this.snd_req_sub(app, 12, 1);
 						}
@@ -535,8 +535,8 @@ public partial class gameSystem
 				}
 			}
 		}
-		num2 = (int)app.itemIdxSta;
-		num3 = (int)this.menu_flick_ctrl(app, ref app.itemIdxSta, 6);
+		num2 = app.itemIdxSta;
+		num3 = this.menu_flick_ctrl(app, ref app.itemIdxSta, 6);
 		if (num3 != 0)
 		{
 			if (app.menu_flick_jump_idx >= 0)
@@ -565,36 +565,36 @@ public partial class gameSystem
 	{
 		int num = 0;
 		int num2 = 0;
-		int chr = (int)app.scr_hensu[269 + app.show_chr];
+		int chr = app.scr_hensu[269 + app.show_chr];
 		if (app.menu_flick_jump_idx >= 0)
 		{
 			// During a jump flick the indicator already shows the target page and ignores the
 			// sideways offset.
-			this.page_window_draw(app, 480, 195, 28, 36, (int)((app.have_item_list_max + 6 - 1) / 6), (int)(app.menu_flick_jump_idx / 6), 0, 960);
+			this.page_window_draw(app, 480, 195, 28, 36, (app.have_item_list_max + 6 - 1) / 6, app.menu_flick_jump_idx / 6, 0, 960);
 		}
 		else
 		{
-			this.page_window_draw(app, 480, 195, 28, 36, (int)((app.have_item_list_max + 6 - 1) / 6), (int)(app.itemIdxSta / 6), app.menu_pos_add_x, 960);
+			this.page_window_draw(app, 480, 195, 28, 36, (app.have_item_list_max + 6 - 1) / 6, app.itemIdxSta / 6, app.menu_pos_add_x, 960);
 		}
 		this.window_draw(app, 0, 54, 960, 136, 1, 3, 100);
 		this.window_draw(app, 0, 540, 960, 100, 1, 3, 100);
 		this.drag_area_set(0, -this.screen_ofx, -this.screen_ofy, this.screen_width, this.screen_height, 0, 0, 0, 0, 0, 0, 0, 0);
 		if (gameSystem.japan)
 		{
-			this.item_list_draw2(app, 68, 227, 406, 95, 426, 100, app.have_item_list, gameSystem.item_nam_tbl, (int)app.itemIdxSta, 6, (int)app.have_item_list_max, 2, (int)app.itemIdx, 0, 5, 0, 14);
+			this.item_list_draw2(app, 68, 227, 406, 95, 426, 100, app.have_item_list, gameSystem.item_nam_tbl, app.itemIdxSta, 6, app.have_item_list_max, 2, app.itemIdx, 0, 5, 0, 14);
 		}
 		else
 		{
-			this.item_list_draw2(app, 68, 227, 406, 95, 426, 100, app.have_item_list, gameSystem.e_item_nam_tbl, (int)app.itemIdxSta, 6, (int)app.have_item_list_max, 2, (int)app.itemIdx, 0, 5, 0, 14);
+			this.item_list_draw2(app, 68, 227, 406, 95, 426, 100, app.have_item_list, gameSystem.e_item_nam_tbl, app.itemIdxSta, 6, app.have_item_list_max, 2, app.itemIdx, 0, 5, 0, 14);
 		}
 		if (app.have_item_list_max > 0 && app.menu_pos_spd_x == 0)
 		{
-			num = (int)app.have_item_list[(int)app.itemIdx];
-			if ((int)this.soubi_type_tbl[(int)this.soubi_idx_sub_tbl[(int)app.selEqu]] == 0 && num != 9999)
+			num = app.have_item_list[app.itemIdx];
+			if (this.soubi_type_tbl[this.soubi_idx_sub_tbl[app.selEqu]] == 0 && num != 9999)
 			{
 				// Only the low byte plus 115 is used here. This gives a plain item number that can
 				// index item_dat_tbl and the description tables.
-				num = ((int)((short)(app.scr_hensu[(int)(1700 + app.have_item_list[(int)app.itemIdx])] & 255)) + 115);
+				num = ((short)(app.scr_hensu[1700 + app.have_item_list[app.itemIdx]] & 255)) + 115;
 			}
 			this.__setColor(app, 16777215);
 			this.setShadowColor(app, 0);
@@ -608,7 +608,7 @@ public partial class gameSystem
 					{
 						// The high byte is the weapon parameter number that selects the skill
 						// text.
-						num2 = (int)((short)(app.scr_hensu[(int)(1700 + app.have_item_list[(int)app.itemIdx])] >> 8 & 255));
+						num2 = (short)(app.scr_hensu[1700 + app.have_item_list[app.itemIdx]] >> 8 & 255);
 						if (gameSystem.japan)
 						{
 							this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.item_setumei_tbl[num * 3]), 480, 100, 9);
@@ -648,9 +648,9 @@ public partial class gameSystem
 		}
 		int num3;
 		// Only sub-slots below 4 pass their own index as the weapon index. All others use 0.
-		if ((int)app.selEqu < 4)
+		if (app.selEqu < 4)
 		{
-			num3 = (int)app.selEqu;
+			num3 = app.selEqu;
 		}
 		else
 		{
@@ -669,7 +669,7 @@ public partial class gameSystem
 		app.selSys = 0;
 		app.selOpt = 0;
 		app.selOptSta = 1;
-		this.sel_ctrl_init(app, 1, (int)app.selOpt, 2);
+		this.sel_ctrl_init(app, 1, app.selOpt, 2);
 		if (gameSystem.japan)
 		{
 			app.menu_title = "クエスト";
@@ -686,10 +686,10 @@ public partial class gameSystem
 		if ((app.joyCnt & 1225L) == 0L && (app.joyTrg & 49152L) != 0L)
 		{
 			int num2 = this.get_sc_key_idx(app.joyTrg & 49152L);
-			if (num2 != (int)app.selSys)
+			if (num2 != app.selSys)
 			{
 				app.selSys = (short)num2;
-				this.sel_ctrl_sub_init(app, 1, (int)app.selSys, 2, 1, 1);
+				this.sel_ctrl_sub_init(app, 1, app.selSys, 2, 1, 1);
 				if (this.touch_mode == 0)
 				{
 					this.snd_req_sub(app, 12, 1);
@@ -717,7 +717,7 @@ public partial class gameSystem
 				new gameSystem.Delegate(this.menu_quest_init)
 			};
 			app.sub_cock_draw_cancel_flg = 1;
-			array[(int)app.selSys](app);
+			array[app.selSys](app);
 		}
 		else
 		{
@@ -736,7 +736,7 @@ public partial class gameSystem
 			int num2 = 292 + i * 220 + 15;
 			int num3 = 216;
 			int uBase = 100;
-			if (i == (int)app.selSys && app.sys_save[31] != 0)
+			if (i == app.selSys && app.sys_save[31] != 0)
 			{
 				// The selected button gets a pulsing tint only when sys_save[31] is nonzero.
 				uBase = this.icade_col_par_get();
@@ -746,7 +746,7 @@ public partial class gameSystem
 	}
 	private void menu_memo_ret(gameSystem.GameLib app)
 	{
-		this.sel_ctrl_sub_init(app, 2, (int)app.selMnu, 10, 5, 1);
+		this.sel_ctrl_sub_init(app, 2, app.selMnu, 10, 5, 1);
 		app.genCnt = 0;
 		if (gameSystem.japan)
 		{
@@ -771,7 +771,7 @@ public partial class gameSystem
 			// The story branch clears the count before set_quest_list runs. The sub-quest branch
 			// leaves that to set_quest_list.
 			app.have_item_list_max = 0;
-			this.set_quest_list(app, (int)app.selSys);
+			this.set_quest_list(app, app.selSys);
 			// The list opens at the top quest, and a negative result is treated as 0. The first
 			// visible row is that quest, limited to the last entry.
 			app.itemIdx = this.get_top_quest_no(app);
@@ -779,7 +779,7 @@ public partial class gameSystem
 			{
 				app.itemIdx = 0;
 			}
-			else if (app.have_item_list_max > 1 && (int)app.itemIdx >= (int)app.have_item_list_max - 1)
+			else if (app.have_item_list_max > 1 && app.itemIdx >= app.have_item_list_max - 1)
 			{
 				app.itemIdxSta = (short)(app.have_item_list_max - 1);
 			}
@@ -790,14 +790,14 @@ public partial class gameSystem
 		}
 		else
 		{
-			this.set_quest_list(app, (int)app.selSys);
+			this.set_quest_list(app, app.selSys);
 			app.itemIdxSta = 0;
 			app.itemIdx = this.get_top_quest_no(app);
 			if (app.itemIdx < 0)
 			{
 				app.itemIdx = 0;
 			}
-			else if (app.have_item_list_max > 1 && (int)app.itemIdx >= (int)app.have_item_list_max - 1)
+			else if (app.have_item_list_max > 1 && app.itemIdx >= app.have_item_list_max - 1)
 			{
 				app.itemIdxSta = (short)(app.have_item_list_max - 1);
 			}
@@ -818,9 +818,9 @@ public partial class gameSystem
 		if (app.show_quest == 1)
 		{
 			// For sub-quests, genCnt counts the entries whose scr_flg[400 + id] equals 1.
-			for (int i = 0; i < (int)app.have_item_list_max; i++)
+			for (int i = 0; i < app.have_item_list_max; i++)
 			{
-				if (app.scr_flg[400 + (int)app.have_item_list[i]] == 1)
+				if (app.scr_flg[400 + app.have_item_list[i]] == 1)
 				{
 					app.genCnt += 1;
 				}

@@ -51,8 +51,8 @@ public partial class gameSystem
                         int pngSize = this.mini_map_png_size_tbl[sizeIdx];
                         int baseX = this.mini_map_png_data_tbl[i][2];
                         int baseY = this.mini_map_png_data_tbl[i][3];
-                        int mapW = (int)app.map_size_x * 60;
-                        int mapH = (int)app.map_size_y * 60;
+                        int mapW = app.map_size_x * 60;
+                        int mapH = app.map_size_y * 60;
                         // mapW is map_size_x * 60, so this reduces to mx * pngSize / map_size_x.
                         // Example: 100 cells, mx 50, pngSize 200 gives 50*60*200/6000 = 100
                         // pixels.
@@ -71,13 +71,13 @@ public partial class gameSystem
     private void mini_map_pos_draw(gameSystem.GameLib app, int wx, int wy)
     {
         int fill_tex_no = shared_data.fill_tex_no;
-        int mapW = (int)app.map_size_x * 60;
-        int mapH = (int)app.map_size_y * 60;
+        int mapW = app.map_size_x * 60;
+        int mapH = app.map_size_y * 60;
         // Character pixel position (60 per cell) scaled to the mini-map image size.
-        int chrX = (int)app.gchr_x[(int)app.v2_scr_chr] * (int)app.mini_map_png_siz / mapW;
-        int chrY = (int)app.gchr_y[(int)app.v2_scr_chr] * (int)app.mini_map_png_siz / mapH;
-        int px = wx + chrX + (int)app.mini_map_png_px;
-        int py = wy + chrY + (int)app.mini_map_png_py;
+        int chrX = app.gchr_x[app.v2_scr_chr] * app.mini_map_png_siz / mapW;
+        int chrY = app.gchr_y[app.v2_scr_chr] * app.mini_map_png_siz / mapH;
+        int px = wx + chrX + app.mini_map_png_px;
+        int py = wy + chrY + app.mini_map_png_py;
         // Bit 2 of sysTim flips every 4 ticks, so the marker blinks 4 ticks lit and 4 ticks dark.
         if ((app.sysTim >> 2 & 1) != 0)
         {
@@ -93,7 +93,7 @@ public partial class gameSystem
         }
         // One map cell scaled to the mini-map. It is kept at least 8 pixels and re-centred: size 3
         // gives ofs 2, so the marker shifts 2 left and up and grows to 8.
-        int size = 60 * (int)app.mini_map_png_siz / mapW;
+        int size = 60 * app.mini_map_png_siz / mapW;
         if (size < 8)
         {
             int ofs = (8 - size) / 2;
@@ -106,8 +106,8 @@ public partial class gameSystem
         shared_data.fill_tex_no = fill_tex_no;
         if (app.mini_map_obj_act != 0)
         {
-            px = wx + (int)app.mini_map_obj_px;
-            py = wy + (int)app.mini_map_obj_py;
+            px = wx + app.mini_map_obj_px;
+            py = wy + app.mini_map_obj_py;
             // The object marker gets the clamped size, so it is never under 8 pixels either.
             this.mini_map_obj_pos_draw(app, px, py, size);
         }
@@ -243,7 +243,7 @@ public partial class gameSystem
             return;
         }
         app.sftKeyChg = 3;
-        this.select_shop_item(app, (int)app.scr_hensu[303]);
+        this.select_shop_item(app, app.scr_hensu[303]);
         // select_shop_item sets scr_hensu[303] to 0 when the shop ends, and that drops pausing
         // back to mode 0.
         if (app.scr_hensu[303] == 0)
@@ -294,12 +294,12 @@ public partial class gameSystem
         switch (typ)
         {
         case 1:
-            sel = (int)app.scr_stop_idx;
+            sel = app.scr_stop_idx;
             break;
         case 2:
             // Selects by the height the player has in the direction it faces (the low 2 bits of
             // muki).
-            sel = (int)app.gchr_height[(int)app.plyIdx][(int)app.gchr_muki[(int)app.plyIdx] & 3];
+            sel = app.gchr_height[app.plyIdx][app.gchr_muki[app.plyIdx] & 3];
             break;
         }
         // An out-of-range selection keeps the floor and name set by map_floor_num_get.
@@ -507,7 +507,7 @@ public partial class gameSystem
                 // = 5, and 5 % 3 = 2, so element 2+2-1 = 3 is used. wait must be above zero.
                 int frameCnt = this.map_ani_ofs_tbl[aniIdx][layer][i].Length - 2 + 1;
                 int basePtn = this.map_ani_ofs_tbl[aniIdx][layer][i][0];
-                int wait = (int)this.map_ani_ofs_tbl[aniIdx][layer][i][1];
+                int wait = this.map_ani_ofs_tbl[aniIdx][layer][i][1];
                 if (basePtn == ptn)
                 {
                     int frame = app.sysTim / wait % frameCnt;
@@ -533,7 +533,7 @@ public partial class gameSystem
             {
                 // C# string == compares contents. Setting i to Length also ends the outer loop.
                 // Returns -1 when no name matches.
-                if (gameSystem.map_atr_file_table[(int)app.scr_hensu[299]][1] == gameSystem.map_png_name_tbl[i][j])
+                if (gameSystem.map_atr_file_table[app.scr_hensu[299]][1] == gameSystem.map_png_name_tbl[i][j])
                 {
                     result = i;
                     i = gameSystem.map_png_name_tbl.Length;
@@ -665,53 +665,53 @@ public partial class gameSystem
         // Only hits above atrWlk[KEY_DIR_8] belong to a group. Bounds are tested in this fixed
         // order, and the first one at or above hit with a non-zero count gives group 0-11.
         // Otherwise the result is -1.
-        if (hit > (int)app.atrWlk[KEY_DIR_8])
+        if (hit > app.atrWlk[KEY_DIR_8])
         {
-            if (hit <= (int)app.atrWlk[8] && (int)app.atrWlkCnt[8] > 0)
+            if (hit <= app.atrWlk[8] && app.atrWlkCnt[8] > 0)
             {
                 return 0;
             }
-            if (hit <= (int)app.atrWlk[9] && (int)app.atrWlkCnt[9] > 0)
+            if (hit <= app.atrWlk[9] && app.atrWlkCnt[9] > 0)
             {
                 return 1;
             }
-            if (hit <= (int)app.atrWlk[10] && (int)app.atrWlkCnt[10] > 0)
+            if (hit <= app.atrWlk[10] && app.atrWlkCnt[10] > 0)
             {
                 return 2;
             }
-            if (hit <= (int)app.atrWlk[11] && (int)app.atrWlkCnt[11] > 0)
+            if (hit <= app.atrWlk[11] && app.atrWlkCnt[11] > 0)
             {
                 return 3;
             }
-            if (hit <= (int)app.atrWlk[KEY_DIR_SC_UP] && (int)app.atrWlkCnt[KEY_DIR_SC_UP] > 0)
+            if (hit <= app.atrWlk[KEY_DIR_SC_UP] && app.atrWlkCnt[KEY_DIR_SC_UP] > 0)
             {
                 return 4;
             }
-            if (hit <= (int)app.atrWlk[KEY_DIR_SC_DN] && (int)app.atrWlkCnt[KEY_DIR_SC_DN] > 0)
+            if (hit <= app.atrWlk[KEY_DIR_SC_DN] && app.atrWlkCnt[KEY_DIR_SC_DN] > 0)
             {
                 return 5;
             }
-            if (hit <= (int)app.atrWlk[14] && (int)app.atrWlkCnt[14] > 0)
+            if (hit <= app.atrWlk[14] && app.atrWlkCnt[14] > 0)
             {
                 return 6;
             }
-            if (hit <= (int)app.atrWlk[KEY_DIR_1] && (int)app.atrWlkCnt[KEY_DIR_1] > 0)
+            if (hit <= app.atrWlk[KEY_DIR_1] && app.atrWlkCnt[KEY_DIR_1] > 0)
             {
                 return 7;
             }
-            if (hit <= (int)app.atrWlk[KEY_DIR_2] && (int)app.atrWlkCnt[KEY_DIR_2] > 0)
+            if (hit <= app.atrWlk[KEY_DIR_2] && app.atrWlkCnt[KEY_DIR_2] > 0)
             {
                 return 8;
             }
-            if (hit <= (int)app.atrWlk[KEY_DIR_3] && (int)app.atrWlkCnt[KEY_DIR_3] > 0)
+            if (hit <= app.atrWlk[KEY_DIR_3] && app.atrWlkCnt[KEY_DIR_3] > 0)
             {
                 return 9;
             }
-            if (hit <= (int)app.atrWlk[KEY_DIR_4] && (int)app.atrWlkCnt[KEY_DIR_4] > 0)
+            if (hit <= app.atrWlk[KEY_DIR_4] && app.atrWlkCnt[KEY_DIR_4] > 0)
             {
                 return 10;
             }
-            if (hit <= (int)app.atrWlk[KEY_DIR_5] && (int)app.atrWlkCnt[KEY_DIR_5] > 0)
+            if (hit <= app.atrWlk[KEY_DIR_5] && app.atrWlkCnt[KEY_DIR_5] > 0)
             {
                 return 11;
             }
@@ -721,7 +721,7 @@ public partial class gameSystem
 
     public int map_num_get(gameSystem.GameLib app)
     {
-        return (int)app.scr_hensu[299];
+        return app.scr_hensu[299];
     }
 
     public int get_ride_num(gameSystem.GameLib app)
@@ -747,22 +747,22 @@ public partial class gameSystem
         if ((flg & 1) != 0)
         {
             moveX = -norisiro;
-            loopX = (int)app.scr_max_x;
+            loopX = app.scr_max_x;
         }
         else if ((flg & 4) != 0)
         {
             moveX = norisiro;
-            loopX = -(int)app.scr_max_x;
+            loopX = -app.scr_max_x;
         }
         if ((flg & 2) != 0)
         {
             moveY = -norisiro;
-            loopY = (int)app.scr_max_y;
+            loopY = app.scr_max_y;
         }
         else if ((flg & 8) != 0)
         {
             moveY = norisiro;
-            loopY = -(int)app.scr_max_y;
+            loopY = -app.scr_max_y;
         }
         if (app.ply_next_pos_x != -1)
         {
@@ -787,7 +787,7 @@ public partial class gameSystem
                 app.ply_next_hosei_y += (short)(moveY + loopY);
             }
             Pnt.Point2D pos = new Pnt.Point2D(0, 0);
-            pos = GSYS.next_map_posi_get((int)app.gchr_x[(int)app.plyIdx], (int)app.gchr_y[(int)app.plyIdx], (int)app.ply_next_pos_disp_x, (int)app.ply_next_pos_disp_y, (int)app.ply_next_talk_id);
+            pos = GSYS.next_map_posi_get(app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.ply_next_pos_disp_x, app.ply_next_pos_disp_y, app.ply_next_talk_id);
             // A negative x is a flag from next_map_posi_get. The point is negated back to real
             // coordinates and the route is restarted with mode -2.
             if (pos.x < 0)
@@ -801,7 +801,7 @@ public partial class gameSystem
                 app.ply_next_pos_disp_y = -1;
                 return;
             }
-            pos = GSYS.next_map_posi_ctrl((int)app.gchr_x[(int)app.plyIdx], (int)app.gchr_y[(int)app.plyIdx]);
+            pos = GSYS.next_map_posi_ctrl(app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]);
             int nextX = pos.x;
             int nextY = pos.y;
             app.ply_next_pos_x = (short)nextX;
@@ -894,7 +894,7 @@ public partial class gameSystem
         {
             gameSystem.menu_func_tbl[gameSystem.delegate_idx - 1][2](app);
         }
-        int mnuFlg = (int)app.mnuFlg;
+        int mnuFlg = app.mnuFlg;
         // Clears bit 4 (value 16) of mnuFlg and requests a map redraw once all menus are closed.
         app.mnuFlg = (short)(mnuFlg & -17);
         app.map_rewrite_flg = 1;
@@ -941,7 +941,7 @@ public partial class gameSystem
         int eyePtn = -1;
         int mouthPtn = -1;
         int col = 100;
-        int imgIdx = (int)app.all_idx[gameSystem.stat_bup_start_tbl[chr]];
+        int imgIdx = app.all_idx[gameSystem.stat_bup_start_tbl[chr]];
         // Nothing is drawn until the portrait image is loaded.
         if (this.shared_data.all_img[imgIdx] == -1)
         {
@@ -983,8 +983,8 @@ public partial class gameSystem
         int ptnOfs = ptn * 4;
         // This is the chosen pose's offset from the base pose, so the face parts, placed relative
         // to the base pose, follow the pose.
-        int baseX = x - ((int)app.all_ptn[ptnOfs] - (int)app.all_ptn[(int)gameSystem.stat_bup_start_tbl[chr] * 4] - ofs_w / 2);
-        int baseY = y - ((int)app.all_ptn[ptnOfs + 1] - (int)app.all_ptn[(int)gameSystem.stat_bup_start_tbl[chr] * 4 + 1]);
+        int baseX = x - (app.all_ptn[ptnOfs] - app.all_ptn[gameSystem.stat_bup_start_tbl[chr] * 4] - ofs_w / 2);
+        int baseY = y - (app.all_ptn[ptnOfs + 1] - app.all_ptn[gameSystem.stat_bup_start_tbl[chr] * 4 + 1]);
         this.draw_ptn_sub2(app, ptn, x, y, 100, 100, 0, 100, col, ofs_w / -2, 0, ofs_w, 0, 0, 0);
         // hyoujyou is 1-based and 0 means no face parts. Mouths are KEY_DIR_SC_UP patterns after
         // the eyes.
@@ -995,11 +995,11 @@ public partial class gameSystem
         }
         if (eyePtn >= 0)
         {
-            this.draw_ptn_sub2(app, (int)gameSystem.stat_hyoujyou_start_tbl[chr] + eyePtn, baseX + (int)gameSystem.stat_hyoujyou_ofs_tbl[chr, 0], baseY + (int)gameSystem.stat_hyoujyou_ofs_tbl[chr, 1], 100, 100, 0, 100, col, 0, 0, 0, 0, 0, 0);
+            this.draw_ptn_sub2(app, gameSystem.stat_hyoujyou_start_tbl[chr] + eyePtn, baseX + gameSystem.stat_hyoujyou_ofs_tbl[chr, 0], baseY + gameSystem.stat_hyoujyou_ofs_tbl[chr, 1], 100, 100, 0, 100, col, 0, 0, 0, 0, 0, 0);
         }
         if (mouthPtn >= 0)
         {
-            this.draw_ptn_sub2(app, (int)gameSystem.stat_hyoujyou_start_tbl[chr] + mouthPtn, baseX + (int)gameSystem.stat_hyoujyou_ofs_tbl[chr, 2], baseY + (int)gameSystem.stat_hyoujyou_ofs_tbl[chr, 3], 100, 100, 0, 100, col, 0, 0, 0, 0, 0, 0);
+            this.draw_ptn_sub2(app, gameSystem.stat_hyoujyou_start_tbl[chr] + mouthPtn, baseX + gameSystem.stat_hyoujyou_ofs_tbl[chr, 2], baseY + gameSystem.stat_hyoujyou_ofs_tbl[chr, 3], 100, 100, 0, 100, col, 0, 0, 0, 0, 0, 0);
         }
     }
 
@@ -1035,7 +1035,7 @@ public partial class gameSystem
         int mouthPtn = -1;
         // chr must be 0-3 and hyoujyou 0-3 to stay inside the tables.
         int bupPtn = bupPtnTbl[chr];
-        int imgIdx = (int)app.all_idx[bupPtn];
+        int imgIdx = app.all_idx[bupPtn];
         if (this.shared_data.all_img[imgIdx] == -1)
         {
             return;
@@ -1045,26 +1045,26 @@ public partial class gameSystem
         // Blushing takes its own eye set and is drawn even for face column 0.
         if (tere != 0)
         {
-            eyePtn = bupPtn + (int)this.face_ptn_ofs_tbl[KEY_DIR_16 + faceTbl[hyoujyou, 0]];
+            eyePtn = bupPtn + this.face_ptn_ofs_tbl[KEY_DIR_16 + faceTbl[hyoujyou, 0]];
         }
         else if (faceTbl[hyoujyou, 0] > 0)
         {
-            eyePtn = bupPtn + (int)this.face_ptn_ofs_tbl[0 + (faceTbl[hyoujyou, 0] - 1)];
+            eyePtn = bupPtn + this.face_ptn_ofs_tbl[0 + (faceTbl[hyoujyou, 0] - 1)];
         }
         if (faceTbl[hyoujyou, 1] > 0)
         {
-            mouthPtn = bupPtn + (int)this.face_ptn_ofs_tbl[KEY_DIR_1 + (faceTbl[hyoujyou, 1] - 1)];
+            mouthPtn = bupPtn + this.face_ptn_ofs_tbl[KEY_DIR_1 + (faceTbl[hyoujyou, 1] - 1)];
         }
         if (eyePtn >= 0)
         {
-            int fx = x + (int)this.face_pos_tbl[chr][0];
-            int fy = y + (int)this.face_pos_tbl[chr][1];
+            int fx = x + this.face_pos_tbl[chr][0];
+            int fy = y + this.face_pos_tbl[chr][1];
             this.draw_ptn_sub2(app, eyePtn, fx, fy, 100, 100, 0, 100, 100, 0, 0, 0, 0, 0, 0);
         }
         if (mouthPtn >= 0)
         {
-            int fx = x + (int)this.face_pos_tbl[chr][2];
-            int fy = y + (int)this.face_pos_tbl[chr][3];
+            int fx = x + this.face_pos_tbl[chr][2];
+            int fy = y + this.face_pos_tbl[chr][3];
             this.draw_ptn_sub2(app, mouthPtn, fx, fy, 100, 100, 0, 100, 100, 0, 0, 0, 0, 0, 0);
         }
     }
@@ -1269,7 +1269,7 @@ public partial class gameSystem
     private int get_chr_wep_item_no(gameSystem.GameLib app, int chr, int wep_idx)
     {
         int hen_idx = gameSystem.chr_wep_hen_idx_tbl[chr, wep_idx];
-        return (int)app.scr_hensu[hen_idx];
+        return app.scr_hensu[hen_idx];
     }
 
     private int get_chr_wep_param_hen_idx(gameSystem.GameLib app, int chr, int wep_idx)
@@ -1285,20 +1285,20 @@ public partial class gameSystem
     private int get_chr_wep_param_no(gameSystem.GameLib app, int chr, int wep_idx)
     {
         int hen_idx = gameSystem.chr_wep_param_hen_idx_tbl[chr, wep_idx];
-        return (int)app.scr_hensu[hen_idx];
+        return app.scr_hensu[hen_idx];
     }
 
     private int get_chr_wep_item_no2(gameSystem.GameLib app, int chr, int equ_idx)
     {
         // Equipment index is mapped to a weapon index before the lookup.
         int hen_idx = gameSystem.chr_wep_hen_idx_tbl[chr, this.soubi_idx_sub_tbl[equ_idx]];
-        return (int)app.scr_hensu[hen_idx];
+        return app.scr_hensu[hen_idx];
     }
 
     private int get_chr_wep_param_no2(gameSystem.GameLib app, int chr, int equ_idx)
     {
         int hen_idx = gameSystem.chr_wep_param_hen_idx_tbl[chr, this.soubi_idx_sub_tbl[equ_idx]];
-        return (int)app.scr_hensu[hen_idx];
+        return app.scr_hensu[hen_idx];
     }
 
     private int get_chr_wep_pos(gameSystem.GameLib app, int chr, int wep_idx)

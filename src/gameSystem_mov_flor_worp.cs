@@ -333,15 +333,15 @@ public partial class gameSystem
                 // its target becomes the column 3 endpoint.
                 if (app.scr_hensu[1471 + slot] == -1 || savedSpeed <= 0)
                 {
-                    app.scr_hensu[1471 + slot] = (short) app.gchr_object_x[num];
-                    app.scr_hensu[1472 + slot] = (short) app.gchr_object_y[num];
+                    app.scr_hensu[1471 + slot] = app.gchr_object_x[num];
+                    app.scr_hensu[1472 + slot] = app.gchr_object_y[num];
                 }
                 else
                 {
                     app.gchr_x[num] = app.gchr_object_x[num] = app.scr_hensu[1471 + slot];
                     app.gchr_y[num] = app.gchr_object_y[num] = app.scr_hensu[1472 + slot];
                     app.gchr_move_muki[num] = (sbyte) (app.scr_hensu[1473 + slot] & 255);
-                    app.gchr_think_cnt[num] = (sbyte) 0;
+                    app.gchr_think_cnt[num] = 0;
                     if (dir != app.gchr_move_muki[num])
                         target = flo_thk_tbl[row][3] * 60;
 

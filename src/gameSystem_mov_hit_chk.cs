@@ -107,18 +107,18 @@ partial class gameSystem {
 					}
 				}
 				if(status <= hedge_max && app.atrCnt_hedge_hit > 0) {//行き止まり
-					if(hedge_hit_chk(app, status, move_point_tbl[vec][i], (int)mapx, (int)mapy, wx, wy, mx, my) < 0) {
+					if(hedge_hit_chk(app, status, move_point_tbl[vec][i], mapx, mapy, wx, wy, mx, my) < 0) {
 						// A -1 here means this corner clears the blocked strip. Every bit except
 						// 0x2000 is then cleared, so the corner becomes walkable. Otherwise the
 						// attribute stays and blocks below.
 						status &= 0x2000;
 					}
 				} else if(status <= app.atrWlk[KEY_DIR_1] && app.atrCnt_L_hit > 0) {//Lの字
-					if(L_hit_chk(app, status, move_point_tbl[vec][i], (int)mapx, (int)mapy, wx, wy, mx, my) < 0) {
+					if(L_hit_chk(app, status, move_point_tbl[vec][i], mapx, mapy, wx, wy, mx, my) < 0) {
 						status &= 0x2000;
 					}
 				} else if(status <= app.atrWlk[KEY_DIR_5] && app.atrCnt_blk_hit > 0) {//ブロック当たれ
-					if(blk_hit_chk(app, status, move_point_tbl[vec][i], (int)x, (int)y, (int)sx, (int)sy, mx, my) < 0) {
+					if(blk_hit_chk(app, status, move_point_tbl[vec][i], x, y, sx, sy, mx, my) < 0) {
 						status &= 0x2000;
 					}
 				}
@@ -258,8 +258,8 @@ partial class gameSystem {
 			hit_item = SYS_KEY_BUTTON_ON;
 		}
 		if((mode == 1)) {//移動先位置をチェックする場合
-			x = (short)muki_pos_get2(app, 0,  x,vec, app.gchr_spd[num]);//位置取得
-			y = (short)muki_pos_get2(app, 1,  y,vec, app.gchr_spd[num]);
+			x = muki_pos_get2(app, 0,  x,vec, app.gchr_spd[num]);//位置取得
+			y = muki_pos_get2(app, 1,  y,vec, app.gchr_spd[num]);
 		}
 		//敵のとき
 		if(((num == 0) && app.ply_efe_num == 1 && app.ply_efe_cnt > 0)) {
@@ -927,8 +927,8 @@ partial class gameSystem {
         if (ckflg > 0 && mode == 0) {
             // A player's slot pair starts at (plyIdx + 1) * 2. jmp_cnt is 1 for a drop, so that
             // target is one tile ahead.
-            app.ply_act_mov_pos[(app.plyIdx + 1) * 2] = (short)muki_pos_get(app, 0,  app.gchr_object_x[app.plyIdx], vec, 60 * jmp_cnt);
-            app.ply_act_mov_pos[(app.plyIdx + 1) * 2 + 1] = (short)muki_pos_get(app, 1,  app.gchr_object_y[app.plyIdx], vec, 60 * jmp_cnt);
+            app.ply_act_mov_pos[(app.plyIdx + 1) * 2] = muki_pos_get(app, 0,  app.gchr_object_x[app.plyIdx], vec, 60 * jmp_cnt);
+            app.ply_act_mov_pos[(app.plyIdx + 1) * 2 + 1] = muki_pos_get(app, 1,  app.gchr_object_y[app.plyIdx], vec, 60 * jmp_cnt);
         }
         return ckflg;
     }
@@ -938,11 +938,11 @@ partial class gameSystem {
         if (ret == 1) {
             if (num < 2) {
                 // num 0 and 1 use slots 2-3 and 4-5; any other num shares slots 0-1.
-                app.ply_act_mov_pos[(num + 1) * 2] = (short)app.throw_chk_pos[0];
-                app.ply_act_mov_pos[(num + 1) * 2 + 1] = (short)app.throw_chk_pos[1];
+                app.ply_act_mov_pos[(num + 1) * 2] = app.throw_chk_pos[0];
+                app.ply_act_mov_pos[(num + 1) * 2 + 1] = app.throw_chk_pos[1];
             } else {
-                app.ply_act_mov_pos[0] = (short)app.throw_chk_pos[0];
-                app.ply_act_mov_pos[1] = (short)app.throw_chk_pos[1];
+                app.ply_act_mov_pos[0] = app.throw_chk_pos[0];
+                app.ply_act_mov_pos[1] = app.throw_chk_pos[1];
             }
         }
         return ret;

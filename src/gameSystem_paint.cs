@@ -217,7 +217,7 @@ public partial class gameSystem
 					app.sftKeyNum = 0;
 					app.sftKeyChg2 = 21;
 					app.sftKeyNum2 = 21;
-					this.sel_ctrl_init(app,2,app.selUse,(int)app.player_max);
+					this.sel_ctrl_init(app,2,app.selUse,app.player_max);
 					this.drag_ctrl_wait_set(0,5);
 				}else{
 					app.sftKeyChg = app.sftKeyNum;
@@ -233,24 +233,24 @@ public partial class gameSystem
 						this.snd_req_sub(app,13,1);
 						int item_ok = 0;
 						if(app.item_use_mode == 1 || app.item_use_mode == 2 || app.item_use_mode == 7){
-							if(this.get_have_item_num(app,(int)app.use_item_num,0) != 0){
+							if(this.get_have_item_num(app,app.use_item_num,0) != 0){
 								item_ok = 1;
 								if(app.item_use_mode == 2){
 									this.sel_ctrl_init(app,0,app.selUse,1);
 								}else{
-									this.sel_ctrl_init(app,0,app.selUse,(int)app.player_max);
+									this.sel_ctrl_init(app,0,app.selUse,app.player_max);
 								}
 							}
 						}else if(app.item_use_mode == 5 || app.item_use_mode == 6){
-							if(this.chr_para_get(app,(int)app.scr_hensu[269 + (int)app.show_chr],6) <= 0 || (app.scr_hensu[864 + (int)app.scr_hensu[269 + (int)app.show_chr]] & 263168) != 0){
+							if(this.chr_para_get(app,app.scr_hensu[269 + app.show_chr],6) <= 0 || (app.scr_hensu[864 + app.scr_hensu[269 + app.show_chr]] & 263168) != 0){
 								item_ok = 1;
 							}else{
-								if(app.scr_hensu[410 + (int)app.use_item_chr] >= this.ace_shouhi_sp_get(app,this.btl_narabi_idx_get(app,(int)app.use_item_chr),(int)this.skill_data_tbl[(int)app.use_item_num][0],(int)app.use_item_num)){
+								if(app.scr_hensu[410 + app.use_item_chr] >= this.ace_shouhi_sp_get(app,this.btl_narabi_idx_get(app,app.use_item_chr),this.skill_data_tbl[app.use_item_num][0],app.use_item_num)){
 									item_ok = 1;
 									if(app.item_use_mode == 6){
 										this.sel_ctrl_init(app,0,app.selUse,1);
 									}else{
-										this.sel_ctrl_init(app,0,app.selUse,(int)app.player_max);
+										this.sel_ctrl_init(app,0,app.selUse,app.player_max);
 									}
 								}
 							}
@@ -277,7 +277,7 @@ public partial class gameSystem
 			this.shared_data.sys_window_flg = 32;
 			// get_res_mode_tbl holds one step list per mode. Each frame runs one step and advances
 			// the index, except on 4, which ends the list.
-			switch(get_res_mode_tbl[app.get_res_mode - 1][(int)app.get_res_mode_idx]){
+			switch(get_res_mode_tbl[app.get_res_mode - 1][app.get_res_mode_idx]){
 				case 1:
 					app.curTim = app.sysTim;
 					app.draw_gage_len = 0;
@@ -311,7 +311,7 @@ public partial class gameSystem
 					}
 					break;
 			}
-			if(get_res_mode_tbl[app.get_res_mode - 1][(int)app.get_res_mode_idx] != 4){
+			if(get_res_mode_tbl[app.get_res_mode - 1][app.get_res_mode_idx] != 4){
 				app.get_res_mode_idx += 1;
 			}
 			// Mode 1 draws nothing here. Other modes fill the screen and, when scr_flg[101] is 0,
@@ -332,7 +332,7 @@ public partial class gameSystem
 			// curTim rises by one each frame while waiting on 4, so the % 8 match happens within 8
 			// frames. sysTim then takes curTim, and bit 32 set in sys_window_flg at the start of
 			// the load is cleared.
-			if(get_res_mode_tbl[app.get_res_mode - 1][(int)app.get_res_mode_idx] == 4 && app.sysTim % 8 == app.curTim % 8){
+			if(get_res_mode_tbl[app.get_res_mode - 1][app.get_res_mode_idx] == 4 && app.sysTim % 8 == app.curTim % 8){
 				app.get_res_mode = 0;
 				app.get_res_mode_idx = 0;
 				this.shared_data.sys_window_flg &= -33;
@@ -422,7 +422,7 @@ public partial class gameSystem
 							this.snd_vol_chg(app);
 							// Two 16-bit values are stored low byte first, at 200/201 and 202/203.
 							// For example, 0x34 at 200 and 0x12 at 201 give 0x1234.
-							this.key_pos_chg((int)(app.sys_save[201] & 255) << 8 | (int)(app.sys_save[200] & 255),(int)(app.sys_save[203] & 255) << 8 | (int)(app.sys_save[202] & 255));
+							this.key_pos_chg((app.sys_save[201] & 255) << 8 | (app.sys_save[200] & 255),(app.sys_save[203] & 255) << 8 | (app.sys_save[202] & 255));
 							// sys_save[0] at 0 means the first system save has not been written
 							// yet; mode 1 writes it.
 							if(app.sys_save[0] == 0){
@@ -573,7 +573,7 @@ public partial class gameSystem
 				app.genFlg = 1;
 				app.genCnt = 5;
 				app.selAsk = 0;
-				this.sel_ctrl_init(app,0,(int)app.selAsk,2);
+				this.sel_ctrl_init(app,0,app.selAsk,2);
 				goto case 111;
 			case 111:
 			{
@@ -631,11 +631,11 @@ public partial class gameSystem
 				int line_x = (960 - line_w) / 2;
 				int line_y = url_y + this.str_getHeight() + line_gap;
 				this._fillRect(line_x,line_y,line_w,line_ht);
-				for(int k = 0; k < (int)app.selMax; k ++){
+				for(int k = 0; k < app.selMax; k ++){
 					int win_flg = 8;
 					int win_flg2 = 0;
 					this.__setColor(app,16777215);
-					if(k == (int)app.selAsk){
+					if(k == app.selAsk){
 						if(app.genFlg == 0 || app.genFlg >= 3){
 							win_flg = 16392;
 							// genFlg values from 3 to 15 are the short flash after a choice; the
@@ -647,7 +647,7 @@ public partial class gameSystem
 						}
 					}
 					if(app.genCnt == 0){
-						cur_key = 14L + (long)k;
+						cur_key = 14L + k;
 					}
 					int btn_w = 684;
 					int btn_h = 60;
@@ -663,16 +663,16 @@ public partial class gameSystem
 				// Input is read only after the fade-in, once genCnt is back at 0.
 				if(app.genCnt == 0){
 					if((app.joyCnt & 1225L) == 0L && (app.joyTrg & 49152L) != 0L){
-						int old_sel = (int)app.selAsk;
+						int old_sel = app.selAsk;
 						app.selAsk = this.get_sc_key_idx(app.joyTrg & 49152L);
 						// Tapping the button that is already highlighted confirms it. Tapping the
 						// other one only moves the cursor, except while waiting for the first
 						// choice (genFlg 2), where it also confirms.
-						if(old_sel == (int)app.selAsk){
+						if(old_sel == app.selAsk){
 							decided = 1;
 						}else{
 							this.snd_req_sub(app,12,1);
-							this.sel_ctrl_init(app,0,(int)app.selAsk,(int)app.selMax);
+							this.sel_ctrl_init(app,0,app.selAsk,app.selMax);
 							if(app.genFlg == 2){
 								decided = 1;
 							}
@@ -720,7 +720,7 @@ public partial class gameSystem
 								}
 								if(app.genFlg == 0){
 									this.snd_req_sub(app,12,1);
-									this.sel_ctrl_init(app,0,(int)app.selAsk,2);
+									this.sel_ctrl_init(app,0,app.selAsk,2);
 								}
 							}else{
 								if(app.genFlg == 0){
@@ -831,7 +831,7 @@ public partial class gameSystem
 								found |= 2;
 							}
 							if(gameSystem.sub_download_file_tbl[k] > 1 && found != 3){
-								for(int j = 0; j < (int)gameSystem.sub_download_file_tbl[k]; j ++){
+								for(int j = 0; j < gameSystem.sub_download_file_tbl[k]; j ++){
 									// Split parts are "X", the part number, "data", and the file
 									// number, each number two digits. Part 1 of file 3 is
 									// "X01data03.bin".
@@ -868,7 +868,7 @@ public partial class gameSystem
 										gameSystem.sdcard_path = Binding.sdcard_path;
 									}
 								}
-								this.sel_ctrl_init(app,0,(int)app.selAsk,sel_max);
+								this.sel_ctrl_init(app,0,app.selAsk,sel_max);
 							}else{
 								// Data exists on only one side, so that side becomes the storage
 								// mode.
@@ -891,7 +891,7 @@ public partial class gameSystem
 							app.gamModNext = 24;
 							app.gamMod = 33;
 							app.selAsk = 0;
-							this.sel_ctrl_init(app,0,(int)app.selAsk,3);
+							this.sel_ctrl_init(app,0,app.selAsk,3);
 						}
 						break;
 					}
@@ -909,27 +909,27 @@ public partial class gameSystem
 							this.drawStringCenter("It may take a short while to delete the data.",480,156);
 							this.drawStringCenter("If you cancel, the data on the internal memory will be used.",480,184);
 						}
-						for(int k = 0; k < (int)app.selMax; k ++){
+						for(int k = 0; k < app.selMax; k ++){
 							int win_flg = 32;
 							int str_flg = 1;
 							this.__setColor(app,16777215);
-							if(k == (int)app.selAsk){
+							if(k == app.selAsk){
 								win_flg = 16448;
 								this.__setColor(app,16776960);
 								this.setHutiColor(app,0);
 								str_flg |= 4;
 							}
-							this.draw_win_cur_area(app,138,238 + k * KEY_ALL_WORK_IDX,684,80,win_flg,(long)(14 + k));
+							this.draw_win_cur_area(app,138,238 + k * KEY_ALL_WORK_IDX,684,80,win_flg,14 + k);
 							this.drawString_sub(app,gameSystem.res_del_str[k],480,266 + k * KEY_ALL_WORK_IDX,str_flg);
 						}
 						if((app.joyCnt & 1225L) == 0L && (app.joyTrg & 114688L) != 0L){
-							int old_sel = (int)app.selAsk;
+							int old_sel = app.selAsk;
 							app.selAsk = this.get_sc_key_idx(app.joyTrg & 114688L);
-							if(old_sel == (int)app.selAsk){
+							if(old_sel == app.selAsk){
 								decided = 1;
 							}else{
 								this.snd_req_sub(app,12,1);
-								this.sel_ctrl_init(app,0,(int)app.selAsk,(int)app.selMax);
+								this.sel_ctrl_init(app,0,app.selAsk,app.selMax);
 							}
 						}
 						// The last choice keeps both copies and uses internal memory. Choice 0
@@ -937,11 +937,11 @@ public partial class gameSystem
 						// copy and uses internal memory.
 						if((app.joyTrg & _KEY_DIR_SELECT) != 0 || decided != 0){
 							this.snd_req_sub(app,13,1);
-							if((int)app.selAsk == (int)(app.selMax - 1)){
+							if(app.selAsk == (app.selMax - 1)){
 								gameSystem.storage_mode = 0;
 							}else{
 								string path;
-								if((int)app.selAsk == 0){
+								if(app.selAsk == 0){
 									gameSystem.storage_mode = 1;
 									path = gameSystem.mem_path;
 								}else{
@@ -962,7 +962,7 @@ public partial class gameSystem
 									}catch(global::System.Exception){
 									}
 									if(gameSystem.sub_download_file_tbl[k] > 1){
-										for(int j = 0; j < (int)gameSystem.sub_download_file_tbl[k]; j ++){
+										for(int j = 0; j < gameSystem.sub_download_file_tbl[k]; j ++){
 											file = string.Format("X{0, 2:d2}{1}{2, 2:d2}.bin",j,"data",k);
 											file2 = string.Format("X{0, 2:d2}{1}{2, 2:d2}_hs.bin",j,"data",k);
 											try{
@@ -1067,10 +1067,10 @@ public partial class gameSystem
 							// A file that fails its hash is queued in data_download_tbl. For a
 							// split file, only its failing parts go into data_download_sub_tbl.
 							if(!this.chk_md5(file,file2)){
-								gameSystem.data_download_tbl[(int)gameSystem.data_download_max] = (short)k;
+								gameSystem.data_download_tbl[gameSystem.data_download_max] = (short)k;
 								gameSystem.data_download_sub_max[k] = 0;
 								if(gameSystem.sub_download_file_tbl[k] > 1){
-									for(int j = 0; j < (int)gameSystem.sub_download_file_tbl[k]; j ++){
+									for(int j = 0; j < gameSystem.sub_download_file_tbl[k]; j ++){
 										gameSystem.data_download_sub_tbl[k,j] = 0;
 										file = string.Format("{0}X{1, 2:d2}{2}{3, 2:d2}.bin",new object[]{
 										path,
@@ -1085,7 +1085,7 @@ public partial class gameSystem
 										k
 									});
 										if(!this.chk_md5(file,file2)){
-											gameSystem.data_download_sub_tbl[k,(int)(gameSystem.data_download_sub_max[k] ++)] = (short)j;
+											gameSystem.data_download_sub_tbl[k,gameSystem.data_download_sub_max[k] ++] = (short)j;
 										}
 									}
 									// Every part passed but the whole file did not. If the whole
@@ -1100,7 +1100,7 @@ public partial class gameSystem
 										gameSystem.download_file_ext_tbl[k]
 									});
 										if(global::System.IO.File.Exists(file)){
-											gameSystem.data_download_sub_tbl[k,(int)(gameSystem.data_download_sub_max[k] ++)] = 0;
+											gameSystem.data_download_sub_tbl[k,gameSystem.data_download_sub_max[k] ++] = 0;
 										}else{
 											if(this.sub_download_file_make(path,k) != 0){
 												app.gamMod = 30;
@@ -1120,7 +1120,7 @@ public partial class gameSystem
 								// The whole file is valid, so leftover parts and their hash files
 								// are deleted. Errors from Delete are ignored.
 								if(gameSystem.sub_download_file_tbl[k] > 1){
-									for(int j = 0; j < (int)gameSystem.sub_download_file_tbl[k]; j ++){
+									for(int j = 0; j < gameSystem.sub_download_file_tbl[k]; j ++){
 										file = string.Format("{0}X{1, 2:d2}{2}{3, 2:d2}.bin",new object[]{
 										path,
 										j,
@@ -1172,7 +1172,7 @@ public partial class gameSystem
 								fade_draw = 1;
 							}
 							app.selAsk = 0;
-							this.sel_ctrl_init(app,0,(int)app.selAsk,2);
+							this.sel_ctrl_init(app,0,app.selAsk,2);
 						}
 						break;
 					}
@@ -1184,7 +1184,7 @@ public partial class gameSystem
 						// stays at its base height, the buttons move down 60 pixels, and the
 						// labels start at the second string. With 3 choices the text moves up 60
 						// instead.
-						if((int)app.selMax == 2){
+						if(app.selMax == 2){
 							two_sel = 1;
 						}
 						if(gameSystem.japan){
@@ -1211,17 +1211,17 @@ public partial class gameSystem
 							this.drawStringCenter("may be saved to the device\'s internal storage.",480,SYS_KEY_BUTTON_ON - 60 * (1 - two_sel));
 						}
 						int ofs_y = 0;
-						for(int k = 0; k < (int)app.selMax; k ++){
+						for(int k = 0; k < app.selMax; k ++){
 							int win_flg = 32;
 							int str_flg = 1;
 							this.__setColor(app,16777215);
-							if(k == (int)app.selAsk){
+							if(k == app.selAsk){
 								win_flg = 16448;
 								this.__setColor(app,16776960);
 								this.setHutiColor(app,0);
 								str_flg |= 4;
 							}
-							this.draw_win_cur_area(app,138,238 + two_sel * 60 + k * KEY_ALL_WORK_IDX + ofs_y,684,80,win_flg,(long)(14 + k));
+							this.draw_win_cur_area(app,138,238 + two_sel * 60 + k * KEY_ALL_WORK_IDX + ofs_y,684,80,win_flg,14 + k);
 							if(gameSystem.japan){
 								this.drawString_sub(app,gameSystem.res_down_str[two_sel + k],480,238 + two_sel * 60 + 28 + k * KEY_ALL_WORK_IDX + ofs_y,str_flg);
 							}else{
@@ -1229,13 +1229,13 @@ public partial class gameSystem
 							}
 						}
 						if((app.joyCnt & 1225L) == 0L && (app.joyTrg & 114688L) != 0L){
-							int old_sel = (int)app.selAsk;
+							int old_sel = app.selAsk;
 							app.selAsk = this.get_sc_key_idx(app.joyTrg & 114688L);
-							if(old_sel == (int)app.selAsk){
+							if(old_sel == app.selAsk){
 								decided = 1;
 							}else{
 								this.snd_req_sub(app,12,1);
-								this.sel_ctrl_init(app,0,(int)app.selAsk,(int)app.selMax);
+								this.sel_ctrl_init(app,0,app.selAsk,app.selMax);
 							}
 						}
 						if((app.joyTrg & _KEY_DIR_SELECT) != 0 || decided != 0){
@@ -1244,22 +1244,22 @@ public partial class gameSystem
 							// All files and all their parts are queued, because no data was found
 							// on the device.
 							for(int k = 0; k < gameSystem.sub_download_file_tbl.Length; k ++){
-								gameSystem.data_download_tbl[(int)gameSystem.data_download_max] = (short)k;
+								gameSystem.data_download_tbl[gameSystem.data_download_max] = (short)k;
 								gameSystem.data_download_sub_max[k] = 0;
 								if(gameSystem.sub_download_file_tbl[k] > 1){
-									for(int j = 0; j < (int)gameSystem.sub_download_file_tbl[k]; j ++){
-										gameSystem.data_download_sub_tbl[k,(int)(gameSystem.data_download_sub_max[k] ++)] = (short)j;
+									for(int j = 0; j < gameSystem.sub_download_file_tbl[k]; j ++){
+										gameSystem.data_download_sub_tbl[k,gameSystem.data_download_sub_max[k] ++] = (short)j;
 									}
 								}
 								gameSystem.data_download_max ++;
 							}
 							// The last choice always cancels. With three choices the first stores
 							// on the SD card; with two it stores internally.
-							if((int)app.selAsk == (int)(app.selMax - 1)){
+							if(app.selAsk == (app.selMax - 1)){
 								app.gamMod = 29;
 							}else{
-								if((int)app.selAsk == 0){
-									if((int)app.selMax == 2){
+								if(app.selAsk == 0){
+									if(app.selMax == 2){
 										gameSystem.storage_mode = 0;
 									}else{
 										gameSystem.storage_mode = 1;
@@ -1293,13 +1293,13 @@ public partial class gameSystem
 							int win_flg = 32;
 							int str_flg = 1;
 							this.__setColor(app,16777215);
-							if(k == (int)app.selAsk){
+							if(k == app.selAsk){
 								win_flg = 16448;
 								this.__setColor(app,16776960);
 								this.setHutiColor(app,0);
 								str_flg |= 4;
 							}
-							this.draw_win_cur_area(app,138,270 + k * KEY_ALL_WORK_IDX + ofs_y,684,80,win_flg,(long)(14 + k));
+							this.draw_win_cur_area(app,138,270 + k * KEY_ALL_WORK_IDX + ofs_y,684,80,win_flg,14 + k);
 							if(gameSystem.japan){
 								this.drawString_sub(app,gameSystem.res_redown_str[k],480,298 + k * KEY_ALL_WORK_IDX + ofs_y,str_flg);
 							}else{
@@ -1307,18 +1307,18 @@ public partial class gameSystem
 							}
 						}
 						if((app.joyCnt & 1225L) == 0L && (app.joyTrg & 49152L) != 0L){
-							int old_sel = (int)app.selAsk;
+							int old_sel = app.selAsk;
 							app.selAsk = this.get_sc_key_idx(app.joyTrg & 49152L);
-							if(old_sel == (int)app.selAsk){
+							if(old_sel == app.selAsk){
 								decided = 1;
 							}else{
 								this.snd_req_sub(app,12,1);
-								this.sel_ctrl_init(app,0,(int)app.selAsk,(int)app.selMax);
+								this.sel_ctrl_init(app,0,app.selAsk,app.selMax);
 							}
 						}
 						if((app.joyTrg & _KEY_DIR_SELECT) != 0 || decided != 0){
 							this.snd_req_sub(app,13,1);
-							if((int)app.selAsk == 1){
+							if(app.selAsk == 1){
 								app.gamMod = 29;
 							}else{
 								app.gamMod = 28;
@@ -1363,40 +1363,40 @@ public partial class gameSystem
 							}
 							string file;
 							string file2;
-							if(gameSystem.sub_download_file_tbl[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]] > 1 && gameSystem.data_download_sub_idx[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]] < gameSystem.data_download_sub_max[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]]){
+							if(gameSystem.sub_download_file_tbl[gameSystem.data_download_tbl[gameSystem.data_download_idx]] > 1 && gameSystem.data_download_sub_idx[gameSystem.data_download_tbl[gameSystem.data_download_idx]] < gameSystem.data_download_sub_max[gameSystem.data_download_tbl[gameSystem.data_download_idx]]){
 								file = string.Format("{0}X{1, 2:d2}{2}{3, 2:d2}.bin",new object[]{
 								path,
-								gameSystem.data_download_sub_tbl[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx],(int)gameSystem.data_download_sub_idx[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]]],
+								gameSystem.data_download_sub_tbl[gameSystem.data_download_tbl[gameSystem.data_download_idx],gameSystem.data_download_sub_idx[gameSystem.data_download_tbl[gameSystem.data_download_idx]]],
 								"data",
-								gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]
+								gameSystem.data_download_tbl[gameSystem.data_download_idx]
 							});
 								file2 = string.Format("{0}X{1, 2:d2}{2}{3, 2:d2}_hs.bin",new object[]{
 								path,
-								gameSystem.data_download_sub_tbl[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx],(int)gameSystem.data_download_sub_idx[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]]],
+								gameSystem.data_download_sub_tbl[gameSystem.data_download_tbl[gameSystem.data_download_idx],gameSystem.data_download_sub_idx[gameSystem.data_download_tbl[gameSystem.data_download_idx]]],
 								"data",
-								gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]
+								gameSystem.data_download_tbl[gameSystem.data_download_idx]
 							});
 							}else{
 								file = string.Format("{0}{1}{2, 2:d2}.{3}",new object[]{
 								path,
 								"data",
-								gameSystem.data_download_tbl[(int)gameSystem.data_download_idx],
-								gameSystem.download_file_ext_tbl[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]]
+								gameSystem.data_download_tbl[gameSystem.data_download_idx],
+								gameSystem.download_file_ext_tbl[gameSystem.data_download_tbl[gameSystem.data_download_idx]]
 							});
-								file2 = string.Format("{0}{1}{2, 2:d2}_hs.bin",path,"data",gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]);
+								file2 = string.Format("{0}{1}{2, 2:d2}_hs.bin",path,"data",gameSystem.data_download_tbl[gameSystem.data_download_idx]);
 							}
 							if(gameSystem.data_download_end_flg == 1 && this.chk_md5(file,file2)){
 								gameSystem.data_download_retry_cnt = 0;
-								if(gameSystem.sub_download_file_tbl[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]] > 1 && gameSystem.data_download_sub_idx[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]] < gameSystem.data_download_sub_max[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]]){
+								if(gameSystem.sub_download_file_tbl[gameSystem.data_download_tbl[gameSystem.data_download_idx]] > 1 && gameSystem.data_download_sub_idx[gameSystem.data_download_tbl[gameSystem.data_download_idx]] < gameSystem.data_download_sub_max[gameSystem.data_download_tbl[gameSystem.data_download_idx]]){
 									gameSystem.data_download_progress += 100;
-									gameSystem.data_download_sub_idx[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]] ++;
-									if(gameSystem.data_download_sub_idx[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]] >= gameSystem.data_download_sub_max[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]]){
+									gameSystem.data_download_sub_idx[gameSystem.data_download_tbl[gameSystem.data_download_idx]] ++;
+									if(gameSystem.data_download_sub_idx[gameSystem.data_download_tbl[gameSystem.data_download_idx]] >= gameSystem.data_download_sub_max[gameSystem.data_download_tbl[gameSystem.data_download_idx]]){
 										// When the last part of a split file arrives, the parts
 										// are merged into the whole file. The break leaves
 										// data_download_end_flg set. On the next frame sub_idx is
 										// no longer below sub_max, so the merged file itself is
 										// hash-checked through the whole-file branch.
-										if(this.sub_download_file_make(path,(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]) != 0){
+										if(this.sub_download_file_make(path,gameSystem.data_download_tbl[gameSystem.data_download_idx]) != 0){
 											app.gamMod = 30;
 											gameSystem.data_download_end_flg = 3;
 										}
@@ -1407,19 +1407,19 @@ public partial class gameSystem
 									// A nonzero part index here means the merged file has just
 									// passed its hash. Its part files and their hash files are
 									// removed, since the whole file replaces them.
-									if(gameSystem.data_download_sub_idx[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]] != 0){
-										for(int j = 0; j < (int)gameSystem.sub_download_file_tbl[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]]; j ++){
+									if(gameSystem.data_download_sub_idx[gameSystem.data_download_tbl[gameSystem.data_download_idx]] != 0){
+										for(int j = 0; j < gameSystem.sub_download_file_tbl[gameSystem.data_download_tbl[gameSystem.data_download_idx]]; j ++){
 											file = string.Format("{0}X{1, 2:d2}{2}{3, 2:d2}.bin",new object[]{
 											path,
 											j,
 											"data",
-											gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]
+											gameSystem.data_download_tbl[gameSystem.data_download_idx]
 										});
 											file2 = string.Format("{0}X{1, 2:d2}{2}{3, 2:d2}_hs.bin",new object[]{
 											path,
 											j,
 											"data",
-											gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]
+											gameSystem.data_download_tbl[gameSystem.data_download_idx]
 										});
 											if(global::System.IO.File.Exists(file)){
 												try{
@@ -1434,7 +1434,7 @@ public partial class gameSystem
 												}
 											}
 										}
-										gameSystem.data_download_sub_idx[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]] --;
+										gameSystem.data_download_sub_idx[gameSystem.data_download_tbl[gameSystem.data_download_idx]] --;
 									}else{
 										gameSystem.data_download_progress += 100;
 									}
@@ -1442,8 +1442,8 @@ public partial class gameSystem
 									dl_now = this.get_all_data_download_idx(0);
 									// The next queued file's part index is reset only while the
 									// overall count says entries remain.
-									if(dl_now < dl_max && gameSystem.sub_download_file_tbl[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]] > 1){
-										gameSystem.data_download_sub_idx[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]] = 0;
+									if(dl_now < dl_max && gameSystem.sub_download_file_tbl[gameSystem.data_download_tbl[gameSystem.data_download_idx]] > 1){
+										gameSystem.data_download_sub_idx[gameSystem.data_download_tbl[gameSystem.data_download_idx]] = 0;
 									}
 								}
 								// Writing 8 at offset 33 of sys_save records that every file
@@ -1460,7 +1460,7 @@ public partial class gameSystem
 								// A merged file that fails its hash counts as the last attempt.
 								// retry_cnt becomes 3, the increment below makes it 4, and the
 								// mode goes straight to the error screen.
-								if(gameSystem.sub_download_file_tbl[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]] > 1 && gameSystem.data_download_sub_idx[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]] >= gameSystem.data_download_sub_max[(int)gameSystem.data_download_tbl[(int)gameSystem.data_download_idx]]){
+								if(gameSystem.sub_download_file_tbl[gameSystem.data_download_tbl[gameSystem.data_download_idx]] > 1 && gameSystem.data_download_sub_idx[gameSystem.data_download_tbl[gameSystem.data_download_idx]] >= gameSystem.data_download_sub_max[gameSystem.data_download_tbl[gameSystem.data_download_idx]]){
 									gameSystem.data_download_retry_cnt = 3;
 								}
 								// The calling thread sleeps three seconds before each retry, so
@@ -1583,8 +1583,8 @@ public partial class gameSystem
 				int[] logo_img = new int[]{
 				1
 			};
-				this.image_ptn_set_name_png(app,"set",1,null,-1,(int)logo_img[(int)app.logo_idx],KEY_ALL_WORK_IDX);
-				app.logo_cnt = gameSystem.logo_cnt_tim[(int)app.logo_idx];
+				this.image_ptn_set_name_png(app,"set",1,null,-1,logo_img[app.logo_idx],KEY_ALL_WORK_IDX);
+				app.logo_cnt = gameSystem.logo_cnt_tim[app.logo_idx];
 				app.fade_cnt = 5;
 				app.gamPha = 4;
 				break;
@@ -1600,7 +1600,7 @@ public partial class gameSystem
 				this.fillRectRGB(0,0,960,640,0 | (255 * app.fade_cnt / 5 & 255) << 24,0,1);
 				this.i3d_flush(app);
 				if(app.logo_cnt == 0){
-					app.gamPha = gameSystem.logo_pha_chg[(int)app.logo_idx];
+					app.gamPha = gameSystem.logo_pha_chg[app.logo_idx];
 					app.logo_idx ++;
 					if(app.gamPha == 5){
 						// 0 becomes 2, other values up to 2 drop by one, and the save happens only
@@ -1628,9 +1628,9 @@ public partial class gameSystem
 					// On a logo's first frame the character models load while the logo is shown;
 					// sys_save[43] gives how many. Without real-time shadows, each model gets a
 					// "cha/S" object attached under "shadow".
-					if(app.logo_cnt == gameSystem.logo_cnt_tim[(int)app.logo_idx]){
+					if(app.logo_cnt == gameSystem.logo_cnt_tim[app.logo_idx]){
 						app.def_chr_obj_num = app.sys_save[43];
-						for(int j = 0; j < (int)app.sys_save[43]; j ++){
+						for(int j = 0; j < app.sys_save[43]; j ++){
 							this.GSYS.fbx_data_read(0 + j,"cha/cha0" + j);
 							if(!app.shadow_use_flg && this.GSYS.cobj_data_obj[0 + j] != null){
 								this.GSYS.fbx_data_read(61 + j,"cha/S");
@@ -1697,7 +1697,7 @@ public partial class gameSystem
 					if(app.selNum == i){
 						win_flg = 16448;
 					}
-					this.draw_win_cur_area(app,btn_x,btn_y + i * btn_pitch,btn_w,btn_h,win_flg,(long)(14 + i));
+					this.draw_win_cur_area(app,btn_x,btn_y + i * btn_pitch,btn_w,btn_h,win_flg,14 + i);
 					this.__setColor(app,16777215);
 					int str_flg = 1;
 					if(app.selNum == i){
@@ -1727,7 +1727,7 @@ public partial class gameSystem
 				// key 1 always returns.
 				if((app.joyTrg & this.tap_key_get(14,2)) != 0){
 					int tap_idx = this.get_tap_key_idx(app.joyTrg,14,2);
-					if(tap_idx == (int)app.selNum){
+					if(tap_idx == app.selNum){
 						decided = 1;
 						if(app.selNum == 0){
 							app.selNum = 2;
@@ -1798,7 +1798,7 @@ public partial class gameSystem
 					// Points spent in battle are added back to kakin_hensu and saved before the
 					// reload below, which would otherwise overwrite them.
 					if(app.btl_shouhi_agp_num != 0){
-						this.sint_add(app,app.kakin_hensu,0,(int)app.btl_shouhi_agp_num);
+						this.sint_add(app,app.kakin_hensu,0,app.btl_shouhi_agp_num);
 						this.data_idx_save_short(app,app.kakin_hensu,6,0,app.kakin_hensu.Length);
 						this.kakin_point_update(app);
 						app.btl_shouhi_agp_num = 0;
@@ -1960,7 +1960,7 @@ public partial class gameSystem
 				}
 				app.itemIdxSta = 0;
 				app.itemIdx = 0;
-				this.dram_roll_init(0,1,300,262,app.have_item_list,null,null,300,60,(int)app.have_item_list_max,5,roll_pos - 2,2);
+				this.dram_roll_init(0,1,300,262,app.have_item_list,null,null,300,60,app.have_item_list_max,5,roll_pos - 2,2);
 				gameSystem.daily_bonus_flg = 0;
 				goto case 7;
 			}
@@ -1991,28 +1991,28 @@ public partial class gameSystem
 				if(app.logo_cnt == -1){
 					if(gameSystem.japan){
 						if(this.shared_data.crack_flg == 0){
-							this.draw_ptn_key(app,"ＨＥＬＰ",39,514,15,4,(int)app.selNum);
-							this.draw_ptn_key(app,"ＯＰＴＩＯＮ",359,514,17,3,(int)app.selNum);
-							this.draw_ptn_key(app,"ＲＥＶＩＥＷ",679,514,19,5,(int)app.selNum);
+							this.draw_ptn_key(app,"ＨＥＬＰ",39,514,15,4,app.selNum);
+							this.draw_ptn_key(app,"ＯＰＴＩＯＮ",359,514,17,3,app.selNum);
+							this.draw_ptn_key(app,"ＲＥＶＩＥＷ",679,514,19,5,app.selNum);
 						}else{
-							this.draw_ptn_key(app,"ＨＥＬＰ",207,515,15,4,(int)app.selNum);
-							this.draw_ptn_key(app,"ＯＰＴＩＯＮ",527,515,17,3,(int)app.selNum);
+							this.draw_ptn_key(app,"ＨＥＬＰ",207,515,15,4,app.selNum);
+							this.draw_ptn_key(app,"ＯＰＴＩＯＮ",527,515,17,3,app.selNum);
 						}
-						this.draw_ptn_key2(app,"ＣＯＮＴＩＮＵＥ",39,395,26,1,(int)app.selNum,(gameSystem.game_q_save_data != 0L) ? 0 : 1);
-						this.draw_ptn_key(app,"ＮＥＷ　ＧＡＭＥ",359,395,14,0,(int)app.selNum);
-						this.draw_ptn_key2(app,"ＬＯＡＤ　ＧＡＭＥ",679,395,16,2,(int)app.selNum,(app.ttlDsp != 0) ? 0 : 1);
+						this.draw_ptn_key2(app,"ＣＯＮＴＩＮＵＥ",39,395,26,1,app.selNum,(gameSystem.game_q_save_data != 0L) ? 0 : 1);
+						this.draw_ptn_key(app,"ＮＥＷ　ＧＡＭＥ",359,395,14,0,app.selNum);
+						this.draw_ptn_key2(app,"ＬＯＡＤ　ＧＡＭＥ",679,395,16,2,app.selNum,(app.ttlDsp != 0) ? 0 : 1);
 					}else{
 						if(this.shared_data.crack_flg == 0){
-							this.draw_ptn_key(app,"Help",39,514,15,4,(int)app.selNum);
-							this.draw_ptn_key(app,"Options",359,514,17,3,(int)app.selNum);
-							this.draw_ptn_key(app,"Review",679,514,19,5,(int)app.selNum);
+							this.draw_ptn_key(app,"Help",39,514,15,4,app.selNum);
+							this.draw_ptn_key(app,"Options",359,514,17,3,app.selNum);
+							this.draw_ptn_key(app,"Review",679,514,19,5,app.selNum);
 						}else{
-							this.draw_ptn_key(app,"Help",207,515,15,4,(int)app.selNum);
-							this.draw_ptn_key(app,"Options",527,515,17,3,(int)app.selNum);
+							this.draw_ptn_key(app,"Help",207,515,15,4,app.selNum);
+							this.draw_ptn_key(app,"Options",527,515,17,3,app.selNum);
 						}
-						this.draw_ptn_key2(app,"Continue",39,395,26,1,(int)app.selNum,(gameSystem.game_q_save_data != 0L) ? 0 : 1);
-						this.draw_ptn_key(app,"New game",359,395,14,0,(int)app.selNum);
-						this.draw_ptn_key2(app,"Load game",679,395,16,2,(int)app.selNum,(app.ttlDsp != 0) ? 0 : 1);
+						this.draw_ptn_key2(app,"Continue",39,395,26,1,app.selNum,(gameSystem.game_q_save_data != 0L) ? 0 : 1);
+						this.draw_ptn_key(app,"New game",359,395,14,0,app.selNum);
+						this.draw_ptn_key2(app,"Load game",679,395,16,2,app.selNum,(app.ttlDsp != 0) ? 0 : 1);
 					}
 					if(app.fade_cnt == 0){
 						this.news_window_ctrl();
@@ -2255,15 +2255,15 @@ public partial class gameSystem
 				this.__setColor(app,786487);
 				this.draw_title(app);
 				if(gameSystem.japan){
-					this.draw_ptn_key_sub(app,"ＥＡＳＹ",30,385,202,72,14,0,(int)app.selNum,0);
-					this.draw_ptn_key_sub(app,"ＮＯＲＭＡＬ",255,385,202,72,15,1,(int)app.selNum,0);
-					this.draw_ptn_key_sub(app,"ＨＡＲＤ",480,385,202,72,16,2,(int)app.selNum,0);
-					this.draw_ptn_key_sub(app,"ＨＥＬＬ",705,385,202,72,17,3,(int)app.selNum,0);
+					this.draw_ptn_key_sub(app,"ＥＡＳＹ",30,385,202,72,14,0,app.selNum,0);
+					this.draw_ptn_key_sub(app,"ＮＯＲＭＡＬ",255,385,202,72,15,1,app.selNum,0);
+					this.draw_ptn_key_sub(app,"ＨＡＲＤ",480,385,202,72,16,2,app.selNum,0);
+					this.draw_ptn_key_sub(app,"ＨＥＬＬ",705,385,202,72,17,3,app.selNum,0);
 				}else{
-					this.draw_ptn_key_sub(app,"Easy",30,385,202,72,14,0,(int)app.selNum,0);
-					this.draw_ptn_key_sub(app,"Normal",255,385,202,72,15,1,(int)app.selNum,0);
-					this.draw_ptn_key_sub(app,"Hard",480,385,202,72,16,2,(int)app.selNum,0);
-					this.draw_ptn_key_sub(app,"Hell",705,385,202,72,17,3,(int)app.selNum,0);
+					this.draw_ptn_key_sub(app,"Easy",30,385,202,72,14,0,app.selNum,0);
+					this.draw_ptn_key_sub(app,"Normal",255,385,202,72,15,1,app.selNum,0);
+					this.draw_ptn_key_sub(app,"Hard",480,385,202,72,16,2,app.selNum,0);
+					this.draw_ptn_key_sub(app,"Hell",705,385,202,72,17,3,app.selNum,0);
 				}
 				this.fillRectRGB(-this.screen_ofx,480 + this.screen_ofy,this.screen_width,160,-872415232,-1,1);
 				if(gameSystem.japan){
@@ -2341,7 +2341,7 @@ public partial class gameSystem
 						app.sys_save[25] = app.scr_flg[140];
 						this.data_idx_save(app,app.sys_save,0,0,SYS_KEY_BUTTON_ON);
 						this.analytics_gameLV_change(app,app.selNum,0,0);
-						app.map_name_idx = (short)app.scr_hensu[260];
+						app.map_name_idx = app.scr_hensu[260];
 						app.map_name_cancel = 0;
 						app.battle_flg = false;
 						app.jskl_set_flg = false;
@@ -2352,7 +2352,7 @@ public partial class gameSystem
 						app.proPha = 1;
 						app.genCnt = 0;
 						app.genFlg = 0;
-						app.image_ptn[1] = this.get_ply_ptn(app,(int)app.scr_hensu[269]);
+						app.image_ptn[1] = this.get_ply_ptn(app,app.scr_hensu[269]);
 						app.startGameTime = this.currentTimeMillis();
 						app.suspendTime = 0L;
 						this.msg_rireki_init(app);
@@ -2416,9 +2416,9 @@ public partial class gameSystem
 						// column 1. An entry with -1 in column 0 shows no image. The previous
 						// image keeps drawing, so two can overlap while one fades.
 						if(app.pro_img_pha_idx < gameSystem.prologue_img_tbl[0].Length){
-							if(app.genCnt / 2 >= (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_pha_idx][1]){
+							if(app.genCnt / 2 >= gameSystem.prologue_img_tbl[0][app.pro_img_pha_idx][1]){
 								app.pro_img_old_idx = app.pro_img_idx;
-								if(gameSystem.prologue_img_tbl[0][(int)app.pro_img_pha_idx][0] != -1){
+								if(gameSystem.prologue_img_tbl[0][app.pro_img_pha_idx][0] != -1){
 									app.pro_img_idx = app.pro_img_pha_idx;
 									app.pro_img_pha_idx ++;
 								}else{
@@ -2428,18 +2428,18 @@ public partial class gameSystem
 							}
 							// Only image indices below 15 are drawn, and their all_img slots start
 							// at 59.
-							if(app.pro_img_old_idx >= 0 && (int)app.pro_img_old_idx < 15){
-								int img_tim = app.genCnt / 2 - (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_old_idx][1];
+							if(app.pro_img_old_idx >= 0 && app.pro_img_old_idx < 15){
+								int img_tim = app.genCnt / 2 - gameSystem.prologue_img_tbl[0][app.pro_img_old_idx][1];
 								// Alpha rises by 3 per unit over the first 33 units and falls by 3
 								// per unit over the last 33 of the length in column 2. For
 								// example, 10 units in gives 30.
-								if(img_tim < (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_old_idx][2]){
+								if(img_tim < gameSystem.prologue_img_tbl[0][app.pro_img_old_idx][2]){
 									int alpha = 100;
 									if(img_tim < 33){
 										alpha = img_tim * 3;
 									}else{
-										if(img_tim > (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_old_idx][2] - 33){
-											alpha -= (img_tim - ((int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_old_idx][2] - 33)) * 3;
+										if(img_tim > gameSystem.prologue_img_tbl[0][app.pro_img_old_idx][2] - 33){
+											alpha -= (img_tim - (gameSystem.prologue_img_tbl[0][app.pro_img_old_idx][2] - 33)) * 3;
 										}
 									}
 									if(alpha > 0){
@@ -2447,63 +2447,63 @@ public partial class gameSystem
 										// centre is the point in columns 3 and 4 (568 and 384 are
 										// its half sizes). Otherwise the image keeps its size and
 										// is centred on that point.
-										if(gameSystem.prologue_img_tbl[0][(int)app.pro_img_old_idx][5] == 0){
-											int img_x = (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_old_idx][3] - 568;
-											int img_y = (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_old_idx][4] - 384;
-											this.SprReqSubF(this.shared_data.all_img[59 + (int)app.pro_img_old_idx],img_x,img_y,-1,-1,-1,-1,0,0,1136f / this.Iget_image_width(59 + (int)app.pro_img_old_idx),768f / this.Iget_image_height(59 + (int)app.pro_img_old_idx),0,-1,0,alpha,100);
+										if(gameSystem.prologue_img_tbl[0][app.pro_img_old_idx][5] == 0){
+											int img_x = gameSystem.prologue_img_tbl[0][app.pro_img_old_idx][3] - 568;
+											int img_y = gameSystem.prologue_img_tbl[0][app.pro_img_old_idx][4] - 384;
+											this.SprReqSubF(this.shared_data.all_img[59 + app.pro_img_old_idx],img_x,img_y,-1,-1,-1,-1,0,0,1136f / this.Iget_image_width(59 + app.pro_img_old_idx),768f / this.Iget_image_height(59 + app.pro_img_old_idx),0,-1,0,alpha,100);
 										}else{
-											int img_x = (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_old_idx][3] - this.Iget_image_width(59 + (int)app.pro_img_old_idx) / 2;
-											int img_y = (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_old_idx][4] - this.Iget_image_height(59 + (int)app.pro_img_old_idx) / 2;
-											this.SprReqSub(this.shared_data.all_img[59 + (int)app.pro_img_old_idx],img_x,img_y,-1,-1,-1,-1,0,0,100,100,0,-1,0,alpha,100);
+											int img_x = gameSystem.prologue_img_tbl[0][app.pro_img_old_idx][3] - this.Iget_image_width(59 + app.pro_img_old_idx) / 2;
+											int img_y = gameSystem.prologue_img_tbl[0][app.pro_img_old_idx][4] - this.Iget_image_height(59 + app.pro_img_old_idx) / 2;
+											this.SprReqSub(this.shared_data.all_img[59 + app.pro_img_old_idx],img_x,img_y,-1,-1,-1,-1,0,0,100,100,0,-1,0,alpha,100);
 										}
 									}
 								}
 							}
-							if(app.pro_img_idx >= 0 && (int)app.pro_img_idx < 15){
-								int img_tim = app.genCnt / 2 - (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_idx][1];
-								if(img_tim < (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_idx][2]){
+							if(app.pro_img_idx >= 0 && app.pro_img_idx < 15){
+								int img_tim = app.genCnt / 2 - gameSystem.prologue_img_tbl[0][app.pro_img_idx][1];
+								if(img_tim < gameSystem.prologue_img_tbl[0][app.pro_img_idx][2]){
 									int alpha = 100;
 									if(img_tim < 33){
 										alpha = img_tim * 3;
 									}else{
-										if(img_tim > (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_idx][2] - 33){
-											alpha -= (img_tim - ((int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_idx][2] - 33)) * 3;
+										if(img_tim > gameSystem.prologue_img_tbl[0][app.pro_img_idx][2] - 33){
+											alpha -= (img_tim - (gameSystem.prologue_img_tbl[0][app.pro_img_idx][2] - 33)) * 3;
 										}
 									}
 									if(alpha > 0){
-										if(gameSystem.prologue_img_tbl[0][(int)app.pro_img_idx][5] == 0){
-											int img_x = (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_idx][3] - 568;
-											int img_y = (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_idx][4] - 384;
-											this.SprReqSubF(this.shared_data.all_img[59 + (int)app.pro_img_idx],img_x,img_y,-1,-1,-1,-1,0,0,1136f / this.Iget_image_width(59 + (int)app.pro_img_idx),768f / this.Iget_image_height(59 + (int)app.pro_img_idx),0,-1,0,alpha,100);
+										if(gameSystem.prologue_img_tbl[0][app.pro_img_idx][5] == 0){
+											int img_x = gameSystem.prologue_img_tbl[0][app.pro_img_idx][3] - 568;
+											int img_y = gameSystem.prologue_img_tbl[0][app.pro_img_idx][4] - 384;
+											this.SprReqSubF(this.shared_data.all_img[59 + app.pro_img_idx],img_x,img_y,-1,-1,-1,-1,0,0,1136f / this.Iget_image_width(59 + app.pro_img_idx),768f / this.Iget_image_height(59 + app.pro_img_idx),0,-1,0,alpha,100);
 										}else{
-											int img_x = (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_idx][3] - this.Iget_image_width(59 + (int)app.pro_img_idx) / 2;
-											int img_y = (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_idx][4] - this.Iget_image_height(59 + (int)app.pro_img_idx) / 2;
-											this.SprReqSub(this.shared_data.all_img[59 + (int)app.pro_img_idx],img_x,img_y,-1,-1,-1,-1,0,0,100,100,0,-1,0,alpha,100);
+											int img_x = gameSystem.prologue_img_tbl[0][app.pro_img_idx][3] - this.Iget_image_width(59 + app.pro_img_idx) / 2;
+											int img_y = gameSystem.prologue_img_tbl[0][app.pro_img_idx][4] - this.Iget_image_height(59 + app.pro_img_idx) / 2;
+											this.SprReqSub(this.shared_data.all_img[59 + app.pro_img_idx],img_x,img_y,-1,-1,-1,-1,0,0,100,100,0,-1,0,alpha,100);
 										}
 									}
 								}
 							}
 						}else{
 							if(app.pro_img_old_idx >= 0){
-								int img_tim = app.genCnt / 2 - (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_old_idx][1];
-								if(img_tim < (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_old_idx][2]){
+								int img_tim = app.genCnt / 2 - gameSystem.prologue_img_tbl[0][app.pro_img_old_idx][1];
+								if(img_tim < gameSystem.prologue_img_tbl[0][app.pro_img_old_idx][2]){
 									int alpha = 100;
 									if(img_tim < 33){
 										alpha = img_tim * 3;
 									}else{
-										if(img_tim > (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_old_idx][2] - 33){
-											alpha -= (img_tim - ((int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_old_idx][2] - 33)) * 3;
+										if(img_tim > gameSystem.prologue_img_tbl[0][app.pro_img_old_idx][2] - 33){
+											alpha -= (img_tim - (gameSystem.prologue_img_tbl[0][app.pro_img_old_idx][2] - 33)) * 3;
 										}
 									}
 									if(alpha > 0){
-										if(gameSystem.prologue_img_tbl[0][(int)app.pro_img_old_idx][5] == 0){
-											int img_x = (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_old_idx][3] - 568;
-											int img_y = (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_old_idx][4] - 384;
-											this.SprReqSubF(this.shared_data.all_img[59 + (int)app.pro_img_old_idx],img_x,img_y,-1,-1,-1,-1,0,0,1136f / this.Iget_image_width(59 + (int)app.pro_img_old_idx),768f / this.Iget_image_height(59 + (int)app.pro_img_old_idx),0,-1,0,alpha,100);
+										if(gameSystem.prologue_img_tbl[0][app.pro_img_old_idx][5] == 0){
+											int img_x = gameSystem.prologue_img_tbl[0][app.pro_img_old_idx][3] - 568;
+											int img_y = gameSystem.prologue_img_tbl[0][app.pro_img_old_idx][4] - 384;
+											this.SprReqSubF(this.shared_data.all_img[59 + app.pro_img_old_idx],img_x,img_y,-1,-1,-1,-1,0,0,1136f / this.Iget_image_width(59 + app.pro_img_old_idx),768f / this.Iget_image_height(59 + app.pro_img_old_idx),0,-1,0,alpha,100);
 										}else{
-											int img_x = (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_old_idx][3] - this.Iget_image_width(59 + (int)app.pro_img_old_idx) / 2;
-											int img_y = (int)gameSystem.prologue_img_tbl[0][(int)app.pro_img_old_idx][4] - this.Iget_image_height(59 + (int)app.pro_img_old_idx) / 2;
-											this.SprReqSub(this.shared_data.all_img[59 + (int)app.pro_img_old_idx],img_x,img_y,-1,-1,-1,-1,0,0,100,100,0,-1,0,alpha,100);
+											int img_x = gameSystem.prologue_img_tbl[0][app.pro_img_old_idx][3] - this.Iget_image_width(59 + app.pro_img_old_idx) / 2;
+											int img_y = gameSystem.prologue_img_tbl[0][app.pro_img_old_idx][4] - this.Iget_image_height(59 + app.pro_img_old_idx) / 2;
+											this.SprReqSub(this.shared_data.all_img[59 + app.pro_img_old_idx],img_x,img_y,-1,-1,-1,-1,0,0,100,100,0,-1,0,alpha,100);
 										}
 									}
 								}
@@ -2518,17 +2518,17 @@ public partial class gameSystem
 						}
 						if(gameSystem.japan){
 							for(int line = 0; line < 9; line ++){
-								if(line + (int)app.pro_str_idx >= 0 && line + (int)app.pro_str_idx < gameSystem.prologue_str.Length){
+								if(line + app.pro_str_idx >= 0 && line + app.pro_str_idx < gameSystem.prologue_str.Length){
 									// Lines are 26 units apart and move up by genCnt / 2 % 26,
 									// then are doubled to screen pixels. Only the 9 lines from
 									// pro_str_idx are drawn inside the clip.
-									this.drawString_sub(app,gameSystem.prologue_str[line + (int)app.pro_str_idx],480,(USER_KEY_BUTTON_MAX + line * 26 - app.genCnt / 2 % 26) * 2,1);
+									this.drawString_sub(app,gameSystem.prologue_str[line + app.pro_str_idx],480,(USER_KEY_BUTTON_MAX + line * 26 - app.genCnt / 2 % 26) * 2,1);
 								}
 							}
 						}else{
 							for(int line = 0; line < 9; line ++){
-								if(line + (int)app.pro_str_idx >= 0 && line + (int)app.pro_str_idx < gameSystem.e_prologue_str.Length){
-									this.drawString_sub(app,gameSystem.e_prologue_str[line + (int)app.pro_str_idx],480,(USER_KEY_BUTTON_MAX + line * 26 - app.genCnt / 2 % 26) * 2,1);
+								if(line + app.pro_str_idx >= 0 && line + app.pro_str_idx < gameSystem.e_prologue_str.Length){
+									this.drawString_sub(app,gameSystem.e_prologue_str[line + app.pro_str_idx],480,(USER_KEY_BUTTON_MAX + line * 26 - app.genCnt / 2 % 26) * 2,1);
 								}
 							}
 						}
@@ -2584,15 +2584,15 @@ public partial class gameSystem
 							// Lines are bounded by both language arrays. Column 0 of each line is
 							// a col_tbl index parsed from text, and int.Parse throws if it is not
 							// a number.
-							if(j + (int)app.pro_str_idx >= 0 && j + (int)app.pro_str_idx < gameSystem.prologue2_str.Length && j + (int)app.pro_str_idx < gameSystem.e_prologue2_str.Length){
+							if(j + app.pro_str_idx >= 0 && j + app.pro_str_idx < gameSystem.prologue2_str.Length && j + app.pro_str_idx < gameSystem.e_prologue2_str.Length){
 								if(gameSystem.japan){
-									int col_idx = int.Parse(gameSystem.prologue2_str[j + (int)app.pro_str_idx][0]);
+									int col_idx = int.Parse(gameSystem.prologue2_str[j + app.pro_str_idx][0]);
 									this.__setColor(app,gameSystem.col_tbl[col_idx]);
-									this.drawString_sub(app,this.get_quest_setumei_chg(app,gameSystem.prologue2_str[j + (int)app.pro_str_idx][1]),480,(USER_KEY_BUTTON_MAX + j * 26 - app.genCnt / 2 % 26) * 2,1);
+									this.drawString_sub(app,this.get_quest_setumei_chg(app,gameSystem.prologue2_str[j + app.pro_str_idx][1]),480,(USER_KEY_BUTTON_MAX + j * 26 - app.genCnt / 2 % 26) * 2,1);
 								}else{
-									int col_idx = int.Parse(gameSystem.e_prologue2_str[j + (int)app.pro_str_idx][0]);
+									int col_idx = int.Parse(gameSystem.e_prologue2_str[j + app.pro_str_idx][0]);
 									this.__setColor(app,gameSystem.col_tbl[col_idx]);
-									this.drawString_sub(app,this.get_quest_setumei_chg(app,gameSystem.e_prologue2_str[j + (int)app.pro_str_idx][1]),480,(USER_KEY_BUTTON_MAX + j * 26 - app.genCnt / 2 % 26) * 2,1);
+									this.drawString_sub(app,this.get_quest_setumei_chg(app,gameSystem.e_prologue2_str[j + app.pro_str_idx][1]),480,(USER_KEY_BUTTON_MAX + j * 26 - app.genCnt / 2 % 26) * 2,1);
 								}
 							}
 						}
@@ -2646,7 +2646,7 @@ public partial class gameSystem
 				this.setFont(0,32);
 				this.__setColor(app,16777215);
 				if(gameSystem.japan){
-					if((int)app.scr_hensu[23] >= 194){
+					if(app.scr_hensu[23] >= 194){
 						this.drawStringCenter("クリアデータをセーブすると「◆◆」マークがつきます。",480,459);
 						this.drawStringCenter("このセーブデータをロードすると",480,501);
 						this.drawStringCenter("ダークセイヴィアとの決戦直前からプレイできます。",480,543);
@@ -2658,7 +2658,7 @@ public partial class gameSystem
 						this.drawStringCenter("ノーマルエンドの続きがプレイできます。",480,585);
 					}
 				}else{
-					if((int)app.scr_hensu[23] >= 194){
+					if(app.scr_hensu[23] >= 194){
 						this.drawStringCenter("A \'◆◆\' mark will be shown against this completed game data.",480,459);
 						this.drawStringCenter("If you load this saved data, you can play from a point",480,501);
 						this.drawStringCenter("immediately before the battle with the Dark Savior.",480,543);
@@ -2787,8 +2787,8 @@ public partial class gameSystem
 					app.now_loading_type = 0;
 					// Maps up to 2 use 6 move steps and the world table unless scr_flg[37] is 1 or
 					// 2. All other cases use 4 steps and the base table.
-					if((int)app.scr_hensu[299] <= 2){
-						if((int)app.scr_flg[37] == 2 || (int)app.scr_flg[37] == 1){
+					if(app.scr_hensu[299] <= 2){
+						if(app.scr_flg[37] == 2 || app.scr_flg[37] == 1){
 							gameSystem.cel_move_cnt = 4;
 							this.nuru_chk_tbl = gameSystem.nuru_chk_tbl_base;
 						}else{
@@ -2850,7 +2850,7 @@ public partial class gameSystem
 				app.sync_time = KEY_DIR_ALL;
 				if(app.rireki_disp_flg != 0){
 					app.cptDrw |= (int)app.msgFlg;
-					if((app.efe_draw_flg & 127) == 2 || (app.efe_draw_flg & 127) == 3 || (app.efe_draw_flg & 127) == 1 || (this.shared_data.effect_req_cnt > (int)app.tefe_lock_cnt && app.gamPha != KEY_DIR_MAX)){
+					if((app.efe_draw_flg & 127) == 2 || (app.efe_draw_flg & 127) == 3 || (app.efe_draw_flg & 127) == 1 || (this.shared_data.effect_req_cnt > app.tefe_lock_cnt && app.gamPha != KEY_DIR_MAX)){
 						if(!app.mov_next_flg){
 							app.cptDrw &= -521;
 						}
@@ -2900,7 +2900,7 @@ public partial class gameSystem
 				// cock_half_wait counts idle frames up to 40 and returns to 0 on any direction
 				// input or move target.
 				if(gameSystem.player_move_flg == 0 && this.shared_data.key_deg == -1 && !this.icade_move_key_on()){
-					if((int)app.cock_half_wait < 40){
+					if(app.cock_half_wait < 40){
 						app.cock_half_wait ++;
 					}
 				}else{
@@ -2917,20 +2917,20 @@ public partial class gameSystem
 				break;
 			case 71:
 				// genCnt frames pass before the map is set up again.
-				if((int)app.genCnt > 0){
+				if(app.genCnt > 0){
 					app.genCnt --;
 					break;
 				}
-				this.map_chr_img_set(app,(int)app.scr_hensu[299]);
+				this.map_chr_img_set(app,app.scr_hensu[299]);
 				if(app.map_op_del_flg){
-					if((int)app.scr_hensu[299] <= 2){
+					if(app.scr_hensu[299] <= 2){
 						this.char_font_set(app,32);
 					}else{
 						this.char_font_set(app,USER_KEY_BUTTON_MAX);
 					}
 					app.map_op_del_flg = false;
 				}
-				if((int)app.scr_hensu[261] == 2){
+				if(app.scr_hensu[261] == 2){
 					app.scr_hensu[261] = 0;
 					this.efe_set(app,13,5,0,0,0);
 				}
@@ -2950,7 +2950,7 @@ public partial class gameSystem
 				this.key_buf_clear();
 				// Battle points not yet credited are added to kakin_hensu and saved.
 				if(app.btl_shouhi_agp_num != 0){
-					this.sint_add(app,app.kakin_hensu,0,(int)app.btl_shouhi_agp_num);
+					this.sint_add(app,app.kakin_hensu,0,app.btl_shouhi_agp_num);
 					this.data_idx_save_short(app,app.kakin_hensu,6,0,app.kakin_hensu.Length);
 					this.kakin_point_update(app);
 					app.btl_shouhi_agp_num = 0;
@@ -2958,16 +2958,16 @@ public partial class gameSystem
 				// Leaving a map numbered 34 or more with esto_ret_kyoten_flg set sends the party
 				// to map 124. scr_hensu[97] picks the position, and values other than 1 to 3 use
 				// the last one.
-				if((int)app.scr_hensu[299] >= 34 && app.esto_ret_kyoten_flg){
-					if((int)app.scr_hensu[97] == 1){
+				if(app.scr_hensu[299] >= 34 && app.esto_ret_kyoten_flg){
+					if(app.scr_hensu[97] == 1){
 						app.worpPosX = 3180;
 						app.worpPosY = 2220;
 					}else{
-						if((int)app.scr_hensu[97] == 2){
+						if(app.scr_hensu[97] == 2){
 							app.worpPosX = 2220;
 							app.worpPosY = 2220;
 						}else{
-							if((int)app.scr_hensu[97] == 3){
+							if(app.scr_hensu[97] == 3){
 								app.worpPosX = 2700;
 								app.worpPosY = 780;
 							}else{
@@ -3014,12 +3014,12 @@ public partial class gameSystem
 					}
 					// The shown total includes btl_shouhi_agp_num, which has not yet been added to
 					// kakin_hensu.
-					this._drawStringWidthCenter("現在の所持ＧＳＰ：" + (this.sint_get(app,app.kakin_hensu,0) + (int)app.btl_shouhi_agp_num),480,428 + app.fonty);
+					this._drawStringWidthCenter("現在の所持ＧＳＰ：" + (this.sint_get(app,app.kakin_hensu,0) + app.btl_shouhi_agp_num),480,428 + app.fonty);
 				}else{
 					if(app.q_active2 == 0){
 						this._drawStringWidthCenter("Game Over",480,188 + app.fonty);
 					}
-					this._drawStringWidthCenter("Current GSP: " + (this.sint_get(app,app.kakin_hensu,0) + (int)app.btl_shouhi_agp_num),480,428 + app.fonty);
+					this._drawStringWidthCenter("Current GSP: " + (this.sint_get(app,app.kakin_hensu,0) + app.btl_shouhi_agp_num),480,428 + app.fonty);
 				}
 				this.setFont(0,24);
 				if(app.q_active == 1){
@@ -3037,7 +3037,7 @@ public partial class gameSystem
 									this._drawStringWidthCenter("この戦闘の始めから再挑戦します。",480,188 + app.fonty);
 								}else{
 									if(app.q_active2 == 3){
-										if((int)app.scr_hensu[299] >= 34){
+										if(app.scr_hensu[299] >= 34){
 											this._drawStringWidthCenter("大広間へ戻ります。",480,188 + app.fonty);
 											this.__setColor(app,16711680);
 											this._drawStringWidthCenter("※今回の歪められた空間で手に入れた武器は失われます。",480,490 + app.fonty);
@@ -3057,7 +3057,7 @@ public partial class gameSystem
 									this._drawStringWidthCenter("Replay this battle from the beginning.",480,188 + app.fonty);
 								}else{
 									if(app.q_active2 == 3){
-										if((int)app.scr_hensu[299] >= 34){
+										if(app.scr_hensu[299] >= 34){
 											this._drawStringWidthCenter("Return to the Great Hall.",480,188 + app.fonty);
 											this.__setColor(app,16711680);
 											this._drawStringWidthCenter("※ Any weapons gained in the Distortion this time will be lost.",480,490 + app.fonty);
@@ -3074,7 +3074,7 @@ public partial class gameSystem
 							int win_flg = 8;
 							int str_flg = 1;
 							this.__setColor(app,16777215);
-							if(j == (int)app.q_selAsk){
+							if(j == app.q_selAsk){
 								this.__setColor(app,16776960);
 								this.setHutiColor(app,0);
 								win_flg |= 16384;
@@ -3092,9 +3092,9 @@ public partial class gameSystem
 						}
 						this.setFont(0,24);
 						if((app.joyCnt & 1225L) == 0L && (app.joyTrg & 49152L) != 0L){
-							int old_sel = (int)app.q_selAsk;
+							int old_sel = app.q_selAsk;
 							app.q_selAsk = (sbyte)this.get_sc_key_idx(app.joyTrg & 49152L);
-							if(old_sel == (int)app.q_selAsk){
+							if(old_sel == app.q_selAsk){
 								sel_res = 1;
 							}else{
 								this.snd_req_sub(app,12,1);
@@ -3114,7 +3114,7 @@ public partial class gameSystem
 							}else{
 								if((app.joyCnt & 9L) != 0){
 									this.snd_req_sub(app,12,1);
-									app.q_selAsk = (sbyte)((int)(app.q_selAsk + 1) & 1);
+									app.q_selAsk = (sbyte)((app.q_selAsk + 1) & 1);
 								}
 							}
 						}
@@ -3159,12 +3159,12 @@ public partial class gameSystem
 				// selOdr 0 lists towns on maps up to 2 and 1 offers escape elsewhere. -1 disables
 				// both: when the escape variable is set on low maps, or on other maps when
 				// map_escape_tbl has a negative column 0 or scr_hensu[264] is set.
-				if((int)app.scr_hensu[299] <= 2){
+				if(app.scr_hensu[299] <= 2){
 					app.selOdr = 0;
 				}else{
 					app.selOdr = 1;
 				}
-				if(((int)app.scr_hensu[299] <= 2 && (int)app.scr_hensu[SYS_KEY_BUTTON_ON] != 0) || ((int)app.scr_hensu[299] > 2 && ((int)gameSystem.map_escape_tbl[(int)app.scr_hensu[260]][0] < 0 || (int)app.scr_hensu[264] != 0))){
+				if((app.scr_hensu[299] <= 2 && app.scr_hensu[SYS_KEY_BUTTON_ON] != 0) || (app.scr_hensu[299] > 2 && (gameSystem.map_escape_tbl[app.scr_hensu[260]][0] < 0 || app.scr_hensu[264] != 0))){
 					app.selOdr = -1;
 				}
 				break;
@@ -3172,7 +3172,7 @@ public partial class gameSystem
 			{
 				app.sync_time = 90;
 				this.snd_on_off_chk(app);
-				for(int j = 0; j < (int)app.eveChrCnt; j ++){
+				for(int j = 0; j < app.eveChrCnt; j ++){
 					if(app.gchr_flg[j] != 0 && (app.gchr_flg[j] & KEY_DIR_SHARP) == 0){
 						this.gchr_cnt_ctrl(app,j);
 					}
@@ -3199,14 +3199,14 @@ public partial class gameSystem
 					if((app.efe_draw_flg & 128) != 0){
 						// Effect 13 is the one started below after a town jump; it only clears
 						// efe_draw_flg.
-						if((int)(app.efe_draw_flg & 127) == 13){
+						if((app.efe_draw_flg & 127) == 13){
 							app.efe_draw_flg = 0;
 						}else{
 							if(app.selOdr == 0){
 								app.mnuFlg = 0;
 								this.image_delete(app,1);
 								this.image_delete(app,2);
-								int town = (int)app.shop_item_list[(int)app.selOpt];
+								int town = app.shop_item_list[app.selOpt];
 								app.gamPha = 11;
 								// Table positions are in tiles, and × 60 gives map units, so tile
 								// 12 is 720. worpMap carries the map number shifted left by 2.
@@ -3221,19 +3221,19 @@ public partial class gameSystem
 								app.map_effect_mode = 2;
 								// Vehicles travel with the party to the town's positions from
 								// ship_jump_pos_tbl and air_ship_jump_pos_tbl.
-								if(app.scr_flg[KEY_SENSOR_INIT] != 0 || (int)app.scr_flg[37] == 1){
+								if(app.scr_flg[KEY_SENSOR_INIT] != 0 || app.scr_flg[37] == 1){
 									app.scr_flg[39] = 3;
 									app.scr_flg[KEY_SENSOR_INIT] = 1;
-									app.scr_hensu[253] = app.gchr_x[1] = (app.gchr_x[(int)app.plyIdx] = (short)(gameSystem.ship_jump_pos_tbl[town][0] * 60));
-									app.scr_hensu[254] = app.gchr_y[1] = (app.gchr_y[(int)app.plyIdx] = (short)(gameSystem.ship_jump_pos_tbl[town][1] * 60));
+									app.scr_hensu[253] = app.gchr_x[1] = app.gchr_x[app.plyIdx] = (short)(gameSystem.ship_jump_pos_tbl[town][0] * 60);
+									app.scr_hensu[254] = app.gchr_y[1] = app.gchr_y[app.plyIdx] = (short)(gameSystem.ship_jump_pos_tbl[town][1] * 60);
 								}
-								if(app.scr_flg[58] != 0 || (int)app.scr_flg[37] == 2 || (int)app.scr_flg[37] == 3 || (int)app.scr_flg[37] == 4){
+								if(app.scr_flg[58] != 0 || app.scr_flg[37] == 2 || app.scr_flg[37] == 3 || app.scr_flg[37] == 4){
 									app.air_ship_addy = 0;
 									app.air_ship_ofy = 0;
 									app.scr_flg[40] = 3;
 									app.scr_flg[58] = 1;
-									app.scr_hensu[93] = app.gchr_x[2] = (app.gchr_x[(int)app.plyIdx] = (short)(gameSystem.air_ship_jump_pos_tbl[town][0] * 60));
-									app.scr_hensu[94] = app.gchr_y[2] = (app.gchr_y[(int)app.plyIdx] = (short)(gameSystem.air_ship_jump_pos_tbl[town][1] * 60));
+									app.scr_hensu[93] = app.gchr_x[2] = app.gchr_x[app.plyIdx] = (short)(gameSystem.air_ship_jump_pos_tbl[town][0] * 60);
+									app.scr_hensu[94] = app.gchr_y[2] = app.gchr_y[app.plyIdx] = (short)(gameSystem.air_ship_jump_pos_tbl[town][1] * 60);
 								}
 								app.scr_flg[37] = 0;
 								app.scr_flg[65] = 0;
@@ -3247,40 +3247,40 @@ public partial class gameSystem
 							}else{
 								int dest_x = -1;
 								int ret_map = -1;
-								int muki = (int)app.gchr_muki[(int)app.plyIdx];
+								int muki = app.gchr_muki[app.plyIdx];
 								int dest_y;
 								int dest_map;
 								// 9999 in column 0 means the exit depends on scr_hensu[268]. This
 								// map's entries in map_escape_ex_tbl are searched for one whose
 								// map_escape_ex_idx_tbl value plus 1 equals it. Without a match,
 								// the party stays at its position on the current map.
-								if(gameSystem.map_escape_tbl[(int)app.scr_hensu[260]][0] == 9999){
-									int ex_top = gameSystem.map_escape_tbl[(int)app.scr_hensu[260]][1];
+								if(gameSystem.map_escape_tbl[app.scr_hensu[260]][0] == 9999){
+									int ex_top = gameSystem.map_escape_tbl[app.scr_hensu[260]][1];
 									int ex = 0;
-									while(ex < (int)gameSystem.map_escape_tbl[(int)app.scr_hensu[260]][2]){
-										if((int)(gameSystem.map_escape_ex_idx_tbl[ex_top + ex] + 1) == (int)app.scr_hensu[268]){
+									while(ex < gameSystem.map_escape_tbl[app.scr_hensu[260]][2]){
+										if((gameSystem.map_escape_ex_idx_tbl[ex_top + ex] + 1) == app.scr_hensu[268]){
 											break;
 										}
 										ex ++;
 									}
-									if(ex < (int)gameSystem.map_escape_tbl[(int)app.scr_hensu[260]][2]){
-										dest_map = (int)gameSystem.map_escape_ex_tbl[ex_top + ex][0] << 2;
-										dest_x = (int)gameSystem.map_escape_ex_tbl[ex_top + ex][1] * 60;
-										dest_y = (int)gameSystem.map_escape_ex_tbl[ex_top + ex][2] * 60;
-										if((int)gameSystem.map_escape_ex_tbl[ex_top + ex][3] >= 0){
-											ret_map = (int)gameSystem.map_escape_ex_tbl[ex_top + ex][3];
+									if(ex < gameSystem.map_escape_tbl[app.scr_hensu[260]][2]){
+										dest_map = gameSystem.map_escape_ex_tbl[ex_top + ex][0] << 2;
+										dest_x = gameSystem.map_escape_ex_tbl[ex_top + ex][1] * 60;
+										dest_y = gameSystem.map_escape_ex_tbl[ex_top + ex][2] * 60;
+										if(gameSystem.map_escape_ex_tbl[ex_top + ex][3] >= 0){
+											ret_map = gameSystem.map_escape_ex_tbl[ex_top + ex][3];
 										}
 									}else{
-										dest_x = (int)app.gchr_x[(int)app.plyIdx];
-										dest_y = (int)app.gchr_y[(int)app.plyIdx];
-										dest_map = (int)app.scr_hensu[299] << 2;
+										dest_x = app.gchr_x[app.plyIdx];
+										dest_y = app.gchr_y[app.plyIdx];
+										dest_map = app.scr_hensu[299] << 2;
 									}
 								}else{
-									dest_map = (int)gameSystem.map_escape_tbl[(int)app.scr_hensu[260]][0] << 2;
-									dest_x = (int)gameSystem.map_escape_tbl[(int)app.scr_hensu[260]][1] * 60;
-									dest_y = (int)gameSystem.map_escape_tbl[(int)app.scr_hensu[260]][2] * 60;
-									if((int)gameSystem.map_escape_tbl[(int)app.scr_hensu[260]][3] >= 0){
-										ret_map = (int)gameSystem.map_escape_tbl[(int)app.scr_hensu[260]][3];
+									dest_map = gameSystem.map_escape_tbl[app.scr_hensu[260]][0] << 2;
+									dest_x = gameSystem.map_escape_tbl[app.scr_hensu[260]][1] * 60;
+									dest_y = gameSystem.map_escape_tbl[app.scr_hensu[260]][2] * 60;
+									if(gameSystem.map_escape_tbl[app.scr_hensu[260]][3] >= 0){
+										ret_map = gameSystem.map_escape_tbl[app.scr_hensu[260]][3];
 									}
 								}
 								if(dest_x >= 0){
@@ -3297,7 +3297,7 @@ public partial class gameSystem
 									app.selGrp = 0;
 									// A different map is entered through the warp fields; on the
 									// same map the character moves in place.
-									if(dest_map >> 2 != (int)app.scr_hensu[299]){
+									if(dest_map >> 2 != app.scr_hensu[299]){
 										app.worpPosX = dest_x;
 										app.worpPosY = dest_y;
 										app.worpMuki = (sbyte)muki;
@@ -3314,7 +3314,7 @@ public partial class gameSystem
 										app.scr_hensu[260] = (short)ret_map;
 										// A return map from 3 to 15 is also stored in
 										// scr_hensu[1114].
-										if((int)app.scr_hensu[260] <= 15 && (int)app.scr_hensu[260] > 2){
+										if(app.scr_hensu[260] <= 15 && app.scr_hensu[260] > 2){
 											app.scr_hensu[1114] = app.scr_hensu[260];
 										}
 									}
@@ -3356,18 +3356,18 @@ public partial class gameSystem
 									// entries are offset by 3.
 									for(int town_idx = 0; town_idx < this.mini_map_town_point[world].Length; town_idx ++){
 										for(int bit_idx = 0; bit_idx < 2; bit_idx ++){
-											if(this.map_bit_tbl[(int)this.mini_map_town_point[world][town_idx]][bit_idx] >= 0 && this.sint_bit_get(app,app.scr_hensu,312,3,(int)(this.map_bit_tbl[(int)this.mini_map_town_point[world][town_idx]][bit_idx] + 1)) != 0){
-												app.shop_item_list[(int)app.mnuMax] = (short)this.mini_map_town_point[world][town_idx];
+											if(this.map_bit_tbl[this.mini_map_town_point[world][town_idx]][bit_idx] >= 0 && this.sint_bit_get(app,app.scr_hensu,312,3,this.map_bit_tbl[this.mini_map_town_point[world][town_idx]][bit_idx] + 1) != 0){
+												app.shop_item_list[app.mnuMax] = (short)this.mini_map_town_point[world][town_idx];
 												if(gameSystem.japan){
-													app.menu_one_page_data[(int)(app.mnuMax ++)] = gameSystem.map_str[(int)(this.mini_map_town_point[world][town_idx] + 3)];
+													app.menu_one_page_data[app.mnuMax ++] = gameSystem.map_str[this.mini_map_town_point[world][town_idx] + 3];
 												}else{
-													app.menu_one_page_data[(int)(app.mnuMax ++)] = gameSystem.e_map_str[(int)(this.mini_map_town_point[world][town_idx] + 3)];
+													app.menu_one_page_data[app.mnuMax ++] = gameSystem.e_map_str[this.mini_map_town_point[world][town_idx] + 3];
 												}
 												break;
 											}
 										}
 									}
-									this.dram_roll_init(0,1,300,262,app.shop_item_list,app.menu_one_page_data,null,300,60,(int)app.mnuMax,5,-2,2);
+									this.dram_roll_init(0,1,300,262,app.shop_item_list,app.menu_one_page_data,null,300,60,app.mnuMax,5,-2,2);
 								}
 							}
 						}else{
