@@ -88,7 +88,7 @@ public partial class gameSystem
 		int i;
 		for (i = 0; i < gameSystem.KEY_DIR_SC_UP; i++)
 		{
-			if ((int)app.keep_act_que_tbl[i, 0] == dat)
+			if (app.keep_act_que_tbl[i, 0] == dat)
 			{
 				break;
 			}
@@ -108,7 +108,7 @@ public partial class gameSystem
 				result = 1;
 			}
 		}
-		else if ((int)app.scr_hensu[848 + chr + (mode - 1) * 8] <= lv)
+		else if (app.scr_hensu[848 + chr + (mode - 1) * 8] <= lv)
 		{
 			result = 1;
 		}
@@ -124,7 +124,7 @@ public partial class gameSystem
 	{
 		int result = 0;
 		int num2 = 0;
-		int num3 = (int)app.scr_hensu[269 + i];
+		int num3 = app.scr_hensu[269 + i];
 		if (this.sint_get2(app, app.scr_hensu, 394 + num3, 1115 + num3) > 0 && (app.btl_chr_flg[i] & 524288) == 0)
 		{
 			this.sint_add(app, app.scr_hensu, 746 + num3 * 2, -num);
@@ -132,7 +132,7 @@ public partial class gameSystem
 			{
 				// Stops at level 998 counting pending gains. The leftover counter is set to 0, so
 				// no negative remainder is kept.
-				if ((int)app.scr_hensu[738 + num3] + (int)app.lvup_cnt[0][i] >= 998)
+				if (app.scr_hensu[738 + num3] + app.lvup_cnt[0][i] >= 998)
 				{
 					this.sint_set(app, app.scr_hensu, 746 + num3 * 2, 0);
 					break;
@@ -140,16 +140,16 @@ public partial class gameSystem
 				else
 				{
 					app.lvup_cnt[0][i] += 1;
-					if ((int)app.scr_hensu[738 + num3] + (int)app.lvup_cnt[0][i] < 98)
+					if (app.scr_hensu[738 + num3] + app.lvup_cnt[0][i] < 98)
 					{
-						this.sint_add(app, app.scr_hensu, 746 + num3 * 2, this.ply_next_lv[(int)app.scr_hensu[738 + num3] + (int)app.lvup_cnt[0][i]]);
+						this.sint_add(app, app.scr_hensu, 746 + num3 * 2, this.ply_next_lv[app.scr_hensu[738 + num3] + app.lvup_cnt[0][i]]);
 					}
 					else
 					{
 						// At level 98 and above, the requirement comes from ply_next_lv2 in steps
 						// of 100 levels, clamped to the table. For example, level 250 gives
 						// (250-99)/100 = 1.
-						int num4 = ((int)app.scr_hensu[738 + num3] + (int)app.lvup_cnt[0][i] - 99) / 100;
+						int num4 = (app.scr_hensu[738 + num3] + app.lvup_cnt[0][i] - 99) / 100;
 						if (num4 < 0)
 						{
 							num4 = 0;
@@ -283,7 +283,7 @@ public partial class gameSystem
 		app.gamPha = gameSystem.KEY_DIR_19;
 		app.sftKeyChg = 0;
 		app.ply_stat_draw_flg = 1;
-		if ((int)app.btl_retry_flg == 0)
+		if (app.btl_retry_flg == 0)
 		{
 			this.btl_chr_img_init(app);
 			this.btl_voi_all_release();
@@ -291,7 +291,7 @@ public partial class gameSystem
 		this.draw_now_loading(app, app.sysTim, this.icade_col_par_get());
 		for (int i = 0; i < 6; i++)
 		{
-			if (i < (int)app.sys_save[gameSystem.KEY_DIR_29] && this.GSYS.cobj_data_obj[0 + i] != null)
+			if (i < app.sys_save[gameSystem.KEY_DIR_29] && this.GSYS.cobj_data_obj[0 + i] != null)
 			{
 				this.chr_btl_animation_all_stop(app, i, -1);
 				this.GSYS.cobj_data_obj[0 + i].transform.rotation = new global::UnityEngine.Quaternion(0f, 0f, 0f, 0f);
@@ -321,9 +321,9 @@ public partial class gameSystem
 			{
 				// The map tile under the player, at 60 units per tile. The low 16 bits of the tile
 				// value give its type.
-				int num2 = (int)(app.gchr_x[app.plyIdx] / 60);
-				int num3 = (int)(app.gchr_y[app.plyIdx] / 60);
-				int num4 = (int)(app.map_data_put[num2][num3] & 65535);
+				int num2 = app.gchr_x[app.plyIdx] / 60;
+				int num3 = app.gchr_y[app.plyIdx] / 60;
+				int num4 = app.map_data_put[num2][num3] & 65535;
 				if (app.scr_flg[gameSystem.KEY_DIR_23] == 1)
 				{
 					num = 2;
@@ -339,7 +339,7 @@ public partial class gameSystem
 			}
 			else
 			{
-				num = this.btl_map_num_set(app, (int)app.scr_hensu[299] - 3);
+				num = this.btl_map_num_set(app, app.scr_hensu[299] - 3);
 				if (app.scr_flg[gameSystem.KEY_DIR_23] != 0 && app.scr_hensu[299] == gameSystem.KEY_DIR_5)
 				{
 					num = 3;
@@ -348,7 +348,7 @@ public partial class gameSystem
 		}
 		else
 		{
-			num = 0 + (int)app.scr_btl_field;
+			num = 0 + app.scr_btl_field;
 			app.scr_btl_field = -1;
 		}
 		app.keep_btl_field = (short)num;
@@ -395,7 +395,7 @@ public partial class gameSystem
 		app.worpWalk = 0;
 		app.player_max = (sbyte)this.player_num_get(app);
 		app.btl_jinkei_type = 0;
-		if ((int)app.player_max >= 4)
+		if (app.player_max >= 4)
 		{
 			// The formation type is only set with 4 or more party members.
 			app.btl_jinkei_type = (short)(app.scr_hensu[269] + 1);
@@ -406,7 +406,7 @@ public partial class gameSystem
 		{
 			app.btl_esc_flg = true;
 		}
-		for (int i = 0; i < (int)app.player_max; i++)
+		for (int i = 0; i < app.player_max; i++)
 		{
 			// Negative entries are empty party slots. Positions come from the table for the
 			// current party size.
@@ -414,7 +414,7 @@ public partial class gameSystem
 			{
 				for (int j = 0; j < 6; j++)
 				{
-					app.btl_chr_pos_dat[i, j] = this.btl_chr_pos_dat_sub[(int)app.player_max - 1][i][j];
+					app.btl_chr_pos_dat[i, j] = this.btl_chr_pos_dat_sub[app.player_max - 1][i][j];
 				}
 			}
 		}

@@ -364,11 +364,11 @@ public partial class gameSystem {
         app.btl_chr_lv_ave = (sbyte)(i / app.btl_ply_max);
         // slv_late is a percentage picked by scr_flg[140]. For example, a level of 40 at 120 gives
         // 48.
-        app.btl_emy_max_lv = (sbyte)(maxlv * slv_late[(int)app.scr_flg[140]] / 100);
+        app.btl_emy_max_lv = (sbyte)(maxlv * slv_late[app.scr_flg[140]] / 100);
         // Without the escape flag and save bit 1, btl_short_cut_num is reset to 0, which discards
         // the earlier -10 adjustments.
         if (app.btl_esc_flg && (app.sys_save[KEY_DIR_31] & 1) != 0) {
-            app.btl_short_cut_num += (short)(i / app.btl_ply_max - maxlv * slv_late[(int)app.scr_flg[140]] / 100);
+            app.btl_short_cut_num += (short)(i / app.btl_ply_max - maxlv * slv_late[app.scr_flg[140]] / 100);
         }else {
             app.btl_short_cut_num = 0;
         }
@@ -418,11 +418,11 @@ public partial class gameSystem {
             int mspd = lv;
             // i now carries the type passed to btl_chr_make, and a giant overrides it with 7.
             i = app.monster_dat_tbl[num][1];
-            magi = magi * game_lv_late[(int)app.scr_flg[140]] / 100;
-            mspd = mspd * game_lv_spd_late[(int)app.scr_flg[140]] / 100;
-            mep = mep * game_lv_late[(int)app.scr_flg[140]] / 100;
-            agl = agl * game_lv_def_late[(int)app.scr_flg[140]] / 100;
-            mstr = mstr * game_lv_def_late[(int)app.scr_flg[140]] / 100;
+            magi = magi * game_lv_late[app.scr_flg[140]] / 100;
+            mspd = mspd * game_lv_spd_late[app.scr_flg[140]] / 100;
+            mep = mep * game_lv_late[app.scr_flg[140]] / 100;
+            agl = agl * game_lv_def_late[app.scr_flg[140]] / 100;
+            mstr = mstr * game_lv_def_late[app.scr_flg[140]] / 100;
             mstr = mstr * 100 / 100;
             agl = agl * 100 / 100;
             // 20971520 is the giant bit 4194304 plus the tiny bit 16777216. The giant's fixed
@@ -503,7 +503,7 @@ public partial class gameSystem {
             // est_boss_data holds triples of monster id, mode and level. Mode 2 adds
             // scr_hensu[89], and a later match overrides an earlier one.
             if (app.scr_hensu[299] >= KEY_DIR_20) {
-                app.btl_emy_lv[num] = (short)((int)est_fast_lv_tbl[(int)app.scr_hensu[97]] + app.scr_hensu[89]);
+                app.btl_emy_lv[num] = (short)(est_fast_lv_tbl[app.scr_hensu[97]] + app.scr_hensu[89]);
                 int k = 0;
                 while (k < est_boss_data.Length / 3) {
                     if (est_boss_data[(k * 3)] == app.btl_emy_no[num]) {
@@ -536,9 +536,9 @@ public partial class gameSystem {
         btl_cam_alpha_tra_reset(app, 0);
         que_tbl_fset(app, 0, 0, app.btl_chr_max);
         // The start time is the mean agl of the first and last combatants in the queue.
-        app.btl_act_stn_time = (short)((app.btl_chr_agl[(int)app.btl_act_que_tbl[0]] + app.btl_chr_agl[(int)app.btl_act_que_tbl[app.btl_chr_max - 1]]) / 2);
+        app.btl_act_stn_time = (short)((app.btl_chr_agl[app.btl_act_que_tbl[0]] + app.btl_chr_agl[app.btl_act_que_tbl[app.btl_chr_max - 1]]) / 2);
         for (chrno = 0; chrno < app.btl_chr_max; chrno++) {
-            app.btl_act_que_time_cnt[chrno] = (int)(app.btl_act_stn_time * KEY_DIR_6);
+            app.btl_act_que_time_cnt[chrno] = app.btl_act_stn_time * KEY_DIR_6;
             // The result is discarded, but the call advances the random sequence once per
             // combatant. Removing it would shift every later roll.
             srnd(app);

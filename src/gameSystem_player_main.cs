@@ -439,7 +439,7 @@ public partial class gameSystem {
 			// The offset is clamped to the range 0 to 96. On reaching 0 the ship lands only if no
 			// event is underfoot and the tile class is in range and outside KEY_DIR_23 to
 			// KEY_DIR_24. Otherwise it starts rising again.
-			app.air_ship_ofy = (int)(app.air_ship_ofy + app.air_ship_addy);
+			app.air_ship_ofy = app.air_ship_ofy + app.air_ship_addy;
 			app.sftKeyChg = 0;
 			app.sftKeyChg2 = 0;
 			if (app.air_ship_ofy <= 0) {
@@ -533,7 +533,7 @@ public partial class gameSystem {
 					}
 				}
 				if (m != -1) {
-					app.scr_hensu[11] = (short)app.plyIdx;
+					app.scr_hensu[11] = app.plyIdx;
 					// An event fires only when it differs from the one already underfoot. Type 9
 					// stays selected even when it does not fire.
 					if (app.ply_atr_now_eve != m && Scr_event_go_chk(app, (short)m)) {

@@ -537,11 +537,11 @@ public partial class gameSystem
                             app.worpPosX = app.scr_hensu[1466 + app.plyIdx];
                             app.worpPosY = app.scr_hensu[1468 + app.plyIdx];
 
-                            app.scr_hensu[1448 + app.plyIdx] =  (short)(app.gchr_make_x[app.plyIdx] = (short)app.worpPosX);
-                            app.scr_hensu[1450 + app.plyIdx] =  (short)(app.gchr_make_y[app.plyIdx] = (short)app.worpPosY);
+                            app.scr_hensu[1448 + app.plyIdx] =  app.gchr_make_x[app.plyIdx] = (short)app.worpPosX;
+                            app.scr_hensu[1450 + app.plyIdx] =  app.gchr_make_y[app.plyIdx] = (short)app.worpPosY;
 
-                            app.scr_hensu[1448 + app.ply_sub_num] =  (short)(app.gchr_make_x[app.ply_sub_num] = app.scr_hensu[1466 + app.ply_sub_num]);
-                            app.scr_hensu[1450 + app.ply_sub_num] =  (short)(app.gchr_make_y[app.ply_sub_num] = app.scr_hensu[1468 + app.ply_sub_num]);
+                            app.scr_hensu[1448 + app.ply_sub_num] =  app.gchr_make_x[app.ply_sub_num] = app.scr_hensu[1466 + app.ply_sub_num];
+                            app.scr_hensu[1450 + app.ply_sub_num] =  app.gchr_make_y[app.ply_sub_num] = app.scr_hensu[1468 + app.ply_sub_num];
 
                             worp_pos_para_set(app, app.plyIdx);
 
@@ -692,22 +692,22 @@ public partial class gameSystem
         if (num == app.plyIdx)
         {
             // This tests bit 16 before the next line clears bits 16 and 32 (-49 is ~48).
-            if ((app.scr_hensu[(int)1434] & (int)16) != 0)
+            if ((app.scr_hensu[1434] & 16) != 0)
                 app.joy_wait = 3L;
 
-            app.scr_hensu[(int)1434] &= (int)-49;
+            app.scr_hensu[1434] &= -49;
         }
         else
         {
             // -1037 is ~1036 and clears bits 4, 8 and 1024.
-            app.scr_hensu[(int)1434] &= (int)-1037;
+            app.scr_hensu[1434] &= -1037;
 
             if (num == 1)
                 ply_buf_chg(app, app.gchr_object_x[app.plyIdx], app.gchr_object_y[app.plyIdx], 0);
 
             // -33 clears bit 32.
             if (num > 2)
-                app.scr_hensu[(int)1434] &= (int)-33;
+                app.scr_hensu[1434] &= -33;
 
             // ply_act_num is cleared only when a non-lead character ends.
             app.ply_act_num = -1;
@@ -717,7 +717,7 @@ public partial class gameSystem
         chr_height_set(app, num);
 
         // -65 clears bit 64.
-        app.gchr_flg[num] &= (short)-65;
+        app.gchr_flg[num] &= -65;
         app.ply_act_flg = -1;
 
         app.worpWalkOld = app.worpWalk = 0;
@@ -733,15 +733,15 @@ public partial class gameSystem
         int al_num;
 
         // This is read before plyIdx changes, so it indexes with the outgoing lead.
-        int num = app.scr_hensu[(int)269 + (int)app.plyIdx];
+        int num = app.scr_hensu[269 + app.plyIdx];
 
-        if (app.scr_hensu[(int)305] == 0)
+        if (app.scr_hensu[305] == 0)
         {
             // When the two members are on different maps and no continue is pending, the switch is
             // deferred. continue_flg becomes 2, so the next call goes past this check.
-            if ((app.continue_flg == 0) && (app.scr_hensu[(int)1464] != app.scr_hensu[(int)1465]))
+            if ((app.continue_flg == 0) && (app.scr_hensu[1464] != app.scr_hensu[1465]))
             {
-                app.gamPha = (short)KEY_DIR_SC_UP;
+                app.gamPha = KEY_DIR_SC_UP;
                 app.continue_flg = 2;
                 return;
             }
@@ -749,68 +749,68 @@ public partial class gameSystem
             // This packs the map id as the low 6 bits of scr_hensu[299], shifted left 2, ORed with
             // scr_hensu[300]. For example 5 and 3 give 23. A value in 300 above 3 would overlap
             // the shifted bits.
-            app.scr_hensu[(int)1464 + (int)app.plyIdx] = (short)((int)(app.scr_hensu[(int)299] & (int)63) << (int)2 | (int)app.scr_hensu[(int)300]);
+            app.scr_hensu[1464 + app.plyIdx] = (short)((app.scr_hensu[299] & 63) << 2 | (int)app.scr_hensu[300]);
 
             if ((num >= 0) && (num < 2))
             {
-                app.scr_hensu[(int)1452 + (int)num] = app.gchr_hp[(int)app.plyIdx];
+                app.scr_hensu[1452 + num] = app.gchr_hp[app.plyIdx];
             }
 
-            app.scr_hensu[(int)1448 + (int)app.plyIdx] = app.gchr_object_x[(int)app.plyIdx];
-            app.scr_hensu[(int)1450 + (int)app.plyIdx] = app.gchr_object_y[(int)app.plyIdx];
+            app.scr_hensu[1448 + app.plyIdx] = app.gchr_object_x[app.plyIdx];
+            app.scr_hensu[1450 + app.plyIdx] = app.gchr_object_y[app.plyIdx];
 
-            if (app.scr_hensu[(int)1464] != app.scr_hensu[(int)1465])
+            if (app.scr_hensu[1464] != app.scr_hensu[1465])
             {
-                app.scr_hensu[(int)6] = (int)6;
+                app.scr_hensu[6] = 6;
 
-                app.worpMap = app.scr_hensu[(int)1464 + (int)app.ply_sub_num];
+                app.worpMap = app.scr_hensu[1464 + app.ply_sub_num];
                 app.continue_flg = 2;
 
                 app.ply_chg_flg = 1;
                 app.ply_sub_mov_flg = 0;
             }
 
-            if ((app.scr_hensu[(int)1434] & (int)2) == 0)
+            if ((app.scr_hensu[1434] & 2) == 0)
             {
-                wkx = app.gchr_object_x[(int)0];
-                wky = app.gchr_object_y[(int)0];
+                wkx = app.gchr_object_x[0];
+                wky = app.gchr_object_y[0];
 
                 // Members 0 and 1 swap current, object and old positions as a unit.
-                app.gchr_x[(int)0] = app.gchr_object_x[(int)0] = app.gchr_old_x[(int)0] = app.gchr_object_x[(int)1];
-                app.gchr_y[(int)0] = app.gchr_object_y[(int)0] = app.gchr_old_y[(int)0] = app.gchr_object_y[(int)1];
+                app.gchr_x[0] = app.gchr_object_x[0] = app.gchr_old_x[0] = app.gchr_object_x[1];
+                app.gchr_y[0] = app.gchr_object_y[0] = app.gchr_old_y[0] = app.gchr_object_y[1];
 
-                app.gchr_x[(int)1] = app.gchr_object_x[(int)1] = app.gchr_old_x[(int)1] =  (short)wkx;
-                app.gchr_y[(int)1] = app.gchr_object_y[(int)1] = app.gchr_old_y[(int)1] =  (short)wky;
+                app.gchr_x[1] = app.gchr_object_x[1] = app.gchr_old_x[1] =  (short)wkx;
+                app.gchr_y[1] = app.gchr_object_y[1] = app.gchr_old_y[1] =  (short)wky;
 
-                wkm = app.gchr_muki[(int)app.plyIdx];
+                wkm = app.gchr_muki[app.plyIdx];
 
-                app.gchr_muki[(int)app.plyIdx] = app.gchr_move_muki[(int)app.plyIdx] = app.gchr_muki[(int)app.ply_sub_num];
-                app.gchr_muki[(int)app.ply_sub_num] = app.gchr_move_muki[(int)app.ply_sub_num] =  (sbyte)wkm;
+                app.gchr_muki[app.plyIdx] = app.gchr_move_muki[app.plyIdx] = app.gchr_muki[app.ply_sub_num];
+                app.gchr_muki[app.ply_sub_num] = app.gchr_move_muki[app.ply_sub_num] =  (sbyte)wkm;
 
                 chr_height_set(app, app.ply_sub_num);
 
-                app.ply_fmov_x[(int)0] = app.gchr_x[(int)0] * 65536;
-                app.ply_fmov_y[(int)0] = app.gchr_y[(int)0] * 65536;
+                app.ply_fmov_x[0] = app.gchr_x[0] * 65536;
+                app.ply_fmov_y[0] = app.gchr_y[0] * 65536;
 
-                app.ply_fmov_muki[(int)0] = app.gchr_muki[(int)0];
+                app.ply_fmov_muki[0] = app.gchr_muki[0];
             }
             else
             {
-                app.gchr_muki[(int)app.plyIdx] = (sbyte)3;
+                app.gchr_muki[app.plyIdx] = 3;
             }
 
             // This must run before ply_sub_num is reassigned below, so the outgoing partner gets
             // this speed.
-            app.gchr_spd[(int)app.ply_sub_num] = (short)(60 / cel_move_cnt);
+            app.gchr_spd[app.ply_sub_num] = (short)(60 / cel_move_cnt);
 
-            app.ply_sub_num = (sbyte)app.scr_hensu[(int)1435];
+            app.ply_sub_num = (sbyte)app.scr_hensu[1435];
             // + binds tighter than &, so this toggles between 0 and 1 (0 becomes 1, 1 becomes 0).
             // ply_sub_num keeps the old value, and plyIdx takes the new one further down.
-            app.scr_hensu[(int)1435] = (short)(app.scr_hensu[(int)1435] + 1 & 1);
+            app.scr_hensu[1435] = (short)(app.scr_hensu[1435] + 1 & 1);
 
-            if (app.scr_hensu[(int)290] == 0)
+            if (app.scr_hensu[290] == 0)
             {
-                app.scr_hensu[(int)291] = app.scr_hensu[(int)1435];
+                app.scr_hensu[291] = app.scr_hensu[1435];
             }
             else
             {
@@ -821,11 +821,11 @@ public partial class gameSystem
                 // neither matches.
                 for (a = 0; a < 2; a++)
                 {
-                    if (app.scr_hensu[(int)291 + (int)a] == app.ply_sub_num)
+                    if (app.scr_hensu[291 + a] == app.ply_sub_num)
                     {
                         al_num = a;
                     }
-                    else if (app.scr_hensu[(int)291 + (int)a] == app.scr_hensu[(int)1435])
+                    else if (app.scr_hensu[291 + a] == app.scr_hensu[1435])
                     {
                         break;
                     }
@@ -835,30 +835,30 @@ public partial class gameSystem
                 {
                     if (al_num == -1)
                     {
-                        al_num = (int)0;
+                        al_num = 0;
                     }
 
-                    app.scr_hensu[(int)291 + (int)al_num] = app.scr_hensu[(int)1435];
+                    app.scr_hensu[291 + al_num] = app.scr_hensu[1435];
                 }
             }
 
-            gctrl_char_view_change(app, (int)app.scr_hensu[(int)1435]);
-            app.cptDrw |= (int)2;
+            gctrl_char_view_change(app, app.scr_hensu[1435]);
+            app.cptDrw |= 2;
 
-            app.plyIdx = (sbyte)app.scr_hensu[(int)1435];
+            app.plyIdx = (sbyte)app.scr_hensu[1435];
 
-            app.mag_atk_cnt = (int)0;
-            app.not_mag_cnt = (int)0;
-            app.ply_hit_mst = (int)0;
-            app.ply_jmp_cnt = (int)0;
+            app.mag_atk_cnt = 0;
+            app.not_mag_cnt = 0;
+            app.ply_hit_mst = 0;
+            app.ply_jmp_cnt = 0;
 
             // When either stored position falls outside the scroll area, a scroll re-init is
             // requested.
-            if ((scroll_area_chk(app, app.scr_hensu[(int)1448], app.scr_hensu[(int)1450]) == 0)
-            || (scroll_area_chk(app, app.scr_hensu[(int)1449], app.scr_hensu[(int)1451]) == 0)
+            if ((scroll_area_chk(app, app.scr_hensu[1448], app.scr_hensu[1450]) == 0)
+            || (scroll_area_chk(app, app.scr_hensu[1449], app.scr_hensu[1451]) == 0)
             )
             {
-                app.next_sroll_init = (int)3;
+                app.next_sroll_init = 3;
             }
         }
     }
@@ -881,9 +881,9 @@ public partial class gameSystem
 
     private void ply_npc_init(GameLib app)
     {
-        app.ply_npc_num = (short)0;
-        app.ply_npc_img = (short)0;
-        app.ply_npc_muki = (sbyte)3;
+        app.ply_npc_num = 0;
+        app.ply_npc_img = 0;
+        app.ply_npc_muki = 3;
     }
 
     private int ply_npc_get(GameLib app)
@@ -894,9 +894,9 @@ public partial class gameSystem
 
         // This returns the NPC number only while scr_hensu[1439] is positive and equals the stored
         // image; otherwise it returns 0.
-        if ((app.scr_hensu[(int)1439] > 0) && (app.ply_npc_num > 0))
+        if ((app.scr_hensu[1439] > 0) && (app.ply_npc_num > 0))
         {
-            if (app.scr_hensu[(int)1439] == app.ply_npc_img)
+            if (app.scr_hensu[1439] == app.ply_npc_img)
                 ret = app.ply_npc_num;
         }
 
@@ -907,12 +907,12 @@ public partial class gameSystem
     {
         int ret;
 
-        ret = (int)0;
+        ret = 0;
 
-        if ((app.scr_hensu[(int)1439] > 0) && (app.ply_npc_num > 0))
+        if ((app.scr_hensu[1439] > 0) && (app.ply_npc_num > 0))
         {
-            if (app.scr_hensu[(int)1439] == (int)app.ply_npc_img)
-                ret = (int)1;
+            if (app.scr_hensu[1439] == app.ply_npc_img)
+                ret = 1;
         }
 
         return (ret);
@@ -930,9 +930,9 @@ public partial class gameSystem
         if (wNum > 0)
         {
             // Bit 2 clear or lead index 0 is required in addition to a matching NPC.
-            if ((app.scr_hensu[(int)1434] & 2) == 0 || app.plyIdx == 0)
+            if ((app.scr_hensu[1434] & 2) == 0 || app.plyIdx == 0)
             {
-                ret = (int)1;
+                ret = 1;
             }
         }
 

@@ -1094,30 +1094,30 @@ void touch_pos_chg_key(GameLib app,ref int mjoy,int spd)
 			}
 		}
 		int hit_map;
-		hit_map=map_hit_get(app,(int)app.plyIdx,(int)(touch_x_w/MAP_CHIP_DOT),(int)(touch_y_w/MAP_CHIP_DOT));
+		hit_map=map_hit_get(app,app.plyIdx,touch_x_w/MAP_CHIP_DOT,touch_y_w/MAP_CHIP_DOT);
 
 		if(app.scr_flg[23]==0)
 		{
-			chrHitChkResult= chr_box_hit_chk(app,(int)app.plyIdx,(short)((touch_x_w/MAP_CHIP_DOT)*MAP_CHIP_DOT),(short)((touch_y_w/MAP_CHIP_DOT)*MAP_CHIP_DOT));
+			chrHitChkResult= chr_box_hit_chk(app,app.plyIdx,(short)(touch_x_w/MAP_CHIP_DOT*MAP_CHIP_DOT),(short)(touch_y_w/MAP_CHIP_DOT*MAP_CHIP_DOT));
 			if(chrHitChkResult==-1)
 			{
-				chrHitChkResult=chr_hit_chk(app,(int)app.plyIdx,(short)((touch_x_w/MAP_CHIP_DOT)*MAP_CHIP_DOT),(short)((touch_y_w/MAP_CHIP_DOT)*MAP_CHIP_DOT),0);
+				chrHitChkResult=chr_hit_chk(app,app.plyIdx,(short)(touch_x_w/MAP_CHIP_DOT*MAP_CHIP_DOT),(short)(touch_y_w/MAP_CHIP_DOT*MAP_CHIP_DOT),0);
 				if(chrHitChkResult<0)
 				{
 					if(hit_map >= app.atrWlk[1])
 					{
-						chrHitChkResult=(int)-1;
+						chrHitChkResult=-1;
 					}
 					else
 					{
 						int gobj_idx;
-						gobj_idx=(int)gctrl_worp_idx_search(app,app.plyIdx,(short)((touch_x_w/MAP_CHIP_DOT)*MAP_CHIP_DOT),(short)((touch_y_w/MAP_CHIP_DOT)*MAP_CHIP_DOT));
+						gobj_idx=gctrl_worp_idx_search(app,app.plyIdx,(short)(touch_x_w/MAP_CHIP_DOT*MAP_CHIP_DOT),(short)(touch_y_w/MAP_CHIP_DOT*MAP_CHIP_DOT));
 						if(gobj_idx>=0)
 						{
 							
 							// Warp objects are reported as 1000+index, which keeps them apart from
 							// character hit results.
-							chrHitChkResult=(int)(1000+gobj_idx);
+							chrHitChkResult=1000+gobj_idx;
 							
 						}
 					}
@@ -1137,7 +1137,7 @@ void touch_pos_chg_key(GameLib app,ref int mjoy,int spd)
 		}
 		else if(hit_map >= app.atrWlk[1])
 		{
-			chrHitChkResult=(int)9999;
+			chrHitChkResult=9999;
 		}
 		GSYS.next_map_old_set(app.gchr_x[app.plyIdx],app.gchr_y[app.plyIdx]);
 		if(app.ply_next_pos_set_wait <=0)

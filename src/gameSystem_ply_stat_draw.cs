@@ -189,12 +189,12 @@ public partial class gameSystem
 				_tbl = 0xff0000;
 			}
 			if(japan){
-				__setColor(app, (int)_tbl);
+				__setColor(app, _tbl);
 				draw_kazu_str_sub(app,max ,1, x+596,y+KEY_DIR_1, 1, 8, KEY_DIR_2);
 				drawString_sub(app,"/",x+596-80+3,y+KEY_DIR_1,8,KEY_DIR_2);
 				draw_kazu_str_sub(app,hp ,1, x+596-80-16,y+KEY_DIR_1, 1, 8, KEY_DIR_2);
 			}else{
-				__setColor(app, (int)_tbl);
+				__setColor(app, _tbl);
 				draw_kazu_str_sub(app, max, 1, -4+x+596, y + KEY_DIR_1, 1, 8, KEY_DIR_2);
 				drawString_sub(app,"/",-4+x+596-80+3,y+KEY_DIR_1,8,KEY_DIR_2);
 				draw_kazu_str_sub(app, hp, 1, -4+x+596-80-16, y + KEY_DIR_1, 1, 8, KEY_DIR_2);
@@ -206,12 +206,12 @@ public partial class gameSystem
 				_tbl = 0xffffff;
 			}
 			if(japan){
-				__setColor(app, (int)_tbl);
+				__setColor(app, _tbl);
 				draw_kazu_str_sub(app,sp_max ,1, x+596,y+KEY_DIR_1+KEY_DIR_24, 1, 8, KEY_DIR_2);
 				drawString_sub(app,"/",x+596-80+3,y+KEY_DIR_1+KEY_DIR_24,8,KEY_DIR_2);
 				draw_kazu_str_sub(app,sp ,1, x+596-80-16,y+KEY_DIR_1+KEY_DIR_24, 1, 8, KEY_DIR_2);
 			}else{
-				__setColor(app, (int)_tbl);
+				__setColor(app, _tbl);
 				draw_kazu_str_sub(app, sp_max, 1, x+596-4, y+KEY_DIR_1+KEY_DIR_24, 1, 8, KEY_DIR_2);
 				drawString_sub(app,"/",x+596-4-80+3,y+KEY_DIR_1+KEY_DIR_24,8,KEY_DIR_2);
 				draw_kazu_str_sub(app, sp, 1, x+596-4-80-16, y+KEY_DIR_1+KEY_DIR_24, 1, 8, KEY_DIR_2);
@@ -258,12 +258,12 @@ public partial class gameSystem
 			}else if(max/5 > hp){
 				_tbl = 0xff0000;
 			}
-			__setColor(app, (int)_tbl);
+			__setColor(app, _tbl);
 			draw_kazu_str_sub(app,hp ,1, x+210,y+KEY_DIR_MENU-10, 1, 8, KEY_DIR_2);
 			if(_tbl != 0x949494){
 				_tbl = 0xffffff;
 			}
-			__setColor(app, (int)_tbl);
+			__setColor(app, _tbl);
 			draw_kazu_str_sub(app,sp ,1, x+210,y+KEY_DIR_MENU+KEY_DIR_16-10, 1, 8, KEY_DIR_2);
 
 			__setColor(app, 0xffffff);
@@ -342,12 +342,12 @@ public partial class gameSystem
 			}else if(max/5 > hp){
 				_tbl = 0xff0000;
 			}
-			__setColor(app, (int)_tbl);
+			__setColor(app, _tbl);
 			draw_kazu_str_sub(app,hp ,1, x+85,y+66, 1, 8, 13);
 			if(_tbl != 0x949494){
 				_tbl = 0xffffff;
 			}
-			__setColor(app, (int)_tbl);
+			__setColor(app, _tbl);
 			draw_kazu_str_sub(app,sp ,1, x+85,y+66+KEY_DIR_12, 1, 8, 13);
 			setFont(0,KEY_DIR_10);
 		}
@@ -431,8 +431,8 @@ public partial class gameSystem
 						// The number is the turns left, the stat's max count minus its current
 						// counter.
 						draw_kazu_img_sub(app,
-							(int)(app.btl_stat_chk_max_cnt[party_idx][KEY_DIR_2]-app.btl_chr_stat_counter[party_idx][KEY_DIR_2]),1,
-							(int)(x+1+((cnt%4)*KEY_DIR_13)+KEY_DIR_13),(int)(y+KEY_DIR_23-((cnt/4)*KEY_DIR_13)),65,65,0, 1, KEY_DIR_2);
+							app.btl_stat_chk_max_cnt[party_idx][KEY_DIR_2]-app.btl_chr_stat_counter[party_idx][KEY_DIR_2],1,
+							x+1+(cnt%4*KEY_DIR_13)+KEY_DIR_13,y+KEY_DIR_23-(cnt/4*KEY_DIR_13),65,65,0, 1, KEY_DIR_2);
 					}
 				}
 				_off = 0;
@@ -517,11 +517,11 @@ public partial class gameSystem
 				if(app.scr_hensu[1700+i] != -1){
 					// The low byte plus 115 is the item_dat_tbl row. The high byte is the id
 					// passed to get_wep_param.
-					k = (short)(((int)(app.scr_hensu[1700+i])&0x0ff)+115);
+					k = (short)((app.scr_hensu[1700+i]&0x0ff)+115);
 					if(((item_dat_tbl[k][0])&j) != 0){
 						
 						/* 装備品としてチェック */
-						if((soubi_chr == -1)||(((item_dat_tbl[k][3])&(1 << (int)soubi_chr)) != 0)){
+						if((soubi_chr == -1)||((item_dat_tbl[k][3]&(1 << soubi_chr)) != 0)){
 
 						/* 合成の素材でないものリストアップ */
 						if(get_wep_param(app,(short)(((app.scr_hensu[1700+i])>>8)&0x0ff),15) == 0){
@@ -543,7 +543,7 @@ public partial class gameSystem
 					if(((item_dat_tbl[i][0])&j) != 0){
 
 						/* 装備品としてチェック */
-						if((soubi_chr == -1)||(((item_dat_tbl[i][3])&(1 << (int)soubi_chr)) != 0)){
+						if((soubi_chr == -1)||((item_dat_tbl[i][3]&(1 << soubi_chr)) != 0)){
 						app.have_item_list[app.have_item_list_max++] = (short)i;
 						}
 					}
@@ -567,7 +567,7 @@ public partial class gameSystem
 			/* 所持数＞０のアイテムを表示 */
 			for(i = 0;i < get_now_wep_have_max(app);i++){
 				if(app.scr_hensu[1700+i] != -1){
-					k = (short)(((int)(app.scr_hensu[1700+i])&0x0ff)+115);
+					k = (short)((app.scr_hensu[1700+i]&0x0ff)+115);
 					if(((item_dat_tbl[k][0])&j) != 0){
 						
 						/* 装備品としてチェック */
@@ -800,12 +800,12 @@ public partial class gameSystem
 		// returns -1, as does a -1 entry.
 		if(img_no < 20){
 			if((img_no >= 16)||(key_work2[img_no].Length <= pal_ofs)){return -1;}
-			return (int)(key_work2[img_no][pal_ofs]);
+			return key_work2[img_no][pal_ofs];
 		}
 
 		img_no = img_no-20;
 		if((10 <= img_no)||(key_work1[img_no].Length <= pal_ofs)){return -1;}
-		return (int)(key_work1[img_no][pal_ofs]);
+		return key_work1[img_no][pal_ofs];
 
 	} // private int bos_pal_num_get(GameLib app,int img_no,int pal_ofs)* @dc
 

@@ -425,26 +425,26 @@ public partial class gameSystem
                 ang += 360;
             }
 
-            e_pos[0] = (int)hosu[0];
-            e_pos[1] = (int)hosu[1];
+            e_pos[0] = hosu[0];
+            e_pos[1] = hosu[1];
             spr_rotate2(ang, x + (w >> 1), y + (h >> 1), e_pos);
             hosu[0] = e_pos[0];
             hosu[1] = e_pos[1];
 
-            e_pos[0] = (int)hosu[2];
-            e_pos[1] = (int)hosu[3];
+            e_pos[0] = hosu[2];
+            e_pos[1] = hosu[3];
             spr_rotate2(ang, x + (w >> 1), y + (h >> 1), e_pos);
             hosu[2] = e_pos[0];
             hosu[3] = e_pos[1];
 
-            e_pos[0] = (int)hosu[4];
-            e_pos[1] = (int)hosu[5];
+            e_pos[0] = hosu[4];
+            e_pos[1] = hosu[5];
             spr_rotate2(ang, x + (w >> 1), y + (h >> 1), e_pos);
             hosu[4] = e_pos[0];
             hosu[5] = e_pos[1];
 
-            e_pos[0] = (int)hosu[6];
-            e_pos[1] = (int)hosu[7];
+            e_pos[0] = hosu[6];
+            e_pos[1] = hosu[7];
             spr_rotate2(ang, x + (w >> 1), y + (h >> 1), e_pos);
             hosu[6] = e_pos[0];
             hosu[7] = e_pos[1];
@@ -694,7 +694,7 @@ public partial class gameSystem
     private int get_i_data_buff(byte[] buff, int pos)
     {
         // Little-endian: bytes 01 00 00 00 read as 1. The top byte carries the sign.
-        return (int)((buff[pos + 0] & 0xff) + ((buff[pos + 1] & 0xff) << 8) + ((buff[pos + 2] & 0xff) << 16) + (buff[pos + 3] << 24));
+        return (buff[pos + 0] & 0xff) + ((buff[pos + 1] & 0xff) << 8) + ((buff[pos + 2] & 0xff) << 16) + (buff[pos + 3] << 24);
     }
 
     private void set_i_data_buff(int data, byte[] buff, int pos)
@@ -823,7 +823,7 @@ public partial class gameSystem
         {
             app.sysTim++;
             // curTim cycles 0, 1, 2 on successive dialog frames.
-            app.curTim = (int)(app.sysTim % 3);
+            app.curTim = app.sysTim % 3;
 
 
             if (gameLibWork.game_end_flg > 2)
@@ -1088,7 +1088,7 @@ public partial class gameSystem
         gcam.camera.orthographicSize = camera.pixelHeight / 2;
         gcam.transform.position = new Vector3(camera.pixelWidth / 2, camera.pixelHeight / 2, 3000);
 
-        setClip2(0, 0, (int)camera.pixelWidth, (int)camera.pixelHeight);
+        setClip2(0, 0, camera.pixelWidth, camera.pixelHeight);
     }
 
     public void capture_draw_end()
@@ -1120,7 +1120,7 @@ public partial class gameSystem
         gcam.camera.orthographicSize = screen_height / 2;
         gcam.transform.position = new Vector3(screen_width / 2, screen_height / 2, 3000);
 
-        setClip((int)0, (int)0, (int)screen_width, (int)screen_height);
+        setClip(0, 0, screen_width, screen_height);
     }
 
     public void screen_capture_delete()
@@ -1200,7 +1200,7 @@ public partial class gameSystem
         {
             int x = (int)(view_x + 4);
             // The banner is placed 100 device pixels above the bottom edge.
-            int y = (int)(camera.pixelHeight - 100);
+            int y = camera.pixelHeight - 100;
 
             news_flg = 1;
             Binding.priritec_plugin_reset();

@@ -54,23 +54,23 @@ public partial class gameSystem {
 			app.scr_hensu[80] = app.scr_hensu[2882];
 			j = 0;
 			for (i = 0; i < 7; i++) {
-				if ((int)app.scr_hensu[2882] != i) {
+				if (app.scr_hensu[2882] != i) {
 					array2[j++] = i;
 				}
 			}
 			// The second position is drawn from the six entries that skip the start, so it never
 			// equals scr_hensu[2882].
-			app.scr_hensu[2886] = (short)array2[srnd_i(app, (long)j)];
+			app.scr_hensu[2886] = (short)array2[srnd_i(app, j)];
 			app.scr_hensu[2883] = (short)array[num];
 		}
 		if (init_flg == 0) {
 			// Tile coordinates from the table are scaled by 60 to pixels, so tile 5 gives 300; the
 			// two copies of each coordinate are written together.
-			app.scr_hensu[294] = (app.scr_hensu[296] = (short)(rand_map_start_end_pos[(int)app.scr_hensu[2883], (int)app.scr_hensu[2882] * 2] * 60));
-			app.scr_hensu[295] = (app.scr_hensu[297] = (short)(rand_map_start_end_pos[(int)app.scr_hensu[2883], (int)app.scr_hensu[2882] * 2 + 1] * 60));
-			app.scr_hensu[79] = (short)map_stop_area_chk(app, (int)app.scr_hensu[294], (int)app.scr_hensu[295]);
-			app.worpPosX = (int)app.scr_hensu[294];
-			app.worpPosY = (int)app.scr_hensu[295];
+			app.scr_hensu[294] = app.scr_hensu[296] = (short)(rand_map_start_end_pos[app.scr_hensu[2883], app.scr_hensu[2882] * 2] * 60);
+			app.scr_hensu[295] = app.scr_hensu[297] = (short)(rand_map_start_end_pos[app.scr_hensu[2883], app.scr_hensu[2882] * 2 + 1] * 60);
+			app.scr_hensu[79] = (short)map_stop_area_chk(app, app.scr_hensu[294], app.scr_hensu[295]);
+			app.worpPosX = app.scr_hensu[294];
+			app.worpPosY = app.scr_hensu[295];
 		}
 		else if (init_flg == 1) {
 			// Clearing scr_hensu[86] here sets num3, which skips the map name refresh at the end.
@@ -80,7 +80,7 @@ public partial class gameSystem {
 				num3 = 1;
 				// The best floor for scr_hensu[97] == 3 is stored one-based and only while below
 				// 500.
-				if (app.scr_hensu[97] == 3 && (int)(app.scr_hensu[89] + 1) > (int)app.scr_hensu[2884] && (int)(app.scr_hensu[89] + 1) < 500) {
+				if (app.scr_hensu[97] == 3 && (app.scr_hensu[89] + 1) > app.scr_hensu[2884] && (app.scr_hensu[89] + 1) < 500) {
 					app.scr_hensu[2884] = (short)(app.scr_hensu[89] + 1);
 				}
 			}
@@ -91,13 +91,13 @@ public partial class gameSystem {
 				if (app.scr_flg[102] != 0) {
 					j = 0;
 					for (i = 1; i < 3; i++) {
-						if ((int)app.scr_hensu[89] % rand_map_nanido_max[(int)app.scr_hensu[97]] + i < rand_map_nanido_max[(int)app.scr_hensu[97]]) {
-							array3[j++] = (int)(app.scr_hensu[89] + (short)i);
+						if (app.scr_hensu[89] % rand_map_nanido_max[app.scr_hensu[97]] + i < rand_map_nanido_max[app.scr_hensu[97]]) {
+							array3[j++] = app.scr_hensu[89] + (short)i;
 						}
 					}
 					for (i = 1; i < 3; i++) {
-						if ((int)app.scr_hensu[89] % rand_map_nanido_max[(int)app.scr_hensu[97]] - i >= 0) {
-							array3[j++] = (int)app.scr_hensu[89] - i;
+						if (app.scr_hensu[89] % rand_map_nanido_max[app.scr_hensu[97]] - i >= 0) {
+							array3[j++] = app.scr_hensu[89] - i;
 						}
 					}
 					app.scr_hensu[89] = (short)array3[srnd(app) % j];
@@ -105,10 +105,10 @@ public partial class gameSystem {
 				else {
 					app.scr_hensu[89] += 1;
 				}
-				app.worpMap = (short)((int)app.scr_hensu[299] << 2);
-				app.worpPosX = rand_map_start_end_pos[(int)app.scr_hensu[2883], (int)app.scr_hensu[2882] * 2] * 60;
-				app.worpPosY = rand_map_start_end_pos[(int)app.scr_hensu[2883], (int)app.scr_hensu[2882] * 2 + 1] * 60;
-				app.worpMuki = (int)app.gchr_muki[app.plyIdx];
+				app.worpMap = (short)(app.scr_hensu[299] << 2);
+				app.worpPosX = rand_map_start_end_pos[app.scr_hensu[2883], app.scr_hensu[2882] * 2] * 60;
+				app.worpPosY = rand_map_start_end_pos[app.scr_hensu[2883], app.scr_hensu[2882] * 2 + 1] * 60;
+				app.worpMuki = app.gchr_muki[app.plyIdx];
 				app.scr_hensu[79] = (short)map_stop_area_chk(app, app.worpPosX, app.worpPosY);
 				// num2 still holds the free-layout count from before the pick, so 1 means the last
 				// free layout was just taken and the mask starts over.
@@ -117,13 +117,13 @@ public partial class gameSystem {
 				}
 				// Reaching the last floor of a block sets scr_hensu[86], so the next call takes
 				// the branch that clears it.
-				i = (int)(app.scr_hensu[89] % rand_map_nanido_max[(int)app.scr_hensu[97]]);
-				if (i >= rand_map_nanido_max[(int)app.scr_hensu[97]] - 1) {
+				i = app.scr_hensu[89] % rand_map_nanido_max[app.scr_hensu[97]];
+				if (i >= rand_map_nanido_max[app.scr_hensu[97]] - 1) {
 					app.scr_hensu[86] = 1;
 				}
 				// Unlike the check above, this record only advances on floors that are multiples
 				// of 10.
-				if (app.scr_hensu[97] == 3 && (int)app.scr_hensu[89] > (int)app.scr_hensu[2884] && (int)app.scr_hensu[89] % 10 == 0) {
+				if (app.scr_hensu[97] == 3 && app.scr_hensu[89] > app.scr_hensu[2884] && app.scr_hensu[89] % 10 == 0) {
 					app.scr_hensu[2884] = app.scr_hensu[89];
 				}
 				if (app.scr_hensu[97] == 3) {
@@ -136,7 +136,7 @@ public partial class gameSystem {
 		if (num3 == 0) {
 			app.map_name_idx = -1;
 			app.map_name_cancel = 0;
-			map_name_chk(app, (int)app.scr_hensu[260]);
+			map_name_chk(app, app.scr_hensu[260]);
 		}
 		return;
 	}
@@ -159,13 +159,13 @@ public partial class gameSystem {
 	}
 
 	private void map_circle_draw(GameLib app) {
-		if (app.scr_hensu[299] > 2 && map_circle_tbl[(int)app.scr_hensu[299] - 3][0] != -1) {
-			int map_stop_area_chk2 = map_stop_area_chk(app, (int)app.gchr_x[app.v2_scr_chr], (int)app.gchr_y[app.v2_scr_chr]);
+		if (app.scr_hensu[299] > 2 && map_circle_tbl[app.scr_hensu[299] - 3][0] != -1) {
+			int map_stop_area_chk2 = map_stop_area_chk(app, app.gchr_x[app.v2_scr_chr], app.gchr_y[app.v2_scr_chr]);
 			int i;
-			for (i = 0; i < map_circle_tbl[(int)app.scr_hensu[299] - 3].Length; i++) {
+			for (i = 0; i < map_circle_tbl[app.scr_hensu[299] - 3].Length; i++) {
 				// An entry of 9999 matches every area; finding a match is flagged by setting the
 				// area to -1.
-				if ((int)map_circle_tbl[(int)app.scr_hensu[299] - 3][i] == map_stop_area_chk2 || (int)map_circle_tbl[(int)app.scr_hensu[299] - 3][i] == 9999) {
+				if (map_circle_tbl[app.scr_hensu[299] - 3][i] == map_stop_area_chk2 || map_circle_tbl[app.scr_hensu[299] - 3][i] == 9999) {
 					map_stop_area_chk2 = -1;
 					break;
 				}
@@ -175,8 +175,8 @@ public partial class gameSystem {
 				// 300.
 				int num = Iget_image_width(shared_data.all_img[9]) * 150 / 100;
 				int num2 = Iget_image_height(shared_data.all_img[9]) * 150 / 100;
-				int num3 = (int)(app.gchr_x[app.v2_scr_chr] + 30) - app.scr_x - num / 2 - screen_ofx;
-				int num4 = (int)(app.gchr_y[app.v2_scr_chr] + 30) - app.scr_y - num2 / 2 - screen_ofy;
+				int num3 = app.gchr_x[app.v2_scr_chr] + 30 - app.scr_x - num / 2 - screen_ofx;
+				int num4 = app.gchr_y[app.v2_scr_chr] + 30 - app.scr_y - num2 / 2 - screen_ofy;
 				// Four black bands cover the screen outside the image, each reaching 2 pixels into
 				// the image rectangle, and each is drawn only when that side of the image is on
 				// screen.
@@ -212,13 +212,13 @@ public partial class gameSystem {
 		int num2;
 		for (int i = 0; i < player_num_get(app); i++) {
 			for (int j = 0; j < 4; j++) {
-				int num3 = get_chr_wep_item_no(app, (int)app.scr_hensu[269 + i], j);
+				int num3 = get_chr_wep_item_no(app, app.scr_hensu[269 + i], j);
 				// Only equipped weapons with item numbers below 195 are checked for the KEY_DIR_2
 				// parameter.
 				if (num3 != -1 && num3 < 195) {
-					num2 = get_chr_wep_param_no(app, (int)app.scr_hensu[269 + i], j);
+					num2 = get_chr_wep_param_no(app, app.scr_hensu[269 + i], j);
 					if (get_wep_param(app, num2, KEY_DIR_2) != 0) {
-						item_soubi(app, soubi_idx[j], 9999, (int)app.scr_hensu[269 + i], -1, 0);
+						item_soubi(app, soubi_idx[j], 9999, app.scr_hensu[269 + i], -1, 0);
 					}
 				}
 			}
@@ -227,7 +227,7 @@ public partial class gameSystem {
 			if (app.scr_hensu[1700 + num] != -1) {
 				// Inventory entries keep the weapon parameter number in bits 8 to 15, so 0x1203
 				// gives 0x12.
-				num2 = (int)((short)(app.scr_hensu[1700 + num] >> 8 & 255));
+				num2 = (short)(app.scr_hensu[1700 + num] >> 8 & 255);
 				if (get_wep_param(app, num2, KEY_DIR_2) != 0) {
 					del_have_wep_item_list(app, num, 0);
 				}
@@ -304,44 +304,44 @@ public partial class gameSystem {
 							if (app.scr_hensu[260] >= KEY_DIR_20) {
 								if (gameSystem.japan) {
 									a = string.Format(
-									       "{0}{1}{2}階層",  map_str[(int)app.scr_hensu[260]],  rand_dun_str[(int)app.scr_hensu[97]],  get_str_large_num(app, (int)(app.scr_hensu[89] + 1), 1));
+									       "{0}{1}{2}階層",  map_str[app.scr_hensu[260]],  rand_dun_str[app.scr_hensu[97]],  get_str_large_num(app, app.scr_hensu[89] + 1, 1));
 								}
 								else {
 									a = string.Format(
-									       "{0}{1}{2} floor",  e_map_str[(int)app.scr_hensu[260]],  rand_dun_str[(int)app.scr_hensu[97]],  get_str_large_num(app, (int)(app.scr_hensu[89] + 1), 1));
+									       "{0}{1}{2} floor",  e_map_str[app.scr_hensu[260]],  rand_dun_str[app.scr_hensu[97]],  get_str_large_num(app, app.scr_hensu[89] + 1, 1));
 								}
 							}
 							else {
-								num = map_stop_area_chk(app, (int)app.gchr_x[app.plyIdx], (int)app.gchr_y[app.plyIdx]);
+								num = map_stop_area_chk(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]);
 								// When the area index is past the floor table, the stage text
 								// stays empty.
 								if (num < map_floor_tbl[app.map_name_floor_flg].Length) {
 									if (gameSystem.japan) {
 										if (map_floor_tbl[app.map_name_floor_flg][num] < 0) {
 											a = string.Format(
-											       "{0}地下{1}階",  map_str[(int)app.scr_hensu[260]],  get_str_large_num(app, (int)map_floor_tbl[app.map_name_floor_flg][num] * -1, 1));
+											       "{0}地下{1}階",  map_str[app.scr_hensu[260]],  get_str_large_num(app, map_floor_tbl[app.map_name_floor_flg][num] * -1, 1));
 										}
 										else {
 											a = string.Format(
-											       "{0}{1}階",  map_str[(int)app.scr_hensu[260]],  get_str_large_num(app, (int)map_floor_tbl[app.map_name_floor_flg][num], 1));
+											       "{0}{1}階",  map_str[app.scr_hensu[260]],  get_str_large_num(app, map_floor_tbl[app.map_name_floor_flg][num], 1));
 										}
 									}
 									else if (map_floor_tbl[app.map_name_floor_flg][num] < 0) {
 										a = string.Format(
-										       "{0}: underground floor {1}",  e_map_str[(int)app.scr_hensu[260]],  get_str_large_num(app, (int)map_floor_tbl[app.map_name_floor_flg][num] * -1, 1));
+										       "{0}: underground floor {1}",  e_map_str[app.scr_hensu[260]],  get_str_large_num(app, map_floor_tbl[app.map_name_floor_flg][num] * -1, 1));
 									}
 									else {
 										a = string.Format(
-										       "{0}: floor {1}",  e_map_str[(int)app.scr_hensu[260]],  get_str_large_num(app, (int)map_floor_tbl[app.map_name_floor_flg][num], 1));
+										       "{0}: floor {1}",  e_map_str[app.scr_hensu[260]],  get_str_large_num(app, map_floor_tbl[app.map_name_floor_flg][num], 1));
 									}
 								}
 							}
 						}
 						else if (japan) {
-							a = map_str[(int)app.scr_hensu[260]];
+							a = map_str[app.scr_hensu[260]];
 						}
 						else {
-							a = e_map_str[(int)app.scr_hensu[260]];
+							a = e_map_str[app.scr_hensu[260]];
 						}
 						string s;
 						if (japan) {
@@ -493,7 +493,7 @@ public partial class gameSystem {
 					num |= 16384;
 					__setColor(app, 16776960);
 				}
-				draw_win_cur_area(app, 170 + i * 312, 426, 310, 70, num, num2, 100, (long)(14 + i));
+				draw_win_cur_area(app, 170 + i * 312, 426, 310, 70, num, num2, 100, 14 + i);
 				if (japan) {
 					drawString_sub(app, array[i], 325 + i * 312, 450, 9);
 				}
@@ -540,9 +540,9 @@ public partial class gameSystem {
 		int day = now.Day;
 		// The last date is kept as a two-byte year at sys_save 75 and bytes for month and day at
 		// 77 and 78; a year of 0 means no date has been recorded, which counts as eligible.
-		int num = (int)bdat_get(app, app.sys_save, 75, 2);
-		int num2 = (int)app.sys_save[77];
-		int num3 = (int)app.sys_save[78];
+		int num = bdat_get(app, app.sys_save, 75, 2);
+		int num2 = app.sys_save[77];
+		int num3 = app.sys_save[78];
 		if (num != 0) {
 			System.DateTime d = new System.DateTime(num, num2, num3);
 			System.TimeSpan timeSpan = now - d;

@@ -176,7 +176,7 @@ public partial class gameSystem
 		app.scr_msg_win_put_flg = 0;
 		
 		app.msg_jmp_flg = 0;
-		app.msg_if_jyoken = ((short)(-1));
+		app.msg_if_jyoken = -1;
 		app.msg_jmp_x = app.msg_jmp_y = app.msg_jmp_muki = -1;
 		
 		app.ply_atr_now_eve_set_flg = true;
@@ -212,8 +212,8 @@ public partial class gameSystem
 	/// </summary>
 	int get_scr_code (GameLib app, int idx, int mode)
 	{
-		app.get_w = ((int)(app.scr_data [idx]) & 0xff);
-		app.get_w2 = ((int)(app.scr_data [(idx + 1)]) & 0xff);
+		app.get_w = app.scr_data [idx] & 0xff;
+		app.get_w2 = app.scr_data [idx + 1] & 0xff;
 		if (mode == 0) {
 			if (app.get_w == 255) {
 				if (app.get_w2 == 252) {
@@ -222,20 +222,20 @@ public partial class gameSystem
 			}
 			if ((app.get_w) != 255 && (app.get_w) >= 252) {
 				app.get_lidx = ((((app.get_w) & 3) * SYS_KEY_BUTTON_ON) + app.get_w2);
-				app.get_w = ((int)(app.scr_data [app.scr_label [app.get_lidx]]) & 0xff);
+				app.get_w = app.scr_data [app.scr_label [app.get_lidx]] & 0xff;
 			}
 		} else {
 			if ((app.get_w) != 255 && (app.get_w) >= 252) {
 				app.get_lidx = ((((app.get_w) & 3) * SYS_KEY_BUTTON_ON) + app.get_w2);
 				if (mode == 2)
 					return app.scr_label [app.get_lidx];
-				app.get_w = ((int)(app.scr_data [app.scr_label [app.get_lidx]]) & 0xff);
-				app.get_w = ((int)((app.get_w) + ((app.scr_data [app.scr_label [app.get_lidx] + 1]) & 0xff) * SYS_KEY_BUTTON_ON));
+				app.get_w = app.scr_data [app.scr_label [app.get_lidx]] & 0xff;
+				app.get_w = app.get_w + (app.scr_data [app.scr_label [app.get_lidx] + 1] & 0xff) * SYS_KEY_BUTTON_ON;
 				app.get_w &= 0xffff;
 			} else {
 				if (mode == 2)
 					return -1;
-				app.get_w = ((int)((app.get_w) + (app.get_w2) * SYS_KEY_BUTTON_ON));
+				app.get_w = app.get_w + app.get_w2 * SYS_KEY_BUTTON_ON;
 				app.get_w &= 0xffff;
 			}
 		}

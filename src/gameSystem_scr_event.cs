@@ -647,7 +647,7 @@ public partial class gameSystem {
             app.chr_mov_ply = 0;
             app.chr_mov_idx = 0;
             app.chr_mov_flg = 2;
-            app.chr_mov_num = (sbyte) app.plyIdx;
+            app.chr_mov_num = app.plyIdx;
             // Each step moves 60 / cel_move_cnt pixels, with integer division, so one 60-pixel
             // cell takes about cel_move_cnt steps.
             app.chr_mov_spd = (sbyte) (60 / cel_move_cnt);	/* ＣＥＬ単位移動数 */
