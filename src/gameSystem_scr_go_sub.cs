@@ -228,7 +228,7 @@ public partial class gameSystem
                                         // column 2 of that entry's uin_posi.
                                         app.sel_idx = (sbyte)int.Parse(this.sjis_to_unicode(app.scr_data, app.scr_msg_idx + 1, 1));
                                         app.scr_msg_idx += 2;
-                                        app.uin_posi[(int)app.sel_idx][2] = 0;
+                                        app.uin_posi[app.sel_idx][2] = 0;
                                     }
                                     else if (next == 75 || next == 78 || next == 66)
                                     {
@@ -694,7 +694,7 @@ public partial class gameSystem
                                         // lists are counted from the other end: with uin_cnt_max
                                         // 3, cursor 0 becomes choice 2.
                                         if (app.rnd_idx != -1)
-                                            app.sel_idx = (short)this.rnd_sel_tbl[app.rnd_idx][(int)app.sel_idx];
+                                            app.sel_idx = (short)this.rnd_sel_tbl[app.rnd_idx][app.sel_idx];
                                         else if (app.scr_msg_shop_msg_flg != 0 || app.yad_plate_flg != 0 && app.yad_plate_flg != 2)
                                             app.sel_idx = (short)(app.uin_cnt_max - 1 - app.sel_idx);
                                     }
@@ -970,7 +970,7 @@ public partial class gameSystem
                         {
                             if (gameSystem.code_analytics_value == 0)
                                 gameSystem.code_analytics_value = 1;
-                            this.analytics_send_idx(app, value, (long)gameSystem.code_analytics_value);
+                            this.analytics_send_idx(app, value, gameSystem.code_analytics_value);
                             gameSystem.code_analytics_value = 0;
                             target = -1;
                         }

@@ -101,7 +101,7 @@ public partial class gameSystem
 		// restore below therefore changes only this frame's positions, though scr_msg_user_y stays
 		// changed.
 		sbyte bk_scr_msg_up_flg = (sbyte)app.scr_msg_up_flg;
-		int bk_scr_msg_user_x = (int)app.scr_msg_user_x;
+		int bk_scr_msg_user_x = app.scr_msg_user_x;
 		if( app.scr_msg_shop_msg_flg == 0 )
         {
 	 		if( app.yad_plate_flg == 0 || app.yad_plate_flg == 2 )
@@ -150,7 +150,7 @@ public partial class gameSystem
         else if( app.scr_msg_user_x>=0 )
         {
 			px = ofx+app.scr_msg_user_x;
-			py = 456 + screen_ofy + (int)app.scr_msg_user_y;
+			py = 456 + screen_ofy + app.scr_msg_user_y;
 		}
         else if( app.scr_tbox_msg_flg != 0 )
         {
@@ -188,7 +188,7 @@ public partial class gameSystem
 								drawString_sub( app, "Coins owned", 750, -screen_ofy, 8 );
 							}
 							__setColor( app, 16777215 );		// 白色
-							draw_kazu_str_sub( app, (int)app.scr_hensu[255], 1, 1000-47, -screen_ofy, 1, 8, 16 );
+							draw_kazu_str_sub( app, app.scr_hensu[255], 1, 1000-47, -screen_ofy, 1, 8, 16 );
 							__setColor( app, 16759296 );		// オレンジ色
 							if( japan == true ) {
 								drawString_sub( app, "枚", 1000-24, -screen_ofy, 8 );
@@ -580,8 +580,8 @@ public partial class gameSystem
 		System.Text.StringBuilder bf_str = new System.Text.StringBuilder();
 		System.Text.StringBuilder f_str = new System.Text.StringBuilder();
 		int pos;
-		int bk_col = (int)shared_data.now_col;
-		int bk_huti = (int)app.huti_col;
+		int bk_col = shared_data.now_col;
+		int bk_huti = app.huti_col;
 		// Clamped to 9 so the colour fits the 4 bits between the bold and centring fields.
 		if( col_num > 9 ) col_num = 9;
 	    del_com_str( app, bf_str, f_str, base_str );

@@ -218,7 +218,7 @@ public partial class gameSystem {
                                         if ((((app.shop_mode == 0) || (app.shop_mode == 4)) || (app.shop_mode == 6)) || (app.shop_mode == 8)) {
                                             itm_no = app.shop_item_list[i];
                                             short dx = app.shop_buy_num_list[i];
-                                            chk_cnt = (int) (app.item_chk_cnt = dx);
+                                            chk_cnt = app.item_chk_cnt = dx;
                                             if ((this.item_dat_tbl[app.shop_item_list[i]][0] & 1) != 0) {
                                                 // Weapon item ids start at 0x73, so the first-skill
                                                 // table is indexed from zero by subtracting it.
@@ -335,36 +335,36 @@ public partial class gameSystem {
                                             for (i = 0; i < 0x73; i++) {
                                                 if ((app.scr_flg[660 + i] != 0) && ((this.item_dat_tbl[i][0] & 1) == 0)) {
                                                     if (japan) {
-                                                        app.menu_one_page_data[(int) app.mnuMax] = item_nam_tbl[i];
+                                                        app.menu_one_page_data[app.mnuMax] = item_nam_tbl[i];
                                                     } else {
-                                                        app.menu_one_page_data[(int) app.mnuMax] = e_item_nam_tbl[i];
+                                                        app.menu_one_page_data[app.mnuMax] = e_item_nam_tbl[i];
                                                     }
-                                                    app.shop_item_list[(int) app.mnuMax] = (short) i;
+                                                    app.shop_item_list[app.mnuMax] = (short) i;
                                                     if (this.item_price_tbl[i] >= 0) {
-                                                        app.shop_price_list[(int) app.mnuMax] = this.item_price_tbl[i] / 20;
-                                                        app.shop_price_list[(int) app.mnuMax] += (app.shop_price_list[(int) app.mnuMax] * num9) / 100;
+                                                        app.shop_price_list[app.mnuMax] = this.item_price_tbl[i] / 20;
+                                                        app.shop_price_list[app.mnuMax] += app.shop_price_list[app.mnuMax] * num9 / 100;
                                                     } else {
-                                                        app.shop_price_list[(int) app.mnuMax] = -1;
+                                                        app.shop_price_list[app.mnuMax] = -1;
                                                     }
-                                                    app.shop_buy_num_list[(int) app.mnuMax] = 0;
+                                                    app.shop_buy_num_list[app.mnuMax] = 0;
                                                     app.mnuMax++;
                                                 }
                                             }
                                             for (i = 0x73; i < 0x127; i++) {
                                                 if ((app.scr_flg[660 + i] != 0) && ((this.item_dat_tbl[i][0] & 1) == 0)) {
                                                     if (japan) {
-                                                        app.menu_one_page_data[(int) app.mnuMax] = item_nam_tbl[i];
+                                                        app.menu_one_page_data[app.mnuMax] = item_nam_tbl[i];
                                                     } else {
-                                                        app.menu_one_page_data[(int) app.mnuMax] = e_item_nam_tbl[i];
+                                                        app.menu_one_page_data[app.mnuMax] = e_item_nam_tbl[i];
                                                     }
-                                                    app.shop_item_list[(int) app.mnuMax] = (short) i;
+                                                    app.shop_item_list[app.mnuMax] = (short) i;
                                                     if (this.item_price_tbl[i] >= 0) {
-                                                        app.shop_price_list[(int) app.mnuMax] = this.item_price_tbl[i] / 5;
-                                                        app.shop_price_list[(int) app.mnuMax] += (app.shop_price_list[(int) app.mnuMax] * num9) / 100;
+                                                        app.shop_price_list[app.mnuMax] = this.item_price_tbl[i] / 5;
+                                                        app.shop_price_list[app.mnuMax] += app.shop_price_list[app.mnuMax] * num9 / 100;
                                                     } else {
-                                                        app.shop_price_list[(int) app.mnuMax] = -1;
+                                                        app.shop_price_list[app.mnuMax] = -1;
                                                     }
-                                                    app.shop_buy_num_list[(int) app.mnuMax] = 0;
+                                                    app.shop_buy_num_list[app.mnuMax] = 0;
                                                     app.mnuMax++;
                                                 }
                                             }
@@ -373,19 +373,19 @@ public partial class gameSystem {
                                             // skip the weapon bit test.
                                             for (i = 0; i < 31; i++) {
                                                 if (app.scr_flg[600 + i] != 0) {
-                                                    app.shop_item_list[(int) app.mnuMax] = (short) (i + 0x127);
+                                                    app.shop_item_list[app.mnuMax] = (short) (i + 0x127);
                                                     if (japan) {
-                                                        app.menu_one_page_data[(int) app.mnuMax] = item_nam_tbl[app.shop_item_list[(int) app.mnuMax]];
+                                                        app.menu_one_page_data[app.mnuMax] = item_nam_tbl[app.shop_item_list[app.mnuMax]];
                                                     } else {
-                                                        app.menu_one_page_data[(int) app.mnuMax] = e_item_nam_tbl[app.shop_item_list[(int) app.mnuMax]];
+                                                        app.menu_one_page_data[app.mnuMax] = e_item_nam_tbl[app.shop_item_list[app.mnuMax]];
                                                     }
-                                                    if (this.item_price_tbl[app.shop_item_list[(int) app.mnuMax]] >= 0) {
-                                                        app.shop_price_list[(int) app.mnuMax] = this.item_price_tbl[app.shop_item_list[(int) app.mnuMax]] / 5;
-                                                        app.shop_price_list[(int) app.mnuMax] += (app.shop_price_list[(int) app.mnuMax] * num9) / 100;
+                                                    if (this.item_price_tbl[app.shop_item_list[app.mnuMax]] >= 0) {
+                                                        app.shop_price_list[app.mnuMax] = this.item_price_tbl[app.shop_item_list[app.mnuMax]] / 5;
+                                                        app.shop_price_list[app.mnuMax] += app.shop_price_list[app.mnuMax] * num9 / 100;
                                                     } else {
-                                                        app.shop_price_list[(int) app.mnuMax] = -1;
+                                                        app.shop_price_list[app.mnuMax] = -1;
                                                     }
-                                                    app.shop_buy_num_list[(int) app.mnuMax] = 0;
+                                                    app.shop_buy_num_list[app.mnuMax] = 0;
                                                     app.mnuMax++;
                                                 }
                                             }
@@ -454,7 +454,7 @@ public partial class gameSystem {
                         // Page count is mnuMax/6 rounded up. The touch control returns a 1-based
                         // page, so 0 means no tap, and tapping the current page only resets the
                         // control.
-                        num = page_window_touch_ctrl(app, 480, 0xc3, num6, num7, ((((int) app.mnuMax) + 6) - 1) / 6, app.menu_idx_start / 6);
+                        num = page_window_touch_ctrl(app, 480, 0xc3, num6, num7, (app.mnuMax + 6 - 1) / 6, app.menu_idx_start / 6);
                         if (num > 0) {
                             if ((num - 1) != (app.menu_idx_start / 6)) {
                                 snd_req_sub(app, 13, 1);
@@ -573,7 +573,7 @@ public partial class gameSystem {
                                         }
                                         app.itemIdxSta = 0;
                                         app.itemIdx = 0;
-                                        dram_roll_init(2, 1, 300, 0x106, app.have_item_list, null, null, 300, 60, (int) app.have_item_list_max, 5, -2, 2);
+                                        dram_roll_init(2, 1, 300, 0x106, app.have_item_list, null, null, 300, 60, app.have_item_list_max, 5, -2, 2);
                                     }
                                 } else if ((app.shop_mode == 1) && (app.shop_price_list[app.menu_csr] < 0)) {
                                     snd_req_sub(app, 13, 1);
@@ -605,7 +605,7 @@ public partial class gameSystem {
                                         }
                                         app.itemIdxSta = 0;
                                         app.itemIdx = 0;
-                                        dram_roll_init(2, 1, 300, 0x106, app.have_item_list, null, null, 300, 60, (int) app.have_item_list_max, 5, -2, 2);
+                                        dram_roll_init(2, 1, 300, 0x106, app.have_item_list, null, null, 300, 60, app.have_item_list_max, 5, -2, 2);
                                         break;
                                     }
                                 } else if (((app.shop_mode == 8) && (sint_get(app, app.kakin_hensu, 0) >= app.shop_price_list[app.menu_csr])) && (get_have_item_num(app, app.shop_item_list[app.menu_csr], 0) < kakin_item_para[app.menu_csr, 4])) {
@@ -634,7 +634,7 @@ public partial class gameSystem {
                                         }
                                         app.itemIdxSta = 0;
                                         app.itemIdx = 0;
-                                        dram_roll_init(2, 1, 300, 0x106, app.have_item_list, null, null, 300, 60, (int) app.have_item_list_max, 5, -2, 2);
+                                        dram_roll_init(2, 1, 300, 0x106, app.have_item_list, null, null, 300, 60, app.have_item_list_max, 5, -2, 2);
                                         break;
                                     }
                                 }

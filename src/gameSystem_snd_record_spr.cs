@@ -520,7 +520,7 @@ public partial class gameSystem
     private void data_move_byte2byte(sbyte[] dbuf, sbyte[] sbuf, int dofs, int sofs, int size)
 	{
 		for(int i = sofs; i < sofs + size; i++)
-			dbuf[dofs++] = (sbyte)sbuf[i];
+			dbuf[dofs++] = sbuf[i];
 	}
 
 	private void data_move_short2byte(sbyte[] bbuf, short[] sbuf, int bofs, int sofs, int size)
@@ -528,16 +528,16 @@ public partial class gameSystem
 		for(int i = sofs; i < sofs + size; i++){
 			// Each short becomes two bytes, low byte first, and size counts shorts. For example,
 			// 0x1234 becomes 0x34, 0x12.
-			bbuf[bofs++] = (sbyte)(((int)sbuf[i] >> 0) & 0xFF);
-			bbuf[bofs++] = (sbyte)(((int)sbuf[i] >> 8) & 0xFF);
+			bbuf[bofs++] = (sbyte)((sbuf[i] >> 0) & 0xFF);
+			bbuf[bofs++] = (sbyte)((sbuf[i] >> 8) & 0xFF);
 		}
 	}
 
 	private void data_move_byte2short(short[] sbuf, sbyte[] bbuf, int sofs, int bofs, int size)
 	{
 		for(int i = sofs; i < sofs + size; i++)
-			sbuf[i] = (short)((((int)bbuf[bofs++] & 0xFF) << 0) +
-							  (((int)bbuf[bofs++] & 0xFF) << 8));
+			sbuf[i] = (short)(((bbuf[bofs++] & 0xFF) << 0) +
+							  ((bbuf[bofs++] & 0xFF) << 8));
 	}
 	
 	//下位呼び出し

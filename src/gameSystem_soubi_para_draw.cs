@@ -64,15 +64,15 @@ public partial class gameSystem
                             int g = 0;
                             int b = 0;
                             int rgb = 0;
-                            r = (top_msg_col_tbl[(int)app.top_msg_tbl[i][3]] >> KEY_DIR_2) & 255;
+                            r = (top_msg_col_tbl[app.top_msg_tbl[i][3]] >> KEY_DIR_2) & 255;
                             // The shifts used to split the channels must match how top_msg_col_tbl
                             // packs them, and the same shifts repack them below.
                             r *= KEY_DIR_19;
                             r /= 100;
-                            g = (top_msg_col_tbl[(int)app.top_msg_tbl[i][3]] >> 8) & 255;
+                            g = (top_msg_col_tbl[app.top_msg_tbl[i][3]] >> 8) & 255;
                             g *= KEY_DIR_19;
                             g /= 100;
-                            b = (top_msg_col_tbl[(int)app.top_msg_tbl[i][3]]) & 255;
+                            b = top_msg_col_tbl[app.top_msg_tbl[i][3]] & 255;
                             b *= KEY_DIR_19;
                             b /= 100;
                             rgb = (r << KEY_DIR_2) | (g << 8) | b;
@@ -89,15 +89,15 @@ public partial class gameSystem
                                 int g = 0;
                                 int b = 0;
                                 int rgb = 0;
-                                r = (top_msg_col_tbl[(int)app.top_msg_tbl[i][3]] >> KEY_DIR_2) & 255;
+                                r = (top_msg_col_tbl[app.top_msg_tbl[i][3]] >> KEY_DIR_2) & 255;
                                 // Integer scaling rounds down, e.g. a channel of 200 becomes 200 *
                                 // 66 / 100 = 132.
                                 r *= 66;
                                 r /= 100;
-                                g = (top_msg_col_tbl[(int)app.top_msg_tbl[i][3]] >> 8) & 255;
+                                g = (top_msg_col_tbl[app.top_msg_tbl[i][3]] >> 8) & 255;
                                 g *= 66;
                                 g /= 100;
-                                b = (top_msg_col_tbl[(int)app.top_msg_tbl[i][3]]) & 255;
+                                b = top_msg_col_tbl[app.top_msg_tbl[i][3]] & 255;
                                 b *= 66;
                                 b /= 100;
                                 rgb = (r << KEY_DIR_2) | (g << 8) | b;
@@ -106,7 +106,7 @@ public partial class gameSystem
                             }
                             else
                             {
-                                __setColor(app, top_msg_col_tbl[(int)app.top_msg_tbl[i][3]]);
+                                __setColor(app, top_msg_col_tbl[app.top_msg_tbl[i][3]]);
                             }
                         }
                         if (app.scr_flg[179] == 1)
@@ -124,7 +124,7 @@ public partial class gameSystem
                             fillRectRGB(osx, app.top_msg_tbl[i][1] - 4, w, KEY_DIR_30, 0 | ((d & 255) << KEY_DIR_10), 0, 1);
                         }
                         setFont(0, KEY_DIR_18);
-                        drawString_sub(app, get_pname_chg(app, app.top_msg[(int)app.top_msg_tbl[i][2]]), (int)app.top_msg_tbl[i][0], (int)app.top_msg_tbl[i][1], pos);
+                        drawString_sub(app, get_pname_chg(app, app.top_msg[app.top_msg_tbl[i][2]]), app.top_msg_tbl[i][0], app.top_msg_tbl[i][1], pos);
                         setFont(0, KEY_DIR_10);
                         if (app.rireki_disp_flg == 0)
                         {
@@ -232,7 +232,7 @@ public partial class gameSystem
 
     private int skl_pos_dat_get(GameLib app, int idx)
     {
-        return (int)app.scr_hensu[SYS_KEY_BUTTON_MOVE + app.scr_hensu[269 + idx]];
+        return app.scr_hensu[SYS_KEY_BUTTON_MOVE + app.scr_hensu[269 + idx]];
     }
 
     /// <summary>
@@ -380,21 +380,21 @@ public partial class gameSystem
                             // In battle, a skill whose column 8 is 231 replaces its third line
                             // with a cost. The cost is the value read by sint_get at 308 times
                             // column 11 / 100, e.g. 5000 * 10 / 100 = 500.
-                            if (skill_data_tbl[(int)app.have_item_list[app.itemIdx]][8]
+                            if (skill_data_tbl[app.have_item_list[app.itemIdx]][8]
                                 == 231 && y == 2)
                             {
                                 if (japan)
                                 {
                                     drawString_sub(app, "現在の消費額："
                                         + get_str_large_num(app, sint_get(app, app.scr_hensu, 308)
-                                        * skill_data_tbl[(int)app.have_item_list[app.itemIdx]][11]
+                                        * skill_data_tbl[app.have_item_list[app.itemIdx]][11]
                                         / 100, 1), 220, 68 + y * KEY_DIR_14, 8);
                                 }
                                 else
                                 {
                                     drawString_sub(app, "Current amount used: "
                                         + get_str_large_num(app, sint_get(app, app.scr_hensu, 308)
-                                        * skill_data_tbl[(int)app.have_item_list[app.itemIdx]][11]
+                                        * skill_data_tbl[app.have_item_list[app.itemIdx]][11]
                                         / 100, 1), 220, 68 + y * KEY_DIR_14, 8);
                                 }
                             }

@@ -251,7 +251,7 @@ public partial class gameSystem {
 	public int sys_key_buff_idx_chg()
 	{
 		int	ret;
-		ret = (int)sys_key_buff_idx;
+		ret = sys_key_buff_idx;
 		// Toggles between buffers 0 and 1 and returns the one in use before the toggle.
 		sys_key_buff_idx = (sys_key_buff_idx+1)&1;
 		return	ret;
@@ -699,9 +699,9 @@ public partial class gameSystem {
 					// The off bit is cleared in both buffers so that a release recorded earlier in
 					// the frame cannot cancel this press. The on bit goes only into the current
 					// buffer.
-					sys_off_key_buff[(int)sys_key_buff_idx] &= ~key_idx_flg_tbl[key_idx];
-					sys_off_key_buff[(int)((sys_key_buff_idx+1)&1)] &= ~key_idx_flg_tbl[key_idx];
-					sys_on_key_buff[(int)sys_key_buff_idx] |= key_idx_flg_tbl[key_idx];
+					sys_off_key_buff[sys_key_buff_idx] &= ~key_idx_flg_tbl[key_idx];
+					sys_off_key_buff[(sys_key_buff_idx+1)&1] &= ~key_idx_flg_tbl[key_idx];
+					sys_on_key_buff[sys_key_buff_idx] |= key_idx_flg_tbl[key_idx];
 					last_sys_key_buff[move_posi_idx] = key_idx_flg_tbl[key_idx];
 					sys_button_set_idx[key_idx] = SYS_KEY_BUTTON_ON;
 					return;
@@ -742,10 +742,10 @@ public partial class gameSystem {
 			// Column 4 of the touch slot holds the key that was last touched. If the finger is now
 			// over a different area, that key is released.
 			if( touch_posi_work[move_posi_idx,4] != hit_idx ){
-				move_idx = (int)touch_posi_work[move_posi_idx,4];
+				move_idx = touch_posi_work[move_posi_idx,4];
 			}
 		}else{
-			move_idx = (int)touch_posi_work[move_posi_idx,4];
+			move_idx = touch_posi_work[move_posi_idx,4];
 
 			// A touch that started on KEY_DIR_MOVE keeps tracking it after leaving its area.
 			if( move_idx != KEY_DIR_MOVE )
@@ -799,7 +799,7 @@ public partial class gameSystem {
 								key_on_proc_ana( key_idx, SYS_KEY_BUTTON_OFF );
 								break;
 							}
-							sys_off_key_buff[(int)sys_key_buff_idx] |= key_idx_flg_tbl[key_idx]
+							sys_off_key_buff[sys_key_buff_idx] |= key_idx_flg_tbl[key_idx]
 																		| last_sys_key_buff[move_posi_idx];
 							last_sys_key_buff[move_posi_idx] = 0;
 							sys_button_set_idx[key_idx] = -1;
@@ -839,7 +839,7 @@ public partial class gameSystem {
 				key_on_proc_ana( key_idx, SYS_KEY_BUTTON_OFF );
 				break;
 			}
-			sys_off_key_buff[(int)sys_key_buff_idx] |= key_idx_flg_tbl[key_idx]
+			sys_off_key_buff[sys_key_buff_idx] |= key_idx_flg_tbl[key_idx]
 														| last_sys_key_buff[move_posi_idx];
 			last_sys_key_buff[move_posi_idx] = 0;
 			sys_button_set_idx[key_idx] = -1;
@@ -862,7 +862,7 @@ public partial class gameSystem {
 					if( ((key_idx_flg_tbl[key_idx] & _KEY_DIR_MOVE) != 0 )
 					||  (sys_button_set_idx[key_idx] != -1 && (sys_button_set_idx[key_idx] & SYS_KEY_BUTTON_MOVE) != 0) ){
 
-						sys_on_key_buff[(int)sys_key_buff_idx] |= key_idx_flg_tbl[key_idx];
+						sys_on_key_buff[sys_key_buff_idx] |= key_idx_flg_tbl[key_idx];
 						last_sys_key_buff[move_posi_idx] = key_idx_flg_tbl[key_idx];
 						sys_button_set_idx[key_idx] = SYS_KEY_BUTTON_MOVE;
 						sys_button_set_move[key_idx,2,0] = x;
@@ -934,7 +934,7 @@ public partial class gameSystem {
 
 		if( hit_idx == -1 ){
 			// Falls back to the key that this touch last held.
-			hit_idx = (int)sys_buton_old_posi[move_posi_idx,2];
+			hit_idx = sys_buton_old_posi[move_posi_idx,2];
 		}
 
 		if( hit_idx == -1 ){
@@ -986,7 +986,7 @@ public partial class gameSystem {
 						key_on_proc_ana( key_idx, SYS_KEY_BUTTON_OFF );
 						break;
 					}
-					sys_off_key_buff[(int)sys_key_buff_idx] |= key_idx_flg_tbl[key_idx]
+					sys_off_key_buff[sys_key_buff_idx] |= key_idx_flg_tbl[key_idx]
 																| last_sys_key_buff[move_posi_idx];
 					last_sys_key_buff[move_posi_idx] = 0;
 					sys_button_set_idx[key_idx] = -1;
@@ -1024,7 +1024,7 @@ public partial class gameSystem {
 					key_on_proc_ana( key_idx, SYS_KEY_BUTTON_OFF );
 					break;
 				}
-				sys_off_key_buff[(int)sys_key_buff_idx] |= key_idx_flg_tbl[key_idx]
+				sys_off_key_buff[sys_key_buff_idx] |= key_idx_flg_tbl[key_idx]
 															| last_sys_key_buff[move_posi_idx];
 				last_sys_key_buff[move_posi_idx] = 0;
 				sys_button_set_idx[key_idx] = -1;

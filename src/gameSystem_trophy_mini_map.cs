@@ -524,7 +524,7 @@ public partial class gameSystem
                     switch (name[i]) {
                         case 'P': // hero name
                             i++;
-                            param = (int)int.Parse(name.Substring(i, 1));
+                            param = int.Parse(name.Substring(i, 1));
 
                             // If n is out of range, s still holds "%", so "%P7" becomes just "%"
                             // and the P and the digit are dropped.
@@ -535,7 +535,7 @@ public partial class gameSystem
 
                         case 'I': // hero name
                             i++;
-                            param = (int)int.Parse(name.Substring(i, 1));
+                            param = int.Parse(name.Substring(i, 1));
                             if( param < app.player_max ) {
                                 param = app.scr_hensu[269 + param];
                                 s = app.ply_name_tbl[param];
@@ -688,7 +688,7 @@ public partial class gameSystem
                     i++;
                     if( name[i] == 'P' ){
                         i++;
-                        param = (int)int.Parse( name.Substring( i, 1 ) );
+                        param = int.Parse( name.Substring( i, 1 ) );
                     }
                     if( app.title_jump == 0 && param <= app.scr_hensu[ KEY_DIR_17 ] ){
                         if( param < 4 ){
