@@ -40,14 +40,14 @@ public partial class gameSystem
 	/// </summary>
 	private int cock_wrt(gameSystem.GameLib app, int flg)
 	{
-		int num = 0;
+		int drawn = 0;
 		// Cleared at the start so that only bits set by calls during this frame get merged into
 		// the result at the end.
 		app.clrDrw = 0;
 		app.draw_name_flg = false;
 		if ((flg & 1) != 0)
 		{
-			num |= 1;
+			drawn |= 1;
 		}
 		if ((flg & 2) != 0)
 		{
@@ -74,9 +74,9 @@ public partial class gameSystem
 			if ((flg & 8) != 0)
 			{
 				flg &= -9;
-				num |= 8;
+				drawn |= 8;
 			}
-			num |= 2;
+			drawn |= 2;
 		}
 		// Bit 1024 is the message text (msgFlg holds it in both layouts); the kakin menu below
 		// clears it so no message is drawn over that menu.
@@ -93,7 +93,7 @@ public partial class gameSystem
 					flg &= -9;
 				}
 			}
-			num |= 1024;
+			drawn |= 1024;
 		}
 		if ((int)app.scr_flg[61] != 0 && (app.gamPha == 26 || app.gamPha == 38))
 		{
@@ -102,10 +102,10 @@ public partial class gameSystem
 				// alpha_mode is scr_flg[61] minus one, so 1 selects mode 0. While scr_flg[61] is
 				// zero no overlay is drawn at all.
 				this.shared_data.alpha_mode = (sbyte)(0 + ((int)app.scr_flg[61] - 1));
-				int num2 = this.sint_get(app, app.scr_hensu, 262);
+				int ovl_rgb = this.sint_get(app, app.scr_hensu, 262);
 				// The low 24 bits come from script variable 262 and the top byte from scr_flg[64]
 				// read as a percent. For example, 50 gives 50 * 255 / 100 = 127 in the top byte.
-				int color = (num2 & 255 & 255) | ((num2 >> 8 & 255 & 255) << 8) | ((num2 >> 16 & 255 & 255) << 16) | ((int)((long)((int)app.scr_flg[64] * 255 / 100) & 255L) << 24);
+				int color = (ovl_rgb & 255 & 255) | ((ovl_rgb >> 8 & 255 & 255) << 8) | ((ovl_rgb >> 16 & 255 & 255) << 16) | ((int)((long)((int)app.scr_flg[64] * 255 / 100) & 255L) << 24);
 				this.fillRectRGB(0, 0, 960, 640, color, 0, 1);
 				// The overlay is filled before this update, so a new alpha shows from the next
 				// frame.
@@ -166,7 +166,7 @@ public partial class gameSystem
 			// portraits are not drawn over this menu.
 			flg &= -1065;
 			this.kakin_menu_draw(app, flg);
-			num |= 67108864;
+			drawn |= 67108864;
 		}
 		if ((flg & 32) != 0 && app.kakin_shop_flg == 0)
 		{
@@ -174,17 +174,17 @@ public partial class gameSystem
 			// The sub-menu's bit 16, which menu_main_draw tests, is reported with the menu, so it
 			// does not outlast the sub-menu. When bit 2 is also set, the battle branch below
 			// reports bit 2 and menu 32 is not reported on its own.
-			num |= flg & 16;
+			drawn |= flg & 16;
 			if ((flg & 2) == 0)
 			{
-				num |= 32;
+				drawn |= 32;
 			}
 		}
 		// menu_exec runs after menu_main_draw in the same frame.
 		if ((flg & 2) != 0)
 		{
 			this.menu_exec(app, 1);
-			num |= 2;
+			drawn |= 2;
 		}
 		if ((flg & 268443776) != 0)
 		{
@@ -194,47 +194,47 @@ public partial class gameSystem
 				int dst_x = 4;
 				// Rows are 100 pixels apart from y 227 and 95 high, which leaves a 5-pixel gap.
 				// For example, player 2 is drawn at 427.
-				int num4 = 227 + i * 100;
-				int num5 = 8;
-				int num6 = 0;
+				int row_y = 227 + i * 100;
+				int win_mode = 8;
+				int act_flg = 0;
 				// Modes 2 and 6 target the whole party, so every row is highlighted, but only when
 				// sys_save[17] is nonzero.
 				if (app.selUse == i || app.item_use_mode == 6 || app.item_use_mode == 2)
 				{
 					if (app.sys_save[17] != 0)
 					{
-						num6 = 1;
-						num5 |= 16384;
+						act_flg = 1;
+						win_mode |= 16384;
 					}
 				}
 				// An open dialog or a pending wait forces the plain frame even on a selected row.
 				if (app.dialogFlg != 0)
 				{
-					num5 = 8;
+					win_mode = 8;
 				}
 				else if (app.use_item_wait_cnt != 0)
 				{
-					num5 = 8;
+					win_mode = 8;
 				}
-				this.window_draw(app, dst_x, num4, 936, 95, num5, 0, 100);
+				this.window_draw(app, dst_x, row_y, 936, 95, win_mode, 0, 100);
 				// In whole-party modes the status is drawn highlighted regardless of sys_save[17].
 				if (app.item_use_mode == 6 || app.item_use_mode == 2)
 				{
-					this.ply_stat_one_draw(app, dst_x, num4, i, 6, 1);
+					this.ply_stat_one_draw(app, dst_x, row_y, i, 6, 1);
 				}
 				else
 				{
-					this.ply_stat_one_draw(app, dst_x, num4, i, 6, num6);
+					this.ply_stat_one_draw(app, dst_x, row_y, i, 6, act_flg);
 				}
 				// Rows take input only while no dialog or wait popup covers them.
 				if (app.dialogFlg == 0 && app.use_item_wait_cnt == 0)
 				{
-					this.sys_key_req(14 + i, dst_x, num4, 936, 95, 1, 2);
+					this.sys_key_req(14 + i, dst_x, row_y, 936, 95, 1, 2);
 				}
 			}
 			this.__setColor(app, 16777215);
 			string str;
-			int num8;
+			int have_num;
 			if ((flg & 8192) != 0)
 			{
 				if (gameSystem.japan)
@@ -278,49 +278,49 @@ public partial class gameSystem
 			}
 			else
 			{
-				int num9;
+				int item_id;
 				// Bit 128 takes the item from use_item_num instead of the list cursor.
 				if ((flg & 128) == 0)
 				{
-					num9 = (int)app.have_item_list[app.itemIdx];
+					item_id = (int)app.have_item_list[app.itemIdx];
 				}
 				else
 				{
-					num9 = app.use_item_num;
+					item_id = app.use_item_num;
 				}
 				if (gameSystem.japan)
 				{
-					str = gameSystem.item_nam_tbl[num9];
+					str = gameSystem.item_nam_tbl[item_id];
 				}
 				else
 				{
-					str = gameSystem.e_item_nam_tbl[num9];
+					str = gameSystem.e_item_nam_tbl[item_id];
 				}
 				// Owned counts exist only for ids below 326. Ids below 295 are stored at
 				// scr_flg[660 + id] and ids 295 to 325 at scr_flg[600 + id - 295]. For example, id
 				// 300 reads scr_flg[605].
-				if (num9 < 326)
+				if (item_id < 326)
 				{
-					if (num9 < 295)
+					if (item_id < 295)
 					{
-						num8 = (int)app.scr_flg[660 + num9];
+						have_num = (int)app.scr_flg[660 + item_id];
 					}
 					else
 					{
-						num8 = (int)app.scr_flg[600 + num9 - 295];
+						have_num = (int)app.scr_flg[600 + item_id - 295];
 					}
 					this.draw_ptn(app, 146, 440, 125);
-					this.draw_kazu_str_sub(app, num8, 1, 500, 129, 1, 8, 2);
+					this.draw_kazu_str_sub(app, have_num, 1, 500, 129, 1, 8, 2);
 				}
 				for (int l = 0; l < 3; l++)
 				{
 					if (gameSystem.japan)
 					{
-						this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.item_setumei_tbl[num9 * 3 + l]), 480, 155 + l * 14, 9);
+						this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.item_setumei_tbl[item_id * 3 + l]), 480, 155 + l * 14, 9);
 					}
 					else
 					{
-						this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.e_item_setumei_tbl[num9 * 3 + l]), 480, 155 + l * 14, 9);
+						this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.e_item_setumei_tbl[item_id * 3 + l]), 480, 155 + l * 14, 9);
 					}
 				}
 			}
@@ -371,18 +371,18 @@ public partial class gameSystem
 				this.sys_key_req(1, -this.screen_ofx, -this.screen_ofy, this.screen_width, this.screen_height, 1, 2);
 				this.setFont(0, 10);
 			}
-			num |= 268443776;
+			drawn |= 268443776;
 		}
 		if ((flg & 2048) != 0)
 		{
 			this.btl_draw_result(app);
 			flg &= -16385;
-			num |= 2048;
+			drawn |= 2048;
 		}
 		if ((flg & 4) != 0)
 		{
 			this.btl_skill_item_menu(app);
-			num |= 4;
+			drawn |= 4;
 		}
 		if ((flg & 262144) != 0)
 		{
@@ -390,38 +390,38 @@ public partial class gameSystem
 			// is not drawn over it.
 			flg &= -1033;
 			this.tougijyou_draw(app);
-			num |= 262144;
+			drawn |= 262144;
 		}
 		// Name input is drawn only when gameSystem.japan is set.
 		if (gameSystem.japan && (flg & 65536) != 0)
 		{
 			flg &= -1033;
 			this.name_input_draw(app);
-			num |= 65536;
+			drawn |= 65536;
 		}
 		if ((flg & 536870912) != 0)
 		{
 			flg &= -1033;
 			this.menu_kajiya_draw(app);
-			num |= 536870912;
+			drawn |= 536870912;
 		}
 		if ((flg & 16777216) != 0)
 		{
 			flg &= -1033;
 			this.menu_post_draw(app, 0);
-			num |= 16777216;
+			drawn |= 16777216;
 		}
 		if ((flg & 131072) != 0)
 		{
 			flg &= -1033;
 			this.menu_post_draw(app, 1);
-			num |= 131072;
+			drawn |= 131072;
 		}
 		if ((flg & 4096) != 0)
 		{
 			// These six labels are indexed by shop_mode, so only modes 0 to 5 can use them. Mode 8
 			// uses its own literal strings everywhere these arrays would be indexed.
-			string[] array = new string[]
+			string[] mode_str = new string[]
 			{
 				"購入",
 				"売却",
@@ -431,7 +431,7 @@ public partial class gameSystem
 				string.Empty
 			};
 			string text = string.Empty;
-			string[] array3 = new string[]
+			string[] e_mode_str = new string[]
 			{
 				"Purchase",
 				"Sell",
@@ -440,19 +440,19 @@ public partial class gameSystem
 				"Exchange",
 				string.Empty
 			};
-			int[] array5 = new int[]
+			int[] btn_ptn = new int[]
 			{
 				261,
 				217
 			};
 			// Six items per page.
-			int num10 = 6;
-			int num13 = 14;
-			int num14 = 22;
+			int page_item_max = 6;
+			int btn_width = 14;
+			int btn_ofx = 22;
 			if (app.shop_mode == 1 && app.shop_sell_type != 0)
 			{
-				num13 = 7;
-				num14 = 12;
+				btn_width = 7;
+				btn_ofx = 12;
 			}
 			this.draw_menu_back(app);
 			this.window_draw(app, 0, 65, 960, 136, 1, 3, 100);
@@ -499,83 +499,83 @@ public partial class gameSystem
 			this.setShadowColor(app, 0);
 			if (app.shop_mode == 1 && app.shop_sell_type == 0)
 			{
-				int num15 = 0;
+				int sell_ok = 0;
 				// This scans only the six visible rows for one that has a non-negative price and
 				// nothing queued. If none is found, the first button uses icon 269 instead of 261.
 				for (int i = 0; i < 6; i++)
 				{
-					int num16 = app.menu_idx_start + i;
-					if (num16 < app.mnuMax && (int)app.shop_price_list[num16] >= 0 && app.shop_buy_num_list[num16] == 0)
+					int idx = app.menu_idx_start + i;
+					if (idx < app.mnuMax && (int)app.shop_price_list[idx] >= 0 && app.shop_buy_num_list[idx] == 0)
 					{
-						num15 = 1;
+						sell_ok = 1;
 						break;
 					}
 				}
 				for (int j = 0; j < 2; j++)
 				{
 					this.__setColor(app, 16777215);
-					int num17 = 100;
+					int rgb_alpha = 100;
 					if (app.selOdr != 0 && j == app.selGrp && app.sys_save[17] != 0)
 					{
-						num17 = this.icade_col_par_get();
+						rgb_alpha = this.icade_col_par_get();
 						if (app.shop_sel_flg != 0)
 						{
-							num17 = 100;
+							rgb_alpha = 100;
 						}
 					}
 					// With no total to act on, the second button's value moves from the 100 scale
 					// to 255. For example, 40 becomes 102.
 					if (j == 1 && app.shop_all_price <= 0)
 					{
-						if (num17 != 100)
+						if (rgb_alpha != 100)
 						{
-							num17 = 255 * num17 / 100;
+							rgb_alpha = 255 * rgb_alpha / 100;
 						}
 						else
 						{
-							num17 = 255;
+							rgb_alpha = 255;
 						}
 					}
-					int num18 = 0;
+					int key_req = 0;
 					// Button key ids 4 and 5 are registered only while no confirmation or dialog
 					// is open.
 					if (app.shop_sel_flg == 0 && app.dialogFlg == 0)
 					{
-						num18 = 4 + j;
+						key_req = 4 + j;
 					}
-					int num19;
-					if (j == 0 && num15 == 0)
+					int icon_ptn;
+					if (j == 0 && sell_ok == 0)
 					{
-						num19 = 269;
+						icon_ptn = 269;
 					}
 					else
 					{
-						num19 = array5[j];
+						icon_ptn = btn_ptn[j];
 					}
-					this.draw_menu_icon_button(app, num19, 500 + j * 100, 10, 70, num18, 100, num17, 0, 0, 0, 0);
+					this.draw_menu_icon_button(app, icon_ptn, 500 + j * 100, 10, 70, key_req, 100, rgb_alpha, 0, 0, 0, 0);
 				}
 			}
 			// Rounds up. For example, 13 items make 3 pages, and 0 items make 0 pages.
-			int num20 = (app.mnuMax + num10 - 1) / num10;
+			int page_max = (app.mnuMax + page_item_max - 1) / page_item_max;
 			// During a flick jump the page comes from the jump target, with no scroll offset.
 			if (app.menu_flick_jump_idx >= 0)
 			{
-				this.page_window_draw(app, 480, 195, num13, num14, num20, app.menu_flick_jump_idx / num10, 0, 960);
+				this.page_window_draw(app, 480, 195, btn_width, btn_ofx, page_max, app.menu_flick_jump_idx / page_item_max, 0, 960);
 			}
 			else
 			{
-				this.page_window_draw(app, 480, 195, num13, num14, num20, app.menu_idx_start / num10, app.menu_pos_add_x, 960);
+				this.page_window_draw(app, 480, 195, btn_width, btn_ofx, page_max, app.menu_idx_start / page_item_max, app.menu_pos_add_x, 960);
 			}
 			if (app.mnuMax > 0)
 			{
 				this.drag_area_set(0, -this.screen_ofx, -this.screen_ofy, this.screen_width, this.screen_height, 0, 0, 0, 0, 0, 0, 0, 0);
 			}
-			int num21 = 0;
+			int stop_sel = 0;
 			if (app.shop_sel_flg != 0)
 			{
-				num21 = 2;
+				stop_sel = 2;
 			}
-			this.item_list_draw2(app, 68, 227, 406, 95, 426, 100, app.shop_item_list, app.menu_one_page_data, app.menu_idx_start, num10, app.mnuMax, 2, app.menu_csr, num21, 6, 0, 14);
+			this.item_list_draw2(app, 68, 227, 406, 95, 426, 100, app.shop_item_list, app.menu_one_page_data, app.menu_idx_start, page_item_max, app.mnuMax, 2, app.menu_csr, stop_sel, 6, 0, 14);
 			// Descriptions need a non-empty list, because shop_item_list[menu_csr] is indexed, and
 			// they are hidden while the list is scrolling.
 			if (app.mnuMax > 0 && app.menu_pos_spd_x == 0)
@@ -614,18 +614,18 @@ public partial class gameSystem
 						{
 							// Takes the high byte of the 16-bit value. For example, 0x0A05 gives
 							// 10.
-							int num22 = (int)((ushort)app.scr_hensu[1700 + (int)app.have_item_list[app.menu_csr]] >> 8 & 255);
+							int param_idx = (int)((ushort)app.scr_hensu[1700 + (int)app.have_item_list[app.menu_csr]] >> 8 & 255);
 							if (gameSystem.japan)
 							{
 								this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.item_setumei_tbl[(int)app.shop_item_list[app.menu_csr] * 3]), 480, 100, 9);
-								this.drawString_sub(app, "スキル効果：" + gameSystem.skill_one_setumei_tbl[this.get_wep_param(app, num22, 3) * 3], 480, 128, 9);
+								this.drawString_sub(app, "スキル効果：" + gameSystem.skill_one_setumei_tbl[this.get_wep_param(app, param_idx, 3) * 3], 480, 128, 9);
 							}
 							else
 							{
 								this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.e_item_setumei_tbl[(int)app.shop_item_list[app.menu_csr] * 3]), 480, 100, 9);
-								this.drawString_sub(app, "Skill effect: " + gameSystem.e_skill_one_setumei_tbl[this.get_wep_param(app, num22, 3) * 3], 480, 128, 9);
+								this.drawString_sub(app, "Skill effect: " + gameSystem.e_skill_one_setumei_tbl[this.get_wep_param(app, param_idx, 3) * 3], 480, 128, 9);
 							}
-							this.wep_option_setumei_draw(app, 3, 156, num22);
+							this.wep_option_setumei_draw(app, 3, 156, param_idx);
 						}
 						else if (((int)this.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 1) != 0)
 						{
@@ -756,67 +756,67 @@ public partial class gameSystem
 						this.setFont(0, 10);
 						if (app.shop_sel_flg < KEY_DIR_7)
 						{
-							// itemIdx2 is the step size: 1, or the pack size in mode 8. num23 is
+							// step_num is the step size: 1, or the pack size in mode 8. have_max is
 							// the owned cap, pack + limit - 1. For example, a pack of 5 with a
 							// limit of 10 gives 14.
-							int itemIdx2 = 1;
-							int num23 = 99;
+							int step_num = 1;
+							int have_max = 99;
 							if (app.shop_mode == 8)
 							{
-								itemIdx2 = (int)gameSystem.kakin_item_para[app.menu_csr, 3];
-								num23 = itemIdx2 + (int)gameSystem.kakin_item_para[app.menu_csr, 4] - 1;
+								step_num = (int)gameSystem.kakin_item_para[app.menu_csr, 3];
+								have_max = step_num + (int)gameSystem.kakin_item_para[app.menu_csr, 4] - 1;
 							}
-							// num24 becomes 1 when adding one more step still fits the money or
+							// add_ok becomes 1 when adding one more step still fits the money or
 							// coins and the ownership cap: 99 items, the weapon capacity, or
-							// num23. In mode 1 it requires that the owned count minus the queued
+							// have_max. In mode 1 it requires that the owned count minus the queued
 							// count stays at zero or above.
-							int num24 = 0;
+							int add_ok = 0;
 							if (app.shop_mode == 0)
 							{
-								if (this.sint_cmp(app, app.scr_hensu, 308, app.shop_all_price + (int)app.shop_price_list[app.menu_csr] * itemIdx2) >= 0 && (((int)this.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 1) == 0 && this.get_have_item_num(app, app.shop_item_list[app.menu_csr], 0) + ((int)app.shop_buy_num_list[app.menu_csr] + itemIdx2) <= 99 || ((int)this.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 1) != 0 && this.get_have_wep_num(app) + ((int)app.shop_buy_num_list[app.menu_csr] + itemIdx2) <= this.get_now_wep_have_max(app)))
+								if (this.sint_cmp(app, app.scr_hensu, 308, app.shop_all_price + (int)app.shop_price_list[app.menu_csr] * step_num) >= 0 && (((int)this.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 1) == 0 && this.get_have_item_num(app, app.shop_item_list[app.menu_csr], 0) + ((int)app.shop_buy_num_list[app.menu_csr] + step_num) <= 99 || ((int)this.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 1) != 0 && this.get_have_wep_num(app) + ((int)app.shop_buy_num_list[app.menu_csr] + step_num) <= this.get_now_wep_have_max(app)))
 								{
-									num24 = 1;
+									add_ok = 1;
 								}
 							}
 							else if (app.shop_mode == 1)
 							{
-								if (this.get_have_item_num(app, app.shop_item_list[app.menu_csr], 1) - ((int)app.shop_buy_num_list[app.menu_csr] + itemIdx2) >= 0)
+								if (this.get_have_item_num(app, app.shop_item_list[app.menu_csr], 1) - ((int)app.shop_buy_num_list[app.menu_csr] + step_num) >= 0)
 								{
-									num24 = 1;
+									add_ok = 1;
 								}
 							}
 							else if (app.shop_mode == 4)
 							{
-								if (app.scr_hensu[255] >= app.shop_all_price + (int)app.shop_price_list[app.menu_csr] * itemIdx2 && this.get_have_item_num(app, app.shop_item_list[app.menu_csr], 0) + ((int)app.shop_buy_num_list[app.menu_csr] + itemIdx2) <= 99)
+								if (app.scr_hensu[255] >= app.shop_all_price + (int)app.shop_price_list[app.menu_csr] * step_num && this.get_have_item_num(app, app.shop_item_list[app.menu_csr], 0) + ((int)app.shop_buy_num_list[app.menu_csr] + step_num) <= 99)
 								{
-									num24 = 1;
+									add_ok = 1;
 								}
 							}
-							else if (app.shop_mode == 8 && this.sint_get(app, app.kakin_hensu, 0) >= app.shop_all_price + (int)app.shop_price_list[app.menu_csr] && this.get_have_item_num(app, app.shop_item_list[app.menu_csr], 0) + ((int)app.shop_buy_num_list[app.menu_csr] + itemIdx2) <= num23)
+							else if (app.shop_mode == 8 && this.sint_get(app, app.kakin_hensu, 0) >= app.shop_all_price + (int)app.shop_price_list[app.menu_csr] && this.get_have_item_num(app, app.shop_item_list[app.menu_csr], 0) + ((int)app.shop_buy_num_list[app.menu_csr] + step_num) <= have_max)
 							{
-								num24 = 1;
+								add_ok = 1;
 							}
-							int num25;
-							// num25 is nonzero only when no further step fits and no more than one
+							int one_step;
+							// one_step is nonzero only when no further step fits and no more than one
 							// step is queued. In that case the prompt asks about a single step
 							// instead of "how many".
-							if (num24 == 0)
+							if (add_ok == 0)
 							{
-								num25 = itemIdx2;
+								one_step = step_num;
 							}
 							else
 							{
-								num25 = 0;
+								one_step = 0;
 							}
-							if ((int)app.shop_buy_num_list[app.menu_csr] > itemIdx2)
+							if ((int)app.shop_buy_num_list[app.menu_csr] > step_num)
 							{
-								num25 = 0;
+								one_step = 0;
 							}
 							this.dram_area_set(2, 321, 249, 271, 185, 400, 362);
 							// itemIdxSta is passed by ref, so the drum call can change it.
 							this.dram_roll_item_draw(app, 2, 321, 249, ref app.itemIdxSta, 1, 4);
 							this.__setColor(app, 16777215);
-							if (num25 == 0)
+							if (one_step == 0)
 							{
 								if (gameSystem.japan)
 								{
@@ -826,7 +826,7 @@ public partial class gameSystem
 									}
 									else
 									{
-										text = string.Format("いくつ{0}しますか？", array[(int)app.shop_mode]);
+										text = string.Format("いくつ{0}しますか？", mode_str[(int)app.shop_mode]);
 									}
 								}
 								else if (app.shop_mode == 8)
@@ -835,10 +835,10 @@ public partial class gameSystem
 								}
 								else
 								{
-									text = string.Format("{0} how many?", array3[(int)app.shop_mode]);
+									text = string.Format("{0} how many?", e_mode_str[(int)app.shop_mode]);
 								}
 							}
-							else if (itemIdx2 == 1)
+							else if (step_num == 1)
 							{
 								if (gameSystem.japan)
 								{
@@ -848,7 +848,7 @@ public partial class gameSystem
 									}
 									else
 									{
-										text = string.Format("１つ{0}しますか？", array[(int)app.shop_mode]);
+										text = string.Format("１つ{0}しますか？", mode_str[(int)app.shop_mode]);
 									}
 								}
 								else if (app.shop_mode == 8)
@@ -857,27 +857,27 @@ public partial class gameSystem
 								}
 								else
 								{
-									text = string.Format("{0} 1?", array3[(int)app.shop_mode]);
+									text = string.Format("{0} 1?", e_mode_str[(int)app.shop_mode]);
 								}
 							}
 							else if (gameSystem.japan)
 							{
 								if (app.shop_mode == 8)
 								{
-									text = string.Format("{0}個購入しますか？", this.get_str_large_num(app, itemIdx2, 1));
+									text = string.Format("{0}個購入しますか？", this.get_str_large_num(app, step_num, 1));
 								}
 								else
 								{
-									text = string.Format("１つ{0}しますか？", array[(int)app.shop_mode]);
+									text = string.Format("１つ{0}しますか？", mode_str[(int)app.shop_mode]);
 								}
 							}
 							else if (app.shop_mode == 8)
 							{
-								text = string.Format("Do you want to buy {0}?", this.get_str_large_num(app, itemIdx2, 1));
+								text = string.Format("Do you want to buy {0}?", this.get_str_large_num(app, step_num, 1));
 							}
 							else
 							{
-								text = string.Format("{0} 1?", array3[(int)app.shop_mode]);
+								text = string.Format("{0} 1?", e_mode_str[(int)app.shop_mode]);
 							}
 							this.setFont(0, 16);
 							this.drawString_sub(app, text, 480, 200, 9);
@@ -917,18 +917,18 @@ public partial class gameSystem
 							}
 							for (int n = 0; n < 2; n++)
 							{
-								int num26 = 8;
-								int num27 = 0;
+								int win_mode = 8;
+								int col_num = 0;
 								this.__setColor(app, 16777215);
 								// The buttons are at x 80 and 720. Cursor values 0 and 2 highlight
 								// them, and they answer to key ids 14 and 15.
 								if (n * 2 == app.selMnu && app.sys_save[17] != 0)
 								{
-									num26 |= 16384;
+									win_mode |= 16384;
 									this.__setColor(app, 16776960);
 								}
 								this.setFont(0, 10);
-								this.window_draw(app, 80 + n * 640, 331, 160, 100, num26, num27, 100);
+								this.window_draw(app, 80 + n * 640, 331, 160, 100, win_mode, col_num, 100);
 								this.sys_key_req(14 + n, 80 + n * 640, 331, 160, 100, 1, 2);
 								if (gameSystem.japan)
 								{
@@ -942,7 +942,7 @@ public partial class gameSystem
 									}
 									else
 									{
-										text = array[(int)app.shop_mode];
+										text = mode_str[(int)app.shop_mode];
 									}
 								}
 								else if (n == 0)
@@ -955,7 +955,7 @@ public partial class gameSystem
 								}
 								else
 								{
-									text = array3[(int)app.shop_mode];
+									text = e_mode_str[(int)app.shop_mode];
 								}
 								this.drawString_sub(app, text, 160 + n * 640, 369, 9);
 							}
@@ -1103,14 +1103,14 @@ public partial class gameSystem
 			}
 			// Members are drawn 240 pixels apart and the strip starts further left as the party
 			// grows. For example, 1 member starts at 360 and 3 members start at 280.
-			int num28 = 360 - 40 * (this.player_num_get(app) - 1);
+			int dst_x = 360 - 40 * (this.player_num_get(app) - 1);
 			int dst_y = 533;
-			this.ply_stat_one_draw_sub(app, num28, dst_y, 7);
+			this.ply_stat_one_draw_sub(app, dst_x, dst_y, 7);
 			// Equipment comparison needs an id below 295 with any of bits 1, 2, 4 or 256 set in
 			// the first data column.
 			if (app.mnuMax > 0 && (int)app.shop_item_list[app.menu_csr] < 295 && app.menu_pos_spd_x == 0 && ((int)this.item_dat_tbl[(int)app.shop_item_list[app.menu_csr]][0] & 263) != 0)
 			{
-				for (int num29 = 0; num29 < app.player_max; num29++)
+				for (int party_idx = 0; party_idx < app.player_max; party_idx++)
 				{
 					int arm_opt_fill_num = 0;
 					// Ids from 245 give 2, ids from 195 give 1, and rows sold from the inventory
@@ -1131,49 +1131,49 @@ public partial class gameSystem
 					{
 						arm_opt_fill_num = 96 + (int)app.have_item_list[app.menu_csr];
 					}
-					this.soubi_para_draw(app, app.scr_hensu[269 + num29], (int)app.shop_item_list[app.menu_csr], num28 + num29 * 240, dst_y, arm_opt_fill_num);
+					this.soubi_para_draw(app, app.scr_hensu[269 + party_idx], (int)app.shop_item_list[app.menu_csr], dst_x + party_idx * 240, dst_y, arm_opt_fill_num);
 				}
 			}
-			num |= 4096;
+			drawn |= 4096;
 		}
 		if ((flg & 8) != 0)
 		{
 			// Slots are drawn from 2 down to 0, so slot 0 ends up on top.
-			for (int num30 = 2; num30 >= 0; num30--)
+			for (int slot = 2; slot >= 0; slot--)
 			{
-				int num33 = 100;
-				if (app.bupNum[num30] != 0)
+				int rgb_alpha = 100;
+				if (app.bupNum[slot] != 0)
 				{
-					int num34 = 0;
-					int num35 = app.bupPosX[num30];
-					int num36 = app.bupPosY[num30];
+					int ptn_add = 0;
+					int bup_x = app.bupPosX[slot];
+					int bup_y = app.bupPosY[slot];
 					// An image value of 10 or more draws image 4 instead of a character portrait.
-					if (app.bupImg[num30] >= 10)
+					if (app.bupImg[slot] >= 10)
 					{
-						this._drawImageNum(app, 4, num35, num36);
+						this._drawImageNum(app, 4, bup_x, bup_y);
 					}
 					else
 					{
 						// Slot 2 shifts right and slot 1 shifts left by screen_ofx, while slot 0
 						// stays in place.
-						if (num30 == 2)
+						if (slot == 2)
 						{
-							num35 += this.screen_ofx;
+							bup_x += this.screen_ofx;
 						}
-						else if (num30 == 1)
+						else if (slot == 1)
 						{
-							num35 -= this.screen_ofx;
+							bup_x -= this.screen_ofx;
 						}
 						// The active slot passes 100 and the others pass 192.
-						if (app.bup_active_pos == num30)
+						if (app.bup_active_pos == slot)
 						{
-							num33 = 100;
+							rgb_alpha = 100;
 						}
 						else
 						{
-							num33 = 192;
+							rgb_alpha = 192;
 						}
-						this.msg_bup_draw(app, num35, num36, app.bupChr[num30], app.bupNum[num30] + num34, (int)app.face_type[num30], (int)app.mouth_type[num30], (int)app.tere_type[num30], (int)app.bupCnt[num30], num33);
+						this.msg_bup_draw(app, bup_x, bup_y, app.bupChr[slot], app.bupNum[slot] + ptn_add, (int)app.face_type[slot], (int)app.mouth_type[slot], (int)app.tere_type[slot], (int)app.bupCnt[slot], rgb_alpha);
 						// Reset after each portrait so a flip state cannot carry over to the next
 						// one.
 						this.shared_data.sprite_hanten_flg = 0;
@@ -1194,7 +1194,7 @@ public partial class gameSystem
 			{
 				this.msg_window_draw(app, 0 - this.screen_ofx, 456 + this.screen_ofy, 0);
 			}
-			num |= 8;
+			drawn |= 8;
 		}
 		if ((flg & 1024) != 0)
 		{
@@ -1202,27 +1202,27 @@ public partial class gameSystem
 			// Bits set in cptDrw by the message script are added to flg, so later blocks in this
 			// frame, such as the 32768 text lines, follow the script.
 			flg |= app.cptDrw;
-			num |= 1024;
+			drawn |= 1024;
 		}
 		if ((flg & 1024) != 0)
 		{
 			// Drawn after the message, so the name sits on top of it.
 			this.scr_name_draw(app);
-			num |= 1024;
+			drawn |= 1024;
 		}
 		if ((flg & 32768) != 0)
 		{
-			for (int num37 = 0; num37 < 4; num37++)
+			for (int line = 0; line < 4; line++)
 			{
 				// Four lines start at y 186 and are spaced by the current font height.
-				this._code_drawString(app, app.any_str[num37], 0, 65535, 99, 186 + num37 * app.fontHeight, 0, 65535);
+				this._code_drawString(app, app.any_str[line], 0, 65535, 99, 186 + line * app.fontHeight, 0, 65535);
 			}
 			// The marker shows when no effect is running or when bit 128 of efe_draw_flg is set.
 			if (app.efe_draw_flg == 0 || (app.efe_draw_flg & 128) != 0)
 			{
 				this.draw_ptn(app, 57, 913 + this.screen_ofx, 456 + this.screen_ofy + 125 + app.sysTim / 4 % 5);
 			}
-			num |= 32768;
+			drawn |= 32768;
 		}
 		if ((flg & 32) != 0 && app.kakin_shop_flg == 0)
 		{
@@ -1241,8 +1241,8 @@ public partial class gameSystem
 		}
 		// Adds the bits that calls during this frame placed in clrDrw, then clears them for the
 		// next frame.
-		num |= app.clrDrw;
+		drawn |= app.clrDrw;
 		app.clrDrw = 0;
-		return num;
+		return drawn;
 	}
 }
