@@ -57,8 +57,8 @@ public partial class gameSystem
     private void menu_help_ctrl(GameLib app)
     {
         int num;
-        int num2 = 0;
-        int num3 = 0;
+        int key_chg = 0;
+        int key_act = 0;
         if ((app.menu_act_time == 0) && (app.title_menu_end_flg == 0))
         {
             if ((app.selGrp != 0) || (app.title_jump != 0))
@@ -66,7 +66,7 @@ public partial class gameSystem
                 if (app.sys_menu_pha == 0)
                 {
                     // A direct topic key (mask 0xffc000) selects a topic by index. Pressing the
-                    // key of the topic already selected opens it, the same as confirm. num2 stops
+                    // key of the topic already selected opens it, the same as confirm. key_chg stops
                     // sel_ctrl from overriding the new choice and blocks opening on the same
                     // frame.
                     if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0xffc000L) != 0L))
@@ -74,19 +74,19 @@ public partial class gameSystem
                         num = this.get_sc_key_idx(app.joyTrg & 0xffc000L);
                         if (num == app.help_sub_idx)
                         {
-                            num3 = 1;
+                            key_act = 1;
                         }
                         else
                         {
                             this.snd_req_sub(app, 12, 1);
-                            num2 = 1;
+                            key_chg = 1;
                             app.help_sub_idx = (sbyte) num;
                             this.sel_ctrl_sub_init(app, 2, app.help_sub_idx, 8, 2, 1);
                         }
                     }
-                    if (num2 == 0)
+                    if (key_chg == 0)
                     {
-                        if (((app.joyTrg & 0x400L) != 0L) || (num3 != 0))
+                        if (((app.joyTrg & 0x400L) != 0L) || (key_act != 0))
                         {
                             this.snd_req_sub(app, 13, 1);
                             app.sys_menu_pha = 1;
@@ -103,8 +103,8 @@ public partial class gameSystem
                             // This picks the image pattern set for each topic and loads it into
                             // slot 40. Topics come in pairs that share a value. Slot 40 is
                             // released by image_delete when the player leaves the topic.
-                            int[] numArray = { 4, 4, 12, 12, 13, 13, 14, 14 };
-                            this.image_ptn_set_name_png(app, "set", 40, this.help_ptn, 0x420, numArray[app.help_sub_idx], 120);
+                            int[] ptn_set = { 4, 4, 12, 12, 13, 13, 14, 14 };
+                            this.image_ptn_set_name_png(app, "set", 40, this.help_ptn, 0x420, ptn_set[app.help_sub_idx], 120);
                         }
                         else
                         {
@@ -115,28 +115,28 @@ public partial class gameSystem
                 else
                 {
                     int num7;
-                    int num8;
+                    int move_y;
                     // Page keys (1, 2) act only on the press frame, and line-scroll keys (3, 4)
                     // act while held. All of them are ignored while any key in mask 0x4c9 is held.
                     // They feed the same branches as the 0x80, 0x40, 1 and 8 keys below.
                     if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0x40000L) != 0L))
                     {
-                        num3 = 1;
+                        key_act = 1;
                     }
                     else if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0x80000L) != 0L))
                     {
-                        num3 = 2;
+                        key_act = 2;
                     }
                     else if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyCnt & 0x1000L) != 0L))
                     {
-                        num3 = 3;
+                        key_act = 3;
                     }
                     else if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyCnt & 0x2000L) != 0L))
                     {
-                        num3 = 4;
+                        key_act = 4;
                     }
-                    int prevY = this.drag_ctrl(0, out num7, out num8, out var val, out var val2, out var val3, true, 7, 6);
-                    if ((num8 != 0) || (app.help_idx_ana_spd != 0))
+                    int flick_code = this.drag_ctrl(0, out num7, out move_y, out var val, out var val2, out var val3, true, 7, 6);
+                    if ((move_y != 0) || (app.help_idx_ana_spd != 0))
                     {
                         if (app.help_idx_ana_spd != 0)
                         {
@@ -166,7 +166,7 @@ public partial class gameSystem
                         }
                         else
                         {
-                            num8 *= -1;
+                            move_y *= -1;
                             // help_idx_ana_y is -1 whenever neither a drag nor a glide ran on the
                             // previous frame. The first drag frame only records the base position.
                             // Later frames set the position to base plus the drag distance instead
@@ -179,18 +179,18 @@ public partial class gameSystem
                             }
                             else
                             {
-                                app.help_idx_sta = (short) (app.help_idx_sta_bk + num8);
-                                // A flick sets the glide speed from prevY. Values 6..9 give 20,
+                                app.help_idx_sta = (short) (app.help_idx_sta_bk + move_y);
+                                // A flick sets the glide speed from flick_code. Values 6..9 give 20,
                                 // 35, 50 or 65 px, negated so help_idx_sta grows. Values 14..17
                                 // give the same sizes in the other direction. Any other value
                                 // leaves the speed as it was.
-                                if ((prevY >= 6) && (prevY <= 9))
+                                if ((flick_code >= 6) && (flick_code <= 9))
                                 {
-                                    app.help_idx_ana_spd = -((0x14 + ((prevY - 6) * 15)) * 0xffff);
+                                    app.help_idx_ana_spd = -((0x14 + ((flick_code - 6) * 15)) * 0xffff);
                                 }
-                                else if ((prevY >= 14) && (prevY <= 0x11))
+                                else if ((flick_code >= 14) && (flick_code <= 0x11))
                                 {
-                                    app.help_idx_ana_spd = (0x14 + ((prevY - 14) * 15)) * 0xffff;
+                                    app.help_idx_ana_spd = (0x14 + ((flick_code - 14) * 15)) * 0xffff;
                                 }
                             }
                         }
@@ -244,7 +244,7 @@ public partial class gameSystem
                                 app.help_idx_sta = (short) ((((e_help[app.help_sub_idx].Length - 15) * 30) * num7) / 0xffff);
                             }
                         }
-                        else if (((app.joyCnt & 1L) != 0L) || (num3 == 3))
+                        else if (((app.joyCnt & 1L) != 0L) || (key_act == 3))
                         {
                             // A held line scroll speeds up. genCnt grows by 2 per frame up to 28,
                             // so the step is 12, 24 and so on, up to 168 px (5.6 lines) per frame.
@@ -280,7 +280,7 @@ public partial class gameSystem
                                 }
                             }
                         }
-                        else if (((app.joyCnt & 8L) != 0L) || (num3 == 4))
+                        else if (((app.joyCnt & 8L) != 0L) || (key_act == 4))
                         {
                             app.genCnt += 2;
                             if (app.genCnt > 0x1c)
@@ -314,7 +314,7 @@ public partial class gameSystem
                                 }
                             }
                         }
-                        else if (((app.joyCnt & 0x80L) != 0L) || (num3 == 1))
+                        else if (((app.joyCnt & 0x80L) != 0L) || (key_act == 1))
                         {
                             if (app.help_idx_sta > 0)
                             {
@@ -341,7 +341,7 @@ public partial class gameSystem
                                 }
                             }
                         }
-                        else if (((app.joyCnt & 0x40L) != 0L) || (num3 == 2))
+                        else if (((app.joyCnt & 0x40L) != 0L) || (key_act == 2))
                         {
                             if ((japan && ((app.help_idx_sta + 450) == (help[app.help_sub_idx].Length * 30))) || (!japan && ((app.help_idx_sta + 450) == (e_help[app.help_sub_idx].Length * 30))))
                             {
@@ -425,59 +425,59 @@ public partial class gameSystem
 
     private void menu_help_draw(GameLib app)
     {
-        int num = 0x1cf;
-        int num11 = 0x86;
+        int px = 0x1cf;
+        int py = 0x86;
         int num6 = 0;
         this.snd_on_off_chk(app);
-        int num12;
+        int idx;
         if (app.sys_menu_pha == 0)
         {
-            for (num12 = 0; num12 < 8; num12++)
+            for (idx = 0; idx < 8; idx++)
             {
                 // The topics sit in a grid of 2 columns 475 px apart and 4 rows 110 px apart.
                 // Example: topic 5 sits at (495, 420).
-                num = 20 + ((num12 % 2) * 0x1db);
-                num11 = 200 + ((num12 / 2) * 110);
-                int num5 = 8;
-                int num4 = 0;
+                px = 20 + ((idx % 2) * 0x1db);
+                py = 200 + ((idx / 2) * 110);
+                int win_mode = 8;
+                int col_num = 0;
                 this.__setColor(app, 0xffffff);
                 this.setShadowColor(app, 0);
-                if (num12 == app.help_sub_idx)
+                if (idx == app.help_sub_idx)
                 {
-                    num5 |= 0x4000;
+                    win_mode |= 0x4000;
                     this.__setColor(app, 0xffff00);
                 }
-                this.draw_win_cur_area(app, num, num11, 0x1be, 0x5f, num5, num4, 100, 14 + num12);
+                this.draw_win_cur_area(app, px, py, 0x1be, 0x5f, win_mode, col_num, 100, 14 + idx);
                 if (japan)
                 {
-                    this.drawString_sub(app, help_head[num12], num + 0xdf, num11 + 0x22, 9);
+                    this.drawString_sub(app, help_head[idx], px + 0xdf, py + 0x22, 9);
                 }
                 else
                 {
-                    this.drawString_sub(app, e_help_head[num12], num + 0xdf, num11 + 0x22, 9);
+                    this.drawString_sub(app, e_help_head[idx], px + 0xdf, py + 0x22, 9);
                 }
             }
             this.window_draw(app, 0, 0x36, 960, 0x88, 1, 3, 100);
             this.__setColor(app, 0xffffff);
             this.setShadowColor(app, 0);
-            for (num12 = 0; num12 < 3; num12++)
+            for (idx = 0; idx < 3; idx++)
             {
                 if (japan)
                 {
                     // Each topic has three description lines, stored one after another starting at
                     // help_sub_idx*3.
-                    this.drawString_sub(app, help_head_setumei[(app.help_sub_idx * 3) + num12], 480, 100 + (num12 * 0x1c), 9);
+                    this.drawString_sub(app, help_head_setumei[(app.help_sub_idx * 3) + idx], 480, 100 + (idx * 0x1c), 9);
                 }
                 else
                 {
-                    this.drawString_sub(app, e_help_head_setumei[(app.help_sub_idx * 3) + num12], 480, 100 + (num12 * 0x1c), 9);
+                    this.drawString_sub(app, e_help_head_setumei[(app.help_sub_idx * 3) + idx], 480, 100 + (idx * 0x1c), 9);
                 }
             }
         }
         else
         {
             int index = app.help_idx_sta / 30;
-            int num7 = app.help_idx_sta % 30;
+            int ofs_y = app.help_idx_sta % 30;
             this.window_draw(app, 0, 0, 0x159, 0x37, 1, 4, 100);
             this.window_draw(app, 0x159, 0, 0x267, 0x37, 1, 3, 100);
             this.window_draw(app, 3, 0x7f, 0x3ba, 0x1cf, 4, 5, 100);
@@ -515,33 +515,33 @@ public partial class gameSystem
             this.setClipPush();
             this.setClip(0, 0x86, 960, 450);
             // Fifteen lines fill the 450 px clip. A 16th line is drawn when the view is partly
-            // scrolled, and every line shifts up by num7. A nonzero offset means help_idx_sta is
+            // scrolled, and every line shifts up by ofs_y. A nonzero offset means help_idx_sta is
             // below its maximum, so index+15 stays inside the array.
-            int num8 = 15;
-            if (num7 != 0)
+            int line_max = 15;
+            if (ofs_y != 0)
             {
-                num8++;
+                line_max++;
             }
-            int num2 = num;
-            for (num12 = 0; num12 < num8; num12++)
+            int line_x = px;
+            for (idx = 0; idx < line_max; idx++)
             {
                 int num13;
                 if (japan)
                 {
-                    if (num12 >= help[app.help_sub_idx].Length)
+                    if (idx >= help[app.help_sub_idx].Length)
                     {
                         break;
                     }
                 }
-                else if (num12 >= e_help[app.help_sub_idx].Length)
+                else if (idx >= e_help[app.help_sub_idx].Length)
                 {
                     break;
                 }
                 int startIndex = 0;
                 // x restarts at 463 on each line, so a "$" offset never carries over to the next
                 // line.
-                num = num2;
-                if ((japan && (help[app.help_sub_idx][(num12 + num6) + index].Length > 0)) || (!japan && (e_help[app.help_sub_idx][(num12 + num6) + index].Length > 0)))
+                px = line_x;
+                if ((japan && (help[app.help_sub_idx][(idx + num6) + index].Length > 0)) || (!japan && (e_help[app.help_sub_idx][(idx + num6) + index].Length > 0)))
                 {
                     // The colour resets to white on every non-empty line, so an "@" colour lasts
                     // only for its own line. Empty lines draw nothing but still advance 30 px.
@@ -552,90 +552,90 @@ public partial class gameSystem
                     // negative), [1] is x, and [2] is y relative to the line. A marker out of this
                     // order is drawn as text. Text must follow the markup, because each check
                     // reads the character at startIndex.
-                    while ((japan && (help[app.help_sub_idx][(num12 + num6) + index][startIndex] == '#')) || (!japan && (e_help[app.help_sub_idx][(num12 + num6) + index][startIndex] == '#')))
+                    while ((japan && (help[app.help_sub_idx][(idx + num6) + index][startIndex] == '#')) || (!japan && (e_help[app.help_sub_idx][(idx + num6) + index][startIndex] == '#')))
                     {
                         if (japan)
                         {
-                            num13 = int.Parse(help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex + 1, 3));
+                            num13 = int.Parse(help[app.help_sub_idx][(idx + num6) + index].Substring(startIndex + 1, 3));
                         }
                         else
                         {
-                            num13 = int.Parse(e_help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex + 1, 3));
+                            num13 = int.Parse(e_help[app.help_sub_idx][(idx + num6) + index].Substring(startIndex + 1, 3));
                         }
                         if (this.help_ptn_tbl[num13][0] >= 0)
                         {
-                            this.draw_ptn(app, this.help_ptn_tbl[num13][0], this.help_ptn_tbl[num13][1], (num11 + this.help_ptn_tbl[num13][2]) - num7);
+                            this.draw_ptn(app, this.help_ptn_tbl[num13][0], this.help_ptn_tbl[num13][1], (py + this.help_ptn_tbl[num13][2]) - ofs_y);
                         }
                         startIndex += 4;
                     }
-                    if ((japan && (help[app.help_sub_idx][(num12 + num6) + index][startIndex] == '$')) || (!japan && (e_help[app.help_sub_idx][(num12 + num6) + index][startIndex] == '$')))
+                    if ((japan && (help[app.help_sub_idx][(idx + num6) + index][startIndex] == '$')) || (!japan && (e_help[app.help_sub_idx][(idx + num6) + index][startIndex] == '$')))
                     {
                         num13 = 1;
                         // The scan stops at the closing '$' or at the end of the line. The digits
                         // in between are a pixel offset added to x.
-                        while ((japan && (help[app.help_sub_idx][(num12 + num6) + index][startIndex + num13] != '$')) || (!japan && (e_help[app.help_sub_idx][(num12 + num6) + index][startIndex + num13] != '$')))
+                        while ((japan && (help[app.help_sub_idx][(idx + num6) + index][startIndex + num13] != '$')) || (!japan && (e_help[app.help_sub_idx][(idx + num6) + index][startIndex + num13] != '$')))
                         {
                             num13++;
                             if (japan)
                             {
-                                if ((startIndex + num13) >= help[app.help_sub_idx][(num12 + num6) + index].Length)
+                                if ((startIndex + num13) >= help[app.help_sub_idx][(idx + num6) + index].Length)
                                 {
                                     break;
                                 }
                             }
-                            else if ((startIndex + num13) >= e_help[app.help_sub_idx][(num12 + num6) + index].Length)
+                            else if ((startIndex + num13) >= e_help[app.help_sub_idx][(idx + num6) + index].Length)
                             {
                                 break;
                             }
                         }
-                        int num14 = num13 + 1;
+                        int skip = num13 + 1;
                         if (japan)
                         {
-                            num13 = int.Parse(help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex + 1, num13 - 1));
+                            num13 = int.Parse(help[app.help_sub_idx][(idx + num6) + index].Substring(startIndex + 1, num13 - 1));
                         }
                         else
                         {
-                            num13 = int.Parse(e_help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex + 1, num13 - 1));
+                            num13 = int.Parse(e_help[app.help_sub_idx][(idx + num6) + index].Substring(startIndex + 1, num13 - 1));
                         }
-                        num += num13;
-                        startIndex += num14;
+                        px += num13;
+                        startIndex += skip;
                     }
-                    if ((japan && (help[app.help_sub_idx][(num12 + num6) + index][startIndex] == '@')) || (!japan && (e_help[app.help_sub_idx][(num12 + num6) + index][startIndex] == '@')))
+                    if ((japan && (help[app.help_sub_idx][(idx + num6) + index][startIndex] == '@')) || (!japan && (e_help[app.help_sub_idx][(idx + num6) + index][startIndex] == '@')))
                     {
                         if (japan)
                         {
-                            num13 = int.Parse(help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex + 1, 1));
+                            num13 = int.Parse(help[app.help_sub_idx][(idx + num6) + index].Substring(startIndex + 1, 1));
                         }
                         else
                         {
-                            num13 = int.Parse(e_help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex + 1, 1));
+                            num13 = int.Parse(e_help[app.help_sub_idx][(idx + num6) + index].Substring(startIndex + 1, 1));
                         }
                         // The "@" digit indexes these six colours, so it must be 0..5.
-                        int[] numArray2 = new int[] { 0xf3d700, 0x815e2d, 0x9ae200, 0x110bbff, 0x4becff, 0x4becff };
-                        this.__setColor(app, numArray2[num13]);
+                        int[] help_col = new int[] { 0xf3d700, 0x815e2d, 0x9ae200, 0x110bbff, 0x4becff, 0x4becff };
+                        this.__setColor(app, help_col[num13]);
                         startIndex += 2;
                     }
-                    if ((japan && (help[app.help_sub_idx][(num12 + num6) + index][startIndex] == '*')) || (!japan && (e_help[app.help_sub_idx][(num12 + num6) + index][startIndex] == '*')))
+                    if ((japan && (help[app.help_sub_idx][(idx + num6) + index][startIndex] == '*')) || (!japan && (e_help[app.help_sub_idx][(idx + num6) + index][startIndex] == '*')))
                     {
                         if (japan)
                         {
-                            this.drawStringCenter(help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex + 1), 0x1df, num11 - num7);
+                            this.drawStringCenter(help[app.help_sub_idx][(idx + num6) + index].Substring(startIndex + 1), 0x1df, py - ofs_y);
                         }
                         else
                         {
-                            this.drawStringCenter(e_help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex + 1), 0x1df, num11 - num7);
+                            this.drawStringCenter(e_help[app.help_sub_idx][(idx + num6) + index].Substring(startIndex + 1), 0x1df, py - ofs_y);
                         }
                     }
                     else if (japan)
                     {
-                        this._drawString(help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex), num, num11 - num7);
+                        this._drawString(help[app.help_sub_idx][(idx + num6) + index].Substring(startIndex), px, py - ofs_y);
                     }
                     else
                     {
-                        this._drawString(e_help[app.help_sub_idx][(num12 + num6) + index].Substring(startIndex), num, num11 - num7);
+                        this._drawString(e_help[app.help_sub_idx][(idx + num6) + index].Substring(startIndex), px, py - ofs_y);
                     }
                 }
-                num11 += 30;
+                py += 30;
             }
             this.setClipPop();
             if (japan)
