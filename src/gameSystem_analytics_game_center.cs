@@ -115,8 +115,8 @@ public partial class gameSystem
 	private int get_story_quest_num( GameLib app )
 	{
 		this.set_quest_list( app, 0 );
-		int num = this.get_top_quest_no( app );
-		int item_no = app.have_item_list[num];
+		int top_idx = this.get_top_quest_no( app );
+		int item_no = app.have_item_list[top_idx];
 		int result = 0;
 		for( int i = 0; i < gameSystem.quest_narabi_tbl.Length; i++ ){
 			if( gameSystem.quest_narabi_tbl[i] == item_no ){
@@ -129,15 +129,15 @@ public partial class gameSystem
 	
 	private void analytics_gameLV_change( gameSystem.GameLib app, int lv, int num, int mode )
 	{
-		int[][] array = new int[][]{
+		int[][] event_tbl = new int[][]{
 			new int[] { 79, 80, 81, 82 }, new int[] { 83, 84, 85, 86 }
 		};
 		int idx = -1;
 		// Mode picks the row (0 or 1) and lv the column (0 to 3). Example: mode 1, lv 2 sends
 		// event 85. Anything else sends nothing.
-		if( mode >= 0 && mode < array.Length ){
-			if( lv >= 0 && lv < array[mode].Length ){
-				idx = array[mode][lv];
+		if( mode >= 0 && mode < event_tbl.Length ){
+			if( lv >= 0 && lv < event_tbl[mode].Length ){
+				idx = event_tbl[mode][lv];
 			}
 		}
 		if( idx >= 0 && idx < 101 ){
@@ -160,9 +160,9 @@ public partial class gameSystem
 		int i = 0;
 		while( gameSystem.opt_chg_chk_tbl[i][0] != -1 ){
 			for( int j = 0; j < 2; j++ ){
-				int num = gameSystem.opt_chg_chk_tbl[i][j];
-				if( num != -1 ){
-					this.analytics_option_mem[i][j] = app.sys_save[num];
+				int key_idx = gameSystem.opt_chg_chk_tbl[i][j];
+				if( key_idx != -1 ){
+					this.analytics_option_mem[i][j] = app.sys_save[key_idx];
 				}
 			}
 			i++;
@@ -178,31 +178,31 @@ public partial class gameSystem
 	{
 		int i = 0;
 		while( gameSystem.opt_chg_chk_tbl[i][0] != -1 ){
-			bool flag = false;
+			bool send_flg = false;
 			int num = gameSystem.opt_chg_chk_tbl[i][2];
 			for( int j = 0; j < 2; j++ ){
-				int num2 = gameSystem.opt_chg_chk_tbl[i][j];
-				if( num2 != -1 ){
-					if( this.analytics_option_mem[i][j] != app.sys_save[num2] ){
+				int key_idx = gameSystem.opt_chg_chk_tbl[i][j];
+				if( key_idx != -1 ){
+					if( this.analytics_option_mem[i][j] != app.sys_save[key_idx] ){
 						switch( num ){
 						case 1:
-							if( app.sys_save[num2] != 0 ){
-								flag = true;
+							if( app.sys_save[key_idx] != 0 ){
+								send_flg = true;
 							}
 							break;
 						case 2:
-							if( app.sys_save[num2] == 0 ){
-								flag = true;
+							if( app.sys_save[key_idx] == 0 ){
+								send_flg = true;
 							}
 							break;
 						default:
-							flag = true;
+							send_flg = true;
 							break;
 						}
 					}
 				}
 			}
-			if( flag ){
+			if( send_flg ){
 				num = gameSystem.opt_chg_chk_tbl[i][3];
 				this.analytics_send_idx( app, num, 1L );
 			}
@@ -255,8 +255,8 @@ public partial class gameSystem
 	private void analytics_send_idx_label_num( gameSystem.GameLib app, int idx, long value, int num )
 	{
 		if( idx >= 0 && idx < 101 ){
-			string text = string.Format( gameSystem.analytics_send_str[idx][2], num );
-			this.analytics_send( app, gameSystem.analytics_send_str[idx][0], gameSystem.analytics_send_str[idx][1], text, value );
+			string label = string.Format( gameSystem.analytics_send_str[idx][2], num );
+			this.analytics_send( app, gameSystem.analytics_send_str[idx][0], gameSystem.analytics_send_str[idx][1], label, value );
 		}
 	}
 	
@@ -291,12 +291,12 @@ public partial class gameSystem
 	/// </summary>
 	private int game_center_ctrl( gameSystem.GameLib app )
 	{
-		bool flag;
-		// Case 12 sets flag after a successful report and goes back to case 11, so one call walks
+		bool loop_flg;
+		// Case 12 sets loop_flg after a successful report and goes back to case 11, so one call walks
 		// every achievement index in a row. The loop ends only when a state returns or no report
 		// is left.
 		do {
-			flag = false;
+			loop_flg = false;
 			if( this.game_center_access != 0 ){
 				app.not_flip_cnt = 2;
 				switch( this.game_center_access ){
@@ -306,8 +306,8 @@ public partial class gameSystem
 				case 2:
 					this.game_center_chk_timer = 0;
 					this.game_center_access = 3;
-					bool flag2 = this.gc_isGameCenterAvailable();
-					if( !flag2 ){
+					bool avail = this.gc_isGameCenterAvailable();
+					if( !avail ){
 						this.game_center_access = 6;
 					} else {
 						this.gc_authenticateLocalPlayer_result = 1;
@@ -342,9 +342,9 @@ public partial class gameSystem
 					// Mode 2 returns the id only when the bit is set in the back copy, and marks
 					// the trans bit there. A null result (bit clear or no table row) counts as
 					// success, so the index is skipped.
-					string text = this.trophy_id_chk_trans( this.game_center_save_back, this.game_center_save_back_trans, this.loop_trophy, this.idx_trophy, 2 );
-					if( text != null ){
-						this.gc_reportAchievement( 100f, text );
+					string ach_id = this.trophy_id_chk_trans( this.game_center_save_back, this.game_center_save_back_trans, this.loop_trophy, this.idx_trophy, 2 );
+					if( ach_id != null ){
+						this.gc_reportAchievement( 100f, ach_id );
 					} else {
 						this.gc_authenticateLocalPlayer_result = 1;
 					}
@@ -356,7 +356,7 @@ public partial class gameSystem
 						return 1;
 					} else {
 						if( this.gc_authenticateLocalPlayer_result == 1 ){
-							flag = true;
+							loop_flg = true;
 							this.game_center_access = 11;
 							this.idx_trophy++;
 							if( this.idx_trophy >= KEY_DIR_16 ){
@@ -405,7 +405,7 @@ public partial class gameSystem
 					return 1;
 				}
 			}
-		} while( flag );
+		} while( loop_flg );
 		return 0;
 	}
 	
@@ -419,8 +419,8 @@ public partial class gameSystem
 		// Runs at most once until gc_signin_chk_flg is cleared again by game_center_ctrl_init.
 		if( this.gc_signin_chk_flg == 0 ){
 			this.gc_signin_chk_flg = 1;
-			bool flag = this.gc_isGameCenterAvailable();
-			if( !flag ){
+			bool avail = this.gc_isGameCenterAvailable();
+			if( !avail ){
 				this.gc_SignIn();
 			}
 		}
@@ -472,11 +472,11 @@ public partial class gameSystem
 	{
 		int result = 0;
 		if( num < len ){
-			int num2 = num / 8;
+			int byte_idx = num / 8;
 			// Bits go low bit first inside each byte. Example: num 11 reads byte 1 with mask 0x08.
 			// Indices at or past len read as 0.
-			int num3 = 1 << ( num & 7 );
-			if( ( bdat[num2] & num3 ) != 0 ){
+			int mask = 1 << ( num & 7 );
+			if( ( bdat[byte_idx] & mask ) != 0 ){
 				result = 1;
 			}
 		}
@@ -486,14 +486,14 @@ public partial class gameSystem
 	private void bit_data_set( sbyte[] bdat, int num, int len, int setDat )
 	{
 		if( num < len ){
-			int num2 = num / 8;
-			int num3 = 1 << ( num & 7 );
+			int byte_idx = num / 8;
+			int mask = 1 << ( num & 7 );
 			if( setDat != 0 ){
 				// Masking to the low byte before the sbyte cast makes bit 7 the sign bit. For
 				// example num 7 stores 0x80 as -128.
-				bdat[num2] |= (sbyte)( num3 & 255 );
+				bdat[byte_idx] |= (sbyte)( mask & 255 );
 			} else {
-				bdat[num2] &= (sbyte)( ~num3 & 255 );
+				bdat[byte_idx] &= (sbyte)( ~mask & 255 );
 			}
 		}
 	}
@@ -503,21 +503,21 @@ public partial class gameSystem
 	/// </summary>
 	private int bit_data_cnt_get( sbyte[] bdat, int chk, int len )
 	{
-		int num = 0;
+		int bit_cnt = 0;
 		for( int i = 0; i < len; i++ ){
-			int num2 = i / 8;
-			int num3 = 1 << ( i & 7 );
+			int byte_idx = i / 8;
+			int mask = 1 << ( i & 7 );
 			if( chk != 0 ){
-				if( ( bdat[num2] & num3 ) != 0 ){
-					num++;
+				if( ( bdat[byte_idx] & mask ) != 0 ){
+					bit_cnt++;
 				}
 			} else {
-				if( ( bdat[num2] & num3 ) == 0 ){
-					num++;
+				if( ( bdat[byte_idx] & mask ) == 0 ){
+					bit_cnt++;
 				}
 			}
 		}
-		return num;
+		return bit_cnt;
 	}
 	
 	private void scr_trophy_set( gameSystem.GameLib app, int mode, int num )
@@ -536,98 +536,98 @@ public partial class gameSystem
 	
 	private int trophy_set_sub( gameSystem.GameLib app, int mode, int num, int reset )
 	{
-		int num2 = -1;
-		int num3 = -1;
-		int num4 = 0;
+		int ok_mode = -1;
+		int trophy_no = -1;
+		int result = 0;
 		// Only mode 0 is accepted, and num must have a trophy_tbl row. Other input returns 0 with
 		// no change.
 		if( mode >= 0 && mode < 1 ){
-			num2 = mode;
-			num3 = num;
+			ok_mode = mode;
+			trophy_no = num;
 		}
-		if( num2 != -1 ){
-			if( this.trophy_id_chk_trans( this.game_center_save, null, mode, num3, 3 ) == null ){
-				return num4;
+		if( ok_mode != -1 ){
+			if( this.trophy_id_chk_trans( this.game_center_save, null, mode, trophy_no, 3 ) == null ){
+				return result;
 			}
-			int num5 = this.bit_data_get( this.game_center_save, num3, KEY_DIR_16 );
+			int bit = this.bit_data_get( this.game_center_save, trophy_no, KEY_DIR_16 );
 			// Reset returns 1 only when the bit was set before.
 			if( reset != 0 ){
-				if( num5 != 0 ){
-					num4 = 1;
-					num5 = 0;
+				if( bit != 0 ){
+					result = 1;
+					bit = 0;
 				}
 			} else {
-				num4 = 1;
-				if( this.trophy_id_chk_trans( this.game_center_save, null, mode, num3, 0 ) != null && num5 == 0 ){
+				result = 1;
+				if( this.trophy_id_chk_trans( this.game_center_save, null, mode, trophy_no, 0 ) != null && bit == 0 ){
 					this.snd_req_sub( app, KEY_DIR_SC_DN, 1 );
-					string[] array = new string[1];
-					string[] array2 = new string[1];
-					this.notify_achievement_msg_get( mode, num3, array, array2 );
-					this.gc_notifyAchievement( array[0], array2[0] );
+					string[] title = new string[1];
+					string[] message = new string[1];
+					this.notify_achievement_msg_get( mode, trophy_no, title, message );
+					this.gc_notifyAchievement( title[0], message[0] );
 				}
-				num5 = 1;
+				bit = 1;
 			}
-			this.bit_data_set( this.game_center_save, num3, KEY_DIR_16, num5 );
-			if( num4 != 0 ){
+			this.bit_data_set( this.game_center_save, trophy_no, KEY_DIR_16, bit );
+			if( result != 0 ){
 				this.game_center_data_save();
 			}
 		}
-		return num4;
+		return result;
 	}
 	
 	private int trophy_tbl_idx_get( int id, int num )
 	{
-		int num2 = -1;
+		int result = -1;
 		int i = 0;
 		while( gameSystem.trophy_tbl[i][0] != -1 ){
 			if( gameSystem.trophy_tbl[i][0] == id && gameSystem.trophy_tbl[i][1] == num ){
-				num2 = i;
+				result = i;
 				break;
 			}
 			i++;
 		}
-		return num2;
+		return result;
 	}
 	
 	private void notify_achievement_msg_get( int id, int num, string[] title, string[] message )
 	{
-		int num2 = this.trophy_tbl_idx_get( id, num );
-		if( num2 < 0 ){
+		int tbl_idx = this.trophy_tbl_idx_get( id, num );
+		if( tbl_idx < 0 ){
 			title[0] = ns_msg_null;
 			message[0] = ns_msg_null;
 		} else {
 			if( gameSystem.japan ){
-				title[0] = gameSystem.notify_achievement_tbl[num2][0];
-				message[0] = gameSystem.notify_achievement_tbl[num2][1];
+				title[0] = gameSystem.notify_achievement_tbl[tbl_idx][0];
+				message[0] = gameSystem.notify_achievement_tbl[tbl_idx][1];
 			} else {
-				title[0] = gameSystem.e_notify_achievement_tbl[num2][0];
-				message[0] = gameSystem.e_notify_achievement_tbl[num2][1];
+				title[0] = gameSystem.e_notify_achievement_tbl[tbl_idx][0];
+				message[0] = gameSystem.e_notify_achievement_tbl[tbl_idx][1];
 			}
 		}
 	}
 	
 	private string trophy_id_chk_trans( sbyte[] buff, sbyte[] buff_trans, int id, int num, int mode )
 	{
-		int num2 = 0;
+		int row = 0;
 		this.all_trophy_cnt = 0;
-		int num3 = this.bit_data_get( buff, num, KEY_DIR_16 );
+		int bit = this.bit_data_get( buff, num, KEY_DIR_16 );
 		// The table ends at a row whose first value is -1. all_trophy_cnt counts rows walked, so
 		// it holds the full count only when no row matches (mode 1 never matches).
-		while( gameSystem.trophy_tbl[num2][0] != -1 ){
+		while( gameSystem.trophy_tbl[row][0] != -1 ){
 			this.all_trophy_cnt++;
 			if( mode != 1 ){
-				if( gameSystem.trophy_tbl[num2][0] == id && gameSystem.trophy_tbl[num2][1] == num ){
+				if( gameSystem.trophy_tbl[row][0] == id && gameSystem.trophy_tbl[row][1] == num ){
 					// Modes 0 and 3 return the id whatever the bit. Other modes need the bit set
 					// in buff.
-					if( mode == 3 || mode == 0 || num3 != 0 ){
+					if( mode == 3 || mode == 0 || bit != 0 ){
 						if( buff_trans != null ){
 							this.bit_data_set( buff_trans, num, KEY_DIR_16, 1 );
 						}
-						return gameSystem.achievement_id_tbl[num2];
+						return gameSystem.achievement_id_tbl[row];
 					}
 				}
 			}
-			num2++;
+			row++;
 		}
 		return null;
 	}
@@ -682,15 +682,15 @@ public partial class gameSystem
 				this.notify_draw_idx = 0;
 			}
 			this.setFont( 0, KEY_DIR_14 );
-			int num = this.get_str_width( this.notify_draw_tit );
+			int tit_w = this.get_str_width( this.notify_draw_tit );
 			this.setFont( 0, KEY_DIR_10 );
-			int num2 = this.get_str_width( this.notify_draw_mes );
+			int mes_w = this.get_str_width( this.notify_draw_mes );
 			// Measures with the fonts used to draw below, then sets the KEY_DIR_18 font again.
 			this.setFont( 0, KEY_DIR_18 );
-			if( num2 < num ){
-				num2 = num;
+			if( mes_w < tit_w ){
+				mes_w = tit_w;
 			}
-			this.notify_w = num2 + KEY_DIR_18;
+			this.notify_w = mes_w + KEY_DIR_18;
 			this.notify_th = KEY_DIR_MENU;
 			this.notify_mh = KEY_DIR_20;
 			this.notify_h = this.notify_th + this.notify_mh;
@@ -762,23 +762,23 @@ public partial class gameSystem
 	private int game_center_data_save()
 	{
 		FileStream fileStream = null;
-		byte[] array = new byte[KEY_DIR_2];
-		string text = "gc_save";
-		int num = KEY_DIR_2;
+		byte[] buf = new byte[KEY_DIR_2];
+		string file_name = "gc_save";
+		int size = KEY_DIR_2;
 		// File layout: 8 flag bytes, then 8 trans bytes from offset 8. Gives up after 5 failed
 		// tries and returns -1.
-		Buffer.BlockCopy( this.game_center_save, 0, array, 0, 8 );
-		Buffer.BlockCopy( this.game_center_save_trans, 0, array, 8, 8 );
+		Buffer.BlockCopy( this.game_center_save, 0, buf, 0, 8 );
+		Buffer.BlockCopy( this.game_center_save_trans, 0, buf, 8, 8 );
 		int i;
 		for( i = 0; i < 5; i++ ){
-			int num2 = 0;
+			int err = 0;
 			try {
-				// OpenOrCreate does not truncate, so only the first num bytes of an existing file
+				// OpenOrCreate does not truncate, so only the first size bytes of an existing file
 				// are replaced.
-				fileStream = new FileStream( gameSystem.mem_path + text, FileMode.OpenOrCreate, FileAccess.Write );
-				fileStream.Write( array, 0, num );
+				fileStream = new FileStream( gameSystem.mem_path + file_name, FileMode.OpenOrCreate, FileAccess.Write );
+				fileStream.Write( buf, 0, size );
 			} catch( Exception ) {
-				num2 = 1;
+				err = 1;
 			} finally {
 				try {
 					if( fileStream != null ){
@@ -786,50 +786,50 @@ public partial class gameSystem
 						fileStream.Dispose();
 					}
 				} catch( Exception ) {
-					num2 = 1;
+					err = 1;
 				}
 			}
-			if( num2 == 0 ){
+			if( err == 0 ){
 				break;
 			}
 		}
 		if( i >= 5 ){
 			return -1;
 		}
-		return num;
+		return size;
 	}
 	
 	private int game_center_data_load()
 	{
 		FileStream fileStream = null;
-		byte[] array = null;
-		string text = "gc_save";
-		int num = KEY_DIR_2;
+		byte[] buf = null;
+		string file_name = "gc_save";
+		int size = KEY_DIR_2;
 		int i;
 		for( i = 0; i < 5; i++ ){
-			int num2 = 0;
+			int err = 0;
 			try {
-				fileStream = new FileStream( gameSystem.mem_path + text, FileMode.Open, FileAccess.Read );
-				int num3 = (int)fileStream.Length;
-				if( array != null ){
-					array = null;
+				fileStream = new FileStream( gameSystem.mem_path + file_name, FileMode.Open, FileAccess.Read );
+				int rest = (int)fileStream.Length;
+				if( buf != null ){
+					buf = null;
 				}
-				array = new byte[num3];
+				buf = new byte[rest];
 				int j = 0;
-				while( num3 > 0 ){
-					int num4 = fileStream.Read( array, j, num3 );
-					j += num4;
-					num3 -= num4;
+				while( rest > 0 ){
+					int read_len = fileStream.Read( buf, j, rest );
+					j += read_len;
+					rest -= read_len;
 				}
 			} catch( Exception ) {
-				num2 = 1;
+				err = 1;
 			} finally {
 				if( fileStream != null ){
 					fileStream.Close();
 					fileStream.Dispose();
 				}
 			}
-			if( num2 == 0 ){
+			if( err == 0 ){
 				break;
 			}
 		}
@@ -837,15 +837,15 @@ public partial class gameSystem
 			return -1;
 		}
 		// A file shorter than 16 bytes counts as a failed load.
-		if( array.Length < 16 ){
+		if( buf.Length < 16 ){
 			return -1;
 		}
-		if( num > array.Length ){
-			num = array.Length;
+		if( size > buf.Length ){
+			size = buf.Length;
 		}
-		Buffer.BlockCopy( array, 0, this.game_center_save, 0, 8 );
-		Buffer.BlockCopy( array, 8, this.game_center_save_trans, 0, 8 );
-		return num;
+		Buffer.BlockCopy( buf, 0, this.game_center_save, 0, 8 );
+		Buffer.BlockCopy( buf, 8, this.game_center_save_trans, 0, 8 );
+		return size;
 	}
 	
 	private void gms_sign_in_btn_ctrl_init()
@@ -872,24 +872,24 @@ public partial class gameSystem
 	/// </summary>
 	private void gms_sign_in_btn_ctrl( gameSystem.GameLib app, int mode )
 	{
-		int num = KEY_DIR_30;
-		int num17 = 246;
-		int num18 = 84;
-		int num2 = 960 - num17 - KEY_DIR_9;
-		int num3 = 5;
-		long num19 = 1L << num;
+		int key_no = KEY_DIR_30;
+		int btn_w = 246;
+		int btn_h = 84;
+		int btn_x = 960 - btn_w - KEY_DIR_9;
+		int btn_y = 5;
+		long key_bit = 1L << key_no;
 		if( ( mode & 1 ) != 0 ){
-			this.sys_key_req( num, num2, num3, num17, num18, 1, 1 );
+			this.sys_key_req( key_no, btn_x, btn_y, btn_w, btn_h, 1, 1 );
 		}
 		if( ( mode & 2 ) != 0 ){
 			if( !this.gc_isGameCenterAvailable() ){
-				int num7 = 8;
-				int num8 = 10;
-				this.SprReq( shared_data.sys_tex_font[7], num2 + num7, num3 + num8, -1, -1, -1, -1, 0, 0, 100, 100, 0, -1, 0 );
+				int ofs_x = 8;
+				int ofs_y = 10;
+				this.SprReq( shared_data.sys_tex_font[7], btn_x + ofs_x, btn_y + ofs_y, -1, -1, -1, -1, 0, 0, 100, 100, 0, -1, 0 );
 			} else {
-				int num7 = 8;
-				int num8 = 8;
-				this.window_draw3( app, num2 + num7, num3 + num8, num17 - num7 * 2, num18 - num8 * 2, KEY_DIR_18 );
+				int ofs_x = 8;
+				int ofs_y = 8;
+				this.window_draw3( app, btn_x + ofs_x, btn_y + ofs_y, btn_w - ofs_x * 2, btn_h - ofs_y * 2, KEY_DIR_18 );
 				this.__setColor( app, 16777215 );
 				this.setHutiColor( app, 0 );
 				string text;
@@ -898,12 +898,12 @@ public partial class gameSystem
 				} else {
 					text = "Sign out";
 				}
-				this.drawString_sub( app, text, num2 + num17 / 2, num3 + ( num18 - this.font_size ) / 2, 5 );
+				this.drawString_sub( app, text, btn_x + btn_w / 2, btn_y + ( btn_h - this.font_size ) / 2, 5 );
 			}
 		}
 		if( ( mode & 1 ) != 0 ){
 			if( this.gms_sign_in_btn_ctrl_wait == 0 ){
-				if( ( app.joyTrg & num19 ) != 0L ){
+				if( ( app.joyTrg & key_bit ) != 0L ){
 					this.snd_req_sub( app, KEY_DIR_SC_DN, 1 );
 					if( !this.gc_isGameCenterAvailable() ){
 						this.gc_SignIn();
@@ -925,22 +925,22 @@ public partial class gameSystem
 	
 	private void gc_achivement_ctrl( gameSystem.GameLib app, int mode )
 	{
-		int num = KEY_DIR_29;
-		int num2 = 110;
-		int num3 = 84;
-		int num4 = ( 960 - num2 ) / 2;
-		int num5 = KEY_DIR_6;
-		long num6 = 1L << num;
+		int key_no = KEY_DIR_29;
+		int btn_w = 110;
+		int btn_h = 84;
+		int btn_x = ( 960 - btn_w ) / 2;
+		int btn_y = KEY_DIR_6;
+		long key_bit = 1L << key_no;
 		if( ( mode & 1 ) != 0 && this.gc_isGameCenterAvailable() && this.gms_sign_in_btn_ctrl_wait == 0 ){
-			this.sys_key_req( num, num4, num5, num2, num3, 1, 1 );
-			if( ( app.joyTrg & num6 ) != 0L ){
+			this.sys_key_req( key_no, btn_x, btn_y, btn_w, btn_h, 1, 1 );
+			if( ( app.joyTrg & key_bit ) != 0L ){
 				this.snd_req_sub( app, KEY_DIR_SC_DN, 1 );
 				this.game_center_access_mode = 2;
 				this.game_center_access = 1;
 			}
 		}
 		if( ( mode & 2 ) != 0 && this.gc_isGameCenterAvailable() ){
-			this.SprReq( shared_data.sys_tex_font[8], num4 + ( num2 - 90 ) / 2, num5 + ( num3 - USER_KEY_BUTTON_MAX ) / 2, -1, -1, -1, -1, 0, 0, 100, 100, 0, -1, 0 );
+			this.SprReq( shared_data.sys_tex_font[8], btn_x + ( btn_w - 90 ) / 2, btn_y + ( btn_h - USER_KEY_BUTTON_MAX ) / 2, -1, -1, -1, -1, 0, 0, 100, 100, 0, -1, 0 );
 		}
 	}
 	
@@ -1030,30 +1030,30 @@ public partial class gameSystem
 	
 	private void g2d_camera_init( float zoom )
 	{
-		float num = this.camera.pixelWidth / this.disp_width;
-		float num2 = this.camera.pixelHeight / this.disp_height;
+		float scale_x = this.camera.pixelWidth / this.disp_width;
+		float scale_y = this.camera.pixelHeight / this.disp_height;
 		bool flag = true;
 		this.gcam.camera.depth = (float)this.cam_layer;
 		this.gcam.camera.cullingMask = 1 << this.cam_layer;
 		// Uses the smaller axis ratio so the whole design area fits, with bars on the other axis.
 		// Example: 2880x1280 pixels and 960x640 design give ratios 3 and 2, scale 2, area
 		// 1920x1280, x offset 480.
-		if( num < num2 ){
-			this.view_scale = num;
+		if( scale_x < scale_y ){
+			this.view_scale = scale_x;
 		} else {
-			this.view_scale = num2;
+			this.view_scale = scale_y;
 		}
 		float width = this.disp_width * this.view_scale;
 		float height = this.disp_height * this.view_scale;
-		float num3 = ( this.camera.pixelWidth - width ) / 2f;
-		float num4 = ( this.camera.pixelHeight - height ) / 2f;
+		float ofs_x = ( this.camera.pixelWidth - width ) / 2f;
+		float ofs_y = ( this.camera.pixelHeight - height ) / 2f;
 		if( flag ){
-			this.gcam.camera.rect = new Rect( num3 / this.camera.pixelWidth, num4 / this.camera.pixelHeight, width / this.camera.pixelWidth, height / this.camera.pixelHeight );
+			this.gcam.camera.rect = new Rect( ofs_x / this.camera.pixelWidth, ofs_y / this.camera.pixelHeight, width / this.camera.pixelWidth, height / this.camera.pixelHeight );
 			// Half the visible height in world units, so at zoom 1 one unit is one design pixel.
 			this.gcam.camera.orthographicSize = this.disp_height / 2 / zoom;
 		}
-		this.view_x = num3;
-		this.view_y = num4;
+		this.view_x = ofs_x;
+		this.view_y = ofs_y;
 		this.gcam.camera.orthographic = true;
 		this.gcam.camera.nearClipPlane = 0.3f;
 		this.gcam.camera.farClipPlane = 3001f;
@@ -1128,7 +1128,7 @@ public partial class gameSystem
 	
 	public int KasanMaterialChk( string mat_name )
 	{
-		int num = 0;
-		return num;
+		int result = 0;
+		return result;
 	}
 }
