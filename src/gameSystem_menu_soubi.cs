@@ -4,14 +4,14 @@ public partial class gameSystem
 {
 	private void menu_soubi_ctrl(GameLib app)
 	{
-		int num = 0;
+		int tap_open = 0;
 		// While bit 524288 is set, the auto-equip question or its result is on screen, and slot
 		// and button input is skipped.
 		if ((app.mnuFlg & 524288) == 0)
 		{
 			if (app.dialogFlg == 0)
 			{
-				bool flag = false;
+				bool touched = false;
 				// Touch keys are ignored while any key bit tested here (1, 8, 64, 128 or 1024,
 				// summing to 1225) is held.
 				if ((app.joyCnt & 1225L) == 0L)
@@ -19,7 +19,7 @@ public partial class gameSystem
 					if ((app.joyTrg & 1032192L) != 0L)
 					{
 						int sc_key_idx = get_sc_key_idx(app.joyTrg & 1032192L);
-						flag = true;
+						touched = true;
 						if (app.selEqu != sc_key_idx)
 						{
 							app.selEqu = sc_key_idx;
@@ -27,31 +27,31 @@ public partial class gameSystem
 						}
 						else
 						{
-							// Tapping the slot that is already selected clears flag and sets num
+							// Tapping the slot that is already selected clears touched and sets tap_open
 							// to 1, so the branch below opens that slot in the same frame.
-							num = 1;
-							flag = false;
+							tap_open = 1;
+							touched = false;
 						}
 						app.selOptSta = 1;
 					}
 					else if ((app.joyTrg & 50331648L) != 0L)
 					{
-						flag = true;
+						touched = true;
 						snd_req_sub(app, 13, 1);
 						// Subtracting 10 turns the touch key index into the group, 0 or 1, that
 						// the dialog acts on.
-						int num2 = get_sc_key_idx(app.joyTrg & 50331648L) - 10;
+						int grp = get_sc_key_idx(app.joyTrg & 50331648L) - 10;
 						app.selAsk = 1;
 						app.selOdr = 0;
-						app.selGrp = num2;
+						app.selGrp = grp;
 						app.mnuFlg |= 524288;
 					}
 				}
-				if (!flag)
+				if (!touched)
 				{
-					if (app.selOptSta == 0 || num == 2)
+					if (app.selOptSta == 0 || tap_open == 2)
 					{
-						if ((app.joyTrg & 1024L) != 0L || num == 2)
+						if ((app.joyTrg & 1024L) != 0L || tap_open == 2)
 						{
 							snd_req_sub(app, 13, 1);
 							app.selAsk = 1;
@@ -91,7 +91,7 @@ public partial class gameSystem
 							app.selEqu = 0;
 						}
 					}
-					else if ((app.joyTrg & 1024L) != 0L || num == 1)
+					else if ((app.joyTrg & 1024L) != 0L || tap_open == 1)
 					{
 						// Slots 0..3 open only below get_wep_soubi_max. Slots 4 and 5 always open.
 						// The draw code dims the same disabled slots.
@@ -103,31 +103,31 @@ public partial class gameSystem
 					}
 					else
 					{
-						int num3 = -1;
+						int move = -1;
 						if ((app.joyCnt & 1L) != 0L)
 						{
-							num3 = 0;
+							move = 0;
 						}
 						else if ((app.joyCnt & 8L) != 0L)
 						{
-							num3 = 1;
+							move = 1;
 						}
 						else if ((app.joyCnt & 128L) != 0L)
 						{
-							num3 = 2;
+							move = 2;
 						}
 						else if ((app.joyCnt & 64L) != 0L)
 						{
-							num3 = 3;
+							move = 3;
 						}
-						if (num3 >= 0)
+						if (move >= 0)
 						{
 							// Rows are the slot in selEqu (0..5), columns the direction picked
 							// above (0..3). Slots sit two per row, so from slot 0 the two sideways
 							// columns give 1 and the next column gives 2, the slot below. The
 							// value 6 means leave the grid for the Own/All buttons. selEqu must be
 							// 0..5 here, or the lookup goes out of range.
-							int[,] array = new int[,]
+							int[,] move_tbl = new int[,]
 							{
 								{
 									6,
@@ -166,8 +166,8 @@ public partial class gameSystem
 									4
 								}
 							};
-							num3 = array[app.selEqu, num3];
-							if (num3 == 6)
+							move = move_tbl[app.selEqu, move];
+							if (move == 6)
 							{
 								snd_req_sub(app, 12, 1);
 								app.selOptSta = 0;
@@ -175,9 +175,9 @@ public partial class gameSystem
 							}
 							else
 							{
-								if (num3 != -1)
+								if (move != -1)
 								{
-									app.selEqu = num3;
+									app.selEqu = move;
 									snd_req_sub(app, 12, 1);
 								}
 							}
@@ -188,43 +188,43 @@ public partial class gameSystem
 		}
 		else
 		{
-			int num4 = 0;
+			int decide = 0;
 			if ((app.joyCnt & 1225L) == 0L)
 			{
 				if (app.selAsk == 1)
 				{
 					if ((app.joyTrg & 6291456L) != 0L)
 					{
-						int num5 = get_sc_key_idx(app.joyTrg & 6291456L) - 7;
+						int odr = get_sc_key_idx(app.joyTrg & 6291456L) - 7;
 						// In touch mode, tapping a different answer selects and confirms it at
 						// once. With keys it only moves the cursor. Tapping the current answer
 						// always confirms.
-						if (app.selOdr != num5)
+						if (app.selOdr != odr)
 						{
-							app.selOdr = num5;
+							app.selOdr = odr;
 							if (touch_mode == 0)
 							{
 								snd_req_sub(app, 12, 1);
 							}
 							else
 							{
-								num4 = 1;
+								decide = 1;
 							}
 						}
 						else
 						{
-							num4 = 1;
+							decide = 1;
 						}
 					}
 				}
 				else if ((app.joyTrg & 8388608L) != 0L)
 				{
-					num4 = 1;
+					decide = 1;
 				}
 			}
-			if ((app.joyTrg & 1280L) != 0L || num4 != 0)
+			if ((app.joyTrg & 1280L) != 0L || decide != 0)
 			{
-				if ((app.joyTrg & 1024L) != 0L || num4 != 0)
+				if ((app.joyTrg & 1024L) != 0L || decide != 0)
 				{
 					snd_req_sub(app, 13, 1);
 					if (app.selAsk == 1)
@@ -241,15 +241,15 @@ public partial class gameSystem
 							// number for each party position.
 							if (app.selGrp == 0)
 							{
-								int num6 = app.scr_hensu[269 + app.show_chr];
-								saikyou_soubi_set(app, num6, 0);
+								int chr = app.scr_hensu[269 + app.show_chr];
+								saikyou_soubi_set(app, chr, 0);
 							}
 							else
 							{
 								for (int i = 0; i < player_num_get(app); i++)
 								{
-									int num7 = app.scr_hensu[269 + i];
-									saikyou_soubi_set(app, num7, 0);
+									int chr = app.scr_hensu[269 + i];
+									saikyou_soubi_set(app, chr, 0);
 								}
 							}
 							// State 2 shows the result message. The next confirm clears the flag
@@ -283,7 +283,7 @@ public partial class gameSystem
 
 	private void menu_soubi_draw(GameLib app)
 	{
-		int num = app.scr_hensu[269 + app.show_chr];
+		int chr = app.scr_hensu[269 + app.show_chr];
 		window_draw(app, 0, 54, 960, 136, 1, 3, 100);
 		window_draw(app, 0, 540, 960, 100, 1, 3, 100);
 		int i;
@@ -291,18 +291,18 @@ public partial class gameSystem
 		{
 			// Two columns 426 px apart and rows 100 px apart. For example, slot 3 is drawn at x
 			// 494, y 327.
-			int num2 = 68 + i % 2 * 426;
-			int num3 = 227 + i / 2 * 100;
+			int x = 68 + i % 2 * 426;
+			int y = 227 + i / 2 * 100;
 			int w = 406;
-			int num4 = 95;
-			int num5 = 8;
+			int h = 95;
+			int mode = 8;
 			__setColor(app, 16777215);
 			setShadowColor(app, 0);
 			if (i == app.selEqu && app.selOptSta != 0)
 			{
 				if ((app.mnuFlg & 524288) == 0)
 				{
-					num5 |= 16384;
+					mode |= 16384;
 				}
 				__setColor(app, 16776960);
 			}
@@ -312,126 +312,126 @@ public partial class gameSystem
 				col = 50;
 				__setColor(app, 9737364);
 			}
-			int num6;
+			int key_req;
 			// Touch ids 14+i are given only while no dialog is open and the slot is enabled.
 			// Otherwise 0 is used.
 			if ((app.mnuFlg & 524288) == 0 && col == 100)
 			{
-				num6 = 14 + i;
+				key_req = 14 + i;
 			}
 			else
 			{
-				num6 = 0;
+				key_req = 0;
 			}
-			draw_win_cur_area(app, num2, num3, w, num4, num5, 0, col, num6);
-			int num7 = app.scr_hensu[this.soubi_idx_tbl[this.soubi_idx_sub_tbl[i]] + num];
+			draw_win_cur_area(app, x, y, w, h, mode, 0, col, key_req);
+			int item_no = app.scr_hensu[this.soubi_idx_tbl[this.soubi_idx_sub_tbl[i]] + chr];
 			// Ids below 115 mean the slot is empty. 115..194 are weapons, indexed into wep_str_tbl
 			// from 115. 195..244 show DEF from amr_def_tbl, indexed from 195. Higher ids show only
 			// their name.
-			if (num7 >= 115)
+			if (item_no >= 115)
 			{
-				int item_icon = get_item_icon(num7);
-				if (num7 < 195 && get_wep_param(app, get_chr_wep_param_no(app, num, i), 16) != 0)
+				int item_icon = get_item_icon(item_no);
+				if (item_no < 195 && get_wep_param(app, get_chr_wep_param_no(app, chr, i), 16) != 0)
 				{
 					item_icon = item_icon - 157 + 306;
 				}
-				draw_ptn_sub2(app, item_icon, num2 + 4 - 2, num3 + 4 - 2, 100, 100, 0, 100, 100, 0, 0, 0, 0, 0, 0);
-				if (num7 < 195)
+				draw_ptn_sub2(app, item_icon, x + 4 - 2, y + 4 - 2, 100, 100, 0, 100, 100, 0, 0, 0, 0, 0, 0);
+				if (item_no < 195)
 				{
-					int num8 = get_chr_wep_param_no(app, num, i);
-					wep_name_draw(app, 96 + num * 4 + i, num2 + 40, num3 + 6, 0, 8);
-					wep_option_draw(app, num2 + 202, num3 + 58, num8, 0);
+					int param_idx = get_chr_wep_param_no(app, chr, i);
+					wep_name_draw(app, 96 + chr * 4 + i, x + 40, y + 6, 0, 8);
+					wep_option_draw(app, x + 202, y + 58, param_idx, 0);
 					setFont(0, 20);
 					if (japan)
 					{
-						if (wep_rod_chk(app, num7) != 0)
+						if (wep_rod_chk(app, item_no) != 0)
 						{
-							drawString_sub(app, "ＭＧＣ", num2 + 40, num3 + 35, 8);
+							drawString_sub(app, "ＭＧＣ", x + 40, y + 35, 8);
 						}
 						else
 						{
-							drawString_sub(app, "ＡＴＫ", num2 + 40, num3 + 35, 8);
+							drawString_sub(app, "ＡＴＫ", x + 40, y + 35, 8);
 						}
 					}
-					else if (wep_rod_chk(app, num7) != 0)
+					else if (wep_rod_chk(app, item_no) != 0)
 					{
-						drawString_sub(app, "MGC", num2 + 40, num3 + 35, 8);
+						drawString_sub(app, "MGC", x + 40, y + 35, 8);
 					}
 					else
 					{
-						drawString_sub(app, "ATK", num2 + 40, num3 + 35, 8);
+						drawString_sub(app, "ATK", x + 40, y + 35, 8);
 					}
-					draw_kazu_str_sub(app, this.wep_str_tbl[num7 - 115], 1, num2 + 131, num3 + 35, 1, 8, 16);
-					int num9 = get_equ_wep_atk(app, num, 2, wep_rod_chk(app, num7), 0, i);
+					draw_kazu_str_sub(app, this.wep_str_tbl[item_no - 115], 1, x + 131, y + 35, 1, 8, 16);
+					int atk_add = get_equ_wep_atk(app, chr, 2, wep_rod_chk(app, item_no), 0, i);
 					// The bonus is shown only when it is positive.
-					if (num9 > 0)
+					if (atk_add > 0)
 					{
 						if (japan)
 						{
-							drawString_sub(app, "＋", num2 + 131 + 20, num3 + 35, 8);
-							draw_kazu_str_sub(app, num9, 1, num2 + 131 + 10 + 22 + 40, num3 + 35, 1, 8, 16);
+							drawString_sub(app, "＋", x + 131 + 20, y + 35, 8);
+							draw_kazu_str_sub(app, atk_add, 1, x + 131 + 10 + 22 + 40, y + 35, 1, 8, 16);
 						}
 						else
 						{
-							drawString_sub(app, "+", num2 + 131 + 20, num3 + 35, 8);
-							draw_kazu_str_sub(app, num9, 1, num2 + 131 + 10 + 22 + 40, num3 + 35, 1, 8, 16);
+							drawString_sub(app, "+", x + 131 + 20, y + 35, 8);
+							draw_kazu_str_sub(app, atk_add, 1, x + 131 + 10 + 22 + 40, y + 35, 1, 8, 16);
 						}
 					}
-					wep_skill_draw(app, num2 + 3, num3 + 58, num8, 0);
+					wep_skill_draw(app, x + 3, y + 58, param_idx, 0);
 					setFont(0, 24);
 				}
-				else if (num7 < 245)
+				else if (item_no < 245)
 				{
 					if (japan)
 					{
-						drawString_sub(app, item_nam_tbl[num7], num2 + 40, num3 + 8 - 4, 8);
+						drawString_sub(app, item_nam_tbl[item_no], x + 40, y + 8 - 4, 8);
 					}
 					else
 					{
-						drawString_sub(app, e_item_nam_tbl[num7], num2 + 40, num3 + 8 - 4, 8);
+						drawString_sub(app, e_item_nam_tbl[item_no], x + 40, y + 8 - 4, 8);
 					}
 					if (japan)
 					{
-						drawString_sub(app, "ＤＥＦ", num2 + 40, num3 + 36 - 6, 8);
-						draw_kazu_str_sub(app, this.amr_def_tbl[num7 - 195], 1, num2 + 40 + 72 + 48 - 6, num3 + 36 - 6, 1, 8, 16);
+						drawString_sub(app, "ＤＥＦ", x + 40, y + 36 - 6, 8);
+						draw_kazu_str_sub(app, this.amr_def_tbl[item_no - 195], 1, x + 40 + 72 + 48 - 6, y + 36 - 6, 1, 8, 16);
 					}
 					else
 					{
-						drawString_sub(app, "DEF", num2 + 40, num3 + 36 - 6, 8);
-						draw_kazu_str_sub(app, this.amr_def_tbl[num7 - 195], 1, num2 + 40 + 72 + 48 - 6, num3 + 36 - 6, 1, 8, 16);
+						drawString_sub(app, "DEF", x + 40, y + 36 - 6, 8);
+						draw_kazu_str_sub(app, this.amr_def_tbl[item_no - 195], 1, x + 40 + 72 + 48 - 6, y + 36 - 6, 1, 8, 16);
 					}
 				}
 				else
 				{
 					if (japan)
 					{
-						drawString_sub(app, item_nam_tbl[num7], num2 + 40, num3 + 8 - 4, 8);
+						drawString_sub(app, item_nam_tbl[item_no], x + 40, y + 8 - 4, 8);
 					}
 					else
 					{
-						drawString_sub(app, e_item_nam_tbl[num7], num2 + 40, num3 + 8 - 4, 8);
+						drawString_sub(app, e_item_nam_tbl[item_no], x + 40, y + 8 - 4, 8);
 					}
 				}
 			}
 			else
 			{
-				int num10;
+				int ptn;
 				if (i < 4)
 				{
-					num10 = 148;
+					ptn = 148;
 				}
 				else
 				{
-					num10 = 162 + (i - 4);
+					ptn = 162 + (i - 4);
 				}
-				draw_ptn_sub2(app, num10, num2 + 4 - 2, num3 + 4 - 2, 100, 100, 0, 100, col, 0, 0, 0, 0, 0, 0);
+				draw_ptn_sub2(app, ptn, x + 4 - 2, y + 4 - 2, 100, 100, 0, 100, col, 0, 0, 0, 0, 0, 0);
 				if (japan)
 				{
-					drawString_sub(app, "未装備", num2 + 40, num3 + 36 - 6, 8);
+					drawString_sub(app, "未装備", x + 40, y + 36 - 6, 8);
 				}
 				else
 				{
-					drawString_sub(app, "Not equipped", num2 + 40, num3 + 36 - 6, 8);
+					drawString_sub(app, "Not equipped", x + 40, y + 36 - 6, 8);
 				}
 			}
 		}
@@ -441,9 +441,9 @@ public partial class gameSystem
 			__setColor(app, 16777215);
 			setShadowColor(app, 0);
 			int col2 = 100;
-			int num11 = 0;
-			int num12 = 770;
-			int num13 = 10;
+			int key_req = 0;
+			int x = 770;
+			int y = 10;
 			if (app.selOptSta == 0)
 			{
 				__setColor(app, 16776960);
@@ -462,14 +462,14 @@ public partial class gameSystem
 			// Button touch ids are given only when no dialog is open and the menu is not sliding.
 			if (app.dialogFlg == 0 && app.menu_pos_spd_x == 0)
 			{
-				num11 = 24 + i;
+				key_req = 24 + i;
 			}
-			draw_menu_icon_button(app, 311, num12 + i * 100, num13, 70, num11, 100, col2, 0, 0, 0, 0);
+			draw_menu_icon_button(app, 311, x + i * 100, y, 70, key_req, 100, col2, 0, 0, 0, 0);
 			if (i == 0)
 			{
 				setFont(0, 16);
 				string text = get_chr_name(app, app.scr_hensu[269 + app.show_chr]);
-				drawString_sub(app, text, num12 + i * 100 + get_ptn_width(app, 10) * 70 / 100 / 2, num13 - 2 + get_ptn_height(app, 10) * 70 / 100 / 2 - 15 + 8, 9);
+				drawString_sub(app, text, x + i * 100 + get_ptn_width(app, 10) * 70 / 100 / 2, y - 2 + get_ptn_height(app, 10) * 70 / 100 / 2 - 15 + 8, 9);
 			}
 			else
 			{
@@ -483,36 +483,36 @@ public partial class gameSystem
 				{
 					text = "All";
 				}
-				drawString_sub(app, text, num12 + i * 100 + get_ptn_width(app, 10) * 70 / 100 / 2, num13 + get_ptn_height(app, 10) * 70 / 100 / 2 - 15 + 8, 9);
+				drawString_sub(app, text, x + i * 100 + get_ptn_width(app, 10) * 70 / 100 / 2, y + get_ptn_height(app, 10) * 70 / 100 / 2 - 15 + 8, 9);
 			}
 		}
 		setFont(0, 24);
 		if (app.selEqu < 6 && app.selOptSta != 0)
 		{
-			int num7 = app.scr_hensu[this.soubi_idx_tbl[this.soubi_idx_sub_tbl[app.selEqu]] + num];
+			int item_no = app.scr_hensu[this.soubi_idx_tbl[this.soubi_idx_sub_tbl[app.selEqu]] + chr];
 			__setColor(app, 16777215);
 			setShadowColor(app, 0);
-			if (num7 >= 115)
+			if (item_no >= 115)
 			{
 				// Descriptions are drawn only for ids below 326.
-				if (num7 < 326)
+				if (item_no < 326)
 				{
 					// Items with bit 1 set get one description line plus a skill effect and
 					// options. Others get three lines, 28 px apart.
-					if ((this.item_dat_tbl[num7][0] & 1) != 0)
+					if ((this.item_dat_tbl[item_no][0] & 1) != 0)
 					{
-						int num14 = get_chr_wep_param_no(app, num, app.selEqu);
+						int param_idx = get_chr_wep_param_no(app, chr, app.selEqu);
 						if (japan)
 						{
-							drawString_sub(app, get_quest_setumei_chg(app, item_setumei_tbl[num7 * 3]), 480, 100, 9);
-							drawString_sub(app, "スキル効果：" + gameSystem.skill_one_setumei_tbl[get_wep_param(app, num14, 17) * 3], 480, 128, 9);
+							drawString_sub(app, get_quest_setumei_chg(app, item_setumei_tbl[item_no * 3]), 480, 100, 9);
+							drawString_sub(app, "スキル効果：" + gameSystem.skill_one_setumei_tbl[get_wep_param(app, param_idx, 17) * 3], 480, 128, 9);
 						}
 						else
 						{
-							drawString_sub(app, get_quest_setumei_chg(app, e_item_setumei_tbl[num7 * 3]), 480, 100, 9);
-							drawString_sub(app, "Skill effect: " + e_skill_one_setumei_tbl[get_wep_param(app, num14, 17) * 3], 480, 128, 9);
+							drawString_sub(app, get_quest_setumei_chg(app, e_item_setumei_tbl[item_no * 3]), 480, 100, 9);
+							drawString_sub(app, "Skill effect: " + e_skill_one_setumei_tbl[get_wep_param(app, param_idx, 17) * 3], 480, 128, 9);
 						}
-						wep_option_setumei_draw(app, 17, 156, num14);
+						wep_option_setumei_draw(app, 17, 156, param_idx);
 					}
 					else
 					{
@@ -520,11 +520,11 @@ public partial class gameSystem
 						{
 							if (japan)
 							{
-								drawString_sub(app, get_quest_setumei_chg(app, item_setumei_tbl[num7 * 3 + i]), 480, 81 + i * 28, 9);
+								drawString_sub(app, get_quest_setumei_chg(app, item_setumei_tbl[item_no * 3 + i]), 480, 81 + i * 28, 9);
 							}
 							else
 							{
-								drawString_sub(app, get_quest_setumei_chg(app, e_item_setumei_tbl[num7 * 3 + i]), 480, 81 + i * 28, 9);
+								drawString_sub(app, get_quest_setumei_chg(app, e_item_setumei_tbl[item_no * 3 + i]), 480, 81 + i * 28, 9);
 							}
 						}
 					}
@@ -549,7 +549,7 @@ public partial class gameSystem
 		{
 			q_idx = 0;
 		}
-		soubi_param_draw(app, 0, 537, num, q_idx);
+		soubi_param_draw(app, 0, 537, chr, q_idx);
 		if ((app.mnuFlg & 524288) != 0)
 		{
 			// Dims the whole 960x640 screen behind the dialog.
