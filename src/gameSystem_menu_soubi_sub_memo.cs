@@ -16,12 +16,12 @@ public partial class gameSystem
 	/// </summary>
 	private void soubi_param_draw(gameSystem.GameLib app, int x, int y, int chr, int wep_idx)
 	{
-		int num = 0;
-		int num2 = 0;
+		int item_no = 0;
+		int param_idx = 0;
 		// Each row lists scr_hensu base offsets for one stat (HP, SP, STR, VIT, INT, SPD). The
 		// stat is the sum of the three slots at offset + chr. Row 0 has a single entry because HP
-		// comes from chr_para_get, so array[0][1] must never be read.
-		int[][] array = new int[][]
+		// comes from chr_para_get, so ofs_tbl[0][1] must never be read.
+		int[][] ofs_tbl = new int[][]
 		{
 			new int[]
 			{
@@ -58,7 +58,7 @@ public partial class gameSystem
 				952
 			}
 		};
-		string[] array2 = new string[]
+		string[] name_tbl = new string[]
 		{
 			"ＨＰ",
 			"ＳＰ",
@@ -67,7 +67,7 @@ public partial class gameSystem
 			"ＩＮＴ",
 			"ＳＰＤ"
 		};
-		string[] array3 = new string[]
+		string[] e_name_tbl = new string[]
 		{
 			"HP",
 			"SP",
@@ -78,7 +78,7 @@ public partial class gameSystem
 		};
 		// Holds the stats before the trial equip: 0-5 follow the rows above, 6 is ATK, 7 is DEF
 		// and 8 is MGC. Index 7 is filled after 8, so the slots do not follow drawing order.
-		int[] array5 = new int[9];
+		int[] old_stat = new int[9];
 		this.__setColor(app, 16777215);
 		this.setHutiColor(app, 0);
 		this.menu_bup_draw_sub(app, x + 24, y + 10 - 2, chr, 5, 0, 0, 0, -1);
@@ -86,47 +86,47 @@ public partial class gameSystem
 		{
 			if (gameSystem.japan)
 			{
-				this.drawString_sub(app, array2[i], x + 150 + 10, y + 12 + i * 28, 5, 20);
+				this.drawString_sub(app, name_tbl[i], x + 150 + 10, y + 12 + i * 28, 5, 20);
 			}
 			else
 			{
-				this.drawString_sub(app, array3[i], x + 150 + 10, y + 12 + i * 28, 5, 20);
+				this.drawString_sub(app, e_name_tbl[i], x + 150 + 10, y + 12 + i * 28, 5, 20);
 			}
-			int num3;
+			int stat;
 			if (i == 0)
 			{
-				num3 = this.chr_para_get(app, chr, 8);
+				stat = this.chr_para_get(app, chr, 8);
 			}
 			else
 			{
 				// The shown value is capped at 9999, and the comparison pass applies the same cap.
 				// A stat past the cap therefore shows no change.
-				num3 = app.scr_hensu[array[i][0] + chr] + app.scr_hensu[array[i][1] + chr] + app.scr_hensu[array[i][2] + chr];
-				if (num3 > 9999)
+				stat = app.scr_hensu[ofs_tbl[i][0] + chr] + app.scr_hensu[ofs_tbl[i][1] + chr] + app.scr_hensu[ofs_tbl[i][2] + chr];
+				if (stat > 9999)
 				{
-					num3 = 9999;
+					stat = 9999;
 				}
 			}
-			array5[i] = num3;
-			this.draw_kazu_str_sub(app, num3, 1, x + 255 - 16 + 10, y + 12 + i * 28, 1, 8, 16);
+			old_stat[i] = stat;
+			this.draw_kazu_str_sub(app, stat, 1, x + 255 - 16 + 10, y + 12 + i * 28, 1, 8, 16);
 		}
 		for (int i = 2; i < 6; i++)
 		{
 			if (gameSystem.japan)
 			{
-				this.drawString_sub(app, array2[i], x + 406 + 30 + (i - 2) % 2 * 254 + 46 + 10 - 5, y + 12 + (i - 2) / 2 * 28, 9, 24);
+				this.drawString_sub(app, name_tbl[i], x + 406 + 30 + (i - 2) % 2 * 254 + 46 + 10 - 5, y + 12 + (i - 2) / 2 * 28, 9, 24);
 			}
 			else
 			{
-				this.drawString_sub(app, array3[i], x + 406 + 30 + (i - 2) % 2 * 254 + 46 + 10 - 5, y + 12 + (i - 2) / 2 * 28, 9, 24);
+				this.drawString_sub(app, e_name_tbl[i], x + 406 + 30 + (i - 2) % 2 * 254 + 46 + 10 - 5, y + 12 + (i - 2) / 2 * 28, 9, 24);
 			}
-			int num3 = app.scr_hensu[array[i][0] + chr] + app.scr_hensu[array[i][1] + chr] + app.scr_hensu[array[i][2] + chr];
-			if (num3 > 9999)
+			int stat = app.scr_hensu[ofs_tbl[i][0] + chr] + app.scr_hensu[ofs_tbl[i][1] + chr] + app.scr_hensu[ofs_tbl[i][2] + chr];
+			if (stat > 9999)
 			{
-				num3 = 9999;
+				stat = 9999;
 			}
-			array5[i] = num3;
-			this.draw_kazu_str_sub(app, num3, 1, x + 536 + 30 - 32 + (i - 2) % 2 * 254 + 36 + 10, y + 12 + (i - 2) / 2 * 28, 1, 8, 16);
+			old_stat[i] = stat;
+			this.draw_kazu_str_sub(app, stat, 1, x + 536 + 30 - 32 + (i - 2) % 2 * 254 + 36 + 10, y + 12 + (i - 2) / 2 * 28, 1, 8, 16);
 		}
 		if (gameSystem.japan)
 		{
@@ -136,9 +136,9 @@ public partial class gameSystem
 		{
 			this.drawString_sub(app, "ATK", x + 172 + 20, y + 12 + 56, 8, 24);
 		}
-		int num4 = this.get_equ_wep_atk(app, chr, 0, 0, 0, wep_idx);
-		array5[6] = num4;
-		this.draw_kazu_str_sub(app, num4, 1, x + 308 + 20, y + 12 + 56, 1, 8, 16);
+		int btl_stat = this.get_equ_wep_atk(app, chr, 0, 0, 0, wep_idx);
+		old_stat[6] = btl_stat;
+		this.draw_kazu_str_sub(app, btl_stat, 1, x + 308 + 20, y + 12 + 56, 1, 8, 16);
 		if (gameSystem.japan)
 		{
 			this.drawString_sub(app, "ＭＧＣ", x + 406 + 30 + 46 + 10 - 5, y + 12 + 56, 9, 24);
@@ -147,9 +147,9 @@ public partial class gameSystem
 		{
 			this.drawString_sub(app, "MGC", x + 406 + 30 + 46 + 10 - 5, y + 12 + 56, 9, 24);
 		}
-		num4 = this.get_equ_wep_atk(app, chr, 0, 1, 0, wep_idx);
-		array5[8] = num4;
-		this.draw_kazu_str_sub(app, num4, 1, x + 536 + 30 - 32 + 36 + 10, y + 12 + 56, 1, 8, 16);
+		btl_stat = this.get_equ_wep_atk(app, chr, 0, 1, 0, wep_idx);
+		old_stat[8] = btl_stat;
+		this.draw_kazu_str_sub(app, btl_stat, 1, x + 536 + 30 - 32 + 36 + 10, y + 12 + 56, 1, 8, 16);
 		if (gameSystem.japan)
 		{
 			this.drawString_sub(app, "ＤＥＦ", x + 406 + 30 + 280 + 20 + 10 - 5, y + 12 + 56, 9, 24);
@@ -158,59 +158,59 @@ public partial class gameSystem
 		{
 			this.drawString_sub(app, "DEF", x + 406 + 30 + 280 + 20 + 10 - 5, y + 12 + 56, 9, 24);
 		}
-		num4 = app.scr_hensu[490 + chr] + app.scr_hensu[570 + chr] + app.scr_hensu[944 + chr] + app.scr_hensu[976 + chr];
+		btl_stat = app.scr_hensu[490 + chr] + app.scr_hensu[570 + chr] + app.scr_hensu[944 + chr] + app.scr_hensu[976 + chr];
 		// A value of 195 or more in this slot adds amr_def_tbl[value - 195] to DEF. Below 195
 		// nothing is added.
 		if (app.scr_hensu[522 + chr] >= 195)
 		{
-			num4 += this.amr_def_tbl[app.scr_hensu[522 + chr] - 195];
+			btl_stat += this.amr_def_tbl[app.scr_hensu[522 + chr] - 195];
 		}
-		array5[7] = num4;
-		this.draw_kazu_str_sub(app, num4, 1, x + 536 + 30 - 32 + 280 + 10 + 10, y + 12 + 56, 1, 8, 16);
+		old_stat[7] = btl_stat;
+		this.draw_kazu_str_sub(app, btl_stat, 1, x + 536 + 30 - 32 + 280 + 10 + 10, y + 12 + 56, 1, 8, 16);
 		// The preview runs only while the equip list is open, holds at least one entry and is not
 		// scrolled sideways. Otherwise only the plain panel is drawn.
 		if (app.have_item_list_max > 0 && app.show_equ_sel != 0 && app.menu_pos_add_x == 0)
 		{
 			// The slot's current value is read before item_soubi_sub overwrites it, so it can be
 			// put back at the end.
-			int num5 = app.scr_hensu[this.soubi_idx_tbl[this.soubi_idx_sub_tbl[app.selEqu]] + chr];
-			num = app.have_item_list[app.itemIdx];
+			int old_item = app.scr_hensu[this.soubi_idx_tbl[this.soubi_idx_sub_tbl[app.selEqu]] + chr];
+			item_no = app.have_item_list[app.itemIdx];
 			if (this.soubi_type_tbl[this.soubi_idx_sub_tbl[app.selEqu]] == 0)
 			{
-				num2 = this.get_chr_wep_param_no(app, chr, app.selEqu);
-				if (num != 9999)
+				param_idx = this.get_chr_wep_param_no(app, chr, app.selEqu);
+				if (item_no != 9999)
 				{
 					// A weapon list entry refers to scr_hensu[1700 + entry]. The item number is
 					// the low byte plus 115, and the high byte moves to bits 16-23. For example, a
 					// low byte of 5 and a high byte of 3 give (3 << 16 | 5) + 115 = 196728. The
 					// +115 never carries into bit 16, since 255 + 115 < 65536.
-					short num6 = (short)(app.scr_hensu[1700 + app.have_item_list[app.itemIdx]] & 255);
-					num = (((short)(app.scr_hensu[1700 + app.have_item_list[app.itemIdx]] >> 8 & 255) & 255) << 16 | (num6 & 255)) + 115;
+					short low = (short)(app.scr_hensu[1700 + app.have_item_list[app.itemIdx]] & 255);
+					item_no = (((short)(app.scr_hensu[1700 + app.have_item_list[app.itemIdx]] >> 8 & 255) & 255) << 16 | (low & 255)) + 115;
 				}
 			}
 			// This trial equip changes scr_hensu, so every stat read after this point shows the
 			// previewed item.
-			this.item_soubi_sub(app, this.soubi_idx_sub_tbl[app.selEqu], num, app.scr_hensu[269 + app.show_chr], -1, 1, 1);
+			this.item_soubi_sub(app, this.soubi_idx_sub_tbl[app.selEqu], item_no, app.scr_hensu[269 + app.show_chr], -1, 1, 1);
 			for (int i = 0; i < 2; i++)
 			{
-				int num3;
+				int stat;
 				if (i == 0)
 				{
-					num3 = this.chr_para_get(app, chr, 8);
+					stat = this.chr_para_get(app, chr, 8);
 				}
 				else
 				{
-					num3 = app.scr_hensu[array[i][0] + chr] + app.scr_hensu[array[i][1] + chr] + app.scr_hensu[array[i][2] + chr];
-					if (num3 > 9999)
+					stat = app.scr_hensu[ofs_tbl[i][0] + chr] + app.scr_hensu[ofs_tbl[i][1] + chr] + app.scr_hensu[ofs_tbl[i][2] + chr];
+					if (stat > 9999)
 					{
-						num3 = 9999;
+						stat = 9999;
 					}
 				}
 				// Only stats that differ get a sign and number. A gain is drawn in the first
 				// colour and a loss in the second.
-				if (num3 - array5[i] != 0)
+				if (stat - old_stat[i] != 0)
 				{
-					if (num3 - array5[i] > 0)
+					if (stat - old_stat[i] > 0)
 					{
 						this.__setColor(app, 65490);
 						if (gameSystem.japan)
@@ -234,19 +234,19 @@ public partial class gameSystem
 							this.drawString_sub(app, "-", x + 278 - 10 + 16 + 10, y + 12 + i * 28, 8);
 						}
 					}
-					this.para_num_str_draw(app, num3, array5[i], x + 366 - 10 + 16 + 10, y + 12 + i * 28, 1, 8, 16);
+					this.para_num_str_draw(app, stat, old_stat[i], x + 366 - 10 + 16 + 10, y + 12 + i * 28, 1, 8, 16);
 				}
 			}
 			for (int i = 2; i < 6; i++)
 			{
-				int num3 = app.scr_hensu[array[i][0] + chr] + app.scr_hensu[array[i][1] + chr] + app.scr_hensu[array[i][2] + chr];
-				if (num3 > 9999)
+				int stat = app.scr_hensu[ofs_tbl[i][0] + chr] + app.scr_hensu[ofs_tbl[i][1] + chr] + app.scr_hensu[ofs_tbl[i][2] + chr];
+				if (stat > 9999)
 				{
-					num3 = 9999;
+					stat = 9999;
 				}
-				if (num3 - array5[i] != 0)
+				if (stat - old_stat[i] != 0)
 				{
-					if (num3 - array5[i] > 0)
+					if (stat - old_stat[i] > 0)
 					{
 						this.__setColor(app, 65490);
 						if (gameSystem.japan)
@@ -270,13 +270,13 @@ public partial class gameSystem
 							this.drawString_sub(app, "-", x + 560 + 30 - 32 + (i - 2) % 2 * 254 + 36 + 10, y + 12 + (i - 2) / 2 * 28, 8);
 						}
 					}
-					this.para_num_str_draw(app, num3, array5[i], x + 630 + 30 - 32 + (i - 2) % 2 * 254 + 30 + 10 + 6, y + 12 + (i - 2) / 2 * 28, 1, 8, 16);
+					this.para_num_str_draw(app, stat, old_stat[i], x + 630 + 30 - 32 + (i - 2) % 2 * 254 + 30 + 10 + 6, y + 12 + (i - 2) / 2 * 28, 1, 8, 16);
 				}
 			}
-			num4 = this.get_equ_wep_atk(app, chr, 0, 0, 0, wep_idx);
-			if (num4 - array5[6] != 0)
+			btl_stat = this.get_equ_wep_atk(app, chr, 0, 0, 0, wep_idx);
+			if (btl_stat - old_stat[6] != 0)
 			{
-				if (num4 - array5[6] > 0)
+				if (btl_stat - old_stat[6] > 0)
 				{
 					this.__setColor(app, 65490);
 					if (gameSystem.japan)
@@ -300,12 +300,12 @@ public partial class gameSystem
 						this.drawString_sub(app, "-", x + 308 + 24 + 20, y + 12 + 56, 8);
 					}
 				}
-				this.para_num_str_draw(app, num4, array5[6], x + 402 + 20, y + 12 + 56, 1, 8, 16);
+				this.para_num_str_draw(app, btl_stat, old_stat[6], x + 402 + 20, y + 12 + 56, 1, 8, 16);
 			}
-			num4 = this.get_equ_wep_atk(app, chr, 0, 1, 0, wep_idx);
-			if (num4 - array5[8] != 0)
+			btl_stat = this.get_equ_wep_atk(app, chr, 0, 1, 0, wep_idx);
+			if (btl_stat - old_stat[8] != 0)
 			{
-				if (num4 - array5[8] > 0)
+				if (btl_stat - old_stat[8] > 0)
 				{
 					this.__setColor(app, 65490);
 					if (gameSystem.japan)
@@ -329,16 +329,16 @@ public partial class gameSystem
 						this.drawString_sub(app, "-", x + 560 + 30 - 32 + 36 + 10, y + 12 + 56, 8);
 					}
 				}
-				this.para_num_str_draw(app, num4, array5[8], x + 630 + 30 - 32 + 30 + 10 + 6, y + 12 + 56, 1, 8, 16);
+				this.para_num_str_draw(app, btl_stat, old_stat[8], x + 630 + 30 - 32 + 30 + 10 + 6, y + 12 + 56, 1, 8, 16);
 			}
-			num4 = app.scr_hensu[490 + chr] + app.scr_hensu[570 + chr] + app.scr_hensu[944 + chr] + app.scr_hensu[976 + chr];
+			btl_stat = app.scr_hensu[490 + chr] + app.scr_hensu[570 + chr] + app.scr_hensu[944 + chr] + app.scr_hensu[976 + chr];
 			if (app.scr_hensu[522 + chr] >= 195)
 			{
-				num4 += this.amr_def_tbl[app.scr_hensu[522 + chr] - 195];
+				btl_stat += this.amr_def_tbl[app.scr_hensu[522 + chr] - 195];
 			}
-			if (num4 - array5[7] != 0)
+			if (btl_stat - old_stat[7] != 0)
 			{
-				if (num4 - array5[7] > 0)
+				if (btl_stat - old_stat[7] > 0)
 				{
 					this.__setColor(app, 65490);
 					if (gameSystem.japan)
@@ -362,19 +362,19 @@ public partial class gameSystem
 						this.drawString_sub(app, "-", x + 560 + 30 - 32 + 254 + 36 + 10, y + 12 + 56, 8);
 					}
 				}
-				this.para_num_str_draw(app, num4, array5[7], x + 630 + 30 - 32 + 254 + 36 + 10, y + 12 + 56, 1, 8, 16);
+				this.para_num_str_draw(app, btl_stat, old_stat[7], x + 630 + 30 - 32 + 254 + 36 + 10, y + 12 + 56, 1, 8, 16);
 			}
 			// A negative saved value means the slot was empty, so 9999 (the take-off value) is
 			// equipped instead. Skipping this step would leave the previewed item equipped.
-			if (num5 >= 0)
+			if (old_item >= 0)
 			{
 				if (this.soubi_type_tbl[this.soubi_idx_sub_tbl[app.selEqu]] == 0)
 				{
 					// This rebuilds the same packed layout as the trial value. The weapon
 					// parameter byte goes in bits 16-23 and the item number in the low 16 bits.
-					num5 = ((num2 & 255) << 16 | (num5 & 65535));
+					old_item = ((param_idx & 255) << 16 | (old_item & 65535));
 				}
-				this.item_soubi_sub(app, this.soubi_idx_sub_tbl[app.selEqu], num5, app.scr_hensu[269 + app.show_chr], -1, 1, 1);
+				this.item_soubi_sub(app, this.soubi_idx_sub_tbl[app.selEqu], old_item, app.scr_hensu[269 + app.show_chr], -1, 1, 1);
 			}
 			else
 			{
@@ -421,7 +421,7 @@ public partial class gameSystem
 	}
 	private void menu_soubi_sub_ctrl(gameSystem.GameLib app)
 	{
-		int num = 0;
+		int decide = 0;
 		// This is the index of the first item on the last page, with 6 items per page. An exact
 		// multiple drops back one page so no empty page is reached. For example, 12 items give 6
 		// and 13 items give 12.
@@ -430,18 +430,18 @@ public partial class gameSystem
 		{
 			num2 -= 6;
 		}
-		int num3 = this.menu_flick_chk(app, app.itemIdxSta, num2);
-		if (num3 == 0)
+		int flick = this.menu_flick_chk(app, app.itemIdxSta, num2);
+		if (flick == 0)
 		{
 			// The page count is rounded up, so 13 items make 3 pages. The return value is the page
 			// number plus one, and 0 means no touch.
-			num3 = this.page_window_touch_ctrl(app, 480, 195, 28, 36, (app.have_item_list_max + 6 - 1) / 6, app.itemIdxSta / 6);
-			if (num3 > 0)
+			flick = this.page_window_touch_ctrl(app, 480, 195, 28, 36, (app.have_item_list_max + 6 - 1) / 6, app.itemIdxSta / 6);
+			if (flick > 0)
 			{
-				if (num3 - 1 != (app.itemIdxSta / 6))
+				if (flick - 1 != (app.itemIdxSta / 6))
 				{
 					this.snd_req_sub(app, 13, 1);
-					this.menu_flick_set(app, num3 - 1, app.itemIdxSta, 6, 0);
+					this.menu_flick_set(app, flick - 1, app.itemIdxSta, 6, 0);
 				}
 				else
 				{
@@ -449,15 +449,15 @@ public partial class gameSystem
 				}
 			}
 		}
-		else if (num3 == 2)
+		else if (flick == 2)
 		{
 			this.menu_flick_set(app, 0, app.itemIdxSta, 6, 1);
 		}
-		else if (num3 == 3)
+		else if (flick == 3)
 		{
 			this.menu_flick_set(app, num2 / 6, app.itemIdxSta, 6, 1);
 		}
-		if (num3 == 0)
+		if (flick == 0)
 		{
 			if ((app.joyCnt & 1225L) == 0L && (app.joyTrg & 4177920L) != 0L)
 			{
@@ -471,10 +471,10 @@ public partial class gameSystem
 				}
 				else
 				{
-					num = 1;
+					decide = 1;
 				}
 			}
-			if ((app.joyTrg & 1024L) != 0L || num != 0)
+			if ((app.joyTrg & 1024L) != 0L || decide != 0)
 			{
 				// Slots outside sub-index 2-3 always accept the entry, and so does the 9999
 				// take-off entry. For sub-index 2 and 3, an item with a nonzero
@@ -487,8 +487,8 @@ public partial class gameSystem
 					num2 = app.have_item_list[app.itemIdx];
 					if (this.soubi_type_tbl[this.soubi_idx_sub_tbl[app.selEqu]] == 0 && num2 != 9999)
 					{
-						short num4 = (short)(app.scr_hensu[1700 + app.have_item_list[app.itemIdx]] & 255);
-						num2 = ((((short)(app.scr_hensu[1700 + app.have_item_list[app.itemIdx]] >> 8 & 255) & 255) << 16) | (num4 & 255)) + 115;
+						short low = (short)(app.scr_hensu[1700 + app.have_item_list[app.itemIdx]] & 255);
+						num2 = ((((short)(app.scr_hensu[1700 + app.have_item_list[app.itemIdx]] >> 8 & 255) & 255) << 16) | (low & 255)) + 115;
 					}
 					this.item_soubi(app, this.soubi_idx_sub_tbl[app.selEqu], num2, app.scr_hensu[269 + app.show_chr], -1, 0);
 					// The list is rebuilt after equipping because the owned items have changed.
@@ -536,8 +536,8 @@ public partial class gameSystem
 			}
 		}
 		num2 = app.itemIdxSta;
-		num3 = this.menu_flick_ctrl(app, ref app.itemIdxSta, 6);
-		if (num3 != 0)
+		flick = this.menu_flick_ctrl(app, ref app.itemIdxSta, 6);
+		if (flick != 0)
 		{
 			if (app.menu_flick_jump_idx >= 0)
 			{
@@ -563,8 +563,8 @@ public partial class gameSystem
 	}
 	private void menu_soubi_sub_draw(gameSystem.GameLib app)
 	{
-		int num = 0;
-		int num2 = 0;
+		int item_no = 0;
+		int param_idx = 0;
 		int chr = app.scr_hensu[269 + app.show_chr];
 		if (app.menu_flick_jump_idx >= 0)
 		{
@@ -589,37 +589,37 @@ public partial class gameSystem
 		}
 		if (app.have_item_list_max > 0 && app.menu_pos_spd_x == 0)
 		{
-			num = app.have_item_list[app.itemIdx];
-			if (this.soubi_type_tbl[this.soubi_idx_sub_tbl[app.selEqu]] == 0 && num != 9999)
+			item_no = app.have_item_list[app.itemIdx];
+			if (this.soubi_type_tbl[this.soubi_idx_sub_tbl[app.selEqu]] == 0 && item_no != 9999)
 			{
 				// Only the low byte plus 115 is used here. This gives a plain item number that can
 				// index item_dat_tbl and the description tables.
-				num = ((short)(app.scr_hensu[1700 + app.have_item_list[app.itemIdx]] & 255)) + 115;
+				item_no = ((short)(app.scr_hensu[1700 + app.have_item_list[app.itemIdx]] & 255)) + 115;
 			}
 			this.__setColor(app, 16777215);
 			this.setShadowColor(app, 0);
-			if (num != 9999)
+			if (item_no != 9999)
 			{
-				// Only item numbers 115-325 have descriptions, at three lines per item (num * 3 +
+				// Only item numbers 115-325 have descriptions, at three lines per item (item_no * 3 +
 				// line).
-				if (num >= 115 && num < 326)
+				if (item_no >= 115 && item_no < 326)
 				{
-					if ((this.item_dat_tbl[num][0] & 1) != 0)
+					if ((this.item_dat_tbl[item_no][0] & 1) != 0)
 					{
 						// The high byte is the weapon parameter number that selects the skill
 						// text.
-						num2 = (short)(app.scr_hensu[1700 + app.have_item_list[app.itemIdx]] >> 8 & 255);
+						param_idx = (short)(app.scr_hensu[1700 + app.have_item_list[app.itemIdx]] >> 8 & 255);
 						if (gameSystem.japan)
 						{
-							this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.item_setumei_tbl[num * 3]), 480, 100, 9);
-							this.drawString_sub(app, "スキル効果：" + gameSystem.skill_one_setumei_tbl[this.get_wep_param(app, num2, 17) * 3], 480, 128, 9);
+							this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.item_setumei_tbl[item_no * 3]), 480, 100, 9);
+							this.drawString_sub(app, "スキル効果：" + gameSystem.skill_one_setumei_tbl[this.get_wep_param(app, param_idx, 17) * 3], 480, 128, 9);
 						}
 						else
 						{
-							this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.e_item_setumei_tbl[num * 3]), 480, 100, 9);
-							this.drawString_sub(app, "Skill effect: " + gameSystem.e_skill_one_setumei_tbl[this.get_wep_param(app, num2, 17) * 3], 480, 128, 9);
+							this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.e_item_setumei_tbl[item_no * 3]), 480, 100, 9);
+							this.drawString_sub(app, "Skill effect: " + gameSystem.e_skill_one_setumei_tbl[this.get_wep_param(app, param_idx, 17) * 3], 480, 128, 9);
 						}
-						this.wep_option_setumei_draw(app, 17, 156, num2);
+						this.wep_option_setumei_draw(app, 17, 156, param_idx);
 					}
 					else
 					{
@@ -627,11 +627,11 @@ public partial class gameSystem
 						{
 							if (gameSystem.japan)
 							{
-								this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.item_setumei_tbl[num * 3 + i]), 480, 81 + i * 28, 9);
+								this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.item_setumei_tbl[item_no * 3 + i]), 480, 81 + i * 28, 9);
 							}
 							else
 							{
-								this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.e_item_setumei_tbl[num * 3 + i]), 480, 81 + i * 28, 9);
+								this.drawString_sub(app, this.get_quest_setumei_chg(app, gameSystem.e_item_setumei_tbl[item_no * 3 + i]), 480, 81 + i * 28, 9);
 							}
 						}
 					}
@@ -646,17 +646,17 @@ public partial class gameSystem
 				this.drawString_sub(app, "Take off equipment", 480, 81, 9);
 			}
 		}
-		int num3;
+		int wep_idx;
 		// Only sub-slots below 4 pass their own index as the weapon index. All others use 0.
 		if (app.selEqu < 4)
 		{
-			num3 = app.selEqu;
+			wep_idx = app.selEqu;
 		}
 		else
 		{
-			num3 = 0;
+			wep_idx = 0;
 		}
-		this.soubi_param_draw(app, 0, 537, chr, num3);
+		this.soubi_param_draw(app, 0, 537, chr, wep_idx);
 	}
 	private void menu_soubi_sub_ret(gameSystem.GameLib app)
 	{
@@ -682,13 +682,13 @@ public partial class gameSystem
 	}
 	private void menu_memo_ctrl(gameSystem.GameLib app)
 	{
-		int num = 0;
+		int decide = 0;
 		if ((app.joyCnt & 1225L) == 0L && (app.joyTrg & 49152L) != 0L)
 		{
-			int num2 = this.get_sc_key_idx(app.joyTrg & 49152L);
-			if (num2 != app.selSys)
+			int sel = this.get_sc_key_idx(app.joyTrg & 49152L);
+			if (sel != app.selSys)
 			{
-				app.selSys = (short)num2;
+				app.selSys = (short)sel;
 				this.sel_ctrl_sub_init(app, 1, app.selSys, 2, 1, 1);
 				if (this.touch_mode == 0)
 				{
@@ -698,26 +698,26 @@ public partial class gameSystem
 				{
 					// In touch mode, the first tap on a different button selects it and opens it
 					// straight away.
-					num = 1;
+					decide = 1;
 				}
 			}
 			else
 			{
-				num = 1;
+				decide = 1;
 			}
 		}
-		if ((app.joyTrg & 1024L) != 0L || num != 0)
+		if ((app.joyTrg & 1024L) != 0L || decide != 0)
 		{
 			this.snd_req_sub(app, 13, 1);
 			// Both buttons open the same screen. selSys alone decides between the story list (0)
 			// and the sub-quest list (1).
-			gameSystem.Delegate[] array = new gameSystem.Delegate[]
+			gameSystem.Delegate[] init_tbl = new gameSystem.Delegate[]
 			{
 				new gameSystem.Delegate(this.menu_quest_init),
 				new gameSystem.Delegate(this.menu_quest_init)
 			};
 			app.sub_cock_draw_cancel_flg = 1;
-			array[app.selSys](app);
+			init_tbl[app.selSys](app);
 		}
 		else
 		{
@@ -726,22 +726,22 @@ public partial class gameSystem
 	}
 	private void menu_memo_draw(gameSystem.GameLib app)
 	{
-		int[] array = new int[]
+		int[] ptn_tbl = new int[]
 		{
 			28,
 			27
 		};
 		for (int i = 0; i < 2; i++)
 		{
-			int num2 = 292 + i * 220 + 15;
-			int num3 = 216;
-			int uBase = 100;
+			int x = 292 + i * 220 + 15;
+			int y = 216;
+			int col = 100;
 			if (i == app.selSys && app.sys_save[31] != 0)
 			{
 				// The selected button gets a pulsing tint only when sys_save[31] is nonzero.
-				uBase = this.icade_col_par_get();
+				col = this.icade_col_par_get();
 			}
-			this.draw_menu_icon_button(app, array[i], num2, num3, 100, 14 + i, 100, uBase, 0, 0, 0, 0);
+			this.draw_menu_icon_button(app, ptn_tbl[i], x, y, 100, 14 + i, 100, col, 0, 0, 0, 0);
 		}
 	}
 	private void menu_memo_ret(gameSystem.GameLib app)
