@@ -8,12 +8,12 @@ public partial class gameSystem
 	private void menu_item_ctrl(gameSystem.GameLib app)
 	{
 		int txDir;
-		int num2 = 0;
-		int num3 = 0;
-		int num4 = 6;
+		int decide = 0;
+		int touched = 0;
+		int disp_max = 6;
 		if (app.selGrp == 1)
 		{
-			num4 = 6;
+			disp_max = 6;
 		}
 		if ((app.mnuFlg & 134217728) != 0)
 		{
@@ -34,15 +34,15 @@ public partial class gameSystem
 						}
 						else
 						{
-							num2 = 1;
+							decide = 1;
 						}
 					}
 					else
 					{
-						num2 = 1;
+						decide = 1;
 					}
 				}
-				if ((app.joyTrg & 1024L) != 0 || num2 != 0)
+				if ((app.joyTrg & 1024L) != 0 || decide != 0)
 				{
 					snd_req_sub(app, 13, 1);
 					if (app.selAsk == 1)
@@ -161,14 +161,14 @@ public partial class gameSystem
 						snd_req_sub(app, 13, 1);
 						app.selSys = 1;
 					}
-					// num3 keeps the tab and list handling below from processing the same touch
+					// touched keeps the tab and list handling below from processing the same touch
 					// again in this frame.
-					num3 = 1;
+					touched = 1;
 				}
 				else if ((app.joyTrg & 133693440L) != 0)
 				{
 					// The touched slot is offset by the page start. Touching the highlighted slot
-					// again acts as confirm (num2 1).
+					// again acts as confirm (decide 1).
 					txDir = get_sc_key_idx(app.joyTrg & 133693440L) - 5 + app.itemIdxSta;
 					if (app.itemIdx != txDir)
 					{
@@ -177,16 +177,16 @@ public partial class gameSystem
 					}
 					else
 					{
-						num2 = 1;
+						decide = 1;
 					}
 					app.selSys = 1;
 				}
 				else if ((app.joyTrg & 134217728L) != 0)
 				{
-					num2 = 2;
+					decide = 2;
 				}
 			}
-			if (num3 == 0)
+			if (touched == 0)
 			{
 				if (app.selSys == 0 && app.menu_pos_add_x == 0)
 				{
@@ -212,7 +212,7 @@ public partial class gameSystem
 							// Entering the two-column list from the tabs lands on the bottom row
 							// of the page and steps back by a row until it is inside the list. For
 							// example, a start of 6 with 9 items goes 10 → 8.
-							app.itemIdx = app.itemIdxSta + num4 - 2;
+							app.itemIdx = app.itemIdxSta + disp_max - 2;
 							while (app.itemIdx >= app.have_item_list_max)
 							{
 								app.itemIdx -= 2;
@@ -228,32 +228,31 @@ public partial class gameSystem
 				}
 				else
 				{
-					// num6 is the start of the last page. With 13 items it is 12; with exactly 12
+					// last_sta is the start of the last page. With 13 items it is 12; with exactly 12
 					// items it is 6, because a start of 12 would be empty.
-					int num6 = app.have_item_list_max / num4 * num4;
-					if (num6 == app.have_item_list_max)
+					int last_sta = app.have_item_list_max / disp_max * disp_max;
+					if (last_sta == app.have_item_list_max)
 					{
-						num6 -= num4;
+						last_sta -= disp_max;
 					}
-					int num7 = menu_flick_chk(app, app.itemIdxSta, num6);
-					if (num7 == 0)
+					int flick = menu_flick_chk(app, app.itemIdxSta, last_sta);
+					if (flick == 0)
 					{
 						if (app.battle_flg)
 						{
 							// The page count rounds up, so 13 items give (13+5)/6 = 3 pages.
-							num7 = page_window_touch_ctrl(app, 480, 167, 28, 36, (app.have_item_list_max + num4 - 1) / num4, app.itemIdxSta / num4);
+							flick = page_window_touch_ctrl(app, 480, 167, 28, 36, (app.have_item_list_max + disp_max - 1) / disp_max, app.itemIdxSta / disp_max);
 						}
 						else
 						{
-							num7 = page_window_touch_ctrl(app, 480, 195, 28, 36, (app.have_item_list_max + num4 - 1) / num4, app.itemIdxSta / num4);
+							flick = page_window_touch_ctrl(app, 480, 195, 28, 36, (app.have_item_list_max + disp_max - 1) / disp_max, app.itemIdxSta / disp_max);
 						}
-						int num8 = num7;
-						if (num8 > 0)
+						if (flick > 0)
 						{
-							if (num8 - 1 != app.itemIdxSta / num4)
+							if (flick - 1 != app.itemIdxSta / disp_max)
 							{
 								snd_req_sub(app, 13, 1);
-								menu_flick_set(app, num8 - 1, app.itemIdxSta, num4, 0);
+								menu_flick_set(app, flick - 1, app.itemIdxSta, disp_max, 0);
 							}
 							else
 							{
@@ -261,15 +260,15 @@ public partial class gameSystem
 							}
 						}
 					}
-					else if (num7 == 2)
+					else if (flick == 2)
 					{
-						menu_flick_set(app, 0, app.itemIdxSta, num4, 1);
+						menu_flick_set(app, 0, app.itemIdxSta, disp_max, 1);
 					}
-					else if (num7 == 3)
+					else if (flick == 3)
 					{
-						menu_flick_set(app, num6 / num4, app.itemIdxSta, num4, 1);
+						menu_flick_set(app, last_sta / disp_max, app.itemIdxSta, disp_max, 1);
 					}
-					if (num7 == 0)
+					if (flick == 0)
 					{
 						// Highlighting an item marks it as seen. Only a cleared flag is written.
 						if (app.selSys != 0)
@@ -290,7 +289,7 @@ public partial class gameSystem
 								}
 							}
 						}
-						if ((app.item_dust_flg != 2 && (app.joyTrg & 1024L) != 0) || num2 == 1)
+						if ((app.item_dust_flg != 2 && (app.joyTrg & 1024L) != 0) || decide == 1)
 						{
 							if (app.item_dust_flg >= 2)
 							{
@@ -318,7 +317,7 @@ public partial class gameSystem
 													// The current battle phase is pushed onto
 													// ret_btl_pha so it can be restored after targeting.
 													// The push happens only when the item was accepted.
-													int num9 = app.btl_pha;
+													int old_pha = app.btl_pha;
 													app.btl_pha = 6;
 													app.btl_com_dat = 3;
 													app.tag_set_flg = false;
@@ -337,7 +336,7 @@ public partial class gameSystem
 														fast_tag_set_sub(app, 0, 0, item_effect_no_tbl[app.have_item_list[app.itemIdx]][1]);
 													}
 													snd_req_sub(app, 13, 1);
-													app.ret_btl_pha[app.ret_btl_pha_idx++] = num9;
+													app.ret_btl_pha[app.ret_btl_pha_idx++] = old_pha;
 												}
 											}
 										}
@@ -348,15 +347,15 @@ public partial class gameSystem
 										// scr_flg[660+id], and ids from 295 use
 										// scr_flg[600+id-295], so id 300 reads scr_flg[605].
 										txDir = 660;
-										int num10 = app.have_item_list[app.itemIdx];
+										int item_ofs = app.have_item_list[app.itemIdx];
 										if (app.have_item_list[app.itemIdx] >= 295)
 										{
 											txDir = 600;
-											num10 = app.have_item_list[app.itemIdx] - 295;
+											item_ofs = app.have_item_list[app.itemIdx] - 295;
 										}
 										// Outside battle, an item can be used only if it is owned
 										// and its data has the KEY_DIR_2 bit.
-										if (app.scr_flg[txDir + num10] != 0 && (item_dat_tbl[app.have_item_list[app.itemIdx]][0] & KEY_DIR_2) != 0)
+										if (app.scr_flg[txDir + item_ofs] != 0 && (item_dat_tbl[app.have_item_list[app.itemIdx]][0] & KEY_DIR_2) != 0)
 										{
 											snd_req_sub(app, 13, 1);
 											app.sftKeyChg2 = 0;
@@ -467,9 +466,9 @@ public partial class gameSystem
 						{
 							// A discard request comes either from the confirm key while the
 							// discard button is focused (item_dust_flg 2) or from touching that
-							// button (num2 2). It opens the confirmation only if at least one row
+							// button (decide 2). It opens the confirmation only if at least one row
 							// is marked.
-							if (app.selGrp == 1 && app.selSys == 1 && app.have_item_list_max > 0 && ((app.item_dust_flg == 2 && (app.joyTrg & 1024L) != 0) || num2 == 2))
+							if (app.selGrp == 1 && app.selSys == 1 && app.have_item_list_max > 0 && ((app.item_dust_flg == 2 && (app.joyTrg & 1024L) != 0) || decide == 2))
 							{
 								txDir = 0;
 								while (txDir < app.have_item_list_max)
@@ -495,7 +494,7 @@ public partial class gameSystem
 								// move.
 								if (app.item_dust_flg != 2)
 								{
-									item_csr_ctrl3(app, num4 / 2, app.have_item_list_max, 2, ref app.itemIdx, ref app.itemIdxSta);
+									item_csr_ctrl3(app, disp_max / 2, app.have_item_list_max, 2, ref app.itemIdx, ref app.itemIdxSta);
 								}
 								// If the cursor did not move, it was at an edge. Outside battle,
 								// vertical keys then move focus between the list, the discard
@@ -510,7 +509,7 @@ public partial class gameSystem
 											if (app.item_dust_flg == 2)
 											{
 												app.item_dust_flg = 1;
-												app.itemIdx = app.itemIdxSta + num4 - 2;
+												app.itemIdx = app.itemIdxSta + disp_max - 2;
 												while (app.itemIdx >= app.have_item_list_max)
 												{
 													app.itemIdx -= 2;
@@ -551,7 +550,7 @@ public partial class gameSystem
 									}
 									else if ((app.joyCnt & 1L) != 0)
 									{
-										app.itemIdx = app.itemIdx + num4 - 2;
+										app.itemIdx = app.itemIdx + disp_max - 2;
 										while (app.itemIdx >= app.have_item_list_max)
 										{
 											app.itemIdx -= 2;
@@ -575,12 +574,12 @@ public partial class gameSystem
 							}
 						}
 					}
-					int num11 = app.itemIdxSta;
+					int old_sta = app.itemIdxSta;
 					// A flick either jumps to a stored page and cursor, which are consumed once
 					// and reset to -1, or shifts the cursor by the same distance the page start
 					// moved.
-					int num12 = menu_flick_ctrl(app, ref app.itemIdxSta, num4);
-					if (num12 != 0)
+					int flick_end = menu_flick_ctrl(app, ref app.itemIdxSta, disp_max);
+					if (flick_end != 0)
 					{
 						if (app.menu_flick_jump_idx >= 0)
 						{
@@ -594,7 +593,7 @@ public partial class gameSystem
 						}
 						else
 						{
-							app.itemIdx += app.itemIdxSta - num11;
+							app.itemIdx += app.itemIdxSta - old_sta;
 						}
 						// After paging onto a short last page, clamp the cursor to the last item.
 						if (app.itemIdx >= app.have_item_list_max)
@@ -609,14 +608,14 @@ public partial class gameSystem
 
 	private void menu_item_draw(gameSystem.GameLib app)
 	{
-		int txDir = 68;
-		int txDir2 = 406;
-		int txDir3 = 95;
-		int txDir4 = 426;
-		int txDir5 = 100;
-		int num2 = 6;
-		int num3 = 0;
-		int[] array = new int[]
+		int sx = 68;
+		int wh = 406;
+		int ht = 95;
+		int xwh = 426;
+		int yht = 100;
+		int disp_max = 6;
+		int draw_type = 0;
+		int[] icon_tbl = new int[]
 		{
 			11,
 			48,
@@ -624,19 +623,19 @@ public partial class gameSystem
 			50,
 			51
 		};
-		int txDir6;
-		int txDir7;
-		int col;
-		int num4;
-		int txFlipX;
-		int txScaleX;
-		int txScaleY;
-		int txR;
+		int rgb_alpha;
+		int dust_key;
+		int btn_y;
+		int param_idx;
+		int stop_sel;
+		int tab_key;
+		int btn_x;
+		int item_no;
 
 		if (app.selGrp == 1)
 		{
-			num2 = 6;
-			num3 = 9;
+			disp_max = 6;
+			draw_type = 9;
 		}
 		setShadowColor(app, 0);
 		if (app.battle_flg)
@@ -646,13 +645,13 @@ public partial class gameSystem
 		else
 		{
 			window_draw(app, 0, 54, 960, 136, 1, 3, 100);
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < icon_tbl.Length; i++)
 			{
 				__setColor(app, 16777215);
-				txDir6 = 100;
-				txScaleX = 0;
-				txScaleY = 370;
-				col = 10;
+				rgb_alpha = 100;
+				tab_key = 0;
+				btn_x = 370;
+				btn_y = 10;
 				if (i == app.selGrp)
 				{
 					__setColor(app, 16776960);
@@ -660,11 +659,11 @@ public partial class gameSystem
 					{
 						if (app.dialogFlg == 0)
 						{
-							txDir6 = icade_col_par_get();
+							rgb_alpha = icade_col_par_get();
 						}
 						else
 						{
-							txDir6 = icade_col_par_get_sub(2, app.diaTim);
+							rgb_alpha = icade_col_par_get_sub(2, app.diaTim);
 						}
 					}
 				}
@@ -672,29 +671,29 @@ public partial class gameSystem
 				{
 					// Tab touch keys are registered only when no sub-mode, dialog or slide is
 					// active.
-					txScaleX = 14 + i;
+					tab_key = 14 + i;
 				}
-				draw_menu_icon_button(app, array[i], txScaleY + i * 100, col, 70, txScaleX, 100, txDir6, 0, 0, 0, 0);
+				draw_menu_icon_button(app, icon_tbl[i], btn_x + i * 100, btn_y, 70, tab_key, 100, rgb_alpha, 0, 0, 0, 0);
 			}
 			if (app.selGrp == 1 && app.item_dust_flg != 0)
 			{
 				__setColor(app, 16777215);
-				txDir6 = 100;
+				rgb_alpha = 100;
 				if (app.sys_save[17] != 0 && app.item_dust_flg == 2 && app.selSys != 0)
 				{
 					__setColor(app, 16776960);
-					txDir6 = icade_col_par_get();
+					rgb_alpha = icade_col_par_get();
 					if ((app.mnuFlg & 134217728) != 0)
 					{
-						txDir6 = 100;
+						rgb_alpha = 100;
 					}
 				}
-				txDir7 = 0;
+				dust_key = 0;
 				// Key 27 matches bit 134217728 in joyTrg, which menu_item_ctrl reads as a touch on
 				// the discard button. It is not registered while the confirmation is open.
 				if ((app.mnuFlg & 134217728) == 0)
 				{
-					txDir7 = 27;
+					dust_key = 27;
 				}
 				int j;
 				for (j = 0; j < app.have_item_list_max; j++)
@@ -708,9 +707,9 @@ public partial class gameSystem
 				// becomes 50.
 				if (j >= app.have_item_list_max)
 				{
-					txDir6 = 50 * txDir6 / 100;
+					rgb_alpha = 50 * rgb_alpha / 100;
 				}
-				draw_menu_icon_button(app, 55, 870, 10, 70, txDir7, 100, txDir6, 0, 0, 0, 0);
+				draw_menu_icon_button(app, 55, 870, 10, 70, dust_key, 100, rgb_alpha, 0, 0, 0, 0);
 			}
 		}
 		if (app.battle_flg)
@@ -718,23 +717,23 @@ public partial class gameSystem
 			if (app.menu_flick_jump_idx >= 0)
 			{
 				// While a flick jump is pending, the page indicator shows the target page.
-				page_window_draw(app, 480, 167, 28, 36, (app.have_item_list_max + num2 - 1) / num2, app.menu_flick_jump_idx / num2, 0, 960);
+				page_window_draw(app, 480, 167, 28, 36, (app.have_item_list_max + disp_max - 1) / disp_max, app.menu_flick_jump_idx / disp_max, 0, 960);
 			}
 			else
 			{
-				page_window_draw(app, 480, 167, 28, 36, (app.have_item_list_max + num2 - 1) / num2, app.itemIdxSta / num2, app.menu_pos_add_x, 960);
+				page_window_draw(app, 480, 167, 28, 36, (app.have_item_list_max + disp_max - 1) / disp_max, app.itemIdxSta / disp_max, app.menu_pos_add_x, 960);
 			}
 		}
 		else if (app.menu_flick_jump_idx >= 0)
 		{
-			page_window_draw(app, 480, 195, 28, 36, (app.have_item_list_max + num2 - 1) / num2, app.menu_flick_jump_idx / num2, 0, 960);
+			page_window_draw(app, 480, 195, 28, 36, (app.have_item_list_max + disp_max - 1) / disp_max, app.menu_flick_jump_idx / disp_max, 0, 960);
 		}
 		else
 		{
-			page_window_draw(app, 480, 195, 28, 36, (app.have_item_list_max + num2 - 1) / num2, app.itemIdxSta / num2, app.menu_pos_add_x, 960);
+			page_window_draw(app, 480, 195, 28, 36, (app.have_item_list_max + disp_max - 1) / disp_max, app.itemIdxSta / disp_max, app.menu_pos_add_x, 960);
 		}
 		drag_area_set(0, -screen_ofx, -screen_ofy, screen_width, screen_height, 0, 0, 0, 0, 0, 0, 0, 0);
-		txR = -1;
+		item_no = -1;
 		if ((app.mnuFlg & 134217728) == 0)
 		{
 			if (app.have_item_list_max > 0)
@@ -745,24 +744,24 @@ public partial class gameSystem
 				{
 					if ((app.mnuFlg & 128) == 0)
 					{
-						txR = app.have_item_list[app.itemIdx];
+						item_no = app.have_item_list[app.itemIdx];
 					}
 					else
 					{
-						txR = app.use_item_num;
+						item_no = app.use_item_num;
 					}
 				}
 			}
 			else if (app.use_item_num > 0)
 			{
-				txR = app.use_item_num;
+				item_no = app.use_item_num;
 			}
 		}
 		else if (app.have_item_list_max > 0)
 		{
-			txR = app.have_item_list[app.itemIdx];
+			item_no = app.have_item_list[app.itemIdx];
 		}
-		if (txR >= 0 && txR < 326 && app.selSys != 0 && app.menu_pos_spd_x == 0)
+		if (item_no >= 0 && item_no < 326 && app.selSys != 0 && app.menu_pos_spd_x == 0)
 		{
 			__setColor(app, 16777215);
 			setShadowColor(app, 0);
@@ -777,7 +776,7 @@ public partial class gameSystem
 					drawString_sub(app, "Discard selected weapon(s).", 480, 114, 9);
 				}
 			}
-			else if ((item_dat_tbl[txR][0] & 1) != 0 && get_wep_param(app, app.scr_hensu[1700 + app.shop_item_list[app.itemIdx]] >> 8 & 255, 15) != 0)
+			else if ((item_dat_tbl[item_no][0] & 1) != 0 && get_wep_param(app, app.scr_hensu[1700 + app.shop_item_list[app.itemIdx]] >> 8 & 255, 15) != 0)
 			{
 				if (japan)
 				{
@@ -794,28 +793,28 @@ public partial class gameSystem
 				{
 					if (japan)
 					{
-						drawString_sub(app, get_quest_setumei_chg(app, item_setumei_tbl[txR * 3 + k]), 480, 68 + k * 28, 9);
+						drawString_sub(app, get_quest_setumei_chg(app, item_setumei_tbl[item_no * 3 + k]), 480, 68 + k * 28, 9);
 					}
 					else
 					{
-						drawString_sub(app, get_quest_setumei_chg(app, e_item_setumei_tbl[txR * 3 + k]), 480, 68 + k * 28, 9);
+						drawString_sub(app, get_quest_setumei_chg(app, e_item_setumei_tbl[item_no * 3 + k]), 480, 68 + k * 28, 9);
 					}
 				}
 			}
-			else if ((item_dat_tbl[txR][0] & 1) != 0)
+			else if ((item_dat_tbl[item_no][0] & 1) != 0)
 			{
-				num4 = app.scr_hensu[1700 + app.shop_item_list[app.itemIdx]] >> 8 & 255;
+				param_idx = app.scr_hensu[1700 + app.shop_item_list[app.itemIdx]] >> 8 & 255;
 				if (japan)
 				{
-					drawString_sub(app, get_quest_setumei_chg(app, item_setumei_tbl[txR * 3]), 480, 100, 9);
-					drawString_sub(app, "スキル効果：" + skill_one_setumei_tbl[get_wep_param(app, num4, 17) * 3], 480, 128, 9);
+					drawString_sub(app, get_quest_setumei_chg(app, item_setumei_tbl[item_no * 3]), 480, 100, 9);
+					drawString_sub(app, "スキル効果：" + skill_one_setumei_tbl[get_wep_param(app, param_idx, 17) * 3], 480, 128, 9);
 				}
 				else
 				{
-					drawString_sub(app, get_quest_setumei_chg(app, e_item_setumei_tbl[txR * 3]), 480, 100, 9);
-					drawString_sub(app, "Skill effect: " + e_skill_one_setumei_tbl[get_wep_param(app, num4, 17) * 3], 480, 128, 9);
+					drawString_sub(app, get_quest_setumei_chg(app, e_item_setumei_tbl[item_no * 3]), 480, 100, 9);
+					drawString_sub(app, "Skill effect: " + e_skill_one_setumei_tbl[get_wep_param(app, param_idx, 17) * 3], 480, 128, 9);
 				}
-				wep_option_setumei_draw(app, 17, 156, num4);
+				wep_option_setumei_draw(app, 17, 156, param_idx);
 			}
 			else
 			{
@@ -823,44 +822,44 @@ public partial class gameSystem
 				{
 					if (japan)
 					{
-						drawString_sub(app, get_quest_setumei_chg(app, item_setumei_tbl[txR * 3 + k]), 480, 100 + k * 28, 9);
+						drawString_sub(app, get_quest_setumei_chg(app, item_setumei_tbl[item_no * 3 + k]), 480, 100 + k * 28, 9);
 					}
 					else
 					{
-						drawString_sub(app, get_quest_setumei_chg(app, e_item_setumei_tbl[txR * 3 + k]), 480, 100 + k * 28, 9);
+						drawString_sub(app, get_quest_setumei_chg(app, e_item_setumei_tbl[item_no * 3 + k]), 480, 100 + k * 28, 9);
 					}
 				}
 			}
 		}
-		txFlipX = 0;
+		stop_sel = 0;
 		// 2 is used while an overlay is open, and 1 while focus is off the list or on the discard
 		// button.
 		if ((app.mnuFlg & 128) != 0 || (app.mnuFlg & 1048576) != 0 || ((app.mnuFlg & 134217728) != 0 && app.sys_save[17] == 0))
 		{
-			txFlipX = 2;
+			stop_sel = 2;
 		}
 		else if (app.selSys == 0 || app.item_dust_flg == 2)
 		{
-			txFlipX = 1;
+			stop_sel = 1;
 		}
 		if (app.battle_flg)
 		{
 			if (japan)
 			{
-				item_list_draw2(app, txDir, 199, txDir2, txDir3, txDir4, txDir5, app.have_item_list, item_nam_tbl, app.itemIdxSta, num2, app.have_item_list_max, 2, app.itemIdx, txFlipX, num3, 0, 19);
+				item_list_draw2(app, sx, 199, wh, ht, xwh, yht, app.have_item_list, item_nam_tbl, app.itemIdxSta, disp_max, app.have_item_list_max, 2, app.itemIdx, stop_sel, draw_type, 0, 19);
 			}
 			else
 			{
-				item_list_draw2(app, txDir, 199, txDir2, txDir3, txDir4, txDir5, app.have_item_list, e_item_nam_tbl, app.itemIdxSta, num2, app.have_item_list_max, 2, app.itemIdx, txFlipX, num3, 0, 19);
+				item_list_draw2(app, sx, 199, wh, ht, xwh, yht, app.have_item_list, e_item_nam_tbl, app.itemIdxSta, disp_max, app.have_item_list_max, 2, app.itemIdx, stop_sel, draw_type, 0, 19);
 			}
 		}
 		else if (japan)
 		{
-			item_list_draw2(app, txDir, 227, txDir2, txDir3, txDir4, txDir5, app.have_item_list, item_nam_tbl, app.itemIdxSta, num2, app.have_item_list_max, 2, app.itemIdx, txFlipX, num3, 0, 19);
+			item_list_draw2(app, sx, 227, wh, ht, xwh, yht, app.have_item_list, item_nam_tbl, app.itemIdxSta, disp_max, app.have_item_list_max, 2, app.itemIdx, stop_sel, draw_type, 0, 19);
 		}
 		else
 		{
-			item_list_draw2(app, txDir, 227, txDir2, txDir3, txDir4, txDir5, app.have_item_list, e_item_nam_tbl, app.itemIdxSta, num2, app.have_item_list_max, 2, app.itemIdx, txFlipX, num3, 0, 19);
+			item_list_draw2(app, sx, 227, wh, ht, xwh, yht, app.have_item_list, e_item_nam_tbl, app.itemIdxSta, disp_max, app.have_item_list_max, 2, app.itemIdx, stop_sel, draw_type, 0, 19);
 		}
 		if ((app.mnuFlg & 1048576) != 0)
 		{
@@ -958,16 +957,16 @@ public partial class gameSystem
 					if (japan)
 					{
 						string[] menu_one_page_data = app.menu_one_page_data;
-						short num;
-						app.mnuMax = (short)((num = app.mnuMax) + 1);
-						menu_one_page_data[num] = map_str[this.mini_map_town_point[0][i] + 1];
+						short idx;
+						app.mnuMax = (short)((idx = app.mnuMax) + 1);
+						menu_one_page_data[idx] = map_str[this.mini_map_town_point[0][i] + 1];
 					}
 					else
 					{
 						string[] menu_one_page_data2 = app.menu_one_page_data;
-						short num2;
-						app.mnuMax = (short)((num2 = app.mnuMax) + 1);
-						menu_one_page_data2[num2] = e_map_str[this.mini_map_town_point[0][i] + 1];
+						short idx;
+						app.mnuMax = (short)((idx = app.mnuMax) + 1);
+						menu_one_page_data2[idx] = e_map_str[this.mini_map_town_point[0][i] + 1];
 					}
 					break;
 				}
