@@ -9,41 +9,41 @@ public partial class gameSystem {
     /// pixels either side, and a point 40 pixels right of centre scrolls the view by 24.
     /// </summary>
     private void scroll_base_pos_get(gameSystem.GameLib app, int xpos, int ypos) {
-        int num = xpos - (app.scr_x + app.scr_put_dot_size_x / 2);
-        if (num > app.map_cel_size / 2) {
-            app.scr_x += num - app.map_cel_size / 2;
+        int dist = xpos - (app.scr_x + app.scr_put_dot_size_x / 2);
+        if (dist > app.map_cel_size / 2) {
+            app.scr_x += dist - app.map_cel_size / 2;
             if (app.scr_x > app.scr_max_x - app.scr_put_dot_size_x) {
                 app.scr_x = app.scr_max_x - app.scr_put_dot_size_x;
             }
         }
         // Clamps to both ends here, because moving left can push the view under the minimum and a
         // narrow map can leave it past the maximum.
-        if (num < -app.map_cel_size / 2) {
-            app.scr_x += num - -app.map_cel_size / 2;
+        if (dist < -app.map_cel_size / 2) {
+            app.scr_x += dist - -app.map_cel_size / 2;
             if (app.scr_x < app.scr_min_x) {
                 app.scr_x = app.scr_min_x;
             } else if (app.scr_x > app.scr_max_x - app.scr_put_dot_size_x) {
                 app.scr_x = app.scr_max_x - app.scr_put_dot_size_x;
             }
         }
-        num = ypos - (app.scr_y + app.scr_put_dot_size_y / 2);
-        if (num > app.map_cel_size / 2) {
-            app.scr_y += num - app.map_cel_size / 2;
+        dist = ypos - (app.scr_y + app.scr_put_dot_size_y / 2);
+        if (dist > app.map_cel_size / 2) {
+            app.scr_y += dist - app.map_cel_size / 2;
             if (app.scr_y > app.scr_max_y - app.scr_put_dot_size_y) {
                 app.scr_y = app.scr_max_y - app.scr_put_dot_size_y;
             }
         }
-        if (num < -app.map_cel_size / 2) {
-            app.scr_y += num - -app.map_cel_size / 2;
+        if (dist < -app.map_cel_size / 2) {
+            app.scr_y += dist - -app.map_cel_size / 2;
             if (app.scr_y < app.scr_min_y) {
                 app.scr_y = app.scr_min_y;
             } else if (app.scr_y > app.scr_max_y - app.scr_put_dot_size_y) {
                 app.scr_y = app.scr_max_y - app.scr_put_dot_size_y;
             }
         }
-        num = xpos - (app.mini_scr_x + app.mini_scr_put_dot_size_x / 2);
-        if (num > app.map_cel_size / 2) {
-            app.mini_scr_x += num - app.map_cel_size / 2;
+        dist = xpos - (app.mini_scr_x + app.mini_scr_put_dot_size_x / 2);
+        if (dist > app.map_cel_size / 2) {
+            app.mini_scr_x += dist - app.map_cel_size / 2;
             if (app.mini_scr_x > app.scr_max_x - app.mini_scr_put_dot_size_x) {
                 // When the map is narrower than the minimap view, the view is pinned to the left
                 // edge and its width shrinks to the map width, rather than getting a negative
@@ -58,8 +58,8 @@ public partial class gameSystem {
         }
         // The minimap's left and up dead zone is a full cell, while its right and down zone is
         // half a cell.
-        if (num < -app.map_cel_size) {
-            app.mini_scr_x += num - -app.map_cel_size;
+        if (dist < -app.map_cel_size) {
+            app.mini_scr_x += dist - -app.map_cel_size;
             if (app.mini_scr_x < app.scr_min_x) {
                 app.mini_scr_x = app.scr_min_x;
             } else if (app.mini_scr_x > app.scr_max_x - app.mini_scr_put_dot_size_x) {
@@ -71,9 +71,9 @@ public partial class gameSystem {
                 }
             }
         }
-        num = ypos - (app.mini_scr_y + app.mini_scr_put_dot_size_y / 2);
-        if (num > app.map_cel_size / 2) {
-            app.mini_scr_y += num - app.map_cel_size / 2;
+        dist = ypos - (app.mini_scr_y + app.mini_scr_put_dot_size_y / 2);
+        if (dist > app.map_cel_size / 2) {
+            app.mini_scr_y += dist - app.map_cel_size / 2;
             if (app.mini_scr_y > app.scr_max_y - app.mini_scr_put_dot_size_y) {
                 if (app.scr_max_y - app.mini_scr_put_dot_size_y < 0) {
                     app.mini_scr_y = app.scr_min_y;
@@ -83,8 +83,8 @@ public partial class gameSystem {
                 }
             }
         }
-        if (num < -app.map_cel_size) {
-            app.mini_scr_y += num - -app.map_cel_size;
+        if (dist < -app.map_cel_size) {
+            app.mini_scr_y += dist - -app.map_cel_size;
             if (app.mini_scr_y < app.scr_min_y) {
                 app.mini_scr_y = app.scr_min_y;
             } else if (app.mini_scr_y > app.scr_max_y - app.mini_scr_put_dot_size_y) {
@@ -104,15 +104,15 @@ public partial class gameSystem {
     /// range unless scr_flg[63] is set.
     /// </summary>
     private int scroll_base_x_get(gameSystem.GameLib app, int xpos, int siz) {
-        int num = xpos - (app.scr_put_dot_size_x - siz) / 2;
+        int base_x = xpos - (app.scr_put_dot_size_x - siz) / 2;
         if (app.scr_flg[63] == 0) {
-            if (num > app.scr_max_x - app.scr_put_dot_size_x) {
-                num = app.scr_max_x - app.scr_put_dot_size_x;
-            } else if (num < app.scr_min_x) {
-                num = app.scr_min_x;
+            if (base_x > app.scr_max_x - app.scr_put_dot_size_x) {
+                base_x = app.scr_max_x - app.scr_put_dot_size_x;
+            } else if (base_x < app.scr_min_x) {
+                base_x = app.scr_min_x;
             }
         }
-        return num;
+        return base_x;
     }
 
     /// <summary>
@@ -120,15 +120,15 @@ public partial class gameSystem {
     /// scr_flg[63] clamp bypass.
     /// </summary>
     private int scroll_base_y_get(gameSystem.GameLib app, int ypos, int siz) {
-        int num = ypos - (app.scr_put_dot_size_y - siz) / 2;
+        int base_y = ypos - (app.scr_put_dot_size_y - siz) / 2;
         if (app.scr_flg[63] == 0) {
-            if (num > app.scr_max_y - app.scr_put_dot_size_y) {
-                num = app.scr_max_y - app.scr_put_dot_size_y;
-            } else if (num < app.scr_min_y) {
-                num = app.scr_min_y;
+            if (base_y > app.scr_max_y - app.scr_put_dot_size_y) {
+                base_y = app.scr_max_y - app.scr_put_dot_size_y;
+            } else if (base_y < app.scr_min_y) {
+                base_y = app.scr_min_y;
             }
         }
-        return num;
+        return base_y;
     }
 
     /// <summary>
@@ -157,25 +157,25 @@ public partial class gameSystem {
         } else if (app.scr_y > app.scr_max_y - app.scr_put_dot_size_y) {
             app.scr_y = app.scr_max_y - app.scr_put_dot_size_y;
         }
-        int num = 0;
+        int ofx = 0;
         int ofy = 0;
         // The shake offset cycles through 6 table entries by elapsed time. The effect-7 shake
         // takes priority over back_shake. The full screen is filled black first, so the shifted
         // map leaves no stale pixels at the edges.
         if (app.efe_draw_flg == 7 && app.efe_draw_time > 1) {
-            int num2 = (app.efe_draw_st_time - app.efe_draw_time) % 6;
-            num = this.shake_pos_tbl[num2][0];
-            ofy = this.shake_pos_tbl[num2][1];
+            int shake_idx = (app.efe_draw_st_time - app.efe_draw_time) % 6;
+            ofx = this.shake_pos_tbl[shake_idx][0];
+            ofy = this.shake_pos_tbl[shake_idx][1];
             __setColor(app, 0);
             _fillRect(0, 0, 960, 640);
         } else if (this.shared_data.back_shake != 0) {
-            int num2 = app.sysTim % 6;
-            num = this.shake_pos_tbl[num2][0];
-            ofy = this.shake_pos_tbl[num2][1];
+            int shake_idx = app.sysTim % 6;
+            ofx = this.shake_pos_tbl[shake_idx][0];
+            ofy = this.shake_pos_tbl[shake_idx][1];
             __setColor(app, 0);
             _fillRect(0, 0, 960, 640);
         }
-        map_write(app, app.map_rewrite_flg, app.scr_x / app.map_cel_size, app.scr_y / app.map_cel_size, app.scr_put_size_x, app.scr_put_size_y, num, ofy);
+        map_write(app, app.map_rewrite_flg, app.scr_x / app.map_cel_size, app.scr_y / app.map_cel_size, app.scr_put_size_x, app.scr_put_size_y, ofx, ofy);
     }
 
     /// <summary>
@@ -188,10 +188,10 @@ public partial class gameSystem {
         }
         // This is the tile drawn for empty cells (255) when scr_hensu[299] is above 2. Its table
         // index assumes map_png_tbl[...][0] is between 3 and 6.
-        short num = -1;
+        short empty_tile = -1;
         if (app.scr_hensu[299] > 2) {
-            int[] array2 = new int[]{ 236, 240, 114, 92 };
-            num = (short)array2[this.map_png_tbl[app.scr_hensu[299]][0] - 3];
+            int[] empty_tile_tbl = new int[]{ 236, 240, 114, 92 };
+            empty_tile = (short)empty_tile_tbl[this.map_png_tbl[app.scr_hensu[299]][0] - 3];
         }
         // Adds one extra column or row unless the view is already at the far edge, because a
         // partly scrolled view shows part of one more cell.
@@ -201,17 +201,17 @@ public partial class gameSystem {
         if (sy < app.map_size_y - app.scr_put_size_y) {
             sizey++;
         }
-        int num2 = sx + sizex;
-        int num3 = sy + sizey;
+        int end_x = sx + sizex;
+        int end_y = sy + sizey;
         // This is the screen position of the first cell: the view offset minus the part of a cell
         // already scrolled past. For example, scr_x 100 with 32-pixel cells puts it 4 pixels left
         // of scr_ofs_x.
-        int num4 = app.scr_ofs_x - app.scr_x % app.map_cel_size + app.map_write_ofx + app.map_stop_err_ofx - this.screen_ofx;
-        int num5 = app.scr_ofs_y - app.scr_y % app.map_cel_size + app.map_write_ofy - this.screen_ofy;
-        int num6 = num5;
+        int put_x = app.scr_ofs_x - app.scr_x % app.map_cel_size + app.map_write_ofx + app.map_stop_err_ofx - this.screen_ofx;
+        int put_y = app.scr_ofs_y - app.scr_y % app.map_cel_size + app.map_write_ofy - this.screen_ofy;
+        int put_y_top = put_y;
         __setColor(app, 0);
         // This is the sea animation frame. It advances every 16 ticks and cycles through 4 frames.
-        int num7 = app.sysTim >> 4 & 3;
+        int sea_frm = app.sysTim >> 4 & 3;
         int num8 = (app.sysTim >> 3 & 2) >> 1;
         int num9 = app.sysTim / 3 & 1;
         int num10 = this.map_png_tbl[app.scr_hensu[299]][0];
@@ -229,19 +229,19 @@ public partial class gameSystem {
             SprReqTrans(0, this.shared_data.spr_req_cnt, 0);
             return;
         }
-        for (int i = sx; i < num2; i++) {
-            num5 = num6;
-            for (int j = sy; j < num3; j++) {
+        for (int i = sx; i < end_x; i++) {
+            put_y = put_y_top;
+            for (int j = sy; j < end_y; j++) {
                 // Only the low byte of a cell is the tile number, and 255 marks an empty cell.
-                int num11 = app.map_data[i][j] & 255;
-                if (num11 < 255) {
+                int tile = app.map_data[i][j] & 255;
+                if (tile < 255) {
                     if (app.scr_hensu[299] <= 2) {
                         // Tiles 37 to 48 are sea tiles and take the animated frame offset. All
                         // other tiles are drawn as stored.
-                        if (num11 >= 37 && num11 <= 48) {
-                            id_drawImageNum(app, num11 + this.map_sea_ofs_tbl[0][num7], num4 + ofx, num5 + ofy);
+                        if (tile >= 37 && tile <= 48) {
+                            id_drawImageNum(app, tile + this.map_sea_ofs_tbl[0][sea_frm], put_x + ofx, put_y + ofy);
                         } else {
-                            id_drawImageNum(app, num11, num4 + ofx, num5 + ofy);
+                            id_drawImageNum(app, tile, put_x + ofx, put_y + ofy);
                         }
                     } else {
                         int[] array3 = new int[3];
@@ -249,18 +249,18 @@ public partial class gameSystem {
                             int num12 = 0;
                             int num13 = 0;
                             if (num13 == 0) {
-                                id_drawImageNum(app, num11, num4 + ofx, num5 + ofy);
+                                id_drawImageNum(app, tile, put_x + ofx, put_y + ofy);
                             }
                         } else {
-                            id_drawImageNum(app, num11, num4 + ofx, num5 + ofy);
+                            id_drawImageNum(app, tile, put_x + ofx, put_y + ofy);
                         }
                     }
                 } else {
-                    id_drawImageNum(app, num, num4 + ofx, num5 + ofy);
+                    id_drawImageNum(app, empty_tile, put_x + ofx, put_y + ofy);
                 }
-                num5 += app.map_cel_size;
+                put_y += app.map_cel_size;
             }
-            num4 += app.map_cel_size;
+            put_x += app.map_cel_size;
         }
         drawAtPointMapBuff_Write_id_end();
         tex_req_end();
@@ -274,62 +274,62 @@ public partial class gameSystem {
     /// map_write.
     /// </summary>
     private void map_write_ex(gameSystem.GameLib app) {
-        int num = app.scr_x / app.map_cel_size;
-        int num2 = app.scr_y / app.map_cel_size;
-        int num3 = app.scr_put_size_x;
-        int num4 = app.scr_put_size_y;
-        int num5 = 0;
-        int num6 = 0;
+        int sx = app.scr_x / app.map_cel_size;
+        int sy = app.scr_y / app.map_cel_size;
+        int sizex = app.scr_put_size_x;
+        int sizey = app.scr_put_size_y;
+        int ofx = 0;
+        int ofy = 0;
         if (app.efe_draw_flg == 7 && app.efe_draw_time > 1) {
-            int num7 = (app.efe_draw_st_time - app.efe_draw_time) % 6;
-            num5 = this.shake_pos_tbl[num7][0];
-            num6 = this.shake_pos_tbl[num7][1];
+            int shake_idx = (app.efe_draw_st_time - app.efe_draw_time) % 6;
+            ofx = this.shake_pos_tbl[shake_idx][0];
+            ofy = this.shake_pos_tbl[shake_idx][1];
         } else if (this.shared_data.back_shake != 0) {
-            int num7 = app.sysTim % 6;
-            num5 = this.shake_pos_tbl[num7][0];
-            num6 = this.shake_pos_tbl[num7][1];
+            int shake_idx = app.sysTim % 6;
+            ofx = this.shake_pos_tbl[shake_idx][0];
+            ofy = this.shake_pos_tbl[shake_idx][1];
         }
         if (app.map_size_x == 0) {
             return;
         }
-        if (num < app.map_size_x - app.scr_put_size_x) {
-            num3++;
+        if (sx < app.map_size_x - app.scr_put_size_x) {
+            sizex++;
         }
-        if (num2 < app.map_size_y - app.scr_put_size_y) {
-            num4++;
+        if (sy < app.map_size_y - app.scr_put_size_y) {
+            sizey++;
         }
-        int num8 = num + num3;
-        int num9 = num2 + num4;
-        int num10 = app.scr_ofs_x - app.scr_x % app.map_cel_size + app.map_write_ofx + app.map_stop_err_ofx - this.screen_ofx;
-        int num11 = app.scr_ofs_y - app.scr_y % app.map_cel_size + app.map_write_ofy - this.screen_ofy;
-        int num12 = num11;
-        int num13 = app.all_ptn[4466] & 65535;
-        int num14 = app.all_ptn[4467] & 65535;
+        int end_x = sx + sizex;
+        int end_y = sy + sizey;
+        int put_x = app.scr_ofs_x - app.scr_x % app.map_cel_size + app.map_write_ofx + app.map_stop_err_ofx - this.screen_ofx;
+        int put_y = app.scr_ofs_y - app.scr_y % app.map_cel_size + app.map_write_ofy - this.screen_ofy;
+        int put_y_top = put_y;
+        int ptn_w = app.all_ptn[4466] & 65535;
+        int ptn_h = app.all_ptn[4467] & 65535;
         this.shared_data.map_write_texture = this.shared_data.all_img[KEY_DIR_15] & 32767;
         spr_req_font_set(this.shared_data.map_write_texture | 32768);
         set_tex_pofs(0.5f);
         tex_req_start(this.shared_data.map_write_texture);
-        for (int i = num; i < num8; i++) {
-            num11 = num12;
-            int num15 = num13;
-            if (num10 - app.scr_ofs_x + num13 > app.scr_put_dot_size_x) {
-                num15 = app.scr_put_dot_size_x - (num10 - app.scr_ofs_x);
+        for (int i = sx; i < end_x; i++) {
+            put_y = put_y_top;
+            int cut_w = ptn_w;
+            if (put_x - app.scr_ofs_x + ptn_w > app.scr_put_dot_size_x) {
+                cut_w = app.scr_put_dot_size_x - (put_x - app.scr_ofs_x);
             }
-            for (int j = num2; j < num9; j++) {
+            for (int j = sy; j < end_y; j++) {
                 if ((app.map_ex_data[i][j] & 255) != 255) {
                     // Overlay patterns start at 1116, and each pattern takes 4 all_ptn entries:
                     // source x, source y, width and height. These are masked to read as unsigned
                     // 16-bit values.
-                    int num16 = 1116 + (app.map_ex_data[i][j] & 63);
-                    int num17 = num16 * 4;
+                    int ptn = 1116 + (app.map_ex_data[i][j] & 63);
+                    int ptn_ofs = ptn * 4;
                     // Only patterns whose image index is below 74 are drawn.
-                    if (app.all_idx[num16] < 74) {
-                        drawAtPointMapBuff_Write(this.shared_data.map_write_texture, num10 + num5, num11 + num6, app.all_ptn[num17] & 65535, app.all_ptn[num17 + 1] & 65535, app.all_ptn[num17 + 2] & 65535, app.all_ptn[num17 + 3] & 65535, 1);
+                    if (app.all_idx[ptn] < 74) {
+                        drawAtPointMapBuff_Write(this.shared_data.map_write_texture, put_x + ofx, put_y + ofy, app.all_ptn[ptn_ofs] & 65535, app.all_ptn[ptn_ofs + 1] & 65535, app.all_ptn[ptn_ofs + 2] & 65535, app.all_ptn[ptn_ofs + 3] & 65535, 1);
                     }
                 }
-                num11 += app.map_cel_size;
+                put_y += app.map_cel_size;
             }
-            num10 += app.map_cel_size;
+            put_x += app.map_cel_size;
         }
         tex_req_end();
         set_tex_pofs(0f);
@@ -340,20 +340,20 @@ public partial class gameSystem {
     /// shared scroll fields, draws, and then writes that state back.
     /// </summary>
     private void v2_ctrl_draw(gameSystem.GameLib app) {
-        int num = app.scr_hensu[290];
-        while (num >= 0) {
-            app.v2_scr_idx = num;
-            app.v2_scr_chr = app.scr_hensu[291 + num];
-            gctrl_v2_scr_push(app, num);
+        int view = app.scr_hensu[290];
+        while (view >= 0) {
+            app.v2_scr_idx = view;
+            app.v2_scr_chr = app.scr_hensu[291 + view];
+            gctrl_v2_scr_push(app, view);
             // A stopped map temporarily narrows the view to map_stop_err_sizex cells. The saved
             // width is put back before the view's state is saved.
-            int num2 = app.map_put_size_x;
+            int old_put_size_x = app.map_put_size_x;
             if (app.map_stop_err_flg != 0) {
                 app.map_put_size_x = app.map_stop_err_sizex;
                 app.scr_put_size_x = app.map_stop_err_sizex;
                 app.scr_put_dot_size_x = app.map_stop_err_sizex * app.map_cel_size;
             }
-            int num6 = app.scr_x;
+            int old_scr_x = app.scr_x;
             if (app.map_rewrite_flg != 0) {
                 // scr_tobi_flg 0 makes the view follow its character. A value of 2 skips following
                 // for one frame and is then cleared.
@@ -365,24 +365,24 @@ public partial class gameSystem {
             }
             // The map is drawn in two passes around the characters, so characters sit between the
             // lower and upper layers.
-            gctrl_scr_map_write(app, app.v2_scr_ofs_x[num], app.v2_scr_ofs_y[num], 0);
+            gctrl_scr_map_write(app, app.v2_scr_ofs_x[view], app.v2_scr_ofs_y[view], 0);
             char_disp(app);
-            gctrl_scr_map_write(app, app.v2_scr_ofs_x[num], app.v2_scr_ofs_y[num], 1);
+            gctrl_scr_map_write(app, app.v2_scr_ofs_x[view], app.v2_scr_ofs_y[view], 1);
             fukidasi_draw(app);
             if (app.scr_hensu[299] > 2 && app.scr_stop_cnt > 0) {
                 __setColor(app, 0);
                 // Blacks out the screen area past the map's right or left edge when the view is at
                 // that edge.
                 if (app.scr_x + app.scr_put_dot_size_x >= app.scr_max_x) {
-                    int v2 = app.scr_ofs_x - app.scr_x % app.map_cel_size + app.map_write_ofx + app.map_stop_err_ofx + app.scr_put_dot_size_x;
-                    int v3 = app.scr_ofs_y - app.scr_y % app.map_cel_size + app.map_write_ofy;
-                    _fillRect(v2, v3, 960 - v2, 640);
+                    int edge_x = app.scr_ofs_x - app.scr_x % app.map_cel_size + app.map_write_ofx + app.map_stop_err_ofx + app.scr_put_dot_size_x;
+                    int edge_y = app.scr_ofs_y - app.scr_y % app.map_cel_size + app.map_write_ofy;
+                    _fillRect(edge_x, edge_y, 960 - edge_x, 640);
                 }
                 if (app.scr_x <= app.scr_min_x) {
-                    int v4 = app.scr_ofs_x - app.scr_x % app.map_cel_size + app.map_write_ofx + app.map_stop_err_ofx;
-                    int v5 = app.scr_ofs_y - app.scr_y % app.map_cel_size + app.map_write_ofy;
-                    if (v4 > 0) {
-                        _fillRect(0, v5, v4, 240);
+                    int edge_x = app.scr_ofs_x - app.scr_x % app.map_cel_size + app.map_write_ofx + app.map_stop_err_ofx;
+                    int edge_y = app.scr_ofs_y - app.scr_y % app.map_cel_size + app.map_write_ofy;
+                    if (edge_x > 0) {
+                        _fillRect(0, edge_y, edge_x, 240);
                     }
                 }
             }
@@ -392,28 +392,28 @@ public partial class gameSystem {
                 __setColor(app, 0);
             }
             if (app.map_stop_err_flg != 0) {
-                app.map_put_size_x = (short)num2;
-                app.scr_put_size_x = num2;
-                app.scr_put_dot_size_x = num2 * app.map_cel_size;
+                app.map_put_size_x = (short)old_put_size_x;
+                app.scr_put_size_x = old_put_size_x;
+                app.scr_put_dot_size_x = old_put_size_x * app.map_cel_size;
             }
-            gctrl_v2_scr_pop(app, num);
-            num--;
+            gctrl_v2_scr_pop(app, view);
+            view--;
         }
         if (app.scr_flg[KEY_DIR_MAX] == 0 || app.gamPha != KEY_DIR_SC_DN) {
             if (!Scr_lock_chk(app) && app.scr_msg_wait == 0 || app.scr_hensu[3] == KEY_DIR_25 || app.scr_hensu[3] == KEY_DIR_26 || app.scr_hensu[3] == KEY_DIR_12 || app.scr_hensu[3] == KEY_DIR_13) {
                 // With two views, the minimap is drawn only for the view that follows the player
                 // character.
                 if (app.scr_hensu[290] > 0) {
-                    num = app.scr_hensu[290];
-                    while (num >= 0) {
-                        app.v2_scr_idx = num;
-                        app.v2_scr_chr = app.scr_hensu[291 + num];
-                        v2_scr_push(app, num);
+                    view = app.scr_hensu[290];
+                    while (view >= 0) {
+                        app.v2_scr_idx = view;
+                        app.v2_scr_chr = app.scr_hensu[291 + view];
+                        v2_scr_push(app, view);
                         if (app.v2_scr_chr == app.plyIdx) {
                             mini_map_draw(app);
                         }
-                        v2_scr_pop(app, num);
-                        num--;
+                        v2_scr_pop(app, view);
+                        view--;
                     }
                 } else {
                     mini_map_draw(app);
@@ -572,11 +572,11 @@ public partial class gameSystem {
     /// "map_007".
     /// </summary>
     private void image_ptn_set_name(gameSystem.GameLib app, string name, int imgIdx, short[] ptnTbl, int ptnIdx, int num, int pal) {
-        string text = string.Format("{0}_{1:D3}", name, num);
+        string file_name = string.Format("{0}_{1:D3}", name, num);
         if (app.cut_cen_data_flg) {
-            java_image_ptn_set_file(app, text, imgIdx, ptnTbl, ptnIdx, pal, 1);
+            java_image_ptn_set_file(app, file_name, imgIdx, ptnTbl, ptnIdx, pal, 1);
         } else {
-            java_image_ptn_set_file(app, text, imgIdx, ptnTbl, ptnIdx, pal, 0);
+            java_image_ptn_set_file(app, file_name, imgIdx, ptnTbl, ptnIdx, pal, 0);
         }
         // img_type_tbl 1 marks a 2D image. Value 2 is the 3D texture path in the draw routines,
         // and 0 means freed.
@@ -584,29 +584,29 @@ public partial class gameSystem {
     }
 
     private void image_ptn_set_name_png(gameSystem.GameLib app, string name, int imgIdx, short[] ptnTbl, int ptnIdx, int num, int pal) {
-        string text;
+        string file_name;
         if (japan) {
-            text = string.Format("{0}_{1:D3}", name, num);
+            file_name = string.Format("{0}_{1:D3}", name, num);
         } else if (name == "set" && num == 0) {
-            text = string.Format("e{0}_{1:D3}", name, num);
+            file_name = string.Format("e{0}_{1:D3}", name, num);
         } else {
-            text = string.Format("{0}_{1:D3}", name, num);
+            file_name = string.Format("{0}_{1:D3}", name, num);
         }
         if (app.cut_cen_data_flg) {
-            java_image_ptn_set_file_png(app, text, imgIdx, ptnTbl, ptnIdx, pal, 1);
+            java_image_ptn_set_file_png(app, file_name, imgIdx, ptnTbl, ptnIdx, pal, 1);
         } else {
-            java_image_ptn_set_file_png(app, text, imgIdx, ptnTbl, ptnIdx, pal, 0);
+            java_image_ptn_set_file_png(app, file_name, imgIdx, ptnTbl, ptnIdx, pal, 0);
         }
         app.img_type_tbl[imgIdx] = 1;
     }
 
     private int image_set(gameSystem.GameLib app, sbyte[] buf, int imgIdx, int size) {
-        int num = java_image_set(buf, imgIdx, size);
+        int ret = java_image_set(buf, imgIdx, size);
         // The image is marked as loaded only when the loader did not return -1.
-        if (num != -1) {
+        if (ret != -1) {
             app.img_type_tbl[imgIdx] = 1;
         }
-        return num;
+        return ret;
     }
 
     private int image_set_png(gameSystem.GameLib app, string name, int imgIdx) {
@@ -626,24 +626,24 @@ public partial class gameSystem {
     /// get_size_flg 0 returns the width. Any other value returns the height.
     /// </summary>
     private int get_image_size(gameSystem.GameLib app, int imgIdx, int get_size_flg) {
-        int num = 0;
+        int size = 0;
         if (get_size_flg == 0) {
-            num = Iget_image_width(this.shared_data.all_img[imgIdx]);
+            size = Iget_image_width(this.shared_data.all_img[imgIdx]);
         } else {
-            num = Iget_image_height(this.shared_data.all_img[imgIdx]);
+            size = Iget_image_height(this.shared_data.all_img[imgIdx]);
         }
-        return num;
+        return size;
     }
 
     /// <summary>
     /// Returns 1 when the slot holds an image, and 0 when it holds -1.
     /// </summary>
     private int chk_use_image(gameSystem.GameLib app, int imgIdx) {
-        int num = 0;
+        int ret = 0;
         if (this.shared_data.all_img[imgIdx] != -1) {
-            num = 1;
+            ret = 1;
         }
-        return num;
+        return ret;
     }
 
     private int tex_image_set(gameSystem.GameLib app, sbyte[] buff, int texIdx, int size) {
@@ -652,12 +652,12 @@ public partial class gameSystem {
 
     private void draw_ptn_sub_old(gameSystem.GameLib app, int ptn, int x, int y, int img, int zoom) {
         if (this.shared_data.all_img[img] != -1) {
-            int num = ptn * 4;
-            short num2 = app.all_ptn[num];
-            short num3 = app.all_ptn[num + 1];
-            short num4 = app.all_ptn[num + 2];
-            short num5 = app.all_ptn[num + 3];
-            SprReq(this.shared_data.all_img[img], x, y, num2, num3, num4, num5, 0, 0, zoom, zoom, 0, -1, 0);
+            int ptn_ofs = ptn * 4;
+            short src_x = app.all_ptn[ptn_ofs];
+            short src_y = app.all_ptn[ptn_ofs + 1];
+            short src_w = app.all_ptn[ptn_ofs + 2];
+            short src_h = app.all_ptn[ptn_ofs + 3];
+            SprReq(this.shared_data.all_img[img], x, y, src_x, src_y, src_w, src_h, 0, 0, zoom, zoom, 0, -1, 0);
         }
     }
 
@@ -671,9 +671,9 @@ public partial class gameSystem {
     /// </summary>
     private void draw_ptn_sub(gameSystem.GameLib app, int ptn, int x, int y, int scalex, int scaley, int alpha_flg) {
         if (app.img_type_tbl[app.all_idx[ptn]] == 1) {
-            int num = ptn * 4;
+            int ptn_ofs = ptn * 4;
             int angle = 0;
-            int num2 = 0;
+            int blend = 0;
             int alpha = 100;
             switch (app.trans_mode) {
             case 1:
@@ -697,15 +697,15 @@ public partial class gameSystem {
             // alpha_flg 2 and 4 choose blend modes. 1 uses a fixed alpha and 5 uses
             // draw_req_alpha. Any other value draws opaque at 100.
             if (alpha_flg == 2) {
-                num2 = 4096;
+                blend = 4096;
             } else if (alpha_flg == 1) {
                 alpha = KEY_DIR_ANA_ALL;
             } else if (alpha_flg == 4) {
-                num2 = 8192;
+                blend = 8192;
             } else if (alpha_flg == 5) {
                 alpha = app.draw_req_alpha;
             }
-            SprReqSub(this.shared_data.all_img[app.all_idx[ptn]], x, y, app.all_ptn[num], app.all_ptn[num + 1], app.all_ptn[num + 2], app.all_ptn[num + 3], 0, 0, scalex, scaley, angle, -1, num2, alpha, 100);
+            SprReqSub(this.shared_data.all_img[app.all_idx[ptn]], x, y, app.all_ptn[ptn_ofs], app.all_ptn[ptn_ofs + 1], app.all_ptn[ptn_ofs + 2], app.all_ptn[ptn_ofs + 3], 0, 0, scalex, scaley, angle, -1, blend, alpha, 100);
             this.shared_data.sprite_hanten_flg = 0;
         } else if (app.img_type_tbl[app.all_idx[ptn]] == 2) {
             drawTex3D_img(app, app.all_idx[ptn], ptn, x, y, 0, alpha_flg, 100);
@@ -714,9 +714,9 @@ public partial class gameSystem {
 
     private void draw_ptn_sub_rgb(gameSystem.GameLib app, int ptn, int x, int y, int scalex, int scaley, int alpha_flg, int rgb) {
         if (app.img_type_tbl[app.all_idx[ptn]] == 1) {
-            int num = ptn * 4;
+            int ptn_ofs = ptn * 4;
             int angle = 0;
-            int num2 = 0;
+            int blend = 0;
             int alpha = 100;
             switch (app.trans_mode) {
             case 1:
@@ -736,16 +736,16 @@ public partial class gameSystem {
                 this.shared_data.sprite_hanten_flg = 1;
             }
             if (alpha_flg == 2) {
-                num2 = 4096;
+                blend = 4096;
             } else if (alpha_flg == 1) {
                 alpha = KEY_DIR_ANA_ALL;
             } else if (alpha_flg == 4) {
-                num2 = 8192;
+                blend = 8192;
             } else if (alpha_flg == 5) {
                 alpha = app.draw_req_alpha;
             }
             // The percent scale is converted to a factor, so 150 becomes 1.5.
-            SprReqSubRGB(this.shared_data.all_img[app.all_idx[ptn]], x, y, app.all_ptn[num], app.all_ptn[num + 1], app.all_ptn[num + 2], app.all_ptn[num + 3], 0, 0, (float)scalex / 100f, (float)scaley / 100f, angle, -1, num2, alpha, rgb);
+            SprReqSubRGB(this.shared_data.all_img[app.all_idx[ptn]], x, y, app.all_ptn[ptn_ofs], app.all_ptn[ptn_ofs + 1], app.all_ptn[ptn_ofs + 2], app.all_ptn[ptn_ofs + 3], 0, 0, (float)scalex / 100f, (float)scaley / 100f, angle, -1, blend, alpha, rgb);
             this.shared_data.sprite_hanten_flg = 0;
         } else if (app.img_type_tbl[app.all_idx[ptn]] == 2) {
             drawTex3D_img(app, app.all_idx[ptn], ptn, x, y, 0, alpha_flg, 100);
@@ -757,7 +757,7 @@ public partial class gameSystem {
     /// with width 50 and a clip at 0 with width 100 is trimmed to a clip at 10 with width 50.
     /// </summary>
     private void draw_ptn_clip(gameSystem.GameLib app, int ptn, int x, int y, int cx, int cy, int cwh, int cht) {
-        int num = ptn * 4;
+        int ptn_ofs = ptn * 4;
         if (cx < x) {
             cwh -= x - cx;
             cx = x;
@@ -766,24 +766,24 @@ public partial class gameSystem {
             cht -= y - cy;
             cy = y;
         }
-        if (cx + cwh > x + (app.all_ptn[num + 2] & 65535)) {
-            cwh -= cx + cwh - (x + (app.all_ptn[num + 2] & 65535));
+        if (cx + cwh > x + (app.all_ptn[ptn_ofs + 2] & 65535)) {
+            cwh -= cx + cwh - (x + (app.all_ptn[ptn_ofs + 2] & 65535));
         }
-        if (cy + cht > y + (app.all_ptn[num + 3] & 65535)) {
-            cht -= cy + cht - (y + (app.all_ptn[num + 3] & 65535));
+        if (cy + cht > y + (app.all_ptn[ptn_ofs + 3] & 65535)) {
+            cht -= cy + cht - (y + (app.all_ptn[ptn_ofs + 3] & 65535));
         }
         if (app.img_type_tbl[app.all_idx[ptn]] == 2) {
             drawTex3D_img_sub(app, app.all_idx[ptn], ptn, x, y, 0, 0, 100, cx, cy, cwh, cht);
             return;
         }
-        IdrawImageNumCut(app.all_idx[ptn], cx, cy, app.all_ptn[num] + (cx - x), app.all_ptn[num + 1] + (cy - y), cwh, cht);
+        IdrawImageNumCut(app.all_idx[ptn], cx, cy, app.all_ptn[ptn_ofs] + (cx - x), app.all_ptn[ptn_ofs + 1] + (cy - y), cwh, cht);
     }
 
     private void draw_ptn_center(gameSystem.GameLib app, int ptn, int x, int y, int scalex, int scaley, int alpha, int rgb_alpha) {
-        int num = ptn * 4;
+        int ptn_ofs = ptn * 4;
         // Centres horizontally only, using the scaled width. A 64-pixel pattern at 150% moves left
         // by 48.
-        x -= (app.all_ptn[num + 2] & 65535) * scalex / 100 / 2;
+        x -= (app.all_ptn[ptn_ofs + 2] & 65535) * scalex / 100 / 2;
         draw_ptn_sub2(app, ptn, x, y, scalex, scaley, 0, alpha, rgb_alpha, 0, 0, 0, 0, 0, 0);
     }
 
@@ -792,8 +792,8 @@ public partial class gameSystem {
     /// </summary>
     private void draw_ptn_trans(gameSystem.GameLib app, int ptn, int x, int y, int flg, int alpha) {
         if (app.img_type_tbl[app.all_idx[ptn]] == 1) {
-            int num = ptn * 4;
-            IdrawImageNumCut(app.all_idx[ptn], x, y, app.all_ptn[num], app.all_ptn[num + 1], app.all_ptn[num + 2], app.all_ptn[num + 3]);
+            int ptn_ofs = ptn * 4;
+            IdrawImageNumCut(app.all_idx[ptn], x, y, app.all_ptn[ptn_ofs], app.all_ptn[ptn_ofs + 1], app.all_ptn[ptn_ofs + 2], app.all_ptn[ptn_ofs + 3]);
             return;
         }
         if (app.img_type_tbl[app.all_idx[ptn]] == 2) {
