@@ -13,12 +13,12 @@ public partial class gameSystem
 	/// </summary>
 	private void gchr_Chara(gameSystem.GameLib app, int num, short x, short y, sbyte image_num, sbyte muki, sbyte char_type, sbyte move_type, short char_hp, short char_str, short char_def1, short char_def2, short char_spd, sbyte char_think, sbyte char_dam, sbyte char_alp, short char_eve, sbyte char_ang)
 	{
-		int a;
-		int b;
-		int d;
-		short f;
-		short g;
-		int[][] h = new int[][]
+		int item_num;
+		int item_idx;
+		int item_cnt;
+		short spawn_x;
+		short spawn_y;
+		int[][] think_tbl = new int[][]
 		{
 			new int[]
 			{
@@ -124,10 +124,10 @@ public partial class gameSystem
 		{
 			y += (short)((int)char_spd);
 		}
-		// make_x and make_y hold the spawn point gchr_Reset returns to. f and g carry it so the
-		// player branch can replace it.
-		app.gchr_make_x[num] = (f = x);
-		app.gchr_make_y[num] = (g = y);
+		// make_x and make_y hold the spawn point gchr_Reset returns to. spawn_x and spawn_y carry it
+		// so the player branch can replace it.
+		app.gchr_make_x[num] = (spawn_x = x);
+		app.gchr_make_y[num] = (spawn_y = y);
 		app.gchr_make_muki[num] = (app.gchr_muki[num] = (app.gchr_move_muki[num] = muki));
 		app.gchr_make_ang[num] = (app.gchr_ang[num] = char_ang);
 		app.gchr_move_type[num] = move_type;
@@ -141,11 +141,11 @@ public partial class gameSystem
 		// char_str and char_def1 are reused as the hit size in tiles.
 		app.gchr_atr_size_x[num] = char_str * 60;
 		app.gchr_atr_size_y[num] = char_def1 * 60;
-		// char_think 1 to 7 picks a row of h. 0 adds no flags.
+		// char_think 1 to 7 picks a row of think_tbl. 0 adds no flags.
 		if (char_think != 0)
 		{
-			app.gchr_flg[num] |= h[char_think - 1][0];
-			app.gchr_flg2[num] |= h[char_think - 1][1];
+			app.gchr_flg[num] |= think_tbl[char_think - 1][0];
+			app.gchr_flg2[num] |= think_tbl[char_think - 1][1];
 		}
 		// char_alp is read as an unsigned byte. Above 100 it sets flag bit 30 and keeps the
 		// remainder, e.g. a stored -106 reads as 150 and gives alpha 50 with the flag.
@@ -189,8 +189,8 @@ public partial class gameSystem
 				app.gchr_old_x[num] = (app.gchr_object_x[num] = (app.gchr_x[num] = x));
 				y = app.scr_hensu[295];
 				app.gchr_old_y[num] = (app.gchr_object_y[num] = (app.gchr_y[num] = y));
-				f = app.scr_hensu[296];
-				g = app.scr_hensu[297];
+				spawn_x = app.scr_hensu[296];
+				spawn_y = app.scr_hensu[297];
 				muki = (sbyte)app.scr_hensu[1110];
 				app.gchr_make_muki[num] = (app.gchr_muki[num] = (app.gchr_move_muki[num] = muki));
 				char_ang = 0;
@@ -225,8 +225,8 @@ public partial class gameSystem
 				app.gchr_old_x[num] = (app.gchr_object_x[num] = (app.gchr_x[num] = x));
 				y = app.scr_hensu[295];
 				app.gchr_old_y[num] = (app.gchr_object_y[num] = (app.gchr_y[num] = y));
-				f = app.scr_hensu[296];
-				g = app.scr_hensu[297];
+				spawn_x = app.scr_hensu[296];
+				spawn_y = app.scr_hensu[297];
 			}
 			if (app.scr_hensu[299] <= 2)
 			{
@@ -237,8 +237,8 @@ public partial class gameSystem
 			// Written back so a later continue restores this exact start.
 			app.scr_hensu[294] = x;
 			app.scr_hensu[295] = y;
-			app.scr_hensu[296] = (app.gchr_make_x[app.plyIdx] = f);
-			app.scr_hensu[297] = (app.gchr_make_y[app.plyIdx] = g);
+			app.scr_hensu[296] = (app.gchr_make_x[app.plyIdx] = spawn_x);
+			app.scr_hensu[297] = (app.gchr_make_y[app.plyIdx] = spawn_y);
 			app.scr_hensu[1110] = muki;
 			chara_worp(app, app.gchr_object_x[app.plyIdx], app.gchr_object_y[app.plyIdx], app.gchr_muki[app.plyIdx]);
 			app.gchr_flg[num] |= 24576;
@@ -275,13 +275,14 @@ public partial class gameSystem
 			{
 				app.tboxIdx = num;
 			}
-			a = get_map_item_num(app, app.scr_hensu[299], app.scr_hensu[300]);
-			b = num - app.tboxIdx + a;
-			d = get_map_item_cnt(app, app.scr_hensu[299], app.scr_hensu[300]);
-			// b is the item's index in the map's item list: chest order counted from the first
-			// chest slot, plus get_map_item_num. Its opened bit, b + 1, is read from the two words
-			// at 319 + map * 2. Only indexes below 18 and within the map's item count are checked.
-			if (b < 18 && num - app.tboxIdx < d && sint_bit_get(app, app.scr_hensu, 319 + app.scr_hensu[299] * 2, 2, b + 1) != 0)
+			item_num = get_map_item_num(app, app.scr_hensu[299], app.scr_hensu[300]);
+			item_idx = num - app.tboxIdx + item_num;
+			item_cnt = get_map_item_cnt(app, app.scr_hensu[299], app.scr_hensu[300]);
+			// item_idx is the item's index in the map's item list: chest order counted from the
+			// first chest slot, plus get_map_item_num. Its opened bit, item_idx + 1, is read from the
+			// two words at 319 + map * 2. Only indexes below 18 and within the map's item count are
+			// checked.
+			if (item_idx < 18 && num - app.tboxIdx < item_cnt && sint_bit_get(app, app.scr_hensu, 319 + app.scr_hensu[299] * 2, 2, item_idx + 1) != 0)
 			{
 				tbx_open_set(app, num);
 				mini_map_point_set(app, x, y, app.gchr_atr_size_x[num], app.gchr_atr_size_y[num], -1);
@@ -290,7 +291,7 @@ public partial class gameSystem
 			{
 				mini_map_point_set(app, x, y, app.gchr_atr_size_x[num], app.gchr_atr_size_y[num], 3);
 			}
-			map_item_max_add(app, char_dam - 1, b);
+			map_item_max_add(app, char_dam - 1, item_idx);
 		}
 		else if (image_num == 47)
 		{
@@ -381,7 +382,7 @@ public partial class gameSystem
 	}
 	private void tbx_open_set(gameSystem.GameLib app, int num)
 	{
-		sbyte[][] array = new sbyte[][]
+		sbyte[][] img_tbl = new sbyte[][]
 		{
 			new sbyte[]
 			{
@@ -404,18 +405,18 @@ public partial class gameSystem
 				0
 			}
 		};
-		int num2 = 0;
+		int row = 0;
 		sbyte nxt_img = 0;
 		// Each closed chest image maps to its opened image. The -1 row ends the scan, and an image
 		// that is not listed becomes 0.
-		while (array[num2][0] != -1)
+		while (img_tbl[row][0] != -1)
 		{
-			if (app.gchr_image_num[num] == array[num2][0])
+			if (app.gchr_image_num[num] == img_tbl[row][0])
 			{
-				nxt_img = array[num2][1];
+				nxt_img = img_tbl[row][1];
 				break;
 			}
-			num2++;
+			row++;
 		}
 		app.gchr_image_num[num] = nxt_img;
 		app.gchr_flg[num] |= 536870912;
@@ -424,14 +425,14 @@ public partial class gameSystem
 	{
 		// Joins a map's two 16-bit chest words with the higher slot on top. Map 0 yields
 		// (scr_hensu[320] << 16) | scr_hensu[319].
-		int num = 2;
-		int num2 = 0;
-		for (int i = num - 1; i >= 0; i--)
+		int word_cnt = 2;
+		int bits = 0;
+		for (int i = word_cnt - 1; i >= 0; i--)
 		{
-			num2 <<= 16;
-			num2 |= app.scr_hensu[319 + i + mapNum * 2] & 65535;
+			bits <<= 16;
+			bits |= app.scr_hensu[319 + i + mapNum * 2] & 65535;
 		}
-		return num2;
+		return bits;
 	}
 	private bool gchr_chk_life(gameSystem.GameLib app, int num)
 	{
@@ -514,44 +515,44 @@ public partial class gameSystem
 	}
 	private void draw_chr_alpha(gameSystem.GameLib app, int idx, int x, int y, short pat, int alpha, int rgb_alpha, int kage, int kage_ofx, int kage_ofy)
 	{
-		int num;
-		int num2;
-		int num3;
-		int num4;
-		int num5;
-		int num6;
-		int num8;
-		int num9;
-		int num10;
-		int num11;
-		int num12 = 100;
+		int ptn_w;
+		int ptn_h;
+		int anc_x;
+		int anc_y;
+		int min_x;
+		int max_x;
+		int blend;
+		int rot_x;
+		int rot_y;
+		int angle;
+		int scale = 100;
 		// chr_ptn holds six values per pattern. Entries 2 and 3 serve as width and height, 4 and 5
 		// as the anchor subtracted from x and y.
 		pat = (short)(pat * 6);
-		num2 = this.chr_ptn[pat + 3];
-		num3 = this.chr_ptn[pat + 4];
-		num4 = this.chr_ptn[pat + 5];
-		num = this.chr_ptn[pat + 2];
-		num5 = -screen_ofx;
-		num6 = app.scr_put_dot_size_x;
+		ptn_h = this.chr_ptn[pat + 3];
+		anc_x = this.chr_ptn[pat + 4];
+		anc_y = this.chr_ptn[pat + 5];
+		ptn_w = this.chr_ptn[pat + 2];
+		min_x = -screen_ofx;
+		max_x = app.scr_put_dot_size_x;
 		// While zoomed, the visible range widens by half a screen on each side.
 		if (this.layer_zoom[1] != 1f || this.zoom_normal_flg != 0)
 		{
-			num5 = -screen_ofx - screen_width / 2;
-			num6 = app.scr_put_dot_size_x + screen_width / 2;
+			min_x = -screen_ofx - screen_width / 2;
+			max_x = app.scr_put_dot_size_x + screen_width / 2;
 		}
 		// Only horizontal clipping happens here. Past the right limit the width shrinks to the
 		// visible part: x 100, anchor 8, width 32 and limit 110 leave 18. If nothing stays
 		// visible, nothing is drawn.
-		if (x - num3 + num > num6)
+		if (x - anc_x + ptn_w > max_x)
 		{
-			num = num6 - (x - num3);
-			if (num <= 0)
+			ptn_w = max_x - (x - anc_x);
+			if (ptn_w <= 0)
 			{
 				return;
 			}
 		}
-		else if (x - num3 + num <= num5)
+		else if (x - anc_x + ptn_w <= min_x)
 		{
 			return;
 		}
@@ -560,65 +561,65 @@ public partial class gameSystem
 		if (kage != 0)
 		{
 			// The shadow follows the sprite's fade at 70 percent, e.g. alpha 50 gives 35.
-			int alpha2 = 70 * alpha / 100;
-			draw_ptn_sub2(app, this.kage_tbl[kage - 1], x - num3, y + 22 - 8 + kage_ofy, 100, 100, 0, alpha2, 100, 0, 0, 0, 0, 0, 0);
+			int kage_alpha = 70 * alpha / 100;
+			draw_ptn_sub2(app, this.kage_tbl[kage - 1], x - anc_x, y + 22 - 8 + kage_ofy, 100, 100, 0, kage_alpha, 100, 0, 0, 0, 0, 0, 0);
 		}
 		if (app.trans_mode == 4)
 		{
 			this.shared_data.sprite_hanten_flg = 1;
 		}
-		num9 = (num10 = 0);
+		rot_x = (rot_y = 0);
 		// The low two bits of trans_mode are quarter turns about the sprite's centre. The full
 		// table width is used here, not the clipped one.
-		num11 = (app.trans_mode & 3);
-		if (num11 != 0)
+		angle = (app.trans_mode & 3);
+		if (angle != 0)
 		{
-			num = this.chr_ptn[pat + 2];
-			num11 *= 90;
-			num9 = num / 2;
-			num10 = num2 / 2;
+			ptn_w = this.chr_ptn[pat + 2];
+			angle *= 90;
+			rot_x = ptn_w / 2;
+			rot_y = ptn_h / 2;
 		}
-		num8 = 0;
+		blend = 0;
 		if (this.shared_data.alpha_mode == 1)
 		{
-			num8 = 4096;
+			blend = 4096;
 		}
 		if (this.chr_draw_scale_half_flg != 0)
 		{
-			num12 = 50;
+			scale = 50;
 		}
-		this.SprReqSub(this.shared_data.all_img[idx], x - num3, y - num4, this.chr_ptn[pat], this.chr_ptn[pat + 1], this.chr_ptn[pat + 2], num2, num9, num10, num12, num12, num11, -1, num8, alpha, rgb_alpha);
+		this.SprReqSub(this.shared_data.all_img[idx], x - anc_x, y - anc_y, this.chr_ptn[pat], this.chr_ptn[pat + 1], this.chr_ptn[pat + 2], ptn_h, rot_x, rot_y, scale, scale, angle, -1, blend, alpha, rgb_alpha);
 		// Reset so a flip never carries into the next draw.
 		this.shared_data.sprite_hanten_flg = 0;
 	}
 	private void draw_chr(gameSystem.GameLib app, int idx, int x, int y, short pat, int kage, int kage_ofx, int kage_ofy)
 	{
-		int num;
-		int num2;
-		int num3;
-		int num4;
-		int[] array = new int[4];
+		int ptn_w;
+		int ptn_h;
+		int anc_x;
+		int anc_y;
+		int[] rect = new int[4];
 		pat = (short)(pat * 6);
-		num2 = this.chr_ptn[pat + 3];
-		num3 = this.chr_ptn[pat + 4];
-		num4 = this.chr_ptn[pat + 5];
-		num = this.chr_ptn[pat + 2];
-		int num5 = -this.screen_ofx;
-		int num6 = app.scr_put_dot_size_x;
+		ptn_h = this.chr_ptn[pat + 3];
+		anc_x = this.chr_ptn[pat + 4];
+		anc_y = this.chr_ptn[pat + 5];
+		ptn_w = this.chr_ptn[pat + 2];
+		int min_x = -this.screen_ofx;
+		int max_x = app.scr_put_dot_size_x;
 		if (this.layer_zoom[1] != 1f || this.zoom_normal_flg != 0)
 		{
-			num5 = -this.screen_ofx - this.screen_width / 2;
-			num6 = app.scr_put_dot_size_x + this.screen_width / 2;
+			min_x = -this.screen_ofx - this.screen_width / 2;
+			max_x = app.scr_put_dot_size_x + this.screen_width / 2;
 		}
-		if (x - num3 + num > num6)
+		if (x - anc_x + ptn_w > max_x)
 		{
-			num = num6 - (x - num3);
-			if (num <= 0)
+			ptn_w = max_x - (x - anc_x);
+			if (ptn_w <= 0)
 			{
 				return;
 			}
 		}
-		else if (x - num3 + num <= num5)
+		else if (x - anc_x + ptn_w <= min_x)
 		{
 			return;
 		}
@@ -626,7 +627,7 @@ public partial class gameSystem
 		y += app.scr_ofs_y;
 		if (kage != 0)
 		{
-			draw_ptn_sub2(app, this.kage_tbl[kage - 1], x - num3 + kage_ofx, y + 22 - 8 + kage_ofy, 100, 100, 0, 70, 100, 0, 0, 0, 0, 0, 0);
+			draw_ptn_sub2(app, this.kage_tbl[kage - 1], x - anc_x + kage_ofx, y + 22 - 8 + kage_ofy, 100, 100, 0, 70, 100, 0, 0, 0, 0, 0, 0);
 		}
 		if (app.trans_mode == 4)
 		{
@@ -634,53 +635,53 @@ public partial class gameSystem
 		}
 		if (app.img_type_tbl[idx] == 1)
 		{
-			IdrawImageNumCut(idx, x - num3, y - num4, this.chr_ptn[pat], this.chr_ptn[pat + 1], this.chr_ptn[pat + 2], num2);
+			IdrawImageNumCut(idx, x - anc_x, y - anc_y, this.chr_ptn[pat], this.chr_ptn[pat + 1], this.chr_ptn[pat + 2], ptn_h);
 		}
 		else if (app.img_type_tbl[idx] == 2)
 		{
-			int x2 = x - num3;
-			int y2 = y - num4;
-			array[0] = this.chr_ptn[pat];
-			array[1] = this.chr_ptn[pat + 1];
-			int num7 = num;
-			int num8 = num2;
+			int dx = x - anc_x;
+			int dy = y - anc_y;
+			rect[0] = this.chr_ptn[pat];
+			rect[1] = this.chr_ptn[pat + 1];
+			int vis_w = ptn_w;
+			int vis_h = ptn_h;
 			// Left and top clipping only decides whether anything is left to draw. drawTex_cut
 			// still receives the unclipped position.
-			if (x2 < 0)
+			if (dx < 0)
 			{
-				num7 += x2;
-				x2 = 0;
+				vis_w += dx;
+				dx = 0;
 			}
-			if (y2 < 0)
+			if (dy < 0)
 			{
-				num8 += y2;
-				y2 = 0;
+				vis_h += dy;
+				dy = 0;
 			}
-			if (num7 > 0 && num8 > 0)
+			if (vis_w > 0 && vis_h > 0)
 			{
-				array[2] = this.chr_ptn[pat + 2];
-				array[3] = this.chr_ptn[pat + 3];
-				this.drawTex_cut(app, idx, x - num3, y - num4, 0, 0, 1, array);
+				rect[2] = this.chr_ptn[pat + 2];
+				rect[3] = this.chr_ptn[pat + 3];
+				this.drawTex_cut(app, idx, x - anc_x, y - anc_y, 0, 0, 1, rect);
 			}
 		}
 		this.shared_data.sprite_hanten_flg = 0;
 	}
 	private void draw_chr_trans(gameSystem.GameLib app, int idx, int x, int y, short[] tbl, int flg, int alpha)
 	{
-		int num;
-		int num2;
-		int num3;
-		int[] array = new int[4];
-		num = tbl[3];
-		num2 = tbl[4];
-		num3 = tbl[5];
+		int ptn_h;
+		int anc_x;
+		int anc_y;
+		int[] rect = new int[4];
+		ptn_h = tbl[3];
+		anc_x = tbl[4];
+		anc_y = tbl[5];
 		if (flg == 8)
 		{
 			this.shared_data.sprite_hanten_flg = 1;
 		}
 		if (app.img_type_tbl[idx] == 1)
 		{
-			IdrawImageNumCut(idx, x - num2, y - num3, tbl[0], tbl[1], tbl[2], num);
+			IdrawImageNumCut(idx, x - anc_x, y - anc_y, tbl[0], tbl[1], tbl[2], ptn_h);
 		}
 		else if (app.img_type_tbl[idx] == 2)
 		{
@@ -711,35 +712,35 @@ public partial class gameSystem
 				app.trans_mode = 0;
 				break;
 			}
-			int x2 = x - num2;
-			int y2 = y - num3;
-			array[0] = tbl[0];
-			array[1] = tbl[1];
-			array[2] = tbl[2];
-			int num4 = array[2];
-			array[3] = tbl[3];
-			int num5 = array[3];
-			if (x2 < 0)
+			int dx = x - anc_x;
+			int dy = y - anc_y;
+			rect[0] = tbl[0];
+			rect[1] = tbl[1];
+			rect[2] = tbl[2];
+			int vis_w = rect[2];
+			rect[3] = tbl[3];
+			int vis_h = rect[3];
+			if (dx < 0)
 			{
-				num4 += x2;
-				x2 = 0;
+				vis_w += dx;
+				dx = 0;
 			}
-			if (y2 < 0)
+			if (dy < 0)
 			{
-				num5 += y2;
-				y2 = 0;
+				vis_h += dy;
+				dy = 0;
 			}
 			// Odd modes turn the sprite a quarter, so width and height swap for the visibility
 			// check.
 			if (app.trans_mode == 1 || app.trans_mode == 3 || app.trans_mode == 5 || app.trans_mode == 7)
 			{
-				array[2] = num5;
-				num5 = num4;
-				num4 = array[2];
+				rect[2] = vis_h;
+				vis_h = vis_w;
+				vis_w = rect[2];
 			}
-			if (num4 > 0 && num5 > 0)
+			if (vis_w > 0 && vis_h > 0)
 			{
-				this.drawTex_cut(app, idx, x - num2, y - num3, alpha, 0, 1, array);
+				this.drawTex_cut(app, idx, x - anc_x, y - anc_y, alpha, 0, 1, rect);
 				app.trans_mode = 0;
 			}
 		}
@@ -747,47 +748,47 @@ public partial class gameSystem
 	}
 	private void draw_chr_tbl(gameSystem.GameLib app, int idx, int x, int y, short[] tbl)
 	{
-		int num;
-		int num2;
-		int num3;
-		int[] array = new int[4];
-		num = tbl[3];
-		num2 = tbl[4];
-		num3 = tbl[5];
+		int ptn_h;
+		int anc_x;
+		int anc_y;
+		int[] rect = new int[4];
+		ptn_h = tbl[3];
+		anc_x = tbl[4];
+		anc_y = tbl[5];
 		if (app.img_type_tbl[idx] == 1)
 		{
-			IdrawImageNumCut(idx, x - num2, y - num3, tbl[0], tbl[1], tbl[2], num);
+			IdrawImageNumCut(idx, x - anc_x, y - anc_y, tbl[0], tbl[1], tbl[2], ptn_h);
 		}
 		else if (app.img_type_tbl[idx] == 2)
 		{
-			int x2 = x - num2;
-			int y2 = y - num3;
-			array[0] = tbl[0];
-			array[1] = tbl[1];
-			array[2] = tbl[2];
-			int num4 = array[2];
-			array[3] = tbl[3];
-			int num5 = array[3];
-			if (x2 < 0)
+			int dx = x - anc_x;
+			int dy = y - anc_y;
+			rect[0] = tbl[0];
+			rect[1] = tbl[1];
+			rect[2] = tbl[2];
+			int vis_w = rect[2];
+			rect[3] = tbl[3];
+			int vis_h = rect[3];
+			if (dx < 0)
 			{
-				num4 += x2;
-				x2 = 0;
+				vis_w += dx;
+				dx = 0;
 			}
-			if (y2 < 0)
+			if (dy < 0)
 			{
-				num5 += y2;
-				y2 = 0;
+				vis_h += dy;
+				dy = 0;
 			}
-			if (num4 > 0 && num5 > 0)
+			if (vis_w > 0 && vis_h > 0)
 			{
-				this.drawTex_cut(app, idx, x - num2, y - num3, 0, 0, 1, array);
+				this.drawTex_cut(app, idx, x - anc_x, y - anc_y, 0, 0, 1, rect);
 			}
 		}
 	}
 	private int chr_pat_get(gameSystem.GameLib app, int chr, int muki, int cnt)
 	{
-		int num = app.image_ptn[chr];
-		return this.chr_pat_get_sub(app, num, muki, cnt);
+		int pat = app.image_ptn[chr];
+		return this.chr_pat_get_sub(app, pat, muki, cnt);
 	}
 	private int chr_pat_get_sub(gameSystem.GameLib app, int pat, int muki, int cnt)
 	{
