@@ -5,9 +5,9 @@ public partial class gameSystem
 	public int[] fld_menu_idx_tbl = { 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 22, 23, 24, 25, 26 };
 	private void menu_skill_ctrl(GameLib app)
 	{
-		int num = 0;
-		int num2 = 0;
-		num = app.scr_hensu[269 + app.show_chr];
+		int chr_no = 0;
+		int tap = 0;
+		chr_no = app.scr_hensu[269 + app.show_chr];
 		int show_chr = app.show_chr;
 		if (app.dialogFlg != 0)
 		{
@@ -25,29 +25,29 @@ public partial class gameSystem
 					{
 						// Key ids are the mask bit number less 14, as the draw code registers
 						// them, so the first item key becomes 0 and itemIdxSta turns it into a
-						// list index. Tapping the item that is already selected sets num2 = 1,
+						// list index. Tapping the item that is already selected sets tap = 1,
 						// which later acts as confirm.
-						int num5 = get_sc_key_idx(app.joyTrg & 0x7F80000L) - 5 + app.itemIdxSta;
-						if (app.itemIdx != num5)
+						int key = get_sc_key_idx(app.joyTrg & 0x7F80000L) - 5 + app.itemIdxSta;
+						if (app.itemIdx != key)
 						{
 							snd_req_sub(app, 12);
-							app.itemIdx = num5;
+							app.itemIdx = key;
 						}
 						else
 						{
-							num2 = 1;
+							tap = 1;
 						}
 						app.selSys = 1;
 					}
 					else if (!app.battle_flg && app.selSubMnu == 0 && (app.joyTrg & 0xF8000000L) != 0L)
 					{
-						// Character keys map to slots 0 to 4. num2 = 2 marks a character change
+						// Character keys map to slots 0 to 4. tap = 2 marks a character change
 						// made by touch.
-						int num5 = get_sc_key_idx(app.joyTrg & 0xF8000000L) - 13;
-						if (app.show_chr != num5)
+						int key = get_sc_key_idx(app.joyTrg & 0xF8000000L) - 13;
+						if (app.show_chr != key)
 						{
-							app.show_chr = (sbyte)num5;
-							num2 = 2;
+							app.show_chr = (sbyte)key;
+							tap = 2;
 							app.selSys = 1;
 						}
 					}
@@ -56,7 +56,7 @@ public partial class gameSystem
 		}
 		// The character header has focus when selSys is 2, or when a touch just switched the
 		// character.
-		if ((app.selSys == 2 || num2 == 2) && app.menu_pos_add_x == 0)
+		if ((app.selSys == 2 || tap == 2) && app.menu_pos_add_x == 0)
 		{
 			if ((app.joyTrg & 0x80L) != 0L)
 			{
@@ -101,18 +101,18 @@ public partial class gameSystem
 			if (show_chr != app.show_chr)
 			{
 				snd_req_sub(app, 12);
-				num = app.scr_hensu[269 + app.show_chr];
+				chr_no = app.scr_hensu[269 + app.show_chr];
 				app.selPos = 0;
 				app.selGrp = 0;
 				app.itemIdx = 0;
 				app.itemIdxSta = 0;
 				app.sftKeyChg2 = 0;
-				use_skill_list_set(app, 0, num, 0);
+				use_skill_list_set(app, 0, chr_no, 0);
 				menu_flick_init(app);
 				page_window_touch_init(app);
 				// After a touch switch, focus stays in the list unless the new character has no
 				// skills.
-				if (num2 == 2)
+				if (tap == 2)
 				{
 					app.selSys = 2;
 					if (app.have_item_list_max > 0)
@@ -124,7 +124,7 @@ public partial class gameSystem
 		}
 		else if (app.selOptSta > 0)
 		{
-			if ((app.joyTrg & 0x400L) != 0L || num2 != 0)
+			if ((app.joyTrg & 0x400L) != 0L || tap != 0)
 			{
 				snd_req_sub(app, 13);
 				// selOptSta 1 is the swap prompt, where selAsk 0 declines. selOptSta 2 is the
@@ -137,9 +137,9 @@ public partial class gameSystem
 					}
 					else
 					{
-						short num6 = app.have_item_list[app.skill_chg_base];
+						short swap = app.have_item_list[app.skill_chg_base];
 						app.have_item_list[app.skill_chg_base] = app.have_item_list[app.itemIdx];
-						app.have_item_list[app.itemIdx] = num6;
+						app.have_item_list[app.itemIdx] = swap;
 						app.selOptSta = 2;
 					}
 				}
@@ -157,26 +157,26 @@ public partial class gameSystem
 		}
 		else
 		{
-			int num9;
+			int old;
 			// First index of the last page. A list of 9 gives 8, and a list of 8 gives 8 and then
 			// 4, so a full last page is not followed by an empty one.
-			int num7 = app.have_item_list_max / 4 * 4;
-			if (num7 == app.have_item_list_max)
+			int last_sta = app.have_item_list_max / 4 * 4;
+			if (last_sta == app.have_item_list_max)
 			{
-				num7 -= 4;
+				last_sta -= 4;
 			}
-			int num8 = menu_flick_chk(app, app.itemIdxSta, num7);
-			if (num8 == 0)
+			int flick = menu_flick_chk(app, app.itemIdxSta, last_sta);
+			if (flick == 0)
 			{
 				// The page count rounds up, so 9 skills give 3 pages. A result above 0 is the
 				// touched page plus one.
-				num8 = ((!app.battle_flg) ? page_window_touch_ctrl(app, 480, 195, 28, 36, (app.have_item_list_max + 4 - 1) / 4, app.itemIdxSta / 4) : page_window_touch_ctrl(app, 480, 167, 28, 36, (app.have_item_list_max + 4 - 1) / 4, app.itemIdxSta / 4));
-				if (num8 > 0)
+				flick = ((!app.battle_flg) ? page_window_touch_ctrl(app, 480, 195, 28, 36, (app.have_item_list_max + 4 - 1) / 4, app.itemIdxSta / 4) : page_window_touch_ctrl(app, 480, 167, 28, 36, (app.have_item_list_max + 4 - 1) / 4, app.itemIdxSta / 4));
+				if (flick > 0)
 				{
-					if (num8 - 1 != app.itemIdxSta / 4)
+					if (flick - 1 != app.itemIdxSta / 4)
 					{
 						snd_req_sub(app, 13);
-						menu_flick_set(app, num8 - 1, app.itemIdxSta, 4, 0);
+						menu_flick_set(app, flick - 1, app.itemIdxSta, 4, 0);
 					}
 					else
 					{
@@ -184,17 +184,17 @@ public partial class gameSystem
 					}
 				}
 			}
-			else if (num8 == 2)
+			else if (flick == 2)
 			{
 				menu_flick_set(app, 0, app.itemIdxSta, 4, 1);
 			}
-			else if (num8 == 3)
+			else if (flick == 3)
 			{
-				menu_flick_set(app, num7 / 4, app.itemIdxSta, 4, 1);
+				menu_flick_set(app, last_sta / 4, app.itemIdxSta, 4, 1);
 			}
-			if (num8 == 0)
+			if (flick == 0)
 			{
-				if (((app.joyTrg & 0x400L) != 0L || num2 != 0) && app.have_item_list_max > 0)
+				if (((app.joyTrg & 0x400L) != 0L || tap != 0) && app.have_item_list_max > 0)
 				{
 					// Entries equal to 9999 are never acted on.
 					if (app.have_item_list[app.itemIdx] != 9999)
@@ -306,23 +306,23 @@ public partial class gameSystem
 						}
 						else
 						{
-							int num10 = app.have_item_list[app.itemIdx];
+							int skill = app.have_item_list[app.itemIdx];
 							// With selBtl 104 the list holds packed values. Entry 0 is ignored,
 							// and otherwise the low 12 bits minus one give the skill, so 0x1005
 							// becomes 4.
-							if (app.selBtl != 104 || num10 != 0)
+							if (app.selBtl != 104 || skill != 0)
 							{
 								if (app.selBtl == 104)
 								{
-									num10 = (num10 & 0xFFF) - 1;
+									skill = (skill & 0xFFF) - 1;
 								}
 								// A skill with 22 in field 8 is refused when living_chr_get(app,
 								// 0) equals btl_ply_max. A skill with 117 in field 8 needs
 								// btl_esc_flg.
-								if ((skill_data_tbl[num10][8] != 22 || living_chr_get(app, 0) != app.btl_ply_max) && (skill_data_tbl[num10][8] != 117 || app.btl_esc_flg))
+								if ((skill_data_tbl[skill][8] != 22 || living_chr_get(app, 0) != app.btl_ply_max) && (skill_data_tbl[skill][8] != 117 || app.btl_esc_flg))
 								{
-									num = app.scr_hensu[269 + app.btl_act_que_tbl[0]];
-									app.skillIdxSta = num10;
+									chr_no = app.scr_hensu[269 + app.btl_act_que_tbl[0]];
+									app.skillIdxSta = skill;
 									// The current phase is pushed before the check. It is popped
 									// again if the skill is refused, which keeps ret_btl_pha_idx
 									// balanced.
@@ -330,7 +330,7 @@ public partial class gameSystem
 									app.selUse = 0;
 									app.btl_com_dat = 2;
 									// While bcombo_ply_flg is set, skill_use_chk is skipped.
-									if (app.bcombo_ply_flg || skill_use_chk(app, num, app.skillIdxSta, app.btl_chr_sp_write[app.btl_act_que_tbl[0]], 1) == 0)
+									if (app.bcombo_ply_flg || skill_use_chk(app, chr_no, app.skillIdxSta, app.btl_chr_sp_write[app.btl_act_que_tbl[0]], 1) == 0)
 									{
 										snd_req_sub(app, 13);
 										app.btl_chr_flg[app.btl_act_que_tbl[0]] |= 4;
@@ -363,11 +363,11 @@ public partial class gameSystem
 				}
 				else
 				{
-					num9 = app.itemIdx;
+					old = app.itemIdx;
 					item_csr_ctrl3(app, 3, app.have_item_list_max, 2, ref app.itemIdx, ref app.itemIdxSta);
 					// Edge keys act only when item_csr_ctrl3 left the cursor where it was, that is
 					// at the list edge.
-					if (num9 == app.itemIdx && app.selSubMnu == 0)
+					if (old == app.itemIdx && app.selSubMnu == 0)
 					{
 						if (!app.battle_flg)
 						{
@@ -404,9 +404,9 @@ public partial class gameSystem
 			}
 			// Keeps the old page start so the cursor moves by the same amount as the flick. A
 			// pending jump overrides this.
-			num9 = app.itemIdxSta;
-			num8 = menu_flick_ctrl(app, ref app.itemIdxSta, 4);
-			if (num8 != 0)
+			old = app.itemIdxSta;
+			flick = menu_flick_ctrl(app, ref app.itemIdxSta, 4);
+			if (flick != 0)
 			{
 				if (app.menu_flick_jump_idx >= 0)
 				{
@@ -420,7 +420,7 @@ public partial class gameSystem
 				}
 				else
 				{
-					app.itemIdx += app.itemIdxSta - num9;
+					app.itemIdx += app.itemIdxSta - old;
 				}
 				// Keeps the cursor on a real entry when the last page is partly filled.
 				if (app.itemIdx >= app.have_item_list_max)
@@ -510,44 +510,44 @@ public partial class gameSystem
 
 	private void menu_narabi_ctrl(GameLib app)
 	{
-		int num = 0;
+		int tap = 0;
 		if ((app.joyCnt & 0x4C9) == 0L && (app.joyTrg & 0xFFC000L) != 0L)
 		{
 			// A negative selCurPos means a character is being picked. Otherwise a target cell is
 			// being picked.
 			if (app.selCurPos < 0)
 			{
-				int num2 = get_sc_key_idx(app.joyTrg & 0xFFC000L);
+				int key = get_sc_key_idx(app.joyTrg & 0xFFC000L);
 				// Cell keys are registered as 14 + slot*2 + column, so key 5 is slot 2, column 1.
-				num2 /= 2;
-				if (num2 == app.selPos)
+				key /= 2;
+				if (key == app.selPos)
 				{
-					num = 1;
+					tap = 1;
 				}
 				else
 				{
-					app.selPos = (short)num2;
+					app.selPos = (short)key;
 					app.selSubPos = app.scr_hensu[538 + app.scr_hensu[269 + app.selPos]];
-					num = 1;
+					tap = 1;
 				}
 			}
 			else
 			{
-				int num2 = get_sc_key_idx(app.joyTrg & 0xFFC000L);
-				int num3 = app.selPos * 2 + app.selSubPos;
-				if (num2 == num3)
+				int key = get_sc_key_idx(app.joyTrg & 0xFFC000L);
+				int cur_key = app.selPos * 2 + app.selSubPos;
+				if (key == cur_key)
 				{
-					num = 1;
+					tap = 1;
 				}
 				else
 				{
-					app.selPos = (short)(num2 / 2);
-					app.selSubPos = (short)(num2 & 1);
-					num = 1;
+					app.selPos = (short)(key / 2);
+					app.selSubPos = (short)(key & 1);
+					tap = 1;
 				}
 			}
 		}
-		if ((app.joyTrg & 0x400L) != 0L || num != 0)
+		if ((app.joyTrg & 0x400L) != 0L || tap != 0)
 		{
 			snd_req_sub(app, 13);
 			if (app.selCurPos < 0)
@@ -557,23 +557,23 @@ public partial class gameSystem
 			}
 			else
 			{
-				int num4;
+				int swap;
 				// Choosing the target's own column swaps the two characters' columns. Any other
 				// column moves the picked character into it. Columns are written before the slot
 				// swap because the lookups go through the slot entries.
 				if (app.scr_hensu[538 + app.scr_hensu[269 + app.selPos]] == app.selSubPos)
 				{
-					num4 = app.scr_hensu[538 + app.scr_hensu[269 + app.selCurPos]];
+					swap = app.scr_hensu[538 + app.scr_hensu[269 + app.selCurPos]];
 					app.scr_hensu[538 + app.scr_hensu[269 + app.selCurPos]] = app.scr_hensu[538 + app.scr_hensu[269 + app.selPos]];
-					app.scr_hensu[538 + app.scr_hensu[269 + app.selPos]] = (short)num4;
+					app.scr_hensu[538 + app.scr_hensu[269 + app.selPos]] = (short)swap;
 				}
 				else
 				{
 					app.scr_hensu[538 + app.scr_hensu[269 + app.selCurPos]] = app.selSubPos;
 				}
-				num4 = app.scr_hensu[269 + app.selCurPos];
+				swap = app.scr_hensu[269 + app.selCurPos];
 				app.scr_hensu[269 + app.selCurPos] = app.scr_hensu[269 + app.selPos];
-				app.scr_hensu[269 + app.selPos] = (short)num4;
+				app.scr_hensu[269 + app.selPos] = (short)swap;
 				app.selCurPos = -1;
 			}
 		}
@@ -634,10 +634,10 @@ public partial class gameSystem
 
 	private void menu_narabi_draw(GameLib app)
 	{
-		string[] array = new string[4] { "ＦＲＯＮＴ", "ＦＲＯＮＴの説明", "ＢＡＣＫ", "ＢＡＣＫの説明" };
-		string[] array2 = new string[4] { "与えるダメージが２５％アップします", "受けるダメージが２５％アップします", "与えるダメージが２５％ダウンします", "受けるダメージが２５％ダウンします" };
-		string[] array3 = new string[4] { "Vanguard", "Vanguard explanation", "Rearguard", "Rearguard explanation" };
-		string[] array4 = new string[4] { "Damage inflicted 25% up", "Damage sustained 25% up", "Damage inflicted 25% down", "Damage sustained 25% down" };
+		string[] jp_head = new string[4] { "ＦＲＯＮＴ", "ＦＲＯＮＴの説明", "ＢＡＣＫ", "ＢＡＣＫの説明" };
+		string[] jp_desc = new string[4] { "与えるダメージが２５％アップします", "受けるダメージが２５％アップします", "与えるダメージが２５％ダウンします", "受けるダメージが２５％ダウンします" };
+		string[] en_head = new string[4] { "Vanguard", "Vanguard explanation", "Rearguard", "Rearguard explanation" };
+		string[] en_desc = new string[4] { "Damage inflicted 25% up", "Damage sustained 25% up", "Damage inflicted 25% down", "Damage sustained 25% down" };
 		__setColor(app, 16777215);
 		setShadowColor(app, 0);
 		for (int i = 0; i < 2; i++)
@@ -645,11 +645,11 @@ public partial class gameSystem
 			window_draw(app, 5 + i * 330, 110, 150, 50, 1, 3);
 			if (japan)
 			{
-				drawString_sub(app, array[i * 2], 80 + i * 330, 123, 9);
+				drawString_sub(app, jp_head[i * 2], 80 + i * 330, 123, 9);
 			}
 			else
 			{
-				drawString_sub(app, array3[i * 2], 80 + i * 330, 123, 9);
+				drawString_sub(app, en_head[i * 2], 80 + i * 330, 123, 9);
 			}
 		}
 		for (int i = 0; i < 2; i++)
@@ -657,22 +657,22 @@ public partial class gameSystem
 			window_draw(app, 480, 110 + i * 195, 472, 50, 1, 3);
 			if (japan)
 			{
-				drawString_sub(app, array[i * 2 + 1], 716, 123 + i * 195, 9);
+				drawString_sub(app, jp_head[i * 2 + 1], 716, 123 + i * 195, 9);
 			}
 			else
 			{
-				drawString_sub(app, array3[i * 2 + 1], 716, 123 + i * 195, 9);
+				drawString_sub(app, en_head[i * 2 + 1], 716, 123 + i * 195, 9);
 			}
 			window_draw(app, 480, 160 + i * 195, 472, 128, 1, 3);
 			if (japan)
 			{
-				drawString_sub(app, array2[i << 1], 716, 196 + i * 195, 9);
-				drawString_sub(app, array2[(i << 1) + 1], 716, 228 + i * 195, 9);
+				drawString_sub(app, jp_desc[i << 1], 716, 196 + i * 195, 9);
+				drawString_sub(app, jp_desc[(i << 1) + 1], 716, 228 + i * 195, 9);
 			}
 			else
 			{
-				drawString_sub(app, array4[i << 1], 716, 196 + i * 195, 9);
-				drawString_sub(app, array4[(i << 1) + 1], 716, 228 + i * 195, 9);
+				drawString_sub(app, en_desc[i << 1], 716, 196 + i * 195, 9);
+				drawString_sub(app, en_desc[(i << 1) + 1], 716, 228 + i * 195, 9);
 			}
 		}
 		window_draw(app, 345, 0, 615, 55, 1, 3);
@@ -696,51 +696,51 @@ public partial class gameSystem
 		{
 			drawString_sub(app, "Please choose the location to move to.", 632, 13, 9);
 		}
-		int num4 = app.player_max;
-		for (int i = 0; i < num4; i++)
+		int chr_max = app.player_max;
+		for (int i = 0; i < chr_max; i++)
 		{
-			int num5 = app.scr_hensu[269 + i];
+			int chr_no = app.scr_hensu[269 + i];
 			for (int j = 0; j < 2; j++)
 			{
-				int num6 = 8;
-				int num7 = 0;
+				int win_flg = 8;
+				int win_col = 0;
 				if (i == app.selPos && j == app.selSubPos && app.sys_save[31] != 0)
 				{
-					num6 |= 0x4000;
-					num7 = 0;
+					win_flg |= 0x4000;
+					win_col = 0;
 				}
 				else if (i == app.selCurPos && j == app.selCurSubPos)
 				{
-					num6 |= 0x14000;
-					num7 = 0;
+					win_flg |= 0x14000;
+					win_col = 0;
 				}
-				int num8 = 0;
+				int key = 0;
 				// While picking a character only the occupied column is tappable. While picking a
 				// target both columns are.
-				if (app.selCurPos < 0 && app.scr_hensu[538 + num5] == j)
+				if (app.selCurPos < 0 && app.scr_hensu[538 + chr_no] == j)
 				{
-					num8 = 14 + i * 2 + j;
+					key = 14 + i * 2 + j;
 				}
 				else if (app.selCurPos >= 0)
 				{
-					num8 = 14 + i * 2 + j;
+					key = 14 + i * 2 + j;
 				}
-				window_draw(app, 148 + j * 100, 164 + i * 95, 90, 68, num6, num7);
-				if (num8 != 0)
+				window_draw(app, 148 + j * 100, 164 + i * 95, 90, 68, win_flg, win_col);
+				if (key != 0)
 				{
-					sys_key_req(num8, 148 + j * 100, 164 + i * 95, 90, 68, 1, 2);
+					sys_key_req(key, 148 + j * 100, 164 + i * 95, 90, 68, 1, 2);
 				}
 			}
 			chr_draw_scale_half_flg = 1;
-			int num9 = 2;
+			int muki = 2;
 			if (app.selCurPos >= 0 && app.selCurPos == i)
 			{
-				num9 = 3;
+				muki = 3;
 			}
-			int num10 = get_ply_chr(app, num5);
-			int num11 = chr_pat_get(app, num10, num9, app.sysTim % 10);
-			int ptm_no = chr_ptn_idx_tbl[num10][1];
-			gchr_draw_chr(app, ptm_no, 168 + app.scr_hensu[538 + num5] * 100, 164 + i * 95, (short)num11, 100, 100, 0, 0, 0);
+			int ply_chr = get_ply_chr(app, chr_no);
+			int pat = chr_pat_get(app, ply_chr, muki, app.sysTim % 10);
+			int ptm_no = chr_ptn_idx_tbl[ply_chr][1];
+			gchr_draw_chr(app, ptm_no, 168 + app.scr_hensu[538 + chr_no] * 100, 164 + i * 95, (short)pat, 100, 100, 0, 0, 0);
 			chr_draw_scale_half_flg = 0;
 		}
 	}
@@ -798,17 +798,17 @@ public partial class gameSystem
 
 	private void menu_senryaku_ctrl(GameLib app)
 	{
-		int num = 0;
+		int tap = 0;
 		if ((app.joyCnt & 0x4C9) == 0L && (app.joyTrg & 0xC00000000L) != 0L)
 		{
-			int num2 = get_sc_key_idx(app.joyTrg & 0xC00000000L) - 20;
-			if (num2 != app.selOpt)
+			int key = get_sc_key_idx(app.joyTrg & 0xC00000000L) - 20;
+			if (key != app.selOpt)
 			{
-				app.selOpt = num2;
+				app.selOpt = key;
 			}
-			num = 1;
+			tap = 1;
 		}
-		if ((app.joyTrg & 0x400L) != 0L || num != 0)
+		if ((app.joyTrg & 0x400L) != 0L || tap != 0)
 		{
 			snd_req_sub(app, 13);
 			app.sub_cock_draw_cancel_flg = 0;
@@ -817,12 +817,12 @@ public partial class gameSystem
 			// below.
 			app.selMnu = 17 + app.selOpt;
 			app.selEqu = selOpt;
-			Delegate[] array = new Delegate[2]
+			Delegate[] init_tbl = new Delegate[2]
 			{
 				menu_narabi_init,
 				menu_tactics_init
 			};
-			array[selOpt](app);
+			init_tbl[selOpt](app);
 		}
 		else if ((app.joyCnt & 0xC0L) != 0L)
 		{
@@ -833,17 +833,17 @@ public partial class gameSystem
 
 	private void menu_senryaku_draw(GameLib app)
 	{
-		int[] array2 = new int[2] { 21, 29 };
+		int[] icon_tbl = new int[2] { 21, 29 };
 		for (int i = 0; i < 2; i++)
 		{
-			int num2 = 285 + i * 220;
-			int num3 = 206;
-			int num4 = 100;
+			int x = 285 + i * 220;
+			int y = 206;
+			int bright = 100;
 			if (i == app.selOpt && app.sys_save[31] != 0)
 			{
-				num4 = icade_col_par_get();
+				bright = icade_col_par_get();
 			}
-			draw_menu_icon_button(app, (short)array2[i], (short)(num2 + 22), (short)(num3 + 10), 100, (short)(34 + i), 100, num4);
+			draw_menu_icon_button(app, (short)icon_tbl[i], (short)(x + 22), (short)(y + 10), 100, (short)(34 + i), 100, bright);
 		}
 	}
 
@@ -896,7 +896,7 @@ public partial class gameSystem
 
 	private void menu_sys_ctrl(GameLib app)
 	{
-		int num = 0;
+		int tap = 0;
 		if (app.efe_draw_flg == 0)
 		{
 			if ((app.joyCnt & 0x4C9) == 0L)
@@ -906,25 +906,25 @@ public partial class gameSystem
 				{
 					if ((app.joyTrg & 0x7C000L) != 0L)
 					{
-						int num2 = get_sc_key_idx(app.joyTrg & 0x7C000L);
-						if (app.selSys != num2)
+						int key = get_sc_key_idx(app.joyTrg & 0x7C000L);
+						if (app.selSys != key)
 						{
-							app.selSys = num2;
+							app.selSys = key;
 							sel_ctrl_sub_init(app, 1, app.selSys, 5);
-							num = 1;
+							tap = 1;
 						}
 						else
 						{
-							num = 1;
+							tap = 1;
 						}
 					}
 				}
 				else if ((app.joyTrg & 0xC000L) != 0L)
 				{
-					int num2 = get_sc_key_idx(app.joyTrg & 0xC000L);
-					if (app.selAsk != num2)
+					int key = get_sc_key_idx(app.joyTrg & 0xC000L);
+					if (app.selAsk != key)
 					{
-						app.selAsk = num2;
+						app.selAsk = key;
 						// In touch mode, tapping the other answer confirms it at once.
 						if (touch_mode == 0)
 						{
@@ -932,16 +932,16 @@ public partial class gameSystem
 						}
 						else
 						{
-							num = 1;
+							tap = 1;
 						}
 					}
 					else
 					{
-						num = 1;
+						tap = 1;
 					}
 				}
 			}
-			if ((app.joyTrg & 0x400L) != 0L || num != 0)
+			if ((app.joyTrg & 0x400L) != 0L || tap != 0)
 			{
 				// Load is rejected without saves, and save is rejected while scr_hensu[261] is
 				// non-zero. The draw code dims these same icons.
@@ -956,14 +956,14 @@ public partial class gameSystem
 							// Icons 0 to 3 map in order to the four init methods. Icon 4 asks
 							// before quitting.
 							app.selMnu = 12 + app.selSys;
-							Delegate[] array = new Delegate[4]
+							Delegate[] init_tbl = new Delegate[4]
 							{
 								menu_save_init,
 								menu_load_init,
 								menu_rireki_init,
 								menu_option_init
 							};
-							array[app.selSys](app);
+							init_tbl[app.selSys](app);
 						}
 						else
 						{
@@ -1028,23 +1028,23 @@ public partial class gameSystem
 			{
 				int x = 57 + i * 180;
 				int y = 216;
-				int num = 100;
+				int bright = 100;
 				if (i == app.selSys && app.sys_save[31] != 0)
 				{
-					num = icade_col_par_get();
+					bright = icade_col_par_get();
 				}
 				if ((i == 1 && app.ttlDsp == 0) || (i == 0 && app.scr_hensu[261] != 0))
 				{
 					// Disabled icons are drawn at half brightness, so 100 becomes 50.
-					num = num * 50 / 100;
+					bright = bright * 50 / 100;
 				}
-				int num2 = 14 + i;
+				int key = 14 + i;
 				if (app.dialogFlg != 0)
 				{
 					// While a dialog is open, no touch key is registered for the icons.
-					num2 = 0;
+					key = 0;
 				}
-				draw_menu_icon_button(app, (short)fld_menu_idx_tbl[10 + i], (short)x, (short)y, 100, (short)num2, 100, num);
+				draw_menu_icon_button(app, (short)fld_menu_idx_tbl[10 + i], (short)x, (short)y, 100, (short)key, 100, bright);
 			}
 		}
 		else if (japan)
