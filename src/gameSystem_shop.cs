@@ -39,18 +39,18 @@ public partial class gameSystem {
         int i;
         int j = 0;
         int buy_num = 0;
-        int num2 = 0;
-        int num3 = 0;
-        int num4 = 0;
+        int itm_id = 0;
+        int opt_rare = 0;
+        int tap_ok = 0;
         int m = 0;
-        int num6 = 28;
-        int num7 = 36;
+        int pg_width = 28;
+        int pg_ofx = 36;
         // Cursor ring for the three-choice quantity menu. Row is the current choice, column 0 is
         // the 0x80 key and column 1 the 0x40 key. Each key moves one way round the ring 0, 1, 2.
-        int[,] numArray2 = new int[,] { { 2, 1 }, { 0, 2 }, { 1, 0 } };
+        int[,] sel_ring = new int[,] { { 2, 1 }, { 0, 2 }, { 1, 0 } };
         if ((app.shop_mode == 1) && (app.shop_sell_type != 0)) {
-            num6 = 21;
-            num7 = 26;
+            pg_width = 21;
+            pg_ofx = 26;
         }
         // Bit 0x1000 is set every frame the shop runs and is cleared only on leaving it from the
         // list.
@@ -59,15 +59,15 @@ public partial class gameSystem {
             // Direct-select taps are ignored while any 0x4c9 bit is held in joyCnt.
             if ((app.joyCnt & 0x4c9L) == 0L) {
                 if ((app.shop_sel_flg == 0) && (app.menu_pos_spd_x == 0)) {
-                    // Both branches set num4 to 10, so tapping either group key runs that group's
+                    // Both branches set tap_ok to 10, so tapping either group key runs that group's
                     // action at once.
                     if ((app.shop_mode == 1) && ((app.shop_sell_type == 0) && ((app.joyTrg & 50331648L) != 0L))) {
                         m = get_sc_key_idx(app.joyTrg & 50331648L) - 10;
                         if (app.selGrp != m) {
                             app.selGrp = m;
-                            num4 = 10;
+                            tap_ok = 10;
                         } else {
-                            num4 = 10;
+                            tap_ok = 10;
                         }
                     }
                 } else if (app.shop_sel_flg < 11) {
@@ -82,15 +82,15 @@ public partial class gameSystem {
                             if (this.touch_mode == 0) {
                                 snd_req_sub(app, 12, 1);
                             } else {
-                                num4 = 1;
+                                tap_ok = 1;
                             }
                         } else {
-                            num4 = 1;
+                            tap_ok = 1;
                         }
                     }
                 } else if ((app.shop_sel_flg < 21) && ((app.joyTrg & 49152L) != 0L)) {
                     app.selAsk = get_sc_key_idx(app.joyTrg & 49152L);
-                    num4 = 1;
+                    tap_ok = 1;
                 }
             }
             if (((app.joyTrg & 256L) != 0L) && (app.menu_pos_spd_x == 0)) {
@@ -143,10 +143,10 @@ public partial class gameSystem {
                     app.shop_sel_flg = 0;
                 }
             } else {
-                int num8 = 1;
+                int bundle = 1;
                 int num9;
                 if (app.shop_mode == 8) {
-                    num8 = kakin_item_para[app.menu_csr, 3];
+                    bundle = kakin_item_para[app.menu_csr, 3];
                 }
                 if (app.shop_sel_flg != 0) {
                     if (app.shop_sel_flg < 21) {
@@ -157,18 +157,18 @@ public partial class gameSystem {
                             }
                             app.itemIdx = dram_item_list_ctrl(app, 2, (app.selMnu != 1) ? 0L : app.joyCnt);
                             if (app.shop_mode == 8) {
-                                // In mode 8 the roll holds multiples of the bundle size num8, so
+                                // In mode 8 the roll holds multiples of the bundle size bundle, so
                                 // the charge is the unit price times the number of bundles.
-                                // Example: num8 = 5 and 15 chosen gives 3 times the price.
+                                // Example: bundle = 5 and 15 chosen gives 3 times the price.
                                 app.shop_buy_num_list[app.menu_csr] = app.have_item_list[app.itemIdx];
-                                app.shop_all_price = app.shop_price_list[app.menu_csr] * (app.have_item_list[app.itemIdx] / num8);
+                                app.shop_all_price = app.shop_price_list[app.menu_csr] * (app.have_item_list[app.itemIdx] / bundle);
                             } else {
                                 app.shop_buy_num_list[app.menu_csr] = app.have_item_list[app.itemIdx];
                                 app.shop_all_price = app.shop_price_list[app.menu_csr] * app.have_item_list[app.itemIdx];
                             }
-                            if (((app.joyTrg & 0x400L) != 0L) || (num4 != 0)) {
+                            if (((app.joyTrg & 0x400L) != 0L) || (tap_ok != 0)) {
                                 snd_req_sub(app, 13, 1);
-                                if ((num9 == 0) && (num4 == 0)) {
+                                if ((num9 == 0) && (tap_ok == 0)) {
                                     app.selMnu = 1;
                                 }
                                 // Choice 0 cancels back to the list. Any other choice moves to
@@ -190,13 +190,13 @@ public partial class gameSystem {
                                     num9 = 1;
                                 }
                                 if (num9 >= 0) {
-                                    app.selMnu = numArray2[app.selMnu, num9];
+                                    app.selMnu = sel_ring[app.selMnu, num9];
                                 }
                                 if (i != app.selMnu) {
                                     snd_req_sub(app, 12, 1);
                                 }
                             }
-                        } else if (((app.joyTrg & 0x400L) != 0L) || (num4 != 0)) {
+                        } else if (((app.joyTrg & 0x400L) != 0L) || (tap_ok != 0)) {
                             if (app.selAsk >= 0) {
                                 snd_req_sub(app, 13, 1);
                                 if (app.selAsk == 1) {
@@ -217,8 +217,8 @@ public partial class gameSystem {
                                         // call.
                                         if ((((app.shop_mode == 0) || (app.shop_mode == 4)) || (app.shop_mode == 6)) || (app.shop_mode == 8)) {
                                             itm_no = app.shop_item_list[i];
-                                            short dx = app.shop_buy_num_list[i];
-                                            chk_cnt = app.item_chk_cnt = dx;
+                                            short buy_cnt = app.shop_buy_num_list[i];
+                                            chk_cnt = app.item_chk_cnt = buy_cnt;
                                             if ((this.item_dat_tbl[app.shop_item_list[i]][0] & 1) != 0) {
                                                 // Weapon item ids start at 0x73, so the first-skill
                                                 // table is indexed from zero by subtracting it.
@@ -244,7 +244,7 @@ public partial class gameSystem {
                                             sint_add(app, app.kakin_hensu, 0, app.shop_all_price);
                                             // itm_no and chk_cnt keep the last entry handled by
                                             // the loop above, and that entry is the one reported.
-                                            analytics_item_req(itm_no, chk_cnt, num8);
+                                            analytics_item_req(itm_no, chk_cnt, bundle);
                                         } else {
                                             hen_gold_add(app, app.shop_all_price);
                                         }
@@ -275,9 +275,9 @@ public partial class gameSystem {
                                         // Party sale bonus: weapon parameter 0x2d summed over all
                                         // four weapon slots of every party member, used as a
                                         // percentage on each sale price.
-                                        for (int num11 = 0; num11 < app.player_max; num11++) {
+                                        for (int chr_idx = 0; chr_idx < app.player_max; chr_idx++) {
                                             for (i = 0; i < 4; i++) {
-                                                num9 += get_wep_param_chk(app, get_chr_wep_param_no(app, num11, i), 0x2d);
+                                                num9 += get_wep_param_chk(app, get_chr_wep_param_no(app, chr_idx, i), 0x2d);
                                             }
                                         }
                                         if (app.shop_sell_type == 0) {
@@ -294,16 +294,16 @@ public partial class gameSystem {
                                                 // Each weapon slot word keeps the weapon number in
                                                 // its high byte and the item id minus 0x73 in its
                                                 // low byte.
-                                                num2 = (short) ((app.scr_hensu[0x6a4 + app.have_item_list[i]] & 0xff) + 0x73);
-                                                int num12 = (short) ((app.scr_hensu[0x6a4 + app.have_item_list[i]] >> 8) & 0xff);
-                                                app.shop_item_list[i] = (short) num2;
-                                                if (this.item_price_tbl[num2] >= 0) {
-                                                    app.shop_price_list[i] = this.item_price_tbl[num2] / 10;
-                                                    num3 = 0;
-                                                    for (int num13 = 0; num13 < get_wep_slot_num(app, num12); num13++) {
-                                                        int num15 = get_wep_param(app, num12, 10 + num13);
-                                                        if ((num15 > 0) && (num15 != 0x3b)) {
-                                                            num3 += this.option_rare_tbl[num15 - 1];
+                                                itm_id = (short) ((app.scr_hensu[0x6a4 + app.have_item_list[i]] & 0xff) + 0x73);
+                                                int wep_no = (short) ((app.scr_hensu[0x6a4 + app.have_item_list[i]] >> 8) & 0xff);
+                                                app.shop_item_list[i] = (short) itm_id;
+                                                if (this.item_price_tbl[itm_id] >= 0) {
+                                                    app.shop_price_list[i] = this.item_price_tbl[itm_id] / 10;
+                                                    opt_rare = 0;
+                                                    for (int slot = 0; slot < get_wep_slot_num(app, wep_no); slot++) {
+                                                        int opt = get_wep_param(app, wep_no, 10 + slot);
+                                                        if ((opt > 0) && (opt != 0x3b)) {
+                                                            opt_rare += this.option_rare_tbl[opt - 1];
                                                         }
                                                     }
                                                     // Sale price of a weapon: a tenth of the list price,
@@ -313,12 +313,12 @@ public partial class gameSystem {
                                                     // option rarity 3 adds 300, attack 37 adds 185
                                                     // (500*37 = 18500, no remainder), giving 985; a
                                                     // bonus of 10 adds 98, for 1083.
-                                                    int num16 = num3 * 100;
-                                                    int num17 = (app.shop_price_list[i] * get_wep_atk(app, num2, num12, 2, 0)) / 100;
-                                                    if (((app.shop_price_list[i] * get_wep_atk(app, num2, num12, 2, 0)) % 100) > 0) {
-                                                        num17++;
+                                                    int rare_add = opt_rare * 100;
+                                                    int atk_add = (app.shop_price_list[i] * get_wep_atk(app, itm_id, wep_no, 2, 0)) / 100;
+                                                    if (((app.shop_price_list[i] * get_wep_atk(app, itm_id, wep_no, 2, 0)) % 100) > 0) {
+                                                        atk_add++;
                                                     }
-                                                    app.shop_price_list[i] += num16 + num17;
+                                                    app.shop_price_list[i] += rare_add + atk_add;
                                                     app.shop_price_list[i] += (app.shop_price_list[i] * num9) / 100;
                                                 } else {
                                                     app.shop_price_list[i] = -1;
@@ -443,18 +443,18 @@ public partial class gameSystem {
                     }
                     // Start index of the last page. Example: 13 entries gives 12, but an exact 12
                     // steps back to 6 so that page is not empty.
-                    int num19 = (app.mnuMax / 6) * 6;
-                    if (num19 == app.mnuMax) {
-                        num19 -= 6;
+                    int last_start = (app.mnuMax / 6) * 6;
+                    if (last_start == app.mnuMax) {
+                        last_start -= 6;
                     }
                     // Flick result 2 jumps to the first page and 3 to the last. 0 means no flick,
                     // so page taps and keys are handled instead.
-                    int num = menu_flick_chk(app, app.menu_idx_start, num19);
+                    int num = menu_flick_chk(app, app.menu_idx_start, last_start);
                     if (num == 0) {
                         // Page count is mnuMax/6 rounded up. The touch control returns a 1-based
                         // page, so 0 means no tap, and tapping the current page only resets the
                         // control.
-                        num = page_window_touch_ctrl(app, 480, 0xc3, num6, num7, (app.mnuMax + 6 - 1) / 6, app.menu_idx_start / 6);
+                        num = page_window_touch_ctrl(app, 480, 0xc3, pg_width, pg_ofx, (app.mnuMax + 6 - 1) / 6, app.menu_idx_start / 6);
                         if (num > 0) {
                             if ((num - 1) != (app.menu_idx_start / 6)) {
                                 snd_req_sub(app, 13, 1);
@@ -466,7 +466,7 @@ public partial class gameSystem {
                     } else if (num == 2) {
                         menu_flick_set(app, 0, app.menu_idx_start, 6, 1);
                     } else if (num == 3) {
-                        menu_flick_set(app, num19 / 6, app.menu_idx_start, 6, 1);
+                        menu_flick_set(app, last_start / 6, app.menu_idx_start, 6, 1);
                     }
                     if (num == 0) {
                         if (((app.joyCnt & 0x4c9L) == 0L) && ((app.joyTrg & 0x3fc000L) != 0L)) {
@@ -477,22 +477,22 @@ public partial class gameSystem {
                                 snd_req_sub(app, 12, 1);
                                 app.menu_csr = i;
                             } else {
-                                num4 = 1;
+                                tap_ok = 1;
                             }
                         }
-                        if (((app.joyTrg & 0x400L) != 0L) || (num4 != 0)) {
+                        if (((app.joyTrg & 0x400L) != 0L) || (tap_ok != 0)) {
                             if (app.mnuMax > 0) {
                                 // A tap in the weapon sale list leaves group mode and toggles the
                                 // tapped entry.
-                                if (((num4 == 1) && ((app.shop_mode == 1) && (app.shop_sell_type == 0))) && (app.selOdr != 0)) {
+                                if (((tap_ok == 1) && ((app.shop_mode == 1) && (app.shop_sell_type == 0))) && (app.selOdr != 0)) {
                                     app.selOdr = 0;
                                 }
                                 // Group action in the weapon sale list, reached from group mode or
-                                // the direct group keys (num4 = 10). Group 0 marks every unmarked
+                                // the direct group keys (tap_ok = 10). Group 0 marks every unmarked
                                 // sellable entry on the page. If none are unmarked it clears them
                                 // all instead, keeping the total in step. Group 1 goes to
                                 // confirmation only when something is marked.
-                                if (((app.shop_mode == 1) && (app.shop_sell_type == 0)) && ((app.selOdr != 0) || (num4 == 10))) {
+                                if (((app.shop_mode == 1) && (app.shop_sell_type == 0)) && ((app.selOdr != 0) || (tap_ok == 10))) {
                                     if (app.selGrp == 0) {
                                         if (app.mnuMax > 0) {
                                             snd_req_sub(app, 13, 1);
@@ -613,24 +613,24 @@ public partial class gameSystem {
                                     snd_req_sub(app, 13, 1);
                                     app.selMnu = 1;
                                     sel_ctrl_init(app, 1, app.selMnu, 2);
-                                    app.shop_buy_num_list[app.menu_csr] = (short) num8;
+                                    app.shop_buy_num_list[app.menu_csr] = (short) bundle;
                                     app.shop_all_price = app.shop_price_list[app.menu_csr];
                                     num9 = app.shop_all_price;
                                     buy_num = app.shop_buy_num_list[app.menu_csr];
                                     while (true) {
                                         // The cap test uses the count held before the next bundle
                                         // is added. buy_num counts single items, so it is divided
-                                        // by num8 for the roll length. Example: num8 = 10, cap 50,
+                                        // by bundle for the roll length. Example: bundle = 10, cap 50,
                                         // none held and currency for three bundles gives a roll of
                                         // 10, 20, 30.
                                         if ((sint_cmp(app, app.kakin_hensu, 0, num9 + app.shop_price_list[app.menu_csr]) >= 0) && ((get_have_item_num(app, app.shop_item_list[app.menu_csr], 0) + buy_num) < kakin_item_para[app.menu_csr, 4])) {
-                                            buy_num += num8;
+                                            buy_num += bundle;
                                             num9 += app.shop_price_list[app.menu_csr];
                                             continue;
                                         }
-                                        app.have_item_list_max = (short) (buy_num / num8);
+                                        app.have_item_list_max = (short) (buy_num / bundle);
                                         for (i = 0; i < app.have_item_list_max; i++) {
-                                            app.have_item_list[i] = (short) ((i + 1) * num8);
+                                            app.have_item_list[i] = (short) ((i + 1) * bundle);
                                         }
                                         app.itemIdxSta = 0;
                                         app.itemIdx = 0;
