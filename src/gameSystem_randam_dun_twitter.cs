@@ -24,12 +24,12 @@ public partial class gameSystem {
 	public string[] rand_dun_str;
 	private void randam_dun_start_set(GameLib app, int init_flg) {
 		int i, j;
-		int num = 0;
-		int num2 = 0;
-		int[] array = new int[10];
-		int[] array2 = new int[7];
-		int[] array3 = new int[4];
-		int num3 = 0;
+		int lay_pick = 0;
+		int free_cnt = 0;
+		int[] free_lay = new int[10];
+		int[] end_pos = new int[7];
+		int[] floor_cand = new int[4];
+		int skip_name = 0;
 		if (init_flg == 0) {
 			app.scr_hensu[2873] = 0;
 		}
@@ -38,16 +38,16 @@ public partial class gameSystem {
 			app.scr_hensu[86] = 0;
 		}
 		if (app.scr_hensu[86] == 0) {
-			num2 = 0;
+			free_cnt = 0;
 			for (i = 0; i < 10; i++) {
 				// scr_hensu[2873] is a bit mask of the ten layouts already used; only clear bits
 				// are offered, so a layout is not repeated until the mask is reset.
 				if ((app.scr_hensu[2873] & 1 << i) == 0) {
-					array[num2++] = i;
+					free_lay[free_cnt++] = i;
 				}
 			}
-			num = srnd(app) % num2;
-			app.scr_hensu[2873] |= (short)(1 << array[num]);
+			lay_pick = srnd(app) % free_cnt;
+			app.scr_hensu[2873] |= (short)(1 << free_lay[lay_pick]);
 			// The start column is 0 to 6; each start occupies an x,y pair in
 			// rand_map_start_end_pos, hence the index times 2 and times 2 plus 1.
 			app.scr_hensu[2882] = (short)srnd_i(app, (long)((ulong)7));
@@ -55,13 +55,13 @@ public partial class gameSystem {
 			j = 0;
 			for (i = 0; i < 7; i++) {
 				if (app.scr_hensu[2882] != i) {
-					array2[j++] = i;
+					end_pos[j++] = i;
 				}
 			}
 			// The second position is drawn from the six entries that skip the start, so it never
 			// equals scr_hensu[2882].
-			app.scr_hensu[2886] = (short)array2[srnd_i(app, j)];
-			app.scr_hensu[2883] = (short)array[num];
+			app.scr_hensu[2886] = (short)end_pos[srnd_i(app, j)];
+			app.scr_hensu[2883] = (short)free_lay[lay_pick];
 		}
 		if (init_flg == 0) {
 			// Tile coordinates from the table are scaled by 60 to pixels, so tile 5 gives 300; the
@@ -73,11 +73,11 @@ public partial class gameSystem {
 			app.worpPosY = app.scr_hensu[295];
 		}
 		else if (init_flg == 1) {
-			// Clearing scr_hensu[86] here sets num3, which skips the map name refresh at the end.
+			// Clearing scr_hensu[86] here sets skip_name, which skips the map name refresh at the end.
 			if (app.scr_hensu[86] > 0) {
 				app.scr_hensu[86] = 0;
 				app.scr_hensu[2887] = 0;
-				num3 = 1;
+				skip_name = 1;
 				// The best floor for scr_hensu[97] == 3 is stored one-based and only while below
 				// 500.
 				if (app.scr_hensu[97] == 3 && (app.scr_hensu[89] + 1) > app.scr_hensu[2884] && (app.scr_hensu[89] + 1) < 500) {
@@ -92,15 +92,15 @@ public partial class gameSystem {
 					j = 0;
 					for (i = 1; i < 3; i++) {
 						if (app.scr_hensu[89] % rand_map_nanido_max[app.scr_hensu[97]] + i < rand_map_nanido_max[app.scr_hensu[97]]) {
-							array3[j++] = app.scr_hensu[89] + (short)i;
+							floor_cand[j++] = app.scr_hensu[89] + (short)i;
 						}
 					}
 					for (i = 1; i < 3; i++) {
 						if (app.scr_hensu[89] % rand_map_nanido_max[app.scr_hensu[97]] - i >= 0) {
-							array3[j++] = app.scr_hensu[89] - i;
+							floor_cand[j++] = app.scr_hensu[89] - i;
 						}
 					}
-					app.scr_hensu[89] = (short)array3[srnd(app) % j];
+					app.scr_hensu[89] = (short)floor_cand[srnd(app) % j];
 				}
 				else {
 					app.scr_hensu[89] += 1;
@@ -110,9 +110,9 @@ public partial class gameSystem {
 				app.worpPosY = rand_map_start_end_pos[app.scr_hensu[2883], app.scr_hensu[2882] * 2 + 1] * 60;
 				app.worpMuki = app.gchr_muki[app.plyIdx];
 				app.scr_hensu[79] = (short)map_stop_area_chk(app, app.worpPosX, app.worpPosY);
-				// num2 still holds the free-layout count from before the pick, so 1 means the last
+				// free_cnt still holds the free-layout count from before the pick, so 1 means the last
 				// free layout was just taken and the mask starts over.
-				if (num2 == 1) {
+				if (free_cnt == 1) {
 					app.scr_hensu[2873] = 0;
 				}
 				// Reaching the last floor of a block sets scr_hensu[86], so the next call takes
@@ -133,7 +133,7 @@ public partial class gameSystem {
 				}
 			}
 		}
-		if (num3 == 0) {
+		if (skip_name == 0) {
 			app.map_name_idx = -1;
 			app.map_name_cancel = 0;
 			map_name_chk(app, app.scr_hensu[260]);
@@ -152,47 +152,47 @@ public partial class gameSystem {
 			else {
 				map -= 3;
 			}
-			int num = srnd_i(app, (long)((ulong)rand_get_item_tbl[map].Length));
-			result = rand_get_item_tbl[map][num];
+			int pick = srnd_i(app, (long)((ulong)rand_get_item_tbl[map].Length));
+			result = rand_get_item_tbl[map][pick];
 		}
 		return result;
 	}
 
 	private void map_circle_draw(GameLib app) {
 		if (app.scr_hensu[299] > 2 && map_circle_tbl[app.scr_hensu[299] - 3][0] != -1) {
-			int map_stop_area_chk2 = map_stop_area_chk(app, app.gchr_x[app.v2_scr_chr], app.gchr_y[app.v2_scr_chr]);
+			int area = map_stop_area_chk(app, app.gchr_x[app.v2_scr_chr], app.gchr_y[app.v2_scr_chr]);
 			int i;
 			for (i = 0; i < map_circle_tbl[app.scr_hensu[299] - 3].Length; i++) {
 				// An entry of 9999 matches every area; finding a match is flagged by setting the
 				// area to -1.
-				if (map_circle_tbl[app.scr_hensu[299] - 3][i] == map_stop_area_chk2 || map_circle_tbl[app.scr_hensu[299] - 3][i] == 9999) {
-					map_stop_area_chk2 = -1;
+				if (map_circle_tbl[app.scr_hensu[299] - 3][i] == area || map_circle_tbl[app.scr_hensu[299] - 3][i] == 9999) {
+					area = -1;
 					break;
 				}
 			}
-			if (map_stop_area_chk2 == -1) {
+			if (area == -1) {
 				// The spotlight image is drawn at 150 percent, so a 200 pixel wide image covers
 				// 300.
-				int num = Iget_image_width(shared_data.all_img[9]) * 150 / 100;
-				int num2 = Iget_image_height(shared_data.all_img[9]) * 150 / 100;
-				int num3 = app.gchr_x[app.v2_scr_chr] + 30 - app.scr_x - num / 2 - screen_ofx;
-				int num4 = app.gchr_y[app.v2_scr_chr] + 30 - app.scr_y - num2 / 2 - screen_ofy;
+				int img_w = Iget_image_width(shared_data.all_img[9]) * 150 / 100;
+				int img_h = Iget_image_height(shared_data.all_img[9]) * 150 / 100;
+				int img_x = app.gchr_x[app.v2_scr_chr] + 30 - app.scr_x - img_w / 2 - screen_ofx;
+				int img_y = app.gchr_y[app.v2_scr_chr] + 30 - app.scr_y - img_h / 2 - screen_ofy;
 				// Four black bands cover the screen outside the image, each reaching 2 pixels into
 				// the image rectangle, and each is drawn only when that side of the image is on
 				// screen.
-				if (num4 > -screen_ofy) {
-					fillRectRGB(-screen_ofx, -screen_ofy, screen_width, screen_ofy + num4 + 2, -16777216, 0, 1);
+				if (img_y > -screen_ofy) {
+					fillRectRGB(-screen_ofx, -screen_ofy, screen_width, screen_ofy + img_y + 2, -16777216, 0, 1);
 				}
-				if (num4 + num2 < 640 + screen_ofy) {
-					fillRectRGB(-screen_ofx, num4 + num2 - 2, screen_width, 640 + screen_ofy - (num4 + num2 - 2), -16777216, 0, 1);
+				if (img_y + img_h < 640 + screen_ofy) {
+					fillRectRGB(-screen_ofx, img_y + img_h - 2, screen_width, 640 + screen_ofy - (img_y + img_h - 2), -16777216, 0, 1);
 				}
-				if (num3 > -screen_ofx) {
-					fillRectRGB(-screen_ofx, num4, screen_ofx + num3 + 2, num2, -16777216, 0, 1);
+				if (img_x > -screen_ofx) {
+					fillRectRGB(-screen_ofx, img_y, screen_ofx + img_x + 2, img_h, -16777216, 0, 1);
 				}
-				if (num3 + num < 960 + screen_ofx) {
-					fillRectRGB(num3 + num - 2, num4, 960 + screen_ofx - (num3 + num - 2), num2, -16777216, 0, 1);
+				if (img_x + img_w < 960 + screen_ofx) {
+					fillRectRGB(img_x + img_w - 2, img_y, 960 + screen_ofx - (img_x + img_w - 2), img_h, -16777216, 0, 1);
 				}
-				SprReqSub(shared_data.all_img[9], num3, num4, -1, -1, -1, -1, 0, 0, 150, 150, 0, -1, 0, 100, 100);
+				SprReqSub(shared_data.all_img[9], img_x, img_y, -1, -1, -1, -1, 0, 0, 150, 150, 0, -1, 0, 100, 100);
 			}
 		}
 		return;
@@ -208,28 +208,28 @@ public partial class gameSystem {
 	}
 
 	private void esuto_wep_clear(GameLib app) {
-		int num;
-		int num2;
+		int slot;
+		int wep_no;
 		for (int i = 0; i < player_num_get(app); i++) {
 			for (int j = 0; j < 4; j++) {
-				int num3 = get_chr_wep_item_no(app, app.scr_hensu[269 + i], j);
+				int item_no = get_chr_wep_item_no(app, app.scr_hensu[269 + i], j);
 				// Only equipped weapons with item numbers below 195 are checked for the KEY_DIR_2
 				// parameter.
-				if (num3 != -1 && num3 < 195) {
-					num2 = get_chr_wep_param_no(app, app.scr_hensu[269 + i], j);
-					if (get_wep_param(app, num2, KEY_DIR_2) != 0) {
+				if (item_no != -1 && item_no < 195) {
+					wep_no = get_chr_wep_param_no(app, app.scr_hensu[269 + i], j);
+					if (get_wep_param(app, wep_no, KEY_DIR_2) != 0) {
 						item_soubi(app, soubi_idx[j], 9999, app.scr_hensu[269 + i], -1, 0);
 					}
 				}
 			}
 		}
-		for (num = 0; num < 96; num++) {
-			if (app.scr_hensu[1700 + num] != -1) {
+		for (slot = 0; slot < 96; slot++) {
+			if (app.scr_hensu[1700 + slot] != -1) {
 				// Inventory entries keep the weapon parameter number in bits 8 to 15, so 0x1203
 				// gives 0x12.
-				num2 = (short)(app.scr_hensu[1700 + num] >> 8 & 255);
-				if (get_wep_param(app, num2, KEY_DIR_2) != 0) {
-					del_have_wep_item_list(app, num, 0);
+				wep_no = (short)(app.scr_hensu[1700 + slot] >> 8 & 255);
+				if (get_wep_param(app, wep_no, KEY_DIR_2) != 0) {
+					del_have_wep_item_list(app, slot, 0);
 				}
 			}
 		}
@@ -251,9 +251,9 @@ public partial class gameSystem {
 	}
 
 	private void twitter_ctrl(GameLib app) {
-		int num;
-		int num2 = 0;
-		int num3 = 0;
+		int area;
+		int tap_ok = 0;
+		int close = 0;
 		if (app.mnuFlg == 0) {
 			shared_data.key_spr_not_draw = 1;
 		}
@@ -269,29 +269,29 @@ public partial class gameSystem {
 		case 2:
 			if ((app.joyCnt & 1225L) == 0L && (app.joyTrg & 49152L) != 0L) {
 				twitter_sel_idx = get_sc_key_idx(app.joyTrg & 49152L);
-				num2 = 1;
+				tap_ok = 1;
 			}
 			if ((app.joyTrg & 256L) != 0L) {
 				snd_req_sub(app, 14, 1);
-				num3 = 1;
+				close = 1;
 			}
-			else if ((app.joyTrg & 1024L) != 0L || num2 != 0) {
+			else if ((app.joyTrg & 1024L) != 0L || tap_ok != 0) {
 				snd_req_sub(app, 13, 1);
-				num3 = 1;
+				close = 1;
 				if (twitter_sel_idx != 0) {
-					num3 = 2;
+					close = 2;
 				}
 			}
 			else if ((app.joyCnt & 192L) != 0L) {
 				snd_req_sub(app, 12, 1);
 				twitter_sel_idx = (twitter_sel_idx + 1 & 1);
 			}
-			if (num3 >= 1) {
+			if (close >= 1) {
 				twitter_req_stat = 0;
 				if (app.mnuFlg == 0) {
 					shared_data.key_spr_not_draw = 0;
 				}
-				if (num3 == 2) {
+				if (close == 2) {
 					if (twitter_req_mode == 0) {
 						// Passing 1 also records today, so progress posts pay 10 points at most
 						// once per calendar day.
@@ -312,27 +312,27 @@ public partial class gameSystem {
 								}
 							}
 							else {
-								num = map_stop_area_chk(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]);
+								area = map_stop_area_chk(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx]);
 								// When the area index is past the floor table, the stage text
 								// stays empty.
-								if (num < map_floor_tbl[app.map_name_floor_flg].Length) {
+								if (area < map_floor_tbl[app.map_name_floor_flg].Length) {
 									if (gameSystem.japan) {
-										if (map_floor_tbl[app.map_name_floor_flg][num] < 0) {
+										if (map_floor_tbl[app.map_name_floor_flg][area] < 0) {
 											a = string.Format(
-											       "{0}地下{1}階",  map_str[app.scr_hensu[260]],  get_str_large_num(app, map_floor_tbl[app.map_name_floor_flg][num] * -1, 1));
+											       "{0}地下{1}階",  map_str[app.scr_hensu[260]],  get_str_large_num(app, map_floor_tbl[app.map_name_floor_flg][area] * -1, 1));
 										}
 										else {
 											a = string.Format(
-											       "{0}{1}階",  map_str[app.scr_hensu[260]],  get_str_large_num(app, map_floor_tbl[app.map_name_floor_flg][num], 1));
+											       "{0}{1}階",  map_str[app.scr_hensu[260]],  get_str_large_num(app, map_floor_tbl[app.map_name_floor_flg][area], 1));
 										}
 									}
-									else if (map_floor_tbl[app.map_name_floor_flg][num] < 0) {
+									else if (map_floor_tbl[app.map_name_floor_flg][area] < 0) {
 										a = string.Format(
-										       "{0}: underground floor {1}",  e_map_str[app.scr_hensu[260]],  get_str_large_num(app, map_floor_tbl[app.map_name_floor_flg][num] * -1, 1));
+										       "{0}: underground floor {1}",  e_map_str[app.scr_hensu[260]],  get_str_large_num(app, map_floor_tbl[app.map_name_floor_flg][area] * -1, 1));
 									}
 									else {
 										a = string.Format(
-										       "{0}: floor {1}",  e_map_str[app.scr_hensu[260]],  get_str_large_num(app, map_floor_tbl[app.map_name_floor_flg][num], 1));
+										       "{0}: floor {1}",  e_map_str[app.scr_hensu[260]],  get_str_large_num(app, map_floor_tbl[app.map_name_floor_flg][area], 1));
 									}
 								}
 							}
@@ -404,11 +404,11 @@ public partial class gameSystem {
 	}
 
 	private void twitter_draw(GameLib app) {
-		string[] array = new string[] {
+		string[] jp_btn = new string[] {
 			"やめる",
 			"つぶやく"
 		};
-		string[] array2 = new string[] {
+		string[] en_btn = new string[] {
 			"Cancel",
 			"Tweet"
 		};
@@ -431,58 +431,58 @@ public partial class gameSystem {
 			__setColor(app, 16777215);
 			setShadowColor(app, 0);
 			int num = 480;
-			int num3 = 172; 
+			int top_y = 172; 
 			if (japan) { 
 				if (twitter_req_mode == 0) {
-					drawString_sub(app, "Twitterで冒険の内容を皆とシェアしませんか？", num, num3, 9);
-					drawString_sub(app, "メニューからのツイートで、便利アイテムを購入できる", num, num3 + 60, 9);
-					drawString_sub(app, "グロリアスセイバーポイントが", num, num3 + 90, 9);
-					drawString_sub(app, "１日１回１０Ｐ貰えます！", num, num3 + 120, 9);
+					drawString_sub(app, "Twitterで冒険の内容を皆とシェアしませんか？", num, top_y, 9);
+					drawString_sub(app, "メニューからのツイートで、便利アイテムを購入できる", num, top_y + 60, 9);
+					drawString_sub(app, "グロリアスセイバーポイントが", num, top_y + 90, 9);
+					drawString_sub(app, "１日１回１０Ｐ貰えます！", num, top_y + 120, 9);
 				}
 				else if (twitter_req_mode == 1) {
-					drawString_sub(app, "おめでとうございます！", num, num3, 9);
-					drawString_sub(app, "レアな効果が付いた武器を手に入れました！", num, num3 + 30, 9);
-					drawString_sub(app, "結果をツイートする事で、便利アイテムを購入できる", num, num3 + 90, 9);
-					drawString_sub(app, "グロリアスセイバーポイントが１０Ｐ貰えます！", num, num3 + 120, 9);
+					drawString_sub(app, "おめでとうございます！", num, top_y, 9);
+					drawString_sub(app, "レアな効果が付いた武器を手に入れました！", num, top_y + 30, 9);
+					drawString_sub(app, "結果をツイートする事で、便利アイテムを購入できる", num, top_y + 90, 9);
+					drawString_sub(app, "グロリアスセイバーポイントが１０Ｐ貰えます！", num, top_y + 120, 9);
 				}
 				else if (twitter_req_mode == 2) {
-					drawString_sub(app, "おめでとうございます！", num, num3, 9);
+					drawString_sub(app, "おめでとうございます！", num, top_y, 9);
 					string text = string.Format("レアな効果が付いた武器を{0}本、手に入れました！",  get_str_large_num(app, app.gatya_rare_cnt, 1));
-					drawString_sub(app, text, num, num3 + 30, 9);
-					drawString_sub(app, "結果をツイートする事で、便利アイテムを購入できる", num, num3 + 90, 9);
-					drawString_sub(app, "グロリアスセイバーポイントが", num, num3 + 120, 9);
+					drawString_sub(app, text, num, top_y + 30, 9);
+					drawString_sub(app, "結果をツイートする事で、便利アイテムを購入できる", num, top_y + 90, 9);
+					drawString_sub(app, "グロリアスセイバーポイントが", num, top_y + 120, 9);
 					text = string.Format("{0}Ｐ貰えます！",  get_str_large_num(app, app.gatya_rare_cnt * 10, 1));
-					drawString_sub(app, text, num, num3 + 150, 9);
+					drawString_sub(app, text, num, top_y + 150, 9);
 				}
 			}
 			else if (twitter_req_mode == 0) {
-				drawString_sub(app, "How about sharing your progress through the adventure on Twitter?", num, num3, 9);
-				drawString_sub(app, "By tweeting from the menu, you can gain", num, num3 + 60, 9);
-				drawString_sub(app, "10 Glorious Savior Points per day, which", num, num3 + 90, 9);
-				drawString_sub(app, "can be used to purchase useful items!", num, num3 + 120, 9);
+				drawString_sub(app, "How about sharing your progress through the adventure on Twitter?", num, top_y, 9);
+				drawString_sub(app, "By tweeting from the menu, you can gain", num, top_y + 60, 9);
+				drawString_sub(app, "10 Glorious Savior Points per day, which", num, top_y + 90, 9);
+				drawString_sub(app, "can be used to purchase useful items!", num, top_y + 120, 9);
 			}
 			else if (twitter_req_mode == 1) {
-				drawString_sub(app, "Congratulations!", num, num3, 9);
-				drawString_sub(app, "You gained a weapon with a rare effect!", num, num3 + 30, 9);
-				drawString_sub(app, "If you tweet your result, you can gain 10 Glorious", num, num3 + 90, 9);
-				drawString_sub(app, "Savior Points, which can be used to purchase useful items!", num, num3 + 120, 9);
+				drawString_sub(app, "Congratulations!", num, top_y, 9);
+				drawString_sub(app, "You gained a weapon with a rare effect!", num, top_y + 30, 9);
+				drawString_sub(app, "If you tweet your result, you can gain 10 Glorious", num, top_y + 90, 9);
+				drawString_sub(app, "Savior Points, which can be used to purchase useful items!", num, top_y + 120, 9);
 			}
 			else if (twitter_req_mode == 2) {
-				drawString_sub(app, "Congratulations!", num, num3, 9);
+				drawString_sub(app, "Congratulations!", num, top_y, 9);
 				string text = string.Format("You gained {0} weapons with rare effects!",  get_str_large_num(app, app.gatya_rare_cnt, 1));
-				drawString_sub(app, text, num, num3 + 30, 9);
-				drawString_sub(app, "If you tweet your result, you can gain", num, num3 + 90, 9);
+				drawString_sub(app, text, num, top_y + 30, 9);
+				drawString_sub(app, "If you tweet your result, you can gain", num, top_y + 90, 9);
 				text = string.Format("{0} Glorious Savior Points, which can", get_str_large_num(app, app.gatya_rare_cnt * 10, 1));
-				drawString_sub(app, text, num, num3 + 120, 9);
-				drawString_sub(app, "be used to purchase useful items!", num, num3 + 150, 9);
+				drawString_sub(app, text, num, top_y + 120, 9);
+				drawString_sub(app, "be used to purchase useful items!", num, top_y + 150, 9);
 			} 
 			if (japan) {
-				drawString_sub(app, "※ツイッター連携を使用しない場合、オプション画面で", num, num3 + 180, 9);
-				drawString_sub(app, "設定を切り替えられます。", num, num3 + 210, 9);
+				drawString_sub(app, "※ツイッター連携を使用しない場合、オプション画面で", num, top_y + 180, 9);
+				drawString_sub(app, "設定を切り替えられます。", num, top_y + 210, 9);
 			}
 			else {
-				drawString_sub(app, "※ If you have not set 'Link to Twitter', you can", num, num3 + 180, 9);
-				drawString_sub(app, "change the settings from the options screen.", num, num3 + 210, 9);
+				drawString_sub(app, "※ If you have not set 'Link to Twitter', you can", num, top_y + 180, 9);
+				drawString_sub(app, "change the settings from the options screen.", num, top_y + 210, 9);
 			}
 			for (int i = 0; i < 2; i++) {
 				__setColor(app, 16777215);
@@ -495,10 +495,10 @@ public partial class gameSystem {
 				}
 				draw_win_cur_area(app, 170 + i * 312, 426, 310, 70, num, num2, 100, 14 + i);
 				if (japan) {
-					drawString_sub(app, array[i], 325 + i * 312, 450, 9);
+					drawString_sub(app, jp_btn[i], 325 + i * 312, 450, 9);
 				}
 				else {
-					drawString_sub(app, array2[i], 325 + i * 312, 450, 9);
+					drawString_sub(app, en_btn[i], 325 + i * 312, 450, 9);
 				}
 			}
 			menu_ckpt_item_draw(app, 0, 10, 10, 2, 0, 8);
@@ -509,7 +509,7 @@ public partial class gameSystem {
 	}
 
 	private void twitter_url_req(GameLib app, params string[] para) {
-		string text = "https://twitter.com/intent/tweet?&text={0}";
+		string url_fmt = "https://twitter.com/intent/tweet?&text={0}";
 		System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
 		int i = 0;
 		while (i < para.Length) {
@@ -527,7 +527,7 @@ public partial class gameSystem {
 		else {
 			stringBuilder.Append(UnityEngine.WWW.EscapeURL(" #PRIRITEC #GloriousSavior http://game.example/j/etDxT"));
 		}
-		string url = string.Format(text, stringBuilder.ToString());
+		string url = string.Format(url_fmt, stringBuilder.ToString());
 		UnityEngine.Application.OpenURL(url);
 		return;
 	}
@@ -540,11 +540,11 @@ public partial class gameSystem {
 		int day = now.Day;
 		// The last date is kept as a two-byte year at sys_save 75 and bytes for month and day at
 		// 77 and 78; a year of 0 means no date has been recorded, which counts as eligible.
-		int num = bdat_get(app, app.sys_save, 75, 2);
-		int num2 = app.sys_save[77];
-		int num3 = app.sys_save[78];
-		if (num != 0) {
-			System.DateTime d = new System.DateTime(num, num2, num3);
+		int last_year = bdat_get(app, app.sys_save, 75, 2);
+		int last_month = app.sys_save[77];
+		int last_day = app.sys_save[78];
+		if (last_year != 0) {
+			System.DateTime d = new System.DateTime(last_year, last_month, last_day);
 			System.TimeSpan timeSpan = now - d;
 			// The stored date is midnight, so any moment on a later calendar day gives at least
 			// one whole day.
