@@ -204,10 +204,10 @@ public partial class gameSystem
 		if (mode != 1) {
 			if (app.btl_pha == 5) {
 				if ((app.other_flg & KEY_DIR_2) == 0) {
-					int num = app.btl_act_que_tbl [0];
-					app.btl_chr_flg [num] &= -5;
-					num = app.btl_act_que_tbl [0];
-					app.btl_chr_flg2 [num] &= -513;
+					int actor = app.btl_act_que_tbl [0];
+					app.btl_chr_flg [actor] &= -5;
+					actor = app.btl_act_que_tbl [0];
+					app.btl_chr_flg2 [actor] &= -513;
 				}
 				j = 0;
 				while (j < app.btl_chr_max) {
@@ -388,8 +388,8 @@ public partial class gameSystem
 			if ((app.btl_chr_flg [idx] & 2048) != 0 || counterFlg || (app.btl_chr_stat [idx] & 65536) != 0 || (app.btl_chr_flg [idx] & 1048576) != 0 || (app.btl_chr_flg3 [idx] & SYS_KEY_BUTTON_ON) != 0) {
 				// Setting other_flg bit 8 below blocks a second counter in the same action.
 				if ((app.other_flg & 8) == 0 && app.btl_chr_vector [idx] == 0 && (app.btl_chr_stat [idx] & 3328) == 0) {
-					string text;
-					string text2;
+					string ply_msg;
+					string emy_msg;
 					app.skl_combo_num = 0;
 					app.skl_combo_draw_num = 0;
 					app.skl_combo_draw_num_sub = 0;
@@ -433,9 +433,9 @@ public partial class gameSystem
 							num2++;
 						}
 					} else {
-						int num3 = app.btl_act_que_tbl [0];
+						int actor = app.btl_act_que_tbl [0];
 						atk_hit_chk (app, idx, app.btl_act_que_tbl [0], 1);
-						app.nor_atk_hit_flg [num3] = app.attack_hit_flg;
+						app.nor_atk_hit_flg [actor] = app.attack_hit_flg;
 					}
 					app.btlaniTime = 8;
 					app.startbtlaniTime = 8;
@@ -462,11 +462,11 @@ public partial class gameSystem
 						}
 						app.btl_keep_sp = app.btl_chr_sp_write [idx];
 						if (japan) {
-							text = string.Format ("{0}の", get_chr_name (app, app.scr_hensu [269 + idx]));
-							btl_msg_log_set (app, text, "カウンター！", KEY_DIR_6);
+							ply_msg = string.Format ("{0}の", get_chr_name (app, app.scr_hensu [269 + idx]));
+							btl_msg_log_set (app, ply_msg, "カウンター！", KEY_DIR_6);
 						} else {
-							text = string.Format ("{0}: ", get_chr_name (app, app.scr_hensu [269 + idx]));
-							btl_msg_log_set (app, text, "Counter!", KEY_DIR_6);
+							ply_msg = string.Format ("{0}: ", get_chr_name (app, app.scr_hensu [269 + idx]));
+							btl_msg_log_set (app, ply_msg, "Counter!", KEY_DIR_6);
 						}
 						num2 = app.scr_hensu [269 + idx];
 						voice_req (KEY_DIR_MAX + btl_voi_start_tbl [1, chr_voi_idx_get (app, num2) * 2] + srnd (app) % btl_voi_start_tbl [1, chr_voi_idx_get (app, num2) * 2 + 1]);
@@ -483,11 +483,11 @@ public partial class gameSystem
 						num2 = app.btl_act_que_tbl [0] + 1;
 						app.battle_efe_idx = (short)btl_nor_atk_efe_set (app, idx, num2, 0);
 						if (japan) {
-							text2 = string.Format ("{0}の", emy_name_get (app, idx));
-							btl_msg_log_set (app, text2, "カウンター！", KEY_DIR_6);
+							emy_msg = string.Format ("{0}の", emy_name_get (app, idx));
+							btl_msg_log_set (app, emy_msg, "カウンター！", KEY_DIR_6);
 						} else {
-							text2 = string.Format ("{0}: ", emy_name_get (app, idx));
-							btl_msg_log_set (app, text2, "Counter!", KEY_DIR_6);
+							emy_msg = string.Format ("{0}: ", emy_name_get (app, idx));
+							btl_msg_log_set (app, emy_msg, "Counter!", KEY_DIR_6);
 						}
 						num2 = app.btl_emy_no [idx - app.btl_ply_max];
 						app.btl_voi_boss_idx = (sbyte)boss_voi_tbl_idx_get (num2);
@@ -624,15 +624,15 @@ public partial class gameSystem
 	{
 		int i;
 		int top = 0;
-		int num = app.btl_ply_max;
+		int side_cnt = app.btl_ply_max;
 		int idx = srt;
 		if (side != 0) {
 			top = app.btl_ply_max;
-			num = app.btl_chr_max - app.btl_ply_max;
+			side_cnt = app.btl_chr_max - app.btl_ply_max;
 		}
-		for (i = 0; i < num; i++) {
-			if (zen_tag_chk (app, top + (srt + i) % num) != 0) {
-				idx = (srt + i) % num;
+		for (i = 0; i < side_cnt; i++) {
+			if (zen_tag_chk (app, top + (srt + i) % side_cnt) != 0) {
+				idx = (srt + i) % side_cnt;
 				break;
 			}
 		}
