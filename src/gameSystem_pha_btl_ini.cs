@@ -56,7 +56,7 @@ public partial class gameSystem
 
 	private int keep_act_tbl_chk(gameSystem.GameLib app, int mode)
 	{
-		int num = 0;
+		int changed = 0;
 		if (app.btl_auto_flg)
 		{
 			this.act_tbl_copy(app);
@@ -66,7 +66,7 @@ public partial class gameSystem
 		{
 			if (app.keep_act_que_tbl[i, 0] != app.btl_act_que_tbl[i])
 			{
-				num = 1;
+				changed = 1;
 				if (mode == 1)
 				{
 					app.keep_act_que_tbl[i, 1]++;
@@ -80,7 +80,7 @@ public partial class gameSystem
 				}
 			}
 		}
-		return num;
+		return changed;
 	}
 
 	private int keep_act_tbl_idx_get(gameSystem.GameLib app, int dat)
@@ -116,58 +116,58 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// Returns how many levels this award gains. The counter at 746+num3*2 holds experience still
+	/// Returns how many levels this award gains. The counter at 746+chr_no*2 holds experience still
 	/// needed for the next level; num is taken from it, and each pass of the loop adds the next
 	/// level's requirement, so one large award can gain several levels.
 	/// </summary>
 	private int exp_dat_set(gameSystem.GameLib app, int i, int num)
 	{
 		int result = 0;
-		int num2 = 0;
-		int num3 = app.scr_hensu[269 + i];
-		if (this.sint_get2(app, app.scr_hensu, 394 + num3, 1115 + num3) > 0 && (app.btl_chr_flg[i] & 524288) == 0)
+		int lv_cnt = 0;
+		int chr_no = app.scr_hensu[269 + i];
+		if (this.sint_get2(app, app.scr_hensu, 394 + chr_no, 1115 + chr_no) > 0 && (app.btl_chr_flg[i] & 524288) == 0)
 		{
-			this.sint_add(app, app.scr_hensu, 746 + num3 * 2, -num);
-			while (this.sint_get(app, app.scr_hensu, 746 + num3 * 2) <= 0)
+			this.sint_add(app, app.scr_hensu, 746 + chr_no * 2, -num);
+			while (this.sint_get(app, app.scr_hensu, 746 + chr_no * 2) <= 0)
 			{
 				// Stops at level 998 counting pending gains. The leftover counter is set to 0, so
 				// no negative remainder is kept.
-				if (app.scr_hensu[738 + num3] + app.lvup_cnt[0][i] >= 998)
+				if (app.scr_hensu[738 + chr_no] + app.lvup_cnt[0][i] >= 998)
 				{
-					this.sint_set(app, app.scr_hensu, 746 + num3 * 2, 0);
+					this.sint_set(app, app.scr_hensu, 746 + chr_no * 2, 0);
 					break;
 				}
 				else
 				{
 					app.lvup_cnt[0][i] += 1;
-					if (app.scr_hensu[738 + num3] + app.lvup_cnt[0][i] < 98)
+					if (app.scr_hensu[738 + chr_no] + app.lvup_cnt[0][i] < 98)
 					{
-						this.sint_add(app, app.scr_hensu, 746 + num3 * 2, this.ply_next_lv[app.scr_hensu[738 + num3] + app.lvup_cnt[0][i]]);
+						this.sint_add(app, app.scr_hensu, 746 + chr_no * 2, this.ply_next_lv[app.scr_hensu[738 + chr_no] + app.lvup_cnt[0][i]]);
 					}
 					else
 					{
 						// At level 98 and above, the requirement comes from ply_next_lv2 in steps
 						// of 100 levels, clamped to the table. For example, level 250 gives
 						// (250-99)/100 = 1.
-						int num4 = (app.scr_hensu[738 + num3] + app.lvup_cnt[0][i] - 99) / 100;
-						if (num4 < 0)
+						int lv2_idx = (app.scr_hensu[738 + chr_no] + app.lvup_cnt[0][i] - 99) / 100;
+						if (lv2_idx < 0)
 						{
-							num4 = 0;
+							lv2_idx = 0;
 						}
-						else if (num4 >= this.ply_next_lv2.Length)
+						else if (lv2_idx >= this.ply_next_lv2.Length)
 						{
-							num4 = this.ply_next_lv2.Length - 1;
+							lv2_idx = this.ply_next_lv2.Length - 1;
 						}
-						this.sint_add(app, app.scr_hensu, 746 + num3 * 2, this.ply_next_lv2[num4]);
+						this.sint_add(app, app.scr_hensu, 746 + chr_no * 2, this.ply_next_lv2[lv2_idx]);
 					}
-					result = ++num2;
+					result = ++lv_cnt;
 				}
 			}
-			this.sint_add(app, app.scr_hensu, 808 + num3 * 2, num);
+			this.sint_add(app, app.scr_hensu, 808 + chr_no * 2, num);
 			// Total experience is capped at 999999999.
-			if (this.sint_get(app, app.scr_hensu, 808 + num3 * 2) > 999999999)
+			if (this.sint_get(app, app.scr_hensu, 808 + chr_no * 2) > 999999999)
 			{
-				this.sint_set(app, app.scr_hensu, 808 + num3 * 2, 999999999);
+				this.sint_set(app, app.scr_hensu, 808 + chr_no * 2, 999999999);
 			}
 		}
 		return result;
@@ -239,24 +239,24 @@ public partial class gameSystem
 					this.GSYS.fbx_data_read(61 + i, "cha/S");
 					this.GSYS.obj_parent_set(0 + i, 61 + i, "shadow");
 				}
-				int num = this.get_wep_soubi_max(app);
-				for (int j = 0; j < num; j++)
+				int soubi_max = this.get_wep_soubi_max(app);
+				for (int j = 0; j < soubi_max; j++)
 				{
-					int num2 = this.get_chr_wep_item_no(app, i, j);
+					int item_no = this.get_chr_wep_item_no(app, i, j);
 					// Only item numbers from 115 have weapon model data. wep_fbx_tex_tbl holds two
 					// entries per item, the model texture and the "p" texture.
-					if (num2 >= 115)
+					if (item_no >= 115)
 					{
-						string mode = "wepon/w0" + this.item_dat_tbl[num2][1] + "_" + (int)this.wep_fbx_tex_tbl[(num2 - 115) * 2];
+						string mode = "wepon/w0" + this.item_dat_tbl[item_no][1] + "_" + (int)this.wep_fbx_tex_tbl[(item_no - 115) * 2];
 						this.GSYS.fbx_data_read(14 + i, mode);
 						this.makeTexture_png_sub(14 + i, 114 + i + j * 8, string.Concat(new object[]
 						{
 							"wepon/w0",
-							this.item_dat_tbl[num2][1],
+							this.item_dat_tbl[item_no][1],
 							"_",
-							(int)this.wep_fbx_tex_tbl[(num2 - 115) * 2],
+							(int)this.wep_fbx_tex_tbl[(item_no - 115) * 2],
 							"p",
-							(int)this.wep_fbx_tex_tbl[(num2 - 115) * 2 + 1]
+							(int)this.wep_fbx_tex_tbl[(item_no - 115) * 2 + 1]
 						}), 0, 1, 0);
 					}
 				}
@@ -312,7 +312,7 @@ public partial class gameSystem
 		{
 			app.sftKeyChg2 = 0;
 		}
-		int num;
+		int field;
 		// A negative scr_btl_field means the backdrop is chosen from the terrain. A set field is
 		// used once and then cleared to -1.
 		if (app.scr_btl_field < 0)
@@ -321,44 +321,44 @@ public partial class gameSystem
 			{
 				// The map tile under the player, at 60 units per tile. The low 16 bits of the tile
 				// value give its type.
-				int num2 = app.gchr_x[app.plyIdx] / 60;
-				int num3 = app.gchr_y[app.plyIdx] / 60;
-				int num4 = app.map_data_put[num2][num3] & 65535;
+				int tile_x = app.gchr_x[app.plyIdx] / 60;
+				int tile_y = app.gchr_y[app.plyIdx] / 60;
+				int tile = app.map_data_put[tile_x][tile_y] & 65535;
 				if (app.scr_flg[gameSystem.KEY_DIR_23] == 1)
 				{
-					num = 2;
+					field = 2;
 				}
-				else if ((num4 >= 11 && num4 <= gameSystem.KEY_DIR_2) || (num4 >= gameSystem.KEY_DIR_14 && num4 <= gameSystem.KEY_DIR_19) || (num4 >= gameSystem.KEY_DIR_31 && num4 <= gameSystem.KEY_DIR_MOVE) || (num4 >= 65 && num4 <= 66) || (num4 >= 82 && num4 <= 83))
+				else if ((tile >= 11 && tile <= gameSystem.KEY_DIR_2) || (tile >= gameSystem.KEY_DIR_14 && tile <= gameSystem.KEY_DIR_19) || (tile >= gameSystem.KEY_DIR_31 && tile <= gameSystem.KEY_DIR_MOVE) || (tile >= 65 && tile <= 66) || (tile >= 82 && tile <= 83))
 				{
-					num = 1;
+					field = 1;
 				}
 				else
 				{
-					num = 0;
+					field = 0;
 				}
 			}
 			else
 			{
-				num = this.btl_map_num_set(app, app.scr_hensu[299] - 3);
+				field = this.btl_map_num_set(app, app.scr_hensu[299] - 3);
 				if (app.scr_flg[gameSystem.KEY_DIR_23] != 0 && app.scr_hensu[299] == gameSystem.KEY_DIR_5)
 				{
-					num = 3;
+					field = 3;
 				}
 			}
 		}
 		else
 		{
-			num = 0 + app.scr_btl_field;
+			field = 0 + app.scr_btl_field;
 			app.scr_btl_field = -1;
 		}
-		app.keep_btl_field = (short)num;
+		app.keep_btl_field = (short)field;
 		// On a retry, the backdrop and light direction stay as they were.
 		if (app.btl_retry_flg == 0)
 		{
 			this.btl_chr_img_init(app);
 			this.btl_voi_all_release();
-			this.btl_map_png_set(app, num);
-			app.light_obj.transform.rotation = UnityEngine.Quaternion.Euler(new Vector3((float)this.btl_light_rotate_tbl[num][0], (float)this.btl_light_rotate_tbl[num][1], (float)this.btl_light_rotate_tbl[num][2]));
+			this.btl_map_png_set(app, field);
+			app.light_obj.transform.rotation = UnityEngine.Quaternion.Euler(new Vector3((float)this.btl_light_rotate_tbl[field][0], (float)this.btl_light_rotate_tbl[field][1], (float)this.btl_light_rotate_tbl[field][2]));
 		}
 		app.gamPha = gameSystem.KEY_DIR_ANA_ALL3;
 		this.draw_now_loading(app, app.sysTim, this.icade_col_par_get());
