@@ -733,7 +733,7 @@ public partial class gameSystem
         int al_num;
 
         // This is read before plyIdx changes, so it indexes with the outgoing lead.
-        int num = app.scr_hensu[269 + app.plyIdx];
+        int old_chr = app.scr_hensu[269 + app.plyIdx];
 
         if (app.scr_hensu[305] == 0)
         {
@@ -751,9 +751,9 @@ public partial class gameSystem
             // the shifted bits.
             app.scr_hensu[1464 + app.plyIdx] = (short)((app.scr_hensu[299] & 63) << 2 | (int)app.scr_hensu[300]);
 
-            if ((num >= 0) && (num < 2))
+            if ((old_chr >= 0) && (old_chr < 2))
             {
-                app.scr_hensu[1452 + num] = app.gchr_hp[app.plyIdx];
+                app.scr_hensu[1452 + old_chr] = app.gchr_hp[app.plyIdx];
             }
 
             app.scr_hensu[1448 + app.plyIdx] = app.gchr_object_x[app.plyIdx];
