@@ -323,29 +323,29 @@ public partial class gameSystem
         {
             int floor = app.map_floor_num_flo;
             int nameIdx = app.map_floor_num_nam;
-            string text;
+            string name_str;
             if (japan)
             {
-                text = gameSystem.map_str[nameIdx];
+                name_str = gameSystem.map_str[nameIdx];
             }
             else
             {
-                text = gameSystem.e_map_str[nameIdx];
+                name_str = gameSystem.e_map_str[nameIdx];
             }
             if (floor > 0)
             {
-                text = text + " : " + floor + "F";
+                name_str = name_str + " : " + floor + "F";
             }
             else
             {
                 // Negative floors are basements: -2 shows as "B2F".
                 floor *= -1;
-                text = text + " : B" + floor + "F";
+                name_str = name_str + " : B" + floor + "F";
             }
             // The shared 2D offset is zeroed, so the banner is placed in plain screen coordinates.
             shared_data.sys_2d_ofs_x = 0;
             shared_data.sys_2d_ofs_y = 0;
-            int width = this.get_str_width(text) + KEY_DIR_18;
+            int width = this.get_str_width(name_str) + KEY_DIR_18;
             int height = KEY_DIR_26;
             int px = (this.screen_width - width) / 2;
             int py = gameSystem.cock_draw_alpha - 100;
@@ -362,7 +362,7 @@ public partial class gameSystem
             srcY = srcH;
             this.SprReqSub(shared_data.sys_tex_font[2], px + width - srcW / 2, py, srcX / 1, srcY / 1, srcW / 1, srcH / 1, 0, 0, 100, 100, 0, -1, 0, 100, 100);
             this.__setColor(app, 16777215);
-            this.drawString_sub(app, text, px + width / 2, py + 4, 1);
+            this.drawString_sub(app, name_str, px + width / 2, py + 4, 1);
         }
     }
 
