@@ -48,24 +48,24 @@ public partial class gameSystem
 	/// </summary>
 	private void bup_set(gameSystem.GameLib app, int num, int pos)
 	{
-		int num3 = 0;
+		int ofs_x = 0;
 		app.map_rewrite_flg = 1;
 		if (num != 0)
 		{
-			int num6 = num - 1;
-			int num7 = app.bupNum[pos];
+			int row = num - 1;
+			int old_num = app.bupNum[pos];
 			if (num < 10)
 			{
-				app.bupNum[pos] = (sbyte)(bup_num_tbl[num6][0]);
-				app.bupChr[pos] = (sbyte)(bup_num_tbl[num6][2]);
-				num3 = bup_num_tbl[num6][3];
+				app.bupNum[pos] = (sbyte)(bup_num_tbl[row][0]);
+				app.bupChr[pos] = (sbyte)(bup_num_tbl[row][2]);
+				ofs_x = bup_num_tbl[row][3];
 				app.bup_active_pos = (short)(pos);
 			}
 			else
 			{
 				app.bupNum[pos] = (sbyte)(bup_num_tbl[9][0]);
 				app.bupChr[pos] = (sbyte)(bup_num_tbl[9][2]);
-				num3 = bup_num_tbl[9][3];
+				ofs_x = bup_num_tbl[9][3];
 				app.bup_active_pos = -1;
 			}
 			if (app.bupImg[pos] != num)
@@ -74,7 +74,7 @@ public partial class gameSystem
 				{
 					// Artwork is reloaded only when the table entry changes, so the same character
 					// with a different num keeps its loaded image.
-					if (num7 != app.bupNum[pos])
+					if (old_num != app.bupNum[pos])
 					{
 						image_delete(app, 4 + pos);
 						if (num <= 1)
@@ -130,7 +130,7 @@ public partial class gameSystem
 				// Each all_ptn entry is 4 values, with width at index 2 and height at index 3. The
 				// portrait is centred on the slot's base X and bottom-aligned at 640 plus
 				// screen_ofy.
-				app.bupPosX[pos] = (short)(this.bup_pos_tbl[pos] - (app.all_ptn[app.bupNum[pos] * 4 + 2] / 2 & 65535) + num3);
+				app.bupPosX[pos] = (short)(this.bup_pos_tbl[pos] - (app.all_ptn[app.bupNum[pos] * 4 + 2] / 2 & 65535) + ofs_x);
 				app.bupPosY[pos] = (short)(640 + this.screen_ofy - (app.all_ptn[app.bupNum[pos] * 4 + 3] & 65535));
 			}
 			else
