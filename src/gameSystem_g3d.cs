@@ -276,26 +276,26 @@ public partial class gameSystem
 
     void g3d_col_set_chr_sub(GameLib app, int chr_idx, float r, float g, float b, float a, int max_ofs, int hako_idx)
     {
-        int num, num2;
+        int cobj, sub_cobj;
 
         float alpha_old = a;
 
 
         if (chr_idx < app.btl_ply_max + max_ofs)
         {
-            num = 0 + app.scr_hensu[269 + chr_idx];				// PC
-            g3d_col_set(num, new Color(btl_chr_amb_light_col_tbl[app.keep_btl_field][0] * r, btl_chr_amb_light_col_tbl[app.keep_btl_field][1] * g, btl_chr_amb_light_col_tbl[app.keep_btl_field][2] * b, btl_chr_amb_light_col_tbl[app.keep_btl_field][3] * a));
+            cobj = 0 + app.scr_hensu[269 + chr_idx];				// PC
+            g3d_col_set(cobj, new Color(btl_chr_amb_light_col_tbl[app.keep_btl_field][0] * r, btl_chr_amb_light_col_tbl[app.keep_btl_field][1] * g, btl_chr_amb_light_col_tbl[app.keep_btl_field][2] * b, btl_chr_amb_light_col_tbl[app.keep_btl_field][3] * a));
 
             if (GSYS.cobj_data_obj[14 + app.scr_hensu[269 + chr_idx] + (app.btl_chr_now_wep_idx[chr_idx] * 8)] != null)
             {
-                num2 = 14 + app.scr_hensu[269 + chr_idx] + (app.btl_chr_now_wep_idx[chr_idx] * 8);
-                g3d_col_set(num2, new Color(btl_chr_amb_light_col_tbl[app.keep_btl_field][0] * r, btl_chr_amb_light_col_tbl[app.keep_btl_field][1] * g, btl_chr_amb_light_col_tbl[app.keep_btl_field][2] * b, btl_chr_amb_light_col_tbl[app.keep_btl_field][3] * a));
+                sub_cobj = 14 + app.scr_hensu[269 + chr_idx] + (app.btl_chr_now_wep_idx[chr_idx] * 8);
+                g3d_col_set(sub_cobj, new Color(btl_chr_amb_light_col_tbl[app.keep_btl_field][0] * r, btl_chr_amb_light_col_tbl[app.keep_btl_field][1] * g, btl_chr_amb_light_col_tbl[app.keep_btl_field][2] * b, btl_chr_amb_light_col_tbl[app.keep_btl_field][3] * a));
             }
         }
         else
         {
-            num = 8 + chr_idx - app.btl_ply_max;				// 敵
-            g3d_col_set(num, new Color(btl_chr_amb_light_col_tbl[app.keep_btl_field][0] * r, btl_chr_amb_light_col_tbl[app.keep_btl_field][1] * g, btl_chr_amb_light_col_tbl[app.keep_btl_field][2] * b, btl_chr_amb_light_col_tbl[app.keep_btl_field][3] * a));
+            cobj = 8 + chr_idx - app.btl_ply_max;				// 敵
+            g3d_col_set(cobj, new Color(btl_chr_amb_light_col_tbl[app.keep_btl_field][0] * r, btl_chr_amb_light_col_tbl[app.keep_btl_field][1] * g, btl_chr_amb_light_col_tbl[app.keep_btl_field][2] * b, btl_chr_amb_light_col_tbl[app.keep_btl_field][3] * a));
         }
 
 
@@ -307,19 +307,19 @@ public partial class gameSystem
         {
             if (chr_idx < app.btl_ply_max + max_ofs)
             {
-                num2 = 61 + app.scr_hensu[269 + chr_idx];
+                sub_cobj = 61 + app.scr_hensu[269 + chr_idx];
             }
             else
             {
-                num2 = 69 + chr_idx - app.btl_ply_max;
+                sub_cobj = 69 + chr_idx - app.btl_ply_max;
             }
             if ((app.btl_chr_flg2[chr_idx] & SYS_KEY_BUTTON_MOVE_END) != 0 && (app.btl_chr_flg2[chr_idx] & unchecked((int)(0x80000000))) == 0)
             {
-                g3d_col_set(num2, new Color(1, 1, 1, 0));
+                g3d_col_set(sub_cobj, new Color(1, 1, 1, 0));
             }
             else
             {
-                g3d_col_set(num2, new Color(1, 1, 1, a * 0.7f));
+                g3d_col_set(sub_cobj, new Color(1, 1, 1, a * 0.7f));
             }
         }
 
@@ -330,11 +330,11 @@ public partial class gameSystem
             {
                 if (alpha_old == 0)
                 {
-                    if (GSYS.cobj_data_obj[num] != null)
+                    if (GSYS.cobj_data_obj[cobj] != null)
                     {
-                        Vector3 temp = GSYS.cobj_data_obj[num].transform.position;
+                        Vector3 temp = GSYS.cobj_data_obj[cobj].transform.position;
                         temp.y = -7f;
-                        GSYS.cobj_data_obj[num].transform.position = temp;
+                        GSYS.cobj_data_obj[cobj].transform.position = temp;
                     }
 
                 }
@@ -342,9 +342,9 @@ public partial class gameSystem
                 {
                     if ((app.btl_chr_alpha_now[chr_idx] == 0) && (alpha_old != 0))
                     {
-                        if (GSYS.cobj_data_obj[num] != null)
+                        if (GSYS.cobj_data_obj[cobj] != null)
                         {
-                            Vector3 temp = GSYS.cobj_data_obj[num].transform.position;
+                            Vector3 temp = GSYS.cobj_data_obj[cobj].transform.position;
                             if (chr_idx < app.btl_ply_max)
                             {
                                 temp.y = 0;
@@ -353,7 +353,7 @@ public partial class gameSystem
                             {
                                 temp.y = emy_pos_get(app, chr_idx, app.btl_chr_area[chr_idx] - 4, 1);
                             }
-                            GSYS.cobj_data_obj[num].transform.position = temp;
+                            GSYS.cobj_data_obj[cobj].transform.position = temp;
                         }
                     }
                 }
@@ -364,11 +364,11 @@ public partial class gameSystem
         {
             if (alpha_old == 0)
             {
-                if (GSYS.cobj_data_obj[num] != null)
+                if (GSYS.cobj_data_obj[cobj] != null)
                 {
-                    Vector3 temp = GSYS.cobj_data_obj[num].transform.position;
+                    Vector3 temp = GSYS.cobj_data_obj[cobj].transform.position;
                     temp.y = -7f;
-                    GSYS.cobj_data_obj[num].transform.position = temp;
+                    GSYS.cobj_data_obj[cobj].transform.position = temp;
                 }
 
             }
@@ -376,11 +376,11 @@ public partial class gameSystem
             {
                 if ((app.btl_chr_alpha_now[hako_idx] == 0) && (alpha_old != 0))
                 {
-                    if (GSYS.cobj_data_obj[num] != null)
+                    if (GSYS.cobj_data_obj[cobj] != null)
                     {
-                        Vector3 temp = GSYS.cobj_data_obj[num].transform.position;
+                        Vector3 temp = GSYS.cobj_data_obj[cobj].transform.position;
                         temp.y = emy_pos_get(app, hako_idx, app.btl_chr_area[hako_idx] - 4, 1);
-                        GSYS.cobj_data_obj[num].transform.position = temp;
+                        GSYS.cobj_data_obj[cobj].transform.position = temp;
                     }
                 }
             }
