@@ -102,8 +102,8 @@ partial class gameSystem {
 				// When atrWlk[11] is 0, the bound falls back to atrWlk[10] and then atrWlk[9], so
 				// the hedge band ends at the highest non-zero one.
 				if(hedge_max == 0) {
-					for(int num1 = 10; (hedge_max == 0 && num1 > 8); num1--) {
-						hedge_max = app.atrWlk[num1];
+					for(int atr_idx = 10; (hedge_max == 0 && atr_idx > 8); atr_idx--) {
+						hedge_max = app.atrWlk[atr_idx];
 					}
 				}
 				if(status <= hedge_max && app.atrCnt_hedge_hit > 0) {//行き止まり
