@@ -767,7 +767,6 @@ public partial class gameSystem
     /// </summary>
     private int btl_skl_act_cha_get(GameLib app)
     {
-        int num = app.btl_act_que_tbl[0];
-        return num;
+        return app.btl_act_que_tbl[0];
     }
 }
