@@ -135,7 +135,6 @@ public partial class gameSystem
 		string fname ;
 		int  i, j;
 		int	 pos ;
-		int	 num ;
 		
 		// set1_022 layout: two little-endian 16-bit header values, then val3 little-endian 32-bit
 		// values per monster, starting at byte 4.
@@ -749,16 +748,16 @@ public partial class gameSystem
 	/// </summary>
 	private void nor_atk_act_set( GameLib app , int idx , int wait)
 	{
-		int     i , num;
+		int     i , item_no;
 		int		ani_no = 13;
 		UnityEngine.AnimationState astate ;
 		float	speed = 2;
 		
 		if( idx < app.btl_ply_max ) {
-			num = get_chr_wep_item_no( app , app.scr_hensu[ 269 + idx ] , app.use_wep_idx );
-			if ( num != -1 ) {
+			item_no = get_chr_wep_item_no( app , app.scr_hensu[ 269 + idx ] , app.use_wep_idx );
+			if ( item_no != -1 ) {
 				// Attack animation is 13 plus the weapon type, or 17 when unarmed.
-				ani_no = 13 + item_dat_tbl[ num ][ 1 ];
+				ani_no = 13 + item_dat_tbl[ item_no ][ 1 ];
 			}
 			else {
 				ani_no = 17;
