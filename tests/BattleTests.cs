@@ -8,7 +8,7 @@ using Xunit;
 
 public class BattleTests
 {
-	const string Forest = "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + "key RightArrow 56\n";
+	const string Forest = Game.ToTitleAgain + Game.ToField + "key RightArrow 56\n";
 	// One command of the hero: the ring, the skill, its target, and the go.
 	const string Command = "key A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\ntap 840 580\nwait 700\n";
 	// From the forest to the goblin's battle, and the tap that closes the formation chart of the

@@ -5,7 +5,7 @@ public class EndingTests
 {
 	// From the forest's arrival the traveller stands three cells down: his message asks whether the
 	// journey ends, and yes starts the ending scroll, then the clear-save notice.
-	const string ToEnding = "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + "key RightArrow 56\nwait 150\n"
+	const string ToEnding = Game.ToTitleAgain + Game.ToField + "key RightArrow 56\nwait 150\n"
 		+ "key DownArrow 8\nwait 20\nkey A\nwait 120\nkey A\nwait 60\nkey A\nwait 60\nkey A\nwait 60\nkey A\nwait 250\nshow\nwait 800\nshow\n";
 
 	[Fact]
@@ -29,7 +29,7 @@ public class EndingTests
 		Assert.Contains("380,170 ◆", screens[3]);
 		Assert.Contains("420,203 旅立ちの丘", screens[3]);
 		Assert.Contains("データ．１にセーブしました", screens[3]);
-		string output = Game.Run(save, "wait 150\ntap 480 300\nwait 30\ntap 800 440\nwait 10\ntap 800 440\nwait 30\nkey A\nwait 20\nkey A\nwait 30\nkey A\nwait 300\n"
+		string output = Game.Run(save, Game.ToTitleAgain + "tap 800 440\nwait 10\ntap 800 440\nwait 30\nkey A\nwait 20\nkey A\nwait 30\nkey A\nwait 300\n"
 			+ "key UpArrow 28\nwait 20\nkey LeftArrow 70\nwait 30\nshow\n");
 		Assert.Contains("はじまりの村", output);
 	}

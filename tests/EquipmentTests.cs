@@ -9,7 +9,7 @@ public class EquipmentTests
 	// the start map (the player on cell 5, 7), the steps, and the screens they show.
 	static string[] Run(string steps)
 	{
-		return Game.Run(Game.Seeded(), "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + steps).Split("--- screen");
+		return Game.Run(Game.Seeded(), Game.ToTitleAgain + Game.ToField + steps).Split("--- screen");
 	}
 
 	const string Buy = "key A\nwait 30\nkey A\nwait 30\nkey LeftArrow\nwait 10\nkey A\nwait 30\n";

@@ -68,7 +68,7 @@ public class FieldTests
 		string pad = Game.NewSave();
 		Game.Run(pad, Game.ToTitle);
 		Game.ControlType(pad, 2);
-		Game.Run(pad, "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + "tap 210 440\nwait 5\ntap 210 440\nwait 5\ntap 210 440\nwait 20\n");
+		Game.Run(pad, Game.ToTitleAgain + Game.ToField + "tap 210 440\nwait 5\ntap 210 440\nwait 5\ntap 210 440\nwait 20\n");
 		Assert.True(Var(pad, 294) > 300);
 		Assert.Equal(420, Var(pad, 295));
 	}
@@ -82,7 +82,7 @@ public class FieldTests
 		string save = Game.NewSave();
 		Game.Run(save, Game.ToTitle);
 		Game.ControlType(save, 2);
-		Game.Run(save, "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + "tap 210 440\nwait 20\ntap 910 620\nwait 30\n"
+		Game.Run(save, Game.ToTitleAgain + Game.ToField + "tap 210 440\nwait 20\ntap 910 620\nwait 30\n"
 			+ "tap 300 200\nwait 120\nkey UpArrow 1\nwait 20\n");
 		Assert.Equal(240, Var(save, 295));
 	}

@@ -4,9 +4,12 @@ using System.IO;
 
 static class Game
 {
+	// Start-up on a save folder started before: the logo, and a tap on the title.
+	public const string ToTitleAgain = "wait 150\ntap 480 300\nwait 30\n";
+
 	// Start-up up to the title on a fresh save folder: the notice, the analytics question, the
 	// download to internal memory, the logo, and a tap on the title.
-	public const string ToTitle = "wait 200\ntap 480 320\nwait 20\ntap 480 490\nwait 30\ntap 480 330\nwait 60\ntap 480 410\nwait 150\ntap 480 300\nwait 30\n";
+	public const string ToTitle = "wait 200\ntap 480 320\nwait 20\ntap 480 490\nwait 30\ntap 480 330\nwait 60\ntap 480 410\n" + ToTitleAgain;
 
 	// From the title to the start map: NEW GAME, NORMAL, the prologue hurried by holding select, and
 	// the first arrival's message closed. The player stands on cell (5, 7).

@@ -61,7 +61,7 @@ public class HelpOptionTests
 		Assert.Equal(1, sys[6]);
 		Assert.Equal(new byte[] { 40, 60, 80 }, new[] { sys[2], sys[26], sys[27] });
 		Assert.Equal(1, sys[48]);   // the analytics answer (no) changed
-		Assert.Contains("630,261 速い", Game.Run(save, "wait 150\ntap 480 300\nwait 30\n" + ToOptions));
+		Assert.Contains("630,261 速い", Game.Run(save, Game.ToTitleAgain + ToOptions));
 	}
 
 	// The field's options (the main menu's system, its fourth entry), where the difficulty can be changed:

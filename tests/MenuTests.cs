@@ -10,7 +10,7 @@ public class MenuTests
 	// again up to the start map (the player on cell 5, 7).
 	static string Field(string steps, uint s = 1, string save = null)
 	{
-		return Game.Run(save ?? Game.Seeded(s), "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + steps);
+		return Game.Run(save ?? Game.Seeded(s), Game.ToTitleAgain + Game.ToField + steps);
 	}
 
 	// A tap on the field's menu button (at the right edge) opens the menu: the money and time box
@@ -140,7 +140,7 @@ public class MenuTests
 		string save = Game.NewSave();
 		Game.Run(save, Game.ToTitle);
 		const string Strategy = "key Menu\nwait 20\nkey DownArrow\nwait 10\nkey RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey A\nwait 30\n";
-		string[] screens = Game.Run(save, "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + Strategy
+		string[] screens = Game.Run(save, Game.ToTitleAgain + Game.ToField + Strategy
 			+ "key A\nwait 30\nkey A\nwait 30\nshow\nkey RightArrow\nwait 10\nkey A\nwait 30\nshow\nkey Menu\nwait 20\n"
 			+ "key RightArrow\nwait 10\nkey A\nwait 30\nkey DownArrow\nwait 10\nshow\nkey A\nwait 30\nkey DownArrow\nwait 10\nkey A\nwait 30\nshow\n"
 			+ "key Menu\nwait 20\nkey Menu\nwait 20\nkey Menu\nwait 30\nkey DownArrow 8\nwait 30\n").Split("--- screen");

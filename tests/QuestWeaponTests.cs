@@ -10,7 +10,7 @@ public class QuestWeaponTests
 	// the start map (the player on cell 5, 7), the steps, and the screens they show.
 	static string[] Run(string steps, uint s = 1)
 	{
-		return Game.Run(Game.Seeded(s), "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + steps).Split("--- screen");
+		return Game.Run(Game.Seeded(s), Game.ToTitleAgain + Game.ToField + steps).Split("--- screen");
 	}
 
 	// From the start to the forest's arrival (2, 5), then two cells up.

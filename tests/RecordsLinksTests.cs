@@ -19,7 +19,7 @@ public class RecordsLinksTests
 		byte[] gc = new byte[16];
 		gc[2] = 0x40;
 		File.WriteAllBytes(Path.Combine(save, "gc_save"), gc);
-		string[] screens = Game.Run(save, "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + Records + "show\ntap 828 47\nwait 20\nshow\ntap 480 62\nwait 30\n").Split("--- screen");
+		string[] screens = Game.Run(save, Game.ToTitleAgain + Game.ToField + Records + "show\ntap 828 47\nwait 20\nshow\ntap 480 62\nwait 30\n").Split("--- screen");
 		Assert.Contains("156,140 歩いた歩数", screens[1]);
 		Assert.Contains("156,520 最深到達階", screens[1]);
 		Assert.DoesNotContain("ログアウト", screens[1]);
@@ -36,7 +36,7 @@ public class RecordsLinksTests
 		string save = Game.NewSave();
 		Game.Run(save, Game.ToTitle);
 		File.WriteAllBytes(Path.Combine(save, "gc_save"), new byte[0]);
-		string output = Game.Run(save, "wait 150\ntap 480 300\nwait 30\nshow\n");
+		string output = Game.Run(save, Game.ToTitleAgain + "show\n");
 		Assert.DoesNotContain("error:", output);
 		Assert.Contains("384,431 ＮＥＷ　ＧＡＭＥ", output);
 	}
@@ -52,7 +52,7 @@ public class RecordsLinksTests
 		string output = Game.Run(save, Game.ToTitle + "tap 800 560\nwait 30\ntap 800 560\nwait 30\nshow\ntap 480 360\nwait 30\ntap 840 25\nwait 30\ntap 94 27\nwait 60\n");
 		Assert.Contains("レビューを書く", output);
 		Assert.Contains("open url: market://details?id=example.maker.rpg\nopen url: YOUR_APP_ID\nopen url: http://www.facebook.com/", output);
-		output = Game.Run(save, "wait 150\ntap 480 300\nwait 30\ntap 480 560\nwait 30\ntap 480 560\nwait 30\nkey RightArrow\nwait 20\nkey RightArrow\nwait 20\n"
+		output = Game.Run(save, Game.ToTitleAgain + "tap 480 560\nwait 30\ntap 480 560\nwait 30\nkey RightArrow\nwait 20\nkey RightArrow\nwait 20\n"
 			+ "tap 654 573\nwait 10\ntap 654 573\nwait 10\nshow\nback\nwait 30\n" + Game.ToField + "key Menu\nwait 30\nkey UpArrow\nwait 10\nkey A\nwait 30\nshow\nkey RightArrow\nwait 10\nkey A\nwait 30\n");
 		string[] screens = output.Split("--- screen");
 		Assert.Contains("630,561 ＯＮ\n108,563 ツイッター連携", screens[1]);

@@ -11,8 +11,6 @@ public class SaveLoadTests
 	const string SystemMenu = "key Menu\nwait 30\nkey DownArrow\nwait 10\nkey RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey A\nwait 30\n";
 	// Save, data slot 1, yes.
 	const string SaveSlot1 = SystemMenu + "key A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\n";
-	// A second start on the same save folder, up to the title's buttons.
-	const string Restart = "wait 150\ntap 480 300\nwait 30\n";
 
 	static string Last(string output)
 	{
@@ -30,7 +28,7 @@ public class SaveLoadTests
 		// Without the quick save the title's cursor starts on LOAD GAME; the loaded game writes a
 		// new quick save where it puts the hero.
 		File.Delete(Path.Combine(save, "savedata5"));
-		output = Game.Run(save, Restart + "tap 800 440\nwait 60\nkey A\nwait 10\nkey A\nwait 30\nshow\nkey A\nwait 60\n");
+		output = Game.Run(save, Game.ToTitleAgain + "tap 800 440\nwait 60\nkey A\nwait 10\nkey A\nwait 30\nshow\nkey A\nwait 60\n");
 		Assert.Contains("データ．１をロードしますか？", output);
 		Assert.Contains("東の森", Last(output));
 		Assert.Equal(new[] { 18, 120, 300 }, Game.Place(save, 5));
@@ -42,7 +40,7 @@ public class SaveLoadTests
 		string save = Game.NewSave();
 		Game.Run(save, Game.ToTitle + Game.ToField + ToForest);
 		Assert.Equal(new[] { 18, 120, 300 }, Game.Place(save, 5));
-		string output = Game.Run(save, Restart + "show\ntap 160 440\nwait 60\n");
+		string output = Game.Run(save, Game.ToTitleAgain + "show\ntap 160 440\nwait 60\n");
 		Assert.Contains("ＣＯＮＴＩＮＵＥ", output);
 		Assert.Contains("東の森", Last(output));
 	}
@@ -53,7 +51,7 @@ public class SaveLoadTests
 	{
 		string save = Game.NewSave();
 		Game.Run(save, Game.ToTitle + Game.ToField + "key LeftArrow 4\nwait 30\ntap 500 140\nwait 90\n");
-		string output = Game.Run(save, Restart + "tap 160 440\nwait 60\nkey UpArrow 1\nwait 10\nkey A\nwait 60\nshow\n");
+		string output = Game.Run(save, Game.ToTitleAgain + "tap 160 440\nwait 60\nkey UpArrow 1\nwait 10\nkey A\nwait 60\nshow\n");
 		Assert.Contains("村人「やあ、旅の人。", output);
 	}
 

@@ -32,7 +32,7 @@ public class ShopTests
 
 	// The fairy at (4, 2), then her shop's first notice closed (OK), and an entry of the shop's top
 	// list tapped twice (0 items, 1 the lottery, 2 points, 3 restoring them).
-	const string ToGsp = "wait 150\ntap 480 300\nwait 30\n" + Game.ToField
+	const string ToGsp = Game.ToTitleAgain + Game.ToField
 		+ "key UpArrow 16\nwait 10\nkey LeftArrow 4\nwait 10\nkey UpArrow 1\nwait 10\nkey A\nwait 120\nkey A\nwait 60\ntap 480 460\nwait 30\n";
 	static string Entry(int i) => "tap 480 " + (170 + 116 * i) + "\nwait 10\ntap 480 " + (170 + 116 * i) + "\nwait 30\n";
 
@@ -82,7 +82,7 @@ public class ShopTests
 	[Fact]
 	public void TheLotteryTakesAnEggForAWeapon()
 	{
-		const string Menu = "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + "key Menu\nwait 20\nkey DownArrow\nwait 10\n"
+		const string Menu = Game.ToTitleAgain + Game.ToField + "key Menu\nwait 20\nkey DownArrow\nwait 10\n"
 			+ "key RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey RightArrow\nwait 10\nkey A\nwait 30\ntap 480 460\nwait 30\n";
 		const string SaveToSlot1 = "key A\nwait 60\nkey A\nwait 60\nshow\ntap 480 320\nwait 120\n";
 		string egg = Entry(0) + "key A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\nkey A\nwait 30\nkey LeftArrow\nwait 10\nkey A\nwait 30\nkey A\nwait 30\n"
@@ -163,7 +163,7 @@ public class ShopTests
 		const string Clerk = "key UpArrow 1\nwait 10\nkey A\nwait 120\nkey A\nwait 60\n";
 		static string Round(int taps) => "key A\nwait 150\ntap 480 320\nwait 30\ntap 880 174\nwait 400\n"
 			+ string.Concat(System.Linq.Enumerable.Repeat("tap 480 320\nwait 60\n", taps)) + "show\n";
-		string output = Game.Run(Game.Seeded(), "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + "key UpArrow 16\nwait 10\nkey RightArrow 4\nwait 10\n"
+		string output = Game.Run(Game.Seeded(), Game.ToTitleAgain + Game.ToField + "key UpArrow 16\nwait 10\nkey RightArrow 4\nwait 10\n"
 			+ Clerk + "show\nback\nwait 90\nshow\nkey A\nwait 30\n" + Clerk + "key A\nwait 30\nshow\nkey A\nwait 30\nkey LeftArrow\nwait 10\nkey A\nwait 60\nshow\n"
 			+ Round(1) + Round(2) + Round(2) + Round(1) + "key A\nwait 60\nshow\n");
 		string[] screens = output.Split("--- screen");

@@ -47,7 +47,7 @@ public class StartTests
 		Assert.Equal(File.ReadAllBytes(ServerFile("data00.bin")), File.ReadAllBytes(Path.Combine(save, "data00.bin")));
 		Assert.Equal(File.ReadAllBytes(ServerFile("data00_hs.bin")), File.ReadAllBytes(Path.Combine(save, "data00_hs.bin")));
 
-		string again = Game.Run(save, "wait 150\ntap 480 300\nwait 30\n");
+		string again = Game.Run(save, Game.ToTitleAgain);
 		Assert.DoesNotContain("ダウンロード", again);
 		Assert.Contains("ＮＥＷ　ＧＡＭＥ", again);
 
@@ -76,7 +76,7 @@ public class StartTests
 		Assert.DoesNotContain("quit", title);
 		Assert.Contains("ＬＯＡＤ　ＧＡＭＥ", title.Substring(title.LastIndexOf("--- screen")));
 
-		string quit = Game.Run(save, "wait 150\ntap 480 300\nwait 30\nback\nwait 10\ntap 640 360\nwait 5\ntap 640 360\nwait 10\n");
+		string quit = Game.Run(save, Game.ToTitleAgain + "back\nwait 10\ntap 640 360\nwait 5\ntap 640 360\nwait 10\n");
 		Assert.Contains("quit", quit);
 	}
 

@@ -11,7 +11,7 @@ public class WorldMapTests
 	{
 		string save = Game.NewSave();
 		Game.Run(save, Game.ToTitle);
-		return Game.Run(save, "wait 150\ntap 480 300\nwait 30\n" + Game.ToField + steps);
+		return Game.Run(save, Game.ToTitleAgain + Game.ToField + steps);
 	}
 
 	// The chest to the west (the escape wing), then the one to the north (the town wing).
