@@ -661,7 +661,7 @@ public partial class gameSystem{
 					}
 				} else {
 					if(anime_link_tbl2[ani_no][(1+i*2+2)] < 0) {
-						ret = efe_req( 0, idx, epos[0], epos[1], epos[2], mode, (anime_link_tbl2[ani_no][(1+i*2+2)])*-1 + wait, 0, size, tag, tag2 ) ;	// -> マイナスに・ｂウエイトを足す
+						ret = efe_req( 0, idx, epos[0], epos[1], epos[2], mode, (anime_link_tbl2[ani_no][(1+i*2+2)])*-1 + wait, 1, size, tag, tag2 ) ;	// -> マイナスに・ｂウエイトを足す
 					} else {
 						ret = efe_req( 0, idx, epos[0], epos[1], epos[2], mode, (anime_link_tbl2[ani_no][(1+i*2+2)] + wait * 100 / KEY_DIR_16 ) * -1,
 										1, size, tag, tag2 ) ;	//  -> マイナスに・ｂウエイトを足す・毎ループ数で補正
